@@ -1,0 +1,19 @@
+namespace AmplifyColor
+{
+    /// <summary>
+    /// Mobile and Disabled are zero, so unassigned fields of these types hold them.
+    /// </summary>
+    public enum Quality
+    {
+        Mobile = 0,
+        Standard = 1,
+    }
+
+    public enum Tonemapping
+    {
+        Disabled = 0,
+        Photographic = 1,
+        FilmicHable = 2,
+        FilmicACES = 3,
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace GalteVel
+{
+    /// <summary>
+    /// Marks the method that MultiplyAction calls.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class MultiplyMethodAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using GalteVel;
+
+[MenuLocation("Gameplay/Is game failed")]
+public class IsGameFailed : Condition
+{
+    [SerializeField]
+    private bool invert;
+
+    public override bool IsSatisfied
+    {
+        get
+        {
+            var isGameFailed = Player.Instance.IsGameFailed;
+            // With invert false, this is true while the game has not failed.
+            if(!invert)
+            {
+                return !isGameFailed;
+            }
+            else
+            {
+                return isGameFailed;
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu, System.Serializable]
+public class SpawnPointData : ScriptableObject
+{
+    [System.Serializable]
+	public class SpawnPointBranch
+    {
+        public SpawnPoint from;
+        public SpawnPoint to;
+
+        /// <summary>
+        /// Both ends start with only a scene path; the default position and rotation stay zero.
+        /// </summary>
+        public SpawnPointBranch(string from_scenePath, string to_scenePath)
+        {
+            from = new SpawnPoint(from_scenePath);
+            to = new SpawnPoint(to_scenePath);
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0} <--> {1}", from.sceneName, to.sceneName);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            if (this == obj)
+            {
+                return true;
+            }
+
+            SpawnPointBranch s = obj as SpawnPointBranch;
+
+            // Here from and to are compared with the branch itself, and SpawnPoint.Equals returns
+            // false for any object that is not a SpawnPoint.
+            return s != null && (from.Equals(s) && to.Equals(s) && (from.playerPosition.Equals(to.playerPosition) && (from.playerRotation.Equals(to.playerRotation))));
+        }
+
+        public override int GetHashCode() => ((unchecked(23 * 7) + SpawnPointBranch.LyHash(from.GetHashCode().ToString())) * 7 + SpawnPointBranch.LyHash(to.GetHashCode().ToString()));
+
+        /// <summary>
+        /// Linear congruential mix over the characters with int wrap-around; empty or null input
+        /// gives 0.
+        /// </summary>
+        private static int LyHash(string s)
+        {
+            if (string.IsNullOrEmpty(s))
+            {
+                return 0;
+            }
+
+            int num = 0;
+            foreach (char c in s)
+            {
+                num = num * 1664525 + (int)c + 1013904223;
+            }
+            return num;
+        }
+    }
+
+    [HideInInspector]
+    public List<SpawnPointBranch> spawnPointList = new List<SpawnPointBranch>();
+}
