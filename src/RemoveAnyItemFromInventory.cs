@@ -5,7 +5,7 @@ using UnityEngine;
 using GalteVel;
 
 [MenuLocation("Player/Inventory/Remove any item")]
-public class RemoveAnyItemFromInventory : Action, IOnEnterHandler
+public class RemoveAnyItemFromInventory : GalteVel.Action, IOnEnterHandler
 {
     [SerializeField]
     private List<ItemReference> itemsToRemove;

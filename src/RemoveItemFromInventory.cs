@@ -5,7 +5,7 @@ using UnityEngine;
 using GalteVel;
 
 [MenuLocation("Player/Inventory/Remove item")]
-public class RemoveItemFromInventory : Action, IOnEnterHandler
+public class RemoveItemFromInventory : GalteVel.Action, IOnEnterHandler
 {
     [SerializeField]
     private ItemReference item;

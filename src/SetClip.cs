@@ -4,7 +4,7 @@ using UnityEngine;
 using GalteVel;
 
 [MenuLocation("Displayer/Set clip")]
-public class SetClip : Action, IOnEnterHandler
+public class SetClip : GalteVel.Action, IOnEnterHandler
 {
     /// <summary>
     /// Pairs one audio clip with one language, and the pair is chosen when the state is entered.

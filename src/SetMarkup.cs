@@ -3,7 +3,7 @@ using UnityEngine;
 using GalteVel;
 
 [MenuLocation("Quest system/NPC/Set markup")]
-public class SetMarkup : Action, IOnEnterHandler
+public class SetMarkup : GalteVel.Action, IOnEnterHandler
 {
     [SerializeField]
     private StringVariable charactedId;

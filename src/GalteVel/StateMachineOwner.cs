@@ -67,7 +67,7 @@ namespace GalteVel
                     // ActionsLayer, with ordinal comparison. If no action matches, the clone keeps
                     // its default node.
                     var root = runtimeStateMachine.Find<ActionNode>(x =>
-                    x.GetAction<Action>(y =>
+                    x.GetAction(y =>
                     {
                         if (!(y is SaveState saveState))
                             return false;
