@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.UI.Image (Unity's engine is not here): keeps its sprite and fill amount.
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        [SerializeField]
+        private Sprite m_Sprite;
+
+        [SerializeField]
+        private float m_FillAmount = 1.0f;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set { m_Sprite = value; }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); }
+        }
+    }
+}
