@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -239,9 +238,7 @@ namespace UnityEngine
         /// </summary>
         private sealed class ObjectReferenceConverter : JsonConverter
         {
-            private static readonly ConditionalWeakTable<Object, object> ids = new ConditionalWeakTable<Object, object>();
             private static readonly Dictionary<int, WeakReference> objects = new Dictionary<int, WeakReference>();
-            private static int lastId;
 
             public override bool CanConvert(Type objectType) => IsObject(objectType);
 
@@ -251,13 +248,10 @@ namespace UnityEngine
                 int id = 0;
                 if (obj != null)
                 {
+                    id = obj.GetInstanceID();
                     lock (objects)
                     {
-                        id = (int)ids.GetValue(obj, o =>
-                        {
-                            objects[++lastId] = new WeakReference(o);
-                            return lastId;
-                        });
+                        objects[id] = new WeakReference(obj);
                     }
                 }
                 writer.WriteStartObject();
