@@ -15,7 +15,7 @@ namespace UnityEngine
                     return;
                 enabledField = value;
                 if (this is MonoBehaviour behaviour && behaviour.awoken && gameObject.activeInHierarchy)
-                    Host.Sync(behaviour);
+                    Host.Sync(behaviour, true);
             }
         }
 

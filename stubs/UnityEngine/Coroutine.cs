@@ -66,13 +66,14 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Debug.LogException(e, owner);
-                    done = true;
+                    End();
                     return;
                 }
                 if (!moved)
                 {
                     stack.Pop();
-                    done = stack.Count == 0;
+                    if (stack.Count == 0)
+                        End();
                     continue;
                 }
                 object current = top.Current;
@@ -89,6 +90,15 @@ namespace UnityEngine
                     resumeAt = Time.time + wait.seconds;
                 return;
             }
+        }
+
+        // The coroutines that wait for this one go on at once, as in Unity.
+        private void End()
+        {
+            done = true;
+            foreach (Coroutine waiting in Host.coroutines.ToArray())
+                if (waiting.waitFor == this && !waiting.done)
+                    waiting.Resume();
         }
     }
 }

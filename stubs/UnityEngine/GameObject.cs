@@ -114,7 +114,7 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(componentType, true);
             Attach(component);
             if (component is MonoBehaviour behaviour && activeInHierarchy)
-                Host.Sync(behaviour);
+                Host.Sync(behaviour, true);
             return component;
         }
 

@@ -235,14 +235,14 @@ namespace UnityEngine
         }
 
         /// <summary>Awake once the object is active, then OnEnable or OnDisable to match enabled and active.</summary>
-        internal static void Sync(MonoBehaviour b)
+        internal static void Sync(MonoBehaviour b, bool active)
         {
             if (!b.awoken && !b.destroyed)
             {
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            bool on = !b.destroyed && b.enabledField && b.gameObject.activeInHierarchy;
+            bool on = !b.destroyed && b.enabledField && active;
             if (on && !b.onEnabled)
             {
                 b.onEnabled = true;
@@ -271,7 +271,7 @@ namespace UnityEngine
                 if (!active)
                     coroutines.ForEach(r => r.done |= r.owner == b);
                 if (active || b.awoken)
-                    Sync(b);
+                    Sync(b, active);
             }
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelfField)
