@@ -132,6 +132,7 @@ namespace UnityEngine
                 map[original] = copy;
                 CopyFields(original, copy, map);
                 copy.name = original.name + "(Clone)";
+                copy.hideFlags = original.hideFlags;
                 if (copy is ScriptableObject)
                 {
                     Host.Send(copy, "Awake");
@@ -207,10 +208,12 @@ namespace UnityEngine
         /// Copies what Unity serializes: for scripts, public and [SerializeField] fields that are neither
         /// static, readonly nor [NonSerialized]; for the stand-ins' own types every such field. Values of
         /// serializable types only: references to objects of the copied hierarchy point at their copies,
-        /// [Serializable] classes, lists and arrays are copied deeply.
+        /// [Serializable] classes, lists and arrays are copied deeply. ISerializationCallbackReceiver
+        /// hears OnBeforeSerialize on the original and OnAfterDeserialize on the copy.
         /// </summary>
         private static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
+            (from as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             if (from is Behaviour b)
                 ((Behaviour)to).enabledField = b.enabledField;
             if (from is Transform t)
@@ -232,6 +235,7 @@ namespace UnityEngine
                     f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
                 }
             }
+            (to as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         private static bool Serializable(Type t)
