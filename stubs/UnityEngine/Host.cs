@@ -43,6 +43,9 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects.ToArray())
                 if (go.transform.parent == null)
                     DestroyNow(go);
+            // Objects made by scripts while they were torn down go without messages.
+            foreach (GameObject go in gameObjects.ToArray())
+                MarkDestroyed(go);
             gameObjects.Clear();
             behaviours.Clear();
             coroutines.Clear();
