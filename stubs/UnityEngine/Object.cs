@@ -246,8 +246,9 @@ namespace UnityEngine
                 return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 return Serializable(t.GetGenericArguments()[0]);
-            return t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
-                && t.Assembly != typeof(object).Assembly;
+            // Unity's own value classes (AnimationCurve, Gradient, Vector3...) are serialized too.
+            return (t.IsSerializable || t.Assembly == typeof(Object).Assembly) && !t.IsAbstract
+                && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
         }
 
         private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
