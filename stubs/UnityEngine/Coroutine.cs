@@ -41,7 +41,7 @@ namespace UnityEngine
                     case WaitForEndOfFrame _:
                         return false;
                     case WaitForSeconds _:
-                        return Time.time >= resumeAt;
+                        return Time.time >= resumeAt - Time.Tolerance;
                     case Coroutine other:
                         return other.done;
                     case AsyncOperation operation:

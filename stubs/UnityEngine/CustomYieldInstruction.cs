@@ -37,7 +37,7 @@ namespace UnityEngine
             {
                 if (waitUntil < 0f)
                     waitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < waitUntil;
+                bool wait = Time.realtimeSinceStartup < waitUntil - Time.Tolerance;
                 if (!wait)
                     Reset();
                 return wait;

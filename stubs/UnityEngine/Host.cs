@@ -142,7 +142,7 @@ namespace UnityEngine
 
             foreach (Invocation call in invokes.ToArray())
             {
-                if (call.due > Time.time || !invokes.Contains(call))
+                if (call.due > Time.time + Time.Tolerance || !invokes.Contains(call))
                     continue;
                 if (call.repeat >= 0f)
                     call.due += call.repeat;
@@ -168,7 +168,7 @@ namespace UnityEngine
 
             foreach (var pair in pendingDestroys.ToArray())
             {
-                if (pair.Value <= Time.time)
+                if (pair.Value <= Time.time + Time.Tolerance)
                 {
                     pendingDestroys.Remove(pair);
                     DestroyNow(pair.Key);

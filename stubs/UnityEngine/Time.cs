@@ -4,6 +4,9 @@ namespace UnityEngine
 {
     public static class Time
     {
+        /// <summary>Frames of a fixed delta add up with float errors; a wait this close to its end is over.</summary>
+        internal const float Tolerance = 1e-4f;
+
         private static float frameDelta;
         internal static bool inFixedUpdate;
 
