@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AudioSource (Unity's engine is not here): keeps its settings and plays
 // nothing. After Play it is playing until Stop or, when not looping, until its clip's length has passed
-// (at its pitch) in the host's time; with no clip Play does nothing, as in Unity.
+// (at its pitch) in the host's time; with no clip, or on a disabled source, Play does nothing, as in Unity.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -49,6 +49,11 @@ namespace UnityEngine
         {
             if (clip == null)
                 return;
+            if (!isActiveAndEnabled)
+            {
+                Debug.LogWarning("Can not play a disabled audio source");
+                return;
+            }
             playing = true;
             startTime = Time.unscaledTime;
         }
