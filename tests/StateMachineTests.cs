@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using GalteVel;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class StateMachineTests
+{
+    // ---- a blueprint as the editor leaves it ----
+
+    static StateMachine Blueprint(out ActionsLayer layer)
+    {
+        StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
+        layer = machine.GetStateMachineObject<ActionsLayer>();
+        return machine;
+    }
+
+    static ActionNode Node(NodeLayer layer)
+    {
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        return node;
+    }
+
+    static T Act<T>(ActionNode node) where T : GalteVel.Action
+    {
+        return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
+    }
+
+    static T Link<T>(ActionNode from, ActionNode to) where T : Transition, new()
+    {
+        NodeExit exit = ((SingleNodeExitBehaviour)from.NodeExitBehaviour).NodeExit;
+        exit.Connect<T>(((SingleNodeEnterBehaviour)to.NodeEnterBehaviour).NodeEnter);
+        return (T)exit.GetTransition(exit.TransitionsCount - 1);
+    }
+
+    static IntegerVariable Int(StateMachine machine, string name, int value)
+    {
+        IntegerVariable variable = machine.VariablesGroup.CreateSubObject<IntegerVariable>();
+        variable.VariableName = name;
+        variable.IntegerValue = value;
+        return variable;
+    }
+
+    static void When<T>(StateMachine machine, ConditionalTransition transition, Variable a, Variable b) where T : ComparingCondition
+    {
+        T condition = machine.CreateStateMachineObject<T>();
+        World.Set(condition, "variableA", a);
+        World.Set(condition, "variableB", b);
+        World.Get<List<Condition>>(transition, "conditions").Add(condition);
+    }
+
+    static void Math<T>(ActionNode node, Variable first, Variable second, Variable result) where T : BinaryMathAction
+    {
+        T action = Act<T>(node);
+        World.Set(action, "first", first);
+        World.Set(action, "second", second);
+        World.Set(action, "result", result);
+    }
+
+    static int Value(StateMachine machine, string name)
+    {
+        return machine.Find<IntegerVariable>(x => x.VariableName == name).IntegerValue;
+    }
+
+    static StateMachine Run(StateMachine blueprint, int frames)
+    {
+        StateMachine runtime = blueprint.Clone(new GameObject("Owner"));
+        for (int i = 0; i < frames; i++)
+        {
+            runtime.Update();
+            Host.Frame();
+        }
+        return runtime;
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void MachineLoopsOnAddUntilEqualHoldsThenMultipliesInTheNextNode()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        IntegerVariable counter = Int(blueprint, "counter", 0);
+        IntegerVariable one = Int(blueprint, "one", 1);
+        IntegerVariable three = Int(blueprint, "three", 3);
+        ActionNode counting = Node(layer);
+        Math<AddAction>(counting, counter, one, counter);
+        ActionNode done = Node(layer);
+        Math<MultiplyAction>(done, counter, three, counter);
+        When<Equal>(blueprint, Link<ConditionalTransition>(counting, done), counter, three);
+        Link<Transition>(counting, counting);
+
+        StateMachine runtime = Run(blueprint, 5);
+
+        Assert.Equal(9, Value(runtime, "counter"));
+        Assert.Equal(done.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+        Assert.Equal(0, counter.IntegerValue);
+    }
+
+    [Fact]
+    public void EventSentByAButtonRunsTheEventLayerOfThatName()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        IntegerVariable opened = Int(blueprint, "opened", 0);
+        IntegerVariable one = Int(blueprint, "one", 1);
+        EventLayer eventLayer = blueprint.GetStateMachineObject<EventLayer>();
+        eventLayer.LayerName = "gate opened";
+        ActionNode count = Node(eventLayer);
+        eventLayer.DefaultNode = count;
+        Math<AddAction>(count, opened, one, opened);
+        StateMachine runtime = Run(blueprint, 1);
+        EventSender sender = World.Make<EventSender>("Gate");
+        World.Set(sender, "eventName", "gate opened");
+        sender.gameObject.SetActive(true);
+        Button button = new GameObject("Open").AddComponent<Button>();
+        button.onClick.AddListener(sender.SendEvent);
+
+        button.onClick.Invoke();
+        button.onClick.Invoke();
+
+        Assert.Equal(2, Value(runtime, "opened"));
+        Assert.Equal(0, opened.IntegerValue);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void FalseConditionKeepsTheNodeAndItsActionsDoNotRunAgain()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        IntegerVariable counter = Int(blueprint, "counter", 0);
+        IntegerVariable one = Int(blueprint, "one", 1);
+        ActionNode start = Node(layer);
+        Math<AddAction>(start, counter, one, counter);
+        When<Greater>(blueprint, Link<ConditionalTransition>(start, Node(layer)), one, counter);
+
+        StateMachine runtime = Run(blueprint, 5);
+
+        Assert.Equal(start.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+        Assert.Equal(1, Value(runtime, "counter"));
+    }
+}
