@@ -145,4 +145,41 @@ public class StateMachineTests
         Assert.Equal(start.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
         Assert.Equal(1, Value(runtime, "counter"));
     }
+
+    [Fact]
+    public void ContinuousActionHoldsItsNodeUntilReady()
+    {
+        World.Fresh();
+        Host.RunInitializeOnLoadMethods(typeof(SceneObject).Assembly);
+        Host.RegisterScene("Yard", () =>
+        {
+            SceneObject door = World.Make<SceneObject>("Door");
+            World.Set(door, "id", "door");
+            door.gameObject.AddComponent<Animator>();
+            door.gameObject.SetActive(true);
+        });
+        SceneManager.LoadScene("Yard");
+        Host.Frame();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        ActionNode opening = Node(layer);
+        PlayAnimation play = Act<PlayAnimation>(opening);
+        var target = new SceneObjectReference();
+        World.Set(target, "id", "door");
+        World.Set(play, "target", target);
+        World.Set(play, "animationName", "Open");
+        World.Set(play, "waitForNormalized", 1f);
+        ActionNode opened = Node(layer);
+        Link<Transition>(opening, opened);
+
+        StateMachine runtime = Run(blueprint, 40);
+        ActionsLayer runtimeLayer = runtime.GetStateMachineObject<ActionsLayer>();
+        Assert.Equal(opening.ID, runtimeLayer.CurrentNode.OriginalID);
+        for (int i = 0; i < 20; i++)
+        {
+            runtime.Update();
+            Host.Frame();
+        }
+
+        Assert.Equal(opened.ID, runtimeLayer.CurrentNode.OriginalID);
+    }
 }
