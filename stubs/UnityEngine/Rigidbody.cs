@@ -22,6 +22,13 @@ namespace UnityEngine
             }
         }
 
+        // A force pushing at a world point also turns the body about its position (its centre of mass here).
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(force, mode);
+            AddTorque(Vector3.Cross(position - transform.position, force), mode);
+        }
+
         // The stand-in has no inertia tensor: the body turns as if its inertia were its mass on every axis.
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
