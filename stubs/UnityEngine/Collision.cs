@@ -4,15 +4,12 @@ namespace UnityEngine
 {
     public class Collision
     {
-        public Collision(Collider collider, Vector3 relativeVelocity = default(Vector3))
+        public Collision(Collider collider)
         {
             this.collider = collider;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public Collider collider { get; }
-        public Vector3 relativeVelocity { get; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Transform transform => collider != null ? collider.transform : null;
     }

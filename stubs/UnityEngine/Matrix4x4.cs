@@ -5,7 +5,7 @@ using System;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    public struct Matrix4x4
     {
         public float m00, m01, m02, m03;
         public float m10, m11, m12, m13;
@@ -18,8 +18,8 @@ namespace UnityEngine
             set { this[row + column * 4] = value; }
         }
 
-        // Column-major index, as in Unity: index = row + column * 4.
-        public float this[int index]
+        // Column-major index: index = row + column * 4.
+        private float this[int index]
         {
             get
             {
@@ -68,8 +68,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Matrix4x4 zero => new Matrix4x4();
 
         public static Matrix4x4 identity
         {
@@ -132,22 +130,6 @@ namespace UnityEngine
                 m20 * vector.x + m21 * vector.y + m22 * vector.z);
         }
 
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                {
-                    for (int column = 0; column < 4; column++)
-                    {
-                        t[column, row] = this[row, column];
-                    }
-                }
-                return t;
-            }
-        }
-
         // General inverse by Gauss-Jordan elimination; a singular matrix gives Matrix4x4.zero.
         public Matrix4x4 inverse
         {
@@ -174,7 +156,7 @@ namespace UnityEngine
                     }
                     if (Math.Abs(a[best, pivot]) < 1E-12f)
                     {
-                        return zero;
+                        return new Matrix4x4();
                     }
                     for (int column = 0; column < 8; column++)
                     {
@@ -228,33 +210,6 @@ namespace UnityEngine
                 }
             }
             return result;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) => lhs.Equals(rhs);
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !lhs.Equals(rhs);
-
-        public bool Equals(Matrix4x4 other)
-        {
-            for (int i = 0; i < 16; i++)
-            {
-                if (!this[i].Equals(other[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
-
-        public override int GetHashCode()
-        {
-            int hash = 17;
-            for (int i = 0; i < 16; i++)
-            {
-                hash = hash * 31 + this[i].GetHashCode();
-            }
-            return hash;
         }
     }
 }
