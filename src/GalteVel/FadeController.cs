@@ -39,7 +39,8 @@ namespace GalteVel
         {
             if (fadeLevel != targetFadeLevel)
             {
-                fadeLevel = Mathf.MoveTowards(fadeLevel, targetFadeLevel, speed * Time.deltaTime);
+                float step = speed * Time.deltaTime;
+                fadeLevel += Mathf.Clamp(targetFadeLevel - fadeLevel, -step, step);
                 Apply();
             }
         }

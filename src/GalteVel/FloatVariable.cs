@@ -19,7 +19,7 @@ namespace GalteVel
         [EqualMethod]
         public void Equal(FloatVariable other, BoolVariable result)
         {
-            result.BoolValue = Mathf.Approximately(value, other.value);
+            result.BoolValue = value == other.value;
         }
 
         [GreaterMethod]
