@@ -69,12 +69,17 @@ public class StateMachineTests
     static StateMachine Run(StateMachine blueprint, int frames)
     {
         StateMachine runtime = blueprint.Clone(new GameObject("Owner"));
+        Update(runtime, frames);
+        return runtime;
+    }
+
+    static void Update(StateMachine runtime, int frames)
+    {
         for (int i = 0; i < frames; i++)
         {
             runtime.Update();
             Host.Frame();
         }
-        return runtime;
     }
 
     // ---- jobs ----
@@ -174,12 +179,58 @@ public class StateMachineTests
         StateMachine runtime = Run(blueprint, 40);
         ActionsLayer runtimeLayer = runtime.GetStateMachineObject<ActionsLayer>();
         Assert.Equal(opening.ID, runtimeLayer.CurrentNode.OriginalID);
-        for (int i = 0; i < 20; i++)
-        {
-            runtime.Update();
-            Host.Frame();
-        }
+        Update(runtime, 20);
 
         Assert.Equal(opened.ID, runtimeLayer.CurrentNode.OriginalID);
+    }
+
+    [Fact]
+    public void ComparingKindsWithoutAMethodLogsTheNodeAndKeepsIt()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        IntegerVariable number = Int(blueprint, "number", 1);
+        BoolVariable flag = blueprint.VariablesGroup.CreateSubObject<BoolVariable>();
+        ActionNode waiting = Node(layer);
+        When<Equal>(blueprint, Link<ConditionalTransition>(waiting, Node(layer)), number, flag);
+
+        StateMachine runtime = Run(blueprint, 2);
+
+        Assert.Equal(waiting.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+        Assert.Contains(Debug.Logged, x => x.StartsWith("Error: Can't compare") && x.EndsWith("in node (Clone) (GalteVel.ActionNode)"));
+    }
+
+    [Fact]
+    public void ExitTimeCountsFromWhenTheOtherConditionsBeginToHold()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        BoolVariable open = blueprint.VariablesGroup.CreateSubObject<BoolVariable>();
+        BoolVariable yes = blueprint.VariablesGroup.CreateSubObject<BoolVariable>();
+        yes.BoolValue = true;
+        FloatVariable half = blueprint.VariablesGroup.CreateSubObject<FloatVariable>();
+        World.Set(half, "value", 0.5f);
+        EventLayer eventLayer = blueprint.GetStateMachineObject<EventLayer>();
+        eventLayer.LayerName = "door unlocked";
+        eventLayer.DefaultNode = Node(eventLayer);
+        AssignValue assign = Act<AssignValue>(eventLayer.DefaultNode);
+        World.Set(assign, "from", yes);
+        World.Set(assign, "to", open);
+        ActionNode waiting = Node(layer);
+        ActionNode leaving = Node(layer);
+        ConditionalTransition leave = Link<ConditionalTransition>(waiting, leaving);
+        When<Equal>(blueprint, leave, open, yes);
+        ExitTime exitTime = blueprint.CreateStateMachineObject<ExitTime>();
+        exitTime.ExitTimeVariable = half;
+        World.Get<List<Condition>>(leave, "conditions").Add(exitTime);
+        StateMachine runtime = Run(blueprint, 20);
+        ActionsLayer runtimeLayer = runtime.GetStateMachineObject<ActionsLayer>();
+
+        StateMachine.InvokeEventGlobal("door unlocked");
+        Update(runtime, 20);
+        Assert.Equal(waiting.ID, runtimeLayer.CurrentNode.OriginalID);
+        Update(runtime, 10);
+
+        Assert.Equal(leaving.ID, runtimeLayer.CurrentNode.OriginalID);
     }
 }
