@@ -23,7 +23,7 @@ namespace GalteVel
         {
             get
             {
-                return field;
+                return this.field;
             }
         }
 
