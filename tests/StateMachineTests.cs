@@ -132,6 +132,35 @@ public class StateMachineTests
         Assert.Equal(0, opened.IntegerValue);
     }
 
+    [Fact]
+    public void EnteredNodeFadesTheScreenMutesTheSoundAndHidesKeyedObjects()
+    {
+        World.Fresh();
+        FadeController fade = World.Make<FadeController>("Fade");
+        CanvasGroup screen = fade.gameObject.AddComponent<CanvasGroup>();
+        World.Set(fade, "canvasGroup", screen);
+        fade.gameObject.SetActive(true);
+        new GameObject("Mixer").AddComponent<AudioMixedController>();
+        GameObject gate = new GameObject("Gate");
+        EnablableObject keyed = World.Make<EnablableObject>("Gate switch");
+        World.Set(keyed, "key", "gate");
+        World.Set(keyed, "target", gate);
+        keyed.gameObject.SetActive(true);
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        ActionNode night = Node(layer);
+        World.Set(Act<SetFadeValue>(night), "value", 1f);
+        World.Set(Act<SetSoundState>(night), "state", false);
+        SetObjectState hide = Act<SetObjectState>(night);
+        World.Set(hide, "key", "gate");
+        World.Set(hide, "state", false);
+
+        Run(blueprint, 25);
+
+        Assert.Equal(0.5f, screen.alpha, 2);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.False(gate.activeSelf);
+    }
+
     // ---- rules ----
 
     [Fact]
