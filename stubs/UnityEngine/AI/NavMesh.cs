@@ -9,10 +9,6 @@ namespace UnityEngine.AI
         public Vector3 normal { get; set; }
 
         public float distance { get; set; }
-
-        public int mask { get; set; }
-
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
@@ -21,13 +17,13 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f };
             return true;
         }
 
         public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.zero, distance = float.PositiveInfinity, mask = areaMask, hit = false };
+            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.zero, distance = float.PositiveInfinity };
             return false;
         }
 
@@ -35,7 +31,6 @@ namespace UnityEngine.AI
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
             path.corners = new[] { sourcePosition, targetPosition };
-            path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
     }

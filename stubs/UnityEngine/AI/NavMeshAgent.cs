@@ -9,10 +9,6 @@ namespace UnityEngine.AI
 
         public bool hasPath { get; private set; }
 
-        public bool pathPending => false;
-
-        public bool isOnNavMesh => true;
-
         public bool isStopped { get; set; }
 
         public float speed { get; set; } = 3.5f;
@@ -42,10 +38,7 @@ namespace UnityEngine.AI
                 if (hasPath)
                     NavMesh.CalculatePath(transform.position, m_Destination, areaMask, result);
                 else
-                {
                     result.corners = new[] { transform.position };
-                    result.status = NavMeshPathStatus.PathComplete;
-                }
                 return result;
             }
         }
@@ -55,11 +48,6 @@ namespace UnityEngine.AI
             m_Destination = target;
             hasPath = true;
             return true;
-        }
-
-        public void ResetPath()
-        {
-            hasPath = false;
         }
 
         public bool Warp(Vector3 newPosition)

@@ -1,21 +1,11 @@
-// Stand-in for UnityEngine.AI.NavMeshPath and NavMeshPathStatus (Unity's engine is not here): the corner
-// points of a path.
+// Stand-in for UnityEngine.AI.NavMeshPath (Unity's engine is not here): the corner points of a path.
 using System;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus
-    {
-        PathComplete = 0,
-        PathPartial = 1,
-        PathInvalid = 2
-    }
-
     public sealed class NavMeshPath
     {
         private Vector3[] m_Corners = new Vector3[0];
-
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
 
         public Vector3[] corners
         {

@@ -19,8 +19,6 @@ namespace UnityEngine
 
         private readonly Dictionary<int, float> layerStartTimes = new Dictionary<int, float>();
 
-        public float speed { get; set; } = 1f;
-
         private Vector3 lookAtPosition;
 
         private float lookAtWeight;
@@ -48,12 +46,12 @@ namespace UnityEngine
             return table;
         }
 
-        private void Set(string name, int id, AnimatorControllerParameterType type, float value)
+        private void Set(string name, int id, float value)
         {
             AnimatorControllerParameter parameter = declared.Find(p => p.nameHash == id);
             if (parameter == null)
             {
-                parameter = new AnimatorControllerParameter { nameHash = id, type = type };
+                parameter = new AnimatorControllerParameter { nameHash = id };
                 declared.Add(parameter);
             }
             if (name != null)
@@ -67,38 +65,30 @@ namespace UnityEngine
             return values.TryGetValue(id, out value) ? value : 0f;
         }
 
-        public void SetFloat(string name, float value) => Set(name, StringToHash(name), AnimatorControllerParameterType.Float, value);
+        public void SetFloat(string name, float value) => Set(name, StringToHash(name), value);
 
-        public void SetFloat(int id, float value) => Set(null, id, AnimatorControllerParameterType.Float, value);
+        public void SetFloat(int id, float value) => Set(null, id, value);
 
         public float GetFloat(string name) => Get(StringToHash(name));
 
         public float GetFloat(int id) => Get(id);
 
-        public void SetInteger(string name, int value) => Set(name, StringToHash(name), AnimatorControllerParameterType.Int, value);
+        public void SetInteger(string name, int value) => Set(name, StringToHash(name), value);
 
-        public void SetInteger(int id, int value) => Set(null, id, AnimatorControllerParameterType.Int, value);
+        public void SetInteger(int id, int value) => Set(null, id, value);
 
-        public int GetInteger(string name) => (int)Get(StringToHash(name));
+        public void SetBool(string name, bool value) => Set(name, StringToHash(name), value ? 1f : 0f);
 
-        public int GetInteger(int id) => (int)Get(id);
-
-        public void SetBool(string name, bool value) => Set(name, StringToHash(name), AnimatorControllerParameterType.Bool, value ? 1f : 0f);
-
-        public void SetBool(int id, bool value) => Set(null, id, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
+        public void SetBool(int id, bool value) => Set(null, id, value ? 1f : 0f);
 
         public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
 
         public bool GetBool(int id) => Get(id) != 0f;
 
-        // Nothing consumes a trigger here, so it stays set until reset.
-        public void SetTrigger(string name) => Set(name, StringToHash(name), AnimatorControllerParameterType.Trigger, 1f);
+        // Nothing consumes a trigger here, so it stays set.
+        public void SetTrigger(string name) => Set(name, StringToHash(name), 1f);
 
-        public void SetTrigger(int id) => Set(null, id, AnimatorControllerParameterType.Trigger, 1f);
-
-        public void ResetTrigger(string name) => Set(name, StringToHash(name), AnimatorControllerParameterType.Trigger, 0f);
-
-        public void ResetTrigger(int id) => Set(null, id, AnimatorControllerParameterType.Trigger, 0f);
+        public void SetTrigger(int id) => Set(null, id, 1f);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -126,7 +116,7 @@ namespace UnityEngine
             if (!layerStates.TryGetValue(layerIndex, out state))
                 return new AnimatorStateInfo(0, 0f);
             float elapsed = Time.time - layerStartTimes[layerIndex];
-            return new AnimatorStateInfo(state.Key, state.Value + elapsed * speed);
+            return new AnimatorStateInfo(state.Key, state.Value + elapsed);
         }
 
         public bool IsInTransition(int layerIndex)

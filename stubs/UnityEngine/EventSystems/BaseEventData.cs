@@ -1,40 +1,11 @@
-// Stand-in for UnityEngine.EventSystems.AbstractEventData and BaseEventData (Unity's engine is not here).
+// Stand-in for UnityEngine.EventSystems.BaseEventData (Unity's engine is not here): the data of a UI
+// event, made for the event system that sends it.
 namespace UnityEngine.EventSystems
 {
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used => m_Used;
-
-        public virtual void Reset()
-        {
-            m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (m_EventSystem != null)
-                    m_EventSystem.SetSelectedGameObject(value, this);
-            }
         }
     }
 }

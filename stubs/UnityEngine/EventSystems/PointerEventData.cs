@@ -13,26 +13,13 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            pointerId = -1;
-            useDragThreshold = true;
-            button = InputButton.Left;
         }
-
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public GameObject rawPointerPress { get; set; }
-
-        public GameObject pointerDrag { get; set; }
 
         public RaycastResult pointerCurrentRaycast { get; set; }
 
         public RaycastResult pointerPressRaycast { get; set; }
 
-        public bool eligibleForClick { get; set; }
-
-        public int pointerId { get; set; }
+        public int pointerId { get; set; } = -1;
 
         public Vector2 position { get; set; }
 
@@ -40,16 +27,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 pressPosition { get; set; }
 
-        public float clickTime { get; set; }
-
         public int clickCount { get; set; }
 
-        public Vector2 scrollDelta { get; set; }
-
-        public bool useDragThreshold { get; set; }
-
-        public bool dragging { get; set; }
-
-        public InputButton button { get; set; }
+        public InputButton button { get; set; } = InputButton.Left;
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
         public RenderTexture targetTexture { get; set; }
@@ -20,20 +18,6 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
 
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
-
-        // The first enabled camera tagged MainCamera.
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera camera in FindObjectsOfType<Camera>())
-                {
-                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
-                        return camera;
-                }
-                return null;
-            }
-        }
 
         public void Render()
         {
@@ -47,12 +31,6 @@ namespace UnityEngine
             float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
             float halfWidth = halfHeight * aspect;
             return new Vector3(0.5f + 0.5f * local.x / halfWidth, 0.5f + 0.5f * local.y / halfHeight, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Material (Unity's engine is not here): a shader and the property values set
-// on it, kept by property id and read back; nothing is drawn with them.
+// on it, kept by property id and read back; nothing is drawn with them. A property never set reads as
+// the shader would give a property it lacks (clear colour, no texture).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,19 +9,15 @@ namespace UnityEngine
     {
         private static readonly int MainTex = Shader.PropertyToID("_MainTex");
 
-        private static readonly int ColorId = Shader.PropertyToID("_Color");
-
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
 
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
         private readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
 
-        private readonly Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
+        private Vector2 m_MainTextureOffset = Vector2.zero;
 
-        private readonly Dictionary<int, Vector2> scales = new Dictionary<int, Vector2>();
-
-        private int m_RenderQueue = -1;
+        private Vector2 m_MainTextureScale = Vector2.one;
 
         public Material(Shader shader)
         {
@@ -31,45 +28,35 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            m_RenderQueue = source.m_RenderQueue;
+            renderQueue = source.renderQueue;
             colors = new Dictionary<int, Color>(source.colors);
             floats = new Dictionary<int, float>(source.floats);
             textures = new Dictionary<int, Texture>(source.textures);
-            offsets = new Dictionary<int, Vector2>(source.offsets);
-            scales = new Dictionary<int, Vector2>(source.scales);
+            m_MainTextureOffset = source.m_MainTextureOffset;
+            m_MainTextureScale = source.m_MainTextureScale;
         }
 
         public Shader shader { get; set; }
 
-        // -1 means the shader's queue.
-        public int renderQueue
-        {
-            get { return m_RenderQueue >= 0 ? m_RenderQueue : (shader != null ? shader.renderQueue : 2000); }
-            set { m_RenderQueue = value; }
-        }
-
-        public Color color
-        {
-            get { return GetColor(ColorId); }
-            set { SetColor(ColorId, value); }
-        }
+        // Unity's geometry queue, where an opaque shader draws.
+        public int renderQueue { get; set; } = 2000;
 
         public Texture mainTexture
         {
             get { return GetTexture(MainTex); }
-            set { SetTexture(MainTex, value); }
+            set { textures[MainTex] = value; }
         }
 
         public Vector2 mainTextureOffset
         {
-            get { return offsets.TryGetValue(MainTex, out Vector2 v) ? v : Vector2.zero; }
-            set { offsets[MainTex] = value; }
+            get { return m_MainTextureOffset; }
+            set { m_MainTextureOffset = value; }
         }
 
         public Vector2 mainTextureScale
         {
-            get { return scales.TryGetValue(MainTex, out Vector2 v) ? v : Vector2.one; }
-            set { scales[MainTex] = value; }
+            get { return m_MainTextureScale; }
+            set { m_MainTextureScale = value; }
         }
 
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
@@ -80,20 +67,10 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
 
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-
-        public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float f) ? f : 0f;
-
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
 
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 
         public Texture GetTexture(int nameID) => textures.TryGetValue(nameID, out Texture t) ? t : null;
-
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-
-        public void SetTexture(int nameID, Texture value) => textures[nameID] = value;
     }
 }

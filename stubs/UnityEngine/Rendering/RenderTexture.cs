@@ -12,12 +12,9 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
 
         public static RenderTexture active { get; set; }
-
-        public int depth { get; set; }
 
         internal Color GetPixel(int x, int y)
         {

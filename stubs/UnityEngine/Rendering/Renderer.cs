@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Renderer and MeshRenderer (Unity's engine is not here): a switch and the
-// materials it would draw with. As in Unity, reading material (or materials) first gives this renderer
+// materials it would draw with. As in Unity, reading material first gives this renderer
 // its own copy of the shared one.
 namespace UnityEngine
 {
@@ -40,18 +40,6 @@ namespace UnityEngine
         {
             get { return m_SharedMaterials.Length > 0 ? Instance(0) : null; }
             set { sharedMaterial = value; }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Material[] result = new Material[m_SharedMaterials.Length];
-                for (int i = 0; i < result.Length; i++)
-                    result[i] = Instance(i);
-                return result;
-            }
-            set { sharedMaterials = value; }
         }
 
         private Material Instance(int index)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Shader (Unity's engine is not here): shaders by name (no shader code is
-// here, so every name finds a plain one) and the property ids, one stable id for each property name.
+// Stand-in for UnityEngine.Shader (Unity's engine is not here): the property ids, one stable id for each
+// property name. No shader code is here.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,23 +8,8 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 
-        private static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-
         private Shader()
         {
-        }
-
-        public int renderQueue { get; private set; } = 2000;
-
-        public static Shader Find(string name)
-        {
-            Shader shader;
-            if (!shaders.TryGetValue(name, out shader))
-            {
-                shader = new Shader { name = name };
-                shaders[name] = shader;
-            }
-            return shader;
         }
 
         public static int PropertyToID(string name)

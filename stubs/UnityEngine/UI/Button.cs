@@ -1,12 +1,12 @@
-// Stand-in for UnityEngine.UI.Button (Unity's engine is not here): a click or a submit on an active,
-// interactable button invokes onClick.
+// Stand-in for UnityEngine.UI.Button (Unity's engine is not here): a left click on an active, interactable
+// button invokes onClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -33,11 +33,6 @@ namespace UnityEngine.UI
         {
             if (eventData.button != PointerEventData.InputButton.Left)
                 return;
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             Press();
         }
     }

@@ -51,7 +51,7 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public bool isFocused { get; private set; }
+        private bool isFocused;
 
         public void ActivateInputField()
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.LayoutElement (Unity's engine is not here): keeps the sizes it asks for
+// Stand-in for UnityEngine.UI.LayoutElement (Unity's engine is not here): keeps the height it asks for
 // (-1 means not set).
 using UnityEngine.EventSystems;
 
@@ -7,16 +7,7 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         [SerializeField]
-        private float m_PreferredWidth = -1f;
-
-        [SerializeField]
         private float m_PreferredHeight = -1f;
-
-        public virtual float preferredWidth
-        {
-            get { return m_PreferredWidth; }
-            set { m_PreferredWidth = value; }
-        }
 
         public virtual float preferredHeight
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.Slider (Unity's engine is not here): a value kept between its minimum and
-// maximum (whole numbers if asked); onValueChanged is invoked when the value changes.
+// maximum; onValueChanged is invoked when the value changes.
 using System;
 using UnityEngine.Events;
 
@@ -17,9 +17,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private float m_MaxValue = 1f;
-
-        [SerializeField]
-        private bool m_WholeNumbers;
 
         [SerializeField]
         protected float m_Value;
@@ -47,19 +44,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
@@ -69,17 +56,9 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        private float ClampValue(float input)
-        {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-                newValue = Mathf.Round(newValue);
-            return newValue;
-        }
-
         protected virtual void Set(float input)
         {
-            float newValue = ClampValue(input);
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_Value == newValue)
                 return;
             m_Value = newValue;
