@@ -4,7 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
-using TacticalAI.TargetScript;
+using static TacticalAI.TargetScript;
 
 public static class DataPrefs {
 

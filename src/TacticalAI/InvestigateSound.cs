@@ -6,7 +6,7 @@ namespace TacticalAI
 	{
 		private float radiusToCallOffSearch;
 
-        public virtual void Inititae()
+        public override void Initiate()
         {
 			base.Initiate();
 			radiusToCallOffSearch = baseScript.radiusToCallOffSearch;
