@@ -100,9 +100,13 @@ namespace TacticalAI
             }
         }
 
-        private void Awake()
+        private void Start()
         {
             targetScript = GetComponent<TargetScript>();
+            if (targetScript && !targetScript.myAIBaseScript)
+            {
+                targetScript.myAIBaseScript = this;
+            }
             peaceful = GetComponent<PeacefulBehaviour>();
             if (!animationScript)
             {
@@ -246,6 +250,15 @@ namespace TacticalAI
             if (current)
             {
                 current.Initiate();
+                // An investigation starts by heading for the heard noise.
+                if (current == investigateBehaviour && lastHeardNoisePos.HasValue)
+                {
+                    current.TargetVector = lastHeardNoisePos.Value;
+                }
+                if (navmeshInterfaceClass)
+                {
+                    navmeshInterfaceClass.SetDestination(current.TargetVector);
+                }
             }
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for TacticalAI.HealthScript of the AI package (edited by the project to set a database
-// variable on death): the health of an AI character. At zero it dies: its AI and targets stop, the
-// variable is set, and the game fails if its TargetScript says so.
+// Stand-in for TacticalAI.HealthScript of the AI package: the health of an AI character. At zero it
+// dies: its AI and targets stop, and the game fails if its TargetScript says so.
 using UnityEngine;
 
 namespace TacticalAI
@@ -9,7 +8,6 @@ namespace TacticalAI
     {
         public float health = 100;
         public bool isAllowedToBeKilled = true;
-        public DatabaseVaribleReference variableToSet;
 
         private bool isDead;
 
@@ -30,7 +28,7 @@ namespace TacticalAI
             TargetScript target = GetComponent<TargetScript>();
             if (target && target.canFailGameOnHit && source && source.CompareTag("Player"))
             {
-                source.SendMessage("FailGame");
+                source.gameObject.SendMessage("FailGame");
             }
             health -= amount;
             BaseScript ai = GetComponent<BaseScript>();
@@ -74,7 +72,6 @@ namespace TacticalAI
                     ai.enabled = false;
                 }
             }
-            SetVariable();
             TargetScript targetScript = GetComponent<TargetScript>();
             if (targetScript && targetScript.canFailGameOnDeath)
             {
@@ -83,26 +80,6 @@ namespace TacticalAI
                 {
                     player.SendMessage("FailGame");
                 }
-            }
-        }
-
-        /// <summary>
-        /// A bool variable becomes true, an integer one counts the kill.
-        /// </summary>
-        private void SetVariable()
-        {
-            if (variableToSet == null || !variableToSet.IsSet)
-            {
-                return;
-            }
-            GalteVelDatabaseVariable variable = variableToSet.Variable;
-            if (variable is BoolDatabaseVariable)
-            {
-                ((BoolDatabaseVariable)variable).Value = true;
-            }
-            else if (variable is IntegerDatabaseVariable)
-            {
-                ((IntegerDatabaseVariable)variable).Value++;
             }
         }
     }

@@ -13,7 +13,8 @@ namespace TacticalAI
         {
             if (audioSource && coverAudio.Length > 0)
             {
-                audioSource.PlayOneShot(coverAudio[Random.Range(0, coverAudio.Length)]);
+                audioSource.clip = coverAudio[Random.Range(0, coverAudio.Length)];
+                audioSource.Play();
             }
         }
     }

@@ -1,5 +1,4 @@
-// Stand-in for TacticalAI.SpawnObject of the AI package (edited by the project to carry a database
-// variable): one object of a SpawnerSet and the variable its death sets.
+// Stand-in for TacticalAI.SpawnObject of the AI package: one object of a SpawnerSet.
 using System;
 using UnityEngine;
 
@@ -9,6 +8,5 @@ namespace TacticalAI
     public class SpawnObject
     {
         public GameObject ObjectToSpawn;
-        public DatabaseVaribleReference Variable;
     }
 }

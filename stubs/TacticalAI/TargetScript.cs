@@ -54,7 +54,7 @@ namespace TacticalAI
 
         public Vector3 EyePos => myAIBaseScript ? myAIBaseScript.GetEyePos() : transform.position + Vector3.up;
 
-        private void Awake()
+        private void Start()
         {
             if (!myAIBaseScript)
             {
@@ -64,6 +64,7 @@ namespace TacticalAI
             {
                 healthScriptHolder = gameObject;
             }
+            UpdateEnemyTeams();
         }
 
         private void OnEnable()
@@ -74,11 +75,6 @@ namespace TacticalAI
         private void OnDisable()
         {
             TeamsInfo.OnChanged -= UpdateEnemyTeams;
-        }
-
-        private void Start()
-        {
-            UpdateEnemyTeams();
         }
 
         /// <summary>

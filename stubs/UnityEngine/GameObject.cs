@@ -207,5 +207,25 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
         public static GameObject[] FindGameObjectsWithTag(string tag) => Active().Where(g => g.tag == tag).ToArray();
+
+        /// <summary>Calls the method of that name, taking no argument, on every script of the object.</summary>
+        public void SendMessage(string methodName)
+        {
+            bool received = false;
+            foreach (Component component in components.ToArray())
+            {
+                var method = component is MonoBehaviour ? component.GetType().GetMethod(methodName,
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) : null;
+                if (method != null)
+                {
+                    method.Invoke(component, null);
+                    received = true;
+                }
+            }
+            if (!received)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
     }
 }

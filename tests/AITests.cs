@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using TacticalAI;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// NPC AI, factions and encounters: the project's behaviours (src/TacticalAI) run by the AI package's
+/// BaseScript in the host loop, against the teams of TeamsInfo.
+/// </summary>
+[Collection("World")]
+public class AITests
+{
+    /// <summary>
+    /// A fresh world with teams 1, 2 and 3 in the "AI" resource, the given enemy pairs, and the
+    /// scene's AI controller.
+    /// </summary>
+    private static void NewWorld(params int[] enemyPairs)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ai-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Host.Reset(dir, dir);
+        TeamsInfo asset = ScriptableObject.CreateInstance<TeamsInfo>();
+        List<Team> teams = new List<Team>();
+        for (int id = 1; id <= 3; id++)
+        {
+            Team team = new Team();
+            SetField(team, "id", id);
+            teams.Add(team);
+        }
+        SetField(asset, "teams", teams);
+        List<TeamsInfo.TeamsPair> enemies = new List<TeamsInfo.TeamsPair>();
+        for (int i = 0; i < enemyPairs.Length; i += 2)
+        {
+            enemies.Add(new TeamsInfo.TeamsPair(enemyPairs[i], enemyPairs[i + 1]));
+        }
+        SetField(asset, "enemies", enemies);
+        Resources.Register("AI/Teams info", asset);
+        TeamsInfo.Reset();
+        new GameObject("AI controller").AddComponent<ControllerScript>();
+    }
+
+    private static void SetField(object obj, string name, object value)
+    {
+        obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(obj, value);
+    }
+
+    /// <summary>
+    /// An AI character as its prefab holds it: the package's parts and the project's behaviours.
+    /// </summary>
+    private static BaseScript MakeNPC(string name, int team, Vector3 position)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<TargetScript>().myTeamID = team;
+        go.AddComponent<NavmeshInterface>();
+        go.AddComponent<AnimationScript>();
+        go.AddComponent<HealthScript>();
+        go.AddComponent<Target>();
+        BaseScript ai = go.AddComponent<BaseScript>();
+        ai.combatBehaviour = go.AddComponent<BattleBehaviour>();
+        ai.searchBehaviour = go.AddComponent<Search>();
+        ai.investigateBehaviour = go.AddComponent<InvestigateSound>();
+        ai.idleBehaviour = go.AddComponent<Wander>();
+        return ai;
+    }
+
+    /// <summary>
+    /// A character the AI can see and fight, with no AI of its own (as the player).
+    /// </summary>
+    private static HealthScript MakeTarget(string name, int team, Vector3 position)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<TargetScript>().myTeamID = team;
+        HealthScript health = go.AddComponent<HealthScript>();
+        go.AddComponent<Target>();
+        return health;
+    }
+
+    [Fact]
+    public void EnemyInSightIsFoughtAndADeadOneIsForgotten()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        HealthScript intruder = MakeTarget("Intruder", 2, new Vector3(0, 0, 30));
+
+        Host.Frames(50);
+
+        Assert.True(guard.IsInBattle);
+        Assert.True(guard.IsCurrentBehaviourOfType<BattleBehaviour>());
+        Assert.Same(intruder.transform, guard.targetTransform);
+        // Beyond 25 units BattleBehaviour runs straight at the target.
+        Assert.True(guard.transform.position.z > 1);
+
+        intruder.TryKillAI();
+        Host.Frames(20);
+
+        Assert.False(guard.IsInBattle);
+        Assert.Null(guard.targetTransform);
+        Assert.Empty(guard.TargetScript.EnemyTargets);
+        Assert.True(guard.IsCurrentBehaviourOfType<Search>());
+    }
+
+    [Fact]
+    public void SoundMakerIsHeardAndInvestigated()
+    {
+        NewWorld();
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        BaseScript deaf = MakeNPC("Other team", 3, new Vector3(0, 0, -5));
+        Host.Frames(5);
+        Assert.True(guard.IsCurrentBehaviourOfType<Wander>());
+
+        GameObject noise = new GameObject("Noise");
+        noise.transform.position = new Vector3(20, 0, 0);
+        noise.AddComponent<SoundMaker>().teamsThatShouldHear = new List<int> { 1 };
+        Host.Frames(15);
+
+        Assert.True(guard.IsCurrentBehaviourOfType<InvestigateSound>());
+        Assert.True(guard.IsAlerted);
+        Assert.False(deaf.IsAlerted);
+
+        // Within radiusToCallOffSearch of the sound the investigation ends and wandering resumes.
+        Host.Frames(400);
+        Assert.True((guard.transform.position - noise.transform.position).magnitude < guard.radiusToCallOffSearch + 1);
+        Assert.True(guard.IsCurrentBehaviourOfType<Wander>());
+        Assert.Null(guard.lastHeardNoisePos);
+    }
+
+    [Fact]
+    public void TalkWithSomeoneWalksTogetherTalksAndEndsForBoth()
+    {
+        NewWorld();
+        BaseScript first = MakeNPC("First", 1, Vector3.zero);
+        BaseScript second = MakeNPC("Second", 1, new Vector3(6, 0, 0));
+        Host.Frames(2);
+        TalkWithSomeone firstTalk = first.gameObject.AddComponent<TalkWithSomeone>();
+        TalkWithSomeone secondTalk = second.gameObject.AddComponent<TalkWithSomeone>();
+        firstTalk.Init(second, 5);
+        secondTalk.Init(first, 20);
+        first.SetOverrideBehaviour(firstTalk, false);
+        second.SetOverrideBehaviour(secondTalk, false);
+
+        Host.Frames(250);
+        Assert.True((first.transform.position - second.transform.position).sqrMagnitude < 3);
+        Assert.True(first.IsTalking && second.IsTalking);
+
+        // The first finishes after 5 s and ends the partner's talk with its own.
+        Host.Frames(150);
+        Assert.False(first.IsCurrentBehaviourOfType<TalkWithSomeone>());
+        Assert.False(second.IsCurrentBehaviourOfType<TalkWithSomeone>());
+        Assert.False(first.IsTalking || second.IsTalking);
+    }
+
+    [Fact]
+    public void TeamsThatAreNotEnemiesAreNeverAttacked()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        MakeTarget("Neutral", 3, new Vector3(0, 0, 10));
+        MakeTarget("Permanent friend", 2, new Vector3(0, 0, -10));
+        TeamsInfo.Info.MakePermanentFriends(1, 2);
+        // Ignoring the friendship only stores the pair; the friends stay friends.
+        TeamsInfo.Info.MakeEnemy(2, 1, true);
+
+        Host.Frames(50);
+
+        Assert.False(guard.IsInBattle);
+        Assert.False(guard.IsAlerted);
+        Assert.Empty(guard.TargetScript.EnemyTargets);
+    }
+
+    [Fact]
+    public void TeamsMadeEnemiesAtRunTimeFightAndMadeFriendsStop()
+    {
+        NewWorld();
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        MakeTarget("Stranger", 3, new Vector3(0, 0, 10));
+        Host.Frames(20);
+        Assert.False(guard.IsInBattle);
+
+        TeamsInfo.Info.MakeEnemy(1, 3);
+        Host.Frames(20);
+        Assert.True(guard.IsInBattle);
+
+        TeamsInfo.Info.MakeFriend(3, 1);
+        Host.Frames(20);
+        Assert.False(guard.IsInBattle);
+        Assert.Empty(guard.TargetScript.EnemyTargets);
+    }
+
+    [Fact]
+    public void TeamRelationsSurviveSaveAndLoad()
+    {
+        NewWorld();
+        TeamsInfo.Info.MakeEnemy(1, 3);
+        TeamsInfo.Info.MakePermanentFriends(1, 2);
+        string saved = TeamsInfo.Save();
+
+        TeamsInfo.Reset();
+        Assert.False(TeamsInfo.Info.IsEnemy(3, 1));
+        TeamsInfo.Info.Load(saved);
+
+        Assert.True(TeamsInfo.Info.IsEnemy(3, 1));
+        Assert.True(TeamsInfo.Info.IsPermanentFriends(2, 1));
+        List<int> enemies = new List<int>();
+        TeamsInfo.Info.GetEnemies(1, enemies);
+        Assert.Equal(new List<int> { 3 }, enemies);
+    }
+
+    [Fact]
+    public void EncounterIsChosenByWeight()
+    {
+        NewWorld();
+        EncounterHolder holder = new GameObject("Region").AddComponent<EncounterHolder>();
+        EncounterHolder.EncounterInfo never = new EncounterHolder.EncounterInfo();
+        SetField(never, "weight", 0f);
+        EncounterHolder.EncounterInfo once = new EncounterHolder.EncounterInfo();
+        EncounterHolder.EncounterInfo thrice = new EncounterHolder.EncounterInfo();
+        SetField(thrice, "weight", 3f);
+        SetField(holder, "encounters", new List<EncounterHolder.EncounterInfo> { never, once, thrice });
+        Host.Frame();
+
+        int onceCount = 0;
+        for (int i = 0; i < 4000; i++)
+        {
+            EncounterHolder.EncounterInfo chosen = holder.Random;
+            Assert.NotSame(never, chosen);
+            if (chosen == once)
+            {
+                onceCount++;
+            }
+        }
+        Assert.InRange(onceCount, 800, 1200);
+    }
+}
