@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using TacticalAI;
 using UnityEngine;
 using Xunit;
@@ -10,7 +7,6 @@ using Xunit;
 /// NPC AI, factions and encounters: the project's behaviours (src/TacticalAI) run by the AI package's
 /// BaseScript in the host loop, against the teams of TeamsInfo.
 /// </summary>
-[Collection("World")]
 public class AITests
 {
     /// <summary>
@@ -19,32 +15,25 @@ public class AITests
     /// </summary>
     private static void NewWorld(params int[] enemyPairs)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "ai-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Host.Reset(dir, dir);
+        World.Fresh();
         TeamsInfo asset = ScriptableObject.CreateInstance<TeamsInfo>();
         List<Team> teams = new List<Team>();
         for (int id = 1; id <= 3; id++)
         {
             Team team = new Team();
-            SetField(team, "id", id);
+            World.Set(team, "id", id);
             teams.Add(team);
         }
-        SetField(asset, "teams", teams);
+        World.Set(asset, "teams", teams);
         List<TeamsInfo.TeamsPair> enemies = new List<TeamsInfo.TeamsPair>();
         for (int i = 0; i < enemyPairs.Length; i += 2)
         {
             enemies.Add(new TeamsInfo.TeamsPair(enemyPairs[i], enemyPairs[i + 1]));
         }
-        SetField(asset, "enemies", enemies);
+        World.Set(asset, "enemies", enemies);
         Resources.Register("AI/Teams info", asset);
         TeamsInfo.Reset();
         new GameObject("AI controller").AddComponent<ControllerScript>();
-    }
-
-    private static void SetField(object obj, string name, object value)
-    {
-        obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(obj, value);
     }
 
     /// <summary>
@@ -123,8 +112,12 @@ public class AITests
         Assert.False(deaf.IsAlerted);
 
         // Within radiusToCallOffSearch of the sound the investigation ends and wandering resumes.
-        Host.Frames(400);
-        Assert.True((guard.transform.position - noise.transform.position).magnitude < guard.radiusToCallOffSearch + 1);
+        for (int i = 0; i < 400 && guard.IsCurrentBehaviourOfType<InvestigateSound>(); i++)
+        {
+            Host.Frame();
+        }
+        Assert.InRange((guard.transform.position - noise.transform.position).magnitude, 0, guard.radiusToCallOffSearch + 0.5f);
+        Host.Frames(15);
         Assert.True(guard.IsCurrentBehaviourOfType<Wander>());
         Assert.Null(guard.lastHeardNoisePos);
     }
@@ -216,11 +209,11 @@ public class AITests
         NewWorld();
         EncounterHolder holder = new GameObject("Region").AddComponent<EncounterHolder>();
         EncounterHolder.EncounterInfo never = new EncounterHolder.EncounterInfo();
-        SetField(never, "weight", 0f);
+        World.Set(never, "weight", 0f);
         EncounterHolder.EncounterInfo once = new EncounterHolder.EncounterInfo();
         EncounterHolder.EncounterInfo thrice = new EncounterHolder.EncounterInfo();
-        SetField(thrice, "weight", 3f);
-        SetField(holder, "encounters", new List<EncounterHolder.EncounterInfo> { never, once, thrice });
+        World.Set(thrice, "weight", 3f);
+        World.Set(holder, "encounters", new List<EncounterHolder.EncounterInfo> { never, once, thrice });
         Host.Frame();
 
         int onceCount = 0;
