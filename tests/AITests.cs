@@ -47,6 +47,7 @@ public class AITests
         go.AddComponent<NavmeshInterface>();
         go.AddComponent<AnimationScript>();
         go.AddComponent<HealthScript>();
+        go.AddComponent<GunScript>();
         go.AddComponent<Target>();
         BaseScript ai = go.AddComponent<BaseScript>();
         ai.combatBehaviour = go.AddComponent<BattleBehaviour>();
@@ -91,6 +92,36 @@ public class AITests
         Assert.Null(guard.targetTransform);
         Assert.Empty(guard.TargetScript.EnemyTargets);
         Assert.True(guard.IsCurrentBehaviourOfType<Search>());
+    }
+
+    [Fact]
+    public void BattleTakesASafeCoverNodeAndFreesItWhenTheFightEnds()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        guard.gameObject.AddComponent<CoverFinderScript>();
+        CoverNodeScript node = new GameObject("Cover").AddComponent<CoverNodeScript>();
+        node.transform.position = new Vector3(5, 0, 0);
+        // A low wall between the cover and the intruder: it hides a crouching body, not the eyes.
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(5, 0.6f, 3);
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 1.2f, 0.5f);
+        HealthScript intruder = MakeTarget("Intruder", 2, new Vector3(0, 0, 20));
+
+        Host.Frames(150);
+
+        Assert.True(guard.IsInBattle);
+        Assert.Same(node, guard.currentCoverNodeScript);
+        Assert.True(node.IsOccupied);
+        Assert.True(guard.inCover);
+        Assert.InRange((guard.transform.position - node.transform.position).magnitude, 0, 0.5f);
+
+        intruder.TryKillAI();
+        Host.Frames(20);
+
+        Assert.False(guard.IsInBattle);
+        Assert.False(node.IsOccupied);
+        Assert.False(guard.inCover);
     }
 
     [Fact]

@@ -25,7 +25,7 @@ namespace TacticalAI
             }
         }
 
-        private void Awake()
+        private void Start()
         {
             if (!myAIBaseScript)
             {
