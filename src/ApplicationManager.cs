@@ -119,8 +119,8 @@ public class ApplicationManager : Singleton<ApplicationManager>
 
         try
         {
-            PlayerSaveManager.CloneTempSaveTo(slot);
-            ItemDatabase.CloneDatabase(slot);
+            PlayerSaveManager.CloneTempSaveTo(slot, true);
+            ItemDatabase.CloneDatabase(slot, true);
             CopyPreviewToAutosaveToSlot(slot);
         }
         catch (Exception e)
@@ -143,10 +143,10 @@ public class ApplicationManager : Singleton<ApplicationManager>
             if (File.Exists(targetScreenPath))
                 File.Delete(targetScreenPath);
 
-            // The screenshot is read from the slot -1 path plus ".png".
-            var sourceScreenPath = PlayerSaveManager.GetSavePath(-1);
-            if (File.Exists(sourceScreenPath + ".png"))
-                File.Copy(sourceScreenPath + ".png", targetScreenPath);
+            // The screenshot is read from the temp save's (slot -1) image path.
+            var sourceScreenPath = PlayerSaveManager.SaveImagePath(-1);
+            if (File.Exists(sourceScreenPath))
+                File.Copy(sourceScreenPath, targetScreenPath);
         }
         catch (Exception e)
         {
@@ -154,8 +154,21 @@ public class ApplicationManager : Singleton<ApplicationManager>
         }
     }
 
+    /// <summary>
+    /// Takes the slot preview of the temp save with the scene's screenshot camera, if it has one.
+    /// </summary>
     public void CreatePreview()
     {
+        foreach (var screenshotCamera in Resources.FindObjectsOfTypeAll<ScreenshotCamera>())
+        {
+            if (!screenshotCamera.gameObject.scene.IsValid())
+                continue;
+
+            var screenshot = screenshotCamera.TakeScreenshot(Screen.width / 4, Screen.height / 4);
+            File.WriteAllBytes(PlayerSaveManager.SaveImagePath(-1), screenshot.EncodeToPNG());
+            Destroy(screenshot);
+            return;
+        }
     }
 
     /// <summary>
@@ -206,7 +219,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
 
     public void LoadSaveLevel()
     {
-        StartCoroutine(SceneLoadManager.Instance.LoadSaveLevel());
+        StartCoroutine(SceneLoadManager.Instance.LoadSaveLevel(false));
     }
 
     #endregion

@@ -353,7 +353,7 @@ public class CellHolder : MonoBehaviour
 	}
 
 	//remove old item on slot
-	public void RemoveIcon (IconItem icon, bool countWeight)
+	public void RemoveIcon (IconItem icon, bool countWeight = true)
 	{
         if (countWeight)
         {

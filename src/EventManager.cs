@@ -477,13 +477,13 @@ public class EventManager
 		}
 	}
 
-	private IconAction onUseItem;
+	public event IconAction OnUseItem;
 
 	public void UseItem(IconItem icon)
 	{
-		if (this.onUseItem != null)
+		if (this.OnUseItem != null)
 		{
-			this.onUseItem(icon);
+			this.OnUseItem(icon);
 		}
 	}
 

@@ -125,6 +125,7 @@ public enum WearState
     ItemsForBuy = 5,
     AllSaleItems = 6,
     ItemsForSale = 7,
+    Generator = 8,
 }
 
 /// <summary>

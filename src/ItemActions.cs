@@ -231,7 +231,7 @@ public static class ItemActions {
 		}
 	}
 	
-	public static void EqupmentTakeOff(IconItem iconToTakeOff, bool updatePositions, bool playSound = true)
+	public static void EqupmentTakeOff(IconItem iconToTakeOff, bool updatePositions = true, bool playSound = true)
 	{
 		if (!iconToTakeOff.Item.IsWeared)
 		{
@@ -481,7 +481,7 @@ public static class ItemActions {
 		}
 	}
 	
-	public static void BagTake(IconItem curIcon, bool takeAll)
+	public static void BagTake(IconItem curIcon, bool takeAll = false)
 	{
 		// takeAll is how Equip moves a bag stack in full without prompting.
 		if (!takeAll && curIcon.Item.IsStackable && curIcon.Item.Count > 1)

@@ -321,7 +321,7 @@ public class ItemProperties : BaseUIWindow
     }
     /// <summary>
     /// Picks rows by exact runtime type, so subclasses match only in the DrugItem branch. A
-    /// CustomPropertiesList of type Override on the prefab suppresses the standard rows, and its
+    /// CustomPropertiesList of type Replace on the prefab suppresses the standard rows, and its
     /// own properties are appended after them.
     /// </summary>
     private void AddPropertys(BaseItem item)
@@ -386,7 +386,7 @@ public class ItemProperties : BaseUIWindow
             // PickUpPath.
             var list = ObjectManager.Instance.GetPrefab(weapon.ModelPath).GetComponent<CustomPropertiesList>();
 
-            bool weaponIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Override);
+            bool weaponIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Replace);
 
             if (weaponIncludeStandartStates)
             {
@@ -414,7 +414,7 @@ public class ItemProperties : BaseUIWindow
         {
             AntiradinItem antiradin = (AntiradinItem)item;
             var list = ObjectManager.Instance.GetPrefab(item.PickUpPath).GetComponent<CustomPropertiesList>();
-            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Override);
+            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Replace);
             if (itemIncludeStandartStates)
             {
                 MakeLine().Setup(lineDescription.Get(Description.Id.antiradin), antiradin.AntiRadiation.ToString());
@@ -430,7 +430,7 @@ public class ItemProperties : BaseUIWindow
         {
             BatteryItem battery = (BatteryItem)item;
             var list = ObjectManager.Instance.GetPrefab(item.PickUpPath).GetComponent<CustomPropertiesList>();
-            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Override);
+            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Replace);
             if (itemIncludeStandartStates)
             {
                 MakeLine().Setup(lineDescription.Get(Description.Id.battery), battery.Capacity.ToString());
@@ -450,7 +450,7 @@ public class ItemProperties : BaseUIWindow
             // Override setting.
             MakeLinesForKit(kit);
 
-            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Override);
+            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Replace);
             if ((itemType == typeof(AquaItem)) && itemIncludeStandartStates)
             {
                 AquaItem aquaKit = (AquaItem)item;
@@ -472,7 +472,7 @@ public class ItemProperties : BaseUIWindow
         {
             EnergyItem energy = (EnergyItem)item;
             var list = ObjectManager.Instance.GetPrefab(item.PickUpPath).GetComponent<CustomPropertiesList>();
-            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Override);
+            bool itemIncludeStandartStates = !list || (list.Type != CustomPropertiesList.ListType.Replace);
             if (itemIncludeStandartStates)
             {
                 // The return here means custom properties are only listed when Override suppresses
@@ -494,7 +494,7 @@ public class ItemProperties : BaseUIWindow
 
             var customPropertiesList = ObjectManager.Instance.GetPrefab(special.PickUpPath).GetComponent<CustomPropertiesList>();
 
-            bool itemIncludeStandartStates = (customPropertiesList == null) || (customPropertiesList.Type != CustomPropertiesList.ListType.Override);
+            bool itemIncludeStandartStates = (customPropertiesList == null) || (customPropertiesList.Type != CustomPropertiesList.ListType.Replace);
             if (itemIncludeStandartStates)
             {
                 // Hidden properties such as "stackable" are skipped. Feature names without a

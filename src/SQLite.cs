@@ -16,7 +16,7 @@ public class SQLite
     /// Loads every row of every item table from the save (fromTemp) or from the default database. A
     /// failing table is logged and skipped, so the list may be partial.
     /// </summary>
-    public static List<BaseItem> GetAllItems(bool fromTemp)
+    public static List<BaseItem> GetAllItems(bool fromTemp = false)
     {
         var list = new List<BaseItem>();
         using (var connection = new SqliteConnection(
@@ -852,8 +852,79 @@ public class SQLite
     }
 
 
+    /// <summary>
+    /// UpdateSave for one scene: copies the default database's description, price, icon and stat
+    /// columns onto the save rows of the items lying in the scene (its PickUpData), before they
+    /// are placed.
+    /// </summary>
     public void UpdateSaveData(string sceneName)
     {
+        var rows = new List<Item>();
+        using (var connection = new SqliteConnection(ItemDatabase.ConnectionString))
+        {
+            connection.Open();
+            using (var dbCmd = connection.CreateCommand())
+            {
+                dbCmd.CommandText = "SELECT Item FROM PickUpData WHERE SceneName = @SceneName";
+                dbCmd.Parameters.Add(new SqliteParameter("@SceneName", sceneName));
+                using (var reader = dbCmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var item = JsonConvert.DeserializeObject<Item>(reader.GetString(0));
+                        if (item != null && item.Id > 0 && itemFactory.ContainsKey(item.Table))
+                            rows.Add(item);
+                    }
+                }
+
+                // Names are read from the save, since the rows were written by this save.
+                dbCmd.Parameters.Clear();
+                var names = new List<KeyValuePair<string, string>>();
+                foreach (var row in rows)
+                {
+                    dbCmd.CommandText = $"SELECT Name FROM {row.Table} WHERE Id = {row.Id}";
+                    var name = dbCmd.ExecuteScalar() as string;
+                    if (name != null)
+                        names.Add(new KeyValuePair<string, string>(row.Table, name));
+                }
+
+                var defaults = new List<KeyValuePair<string, BaseItem>>();
+                using (var defaultConnection = new SqliteConnection(ItemDatabase.DefaultConnectionString))
+                {
+                    defaultConnection.Open();
+                    using (var defaultCmd = defaultConnection.CreateCommand())
+                    {
+                        foreach (var name in names)
+                        {
+                            defaultCmd.CommandText = name.Key == "WeaponItem"
+                                ? Cmd.GetAllFromTable(name.Key) + " AND WeaponItem.Name = @Name"
+                                : Cmd.GetAllFromTable(name.Key) + " WHERE Name = @Name";
+                            defaultCmd.Parameters.Clear();
+                            defaultCmd.Parameters.Add(new SqliteParameter("@Name", name.Value));
+                            using (var reader = defaultCmd.ExecuteReader())
+                            {
+                                if (reader.Read())
+                                    defaults.Add(new KeyValuePair<string, BaseItem>(name.Value,
+                                        itemFactory[name.Key].MakeItem(reader, name.Key)));
+                            }
+                        }
+                    }
+                    defaultConnection.Close();
+                }
+
+                foreach (var item in defaults)
+                {
+                    if (UpdateItem(item.Key, item.Value, out var cmd, out var parameters))
+                    {
+                        dbCmd.CommandText = cmd;
+                        dbCmd.Parameters.Clear();
+                        dbCmd.Parameters.AddRange(parameters);
+                        dbCmd.ExecuteNonQuery();
+                    }
+                }
+            }
+            connection.Close();
+        }
     }
 
     /// <summary>
@@ -1399,8 +1470,8 @@ public class SQLite
     {
         public override BaseItem MakeItem(SqliteDataReader sqReader, string table)
         {
-            // Column order per table: 0 Id, 1 Name, 2 Description, 3 Weight, 4 Price, 5 IconRow, 6
-            // IconColumn, 7 IconPath, 8 PickUpPath. ItemSize takes column before row.
+            // Column order per table: 0 Id, 1 Name, 2 Description, 3 Weight, 4 Price, 5 IconColumn, 6
+            // IconRow, 7 IconPath, 8 PickUpPath. ItemSize takes row before column.
             return new AmmoItem(table,
                 sqReader.GetInt32(0), sqReader.GetString(1), sqReader.GetString(2), sqReader.GetFloat(3),
                 sqReader.GetFloat(4), new ItemSize(sqReader.GetInt32(6), sqReader.GetInt32(5)),
@@ -1503,8 +1574,7 @@ public class SQLite
         {
             // Column layout assumes the joined WeaponItem+AmmoItem row: WeaponItem fills 0..20 and
             // AmmoItem starts at 21. Adding a column to WeaponItem shifts every AmmoItem index
-            // here. Note the ammo ItemSize takes 26 then 27, while the weapon's own ItemSize takes
-            // 6 then 5.
+            // here. Both ItemSizes take the row column first (6 then 5, 27 then 26).
             return new WeaponItem(table, sqReader.GetInt32(0), sqReader.GetString(1), sqReader.GetString(2),
                 sqReader.GetFloat(3), sqReader.GetFloat(4),
                 new ItemSize(sqReader.GetInt32(6), sqReader.GetInt32(5)), sqReader.GetString(7),
@@ -1514,7 +1584,7 @@ public class SQLite
                 sqReader.GetInt32(20),
                 new AmmoItem("AmmoItem", sqReader.GetInt32(21), sqReader.GetString(22), sqReader.GetString(23),
                     sqReader.GetFloat(24), sqReader.GetFloat(25),
-                    new ItemSize(sqReader.GetInt32(26), sqReader.GetInt32(27)), sqReader.GetString(28),
+                    new ItemSize(sqReader.GetInt32(27), sqReader.GetInt32(26)), sqReader.GetString(28),
                     sqReader.GetString(29), sqReader.GetInt32(30), (CALIBER)sqReader.GetInt32(31),
                     (WearTypes)sqReader.GetInt32(32), (WearState)sqReader.GetInt32(33)));
         }

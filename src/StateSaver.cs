@@ -43,7 +43,7 @@ public class StateSaverStates
 }
 
 /// <summary>
-/// Keeps a set of state names per SaveKey. On load it fires the UnityEvent configured for each
+/// Keeps a set of state names per UniqueId. On load it fires the UnityEvent configured for each
 /// stored name.
 /// </summary>
 public class StateSaver : MonoBehaviour
@@ -53,14 +53,14 @@ public class StateSaver : MonoBehaviour
 
     private StateSaverStates state = new StateSaverStates();
 
-    private SaveKey id;
-    public SaveKey Id
+    private UniqueId id;
+    public UniqueId Id
     {
         get
         {
             if (id == null)
             {
-                id = GetComponent<SaveKey>();
+                id = GetComponent<UniqueId>();
             }
             return id;
         }
@@ -111,14 +111,14 @@ public class StateSaver : MonoBehaviour
 
     public void Save()
     {
-        // Without a SaveKey on this object, nothing is saved or loaded.
+        // Without a UniqueId on this object, nothing is saved or loaded.
         if (Id == null)
         {
             return;
         }
 
         string stringState = JsonUtility.ToJson(state);
-        // The save key is SaveKey.Key plus " states". Load must build exactly the same string.
+        // The save key is UniqueId.Key plus " states". Load must build exactly the same string.
         PlayerSaveManager.AddSave(Id.Key + " states", stringState);
     }
     private void Load()

@@ -1,0 +1,7 @@
+/// <summary>
+/// Marks a component that tells listeners on its GameObject about interactions with the player;
+/// see IInteractionStartInfoProvider and IInteractionStopInfoProvider.
+/// </summary>
+public interface IInteractionInfoProvider
+{
+}
