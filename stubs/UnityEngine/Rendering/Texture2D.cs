@@ -74,6 +74,30 @@ namespace UnityEngine
             }
         }
 
+        // The pixels as PNG file bytes (StbImageWriteSharp), top row first as image files have it.
+        public byte[] EncodeToPNG()
+        {
+            var data = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+            {
+                int row = (height - 1 - y) * width * 4;
+                for (int x = 0; x < width; x++)
+                {
+                    Color color = pixels[y * width + x];
+                    int i = row + x * 4;
+                    data[i] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.r) * 255f);
+                    data[i + 1] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.g) * 255f);
+                    data[i + 2] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.b) * 255f);
+                    data[i + 3] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.a) * 255f);
+                }
+            }
+            using (var stream = new System.IO.MemoryStream())
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+                return stream.ToArray();
+            }
+        }
+
         // Replaces the size and pixels with the image's; false (and the texture unchanged) when the
         // bytes are not an image.
         public bool LoadImage(byte[] data)
