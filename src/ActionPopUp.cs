@@ -14,7 +14,7 @@ public class ActionPopUp : MonoBehaviour
 	{
 		public LocalizedStringBundle name;
 		public Sprite icon;
-		public RectTransformData rectData;
+		public SerializableRectTransform rectData;
 	}
 
 	[SerializeField]

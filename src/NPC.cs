@@ -460,10 +460,10 @@ public class NPC : ItemHolder, InteractionObject, IStateMachineOwner, IAdditiona
 
     private void Window_OnShopAction(object sender, ShopArgs shopAction)
     {
-        if (shopAction.type == ShopArgs.TransactionType.Buy)
+        if (shopAction.type == Window.Type.Sell)
         {
-            // Only buys are handled here: the NPC pays the price and the result goes back through
-            // the callback. Sales are not charged to this NPC here.
+            // Only the player's sales are handled here: the NPC buys, pays the price and the
+            // result goes back through the callback. The player's buys are not charged to it.
             if (money >= shopAction.price)
             {
                 money -= shopAction.price;
