@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 
 /// <summary>
 /// Drop target for one item container; state says which container this window is.
