@@ -43,6 +43,9 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects.ToArray())
                 if (go.transform.parent == null)
                     DestroyNow(go);
+            // Objects made by scripts while they were torn down go without messages.
+            foreach (GameObject go in gameObjects.ToArray())
+                MarkDestroyed(go);
             gameObjects.Clear();
             behaviours.Clear();
             coroutines.Clear();
@@ -139,7 +142,7 @@ namespace UnityEngine
 
             foreach (Invocation call in invokes.ToArray())
             {
-                if (call.due > Time.time || !invokes.Contains(call))
+                if (call.due > Time.time + Time.Tolerance || !invokes.Contains(call))
                     continue;
                 if (call.repeat >= 0f)
                     call.due += call.repeat;
@@ -165,7 +168,7 @@ namespace UnityEngine
 
             foreach (var pair in pendingDestroys.ToArray())
             {
-                if (pair.Value <= Time.time)
+                if (pair.Value <= Time.time + Time.Tolerance)
                 {
                     pendingDestroys.Remove(pair);
                     DestroyNow(pair.Key);
@@ -235,14 +238,14 @@ namespace UnityEngine
         }
 
         /// <summary>Awake once the object is active, then OnEnable or OnDisable to match enabled and active.</summary>
-        internal static void Sync(MonoBehaviour b)
+        internal static void Sync(MonoBehaviour b, bool active)
         {
             if (!b.awoken && !b.destroyed)
             {
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            bool on = !b.destroyed && b.enabledField && b.gameObject.activeInHierarchy;
+            bool on = !b.destroyed && b.enabledField && active;
             if (on && !b.onEnabled)
             {
                 b.onEnabled = true;
@@ -271,7 +274,7 @@ namespace UnityEngine
                 if (!active)
                     coroutines.ForEach(r => r.done |= r.owner == b);
                 if (active || b.awoken)
-                    Sync(b);
+                    Sync(b, active);
             }
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelfField)
