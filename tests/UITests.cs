@@ -152,6 +152,12 @@ public class UITests : IDisposable
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(0, QualityManager.GraphicsQuality);
         Assert.Equal(Color.red, levelButton.GetComponentInChildren<Text>().color);
+
+        // A new session applies the stored quality when its QualityManager wakes up.
+        QualitySettings.SetQualityLevel(3);
+        Host.Reset(folder, folder);
+        new GameObject("quality").AddComponent<QualityManager>();
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
     }
 
     [Fact]
