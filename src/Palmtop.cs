@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The palmtop screen, made from its prefab by PaltopButton. It holds input while it is open,
-/// shows one PalmtopPage at a time (the first one on opening) and is destroyed on Close, after
-/// its IClosePalmtopHandler children were told.
+/// The palmtop screen, made from its prefab by PaltopButton. It shows one PalmtopPage at a time
+/// (the first one on opening) and is destroyed on Close, after its IClosePalmtopHandler children
+/// were told.
 /// </summary>
 public class Palmtop : MonoBehaviour
 {
@@ -24,7 +24,6 @@ public class Palmtop : MonoBehaviour
 
     private void Start()
     {
-        EventManager.Instance.LockInput(this);
         if (pages.Length > 0)
         {
             OpenPage(pages[0]);
@@ -49,7 +48,6 @@ public class Palmtop : MonoBehaviour
         {
             handler.OnClose();
         }
-        EventManager.Instance.UnlockInput(this);
         Destroy(gameObject);
     }
 }
