@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Localization;
 using QualityManagment;
 using UnityEngine;
@@ -10,35 +7,9 @@ using Xunit;
 /// <summary>
 /// The UI jobs: language switching, graphics quality, and their rules.
 /// </summary>
-[Collection("World")]
-public class UITests : IDisposable
+public class UITests
 {
-    private readonly string folder;
-
-    public UITests()
-    {
-        folder = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        Host.Reset(folder, folder);
-        string texts = Path.Combine(RepoRoot(), "src", "Resources", "Localization.txt");
-        Resources.Register(LocalizationManager.TextsPath, new TextAsset(File.ReadAllText(texts)));
-    }
-
-    public void Dispose()
-    {
-        Host.Reset(folder, folder);
-        Directory.Delete(folder, true);
-    }
-
-    private static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string file = "")
-    {
-        return Path.GetDirectoryName(Path.GetDirectoryName(file));
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
+    private static void Set(object target, string field, object value) => World.Set(target, field, value);
 
     private static LocalizedStringBundle Bundle(string key)
     {
@@ -52,6 +23,7 @@ public class UITests : IDisposable
     [Fact]
     public void LanguageButtonSwitchesLocalizedTexts()
     {
+        World.Boot();
         var label = new GameObject("label");
         label.AddComponent<Text>();
         var localizator = label.AddComponent<TextLocalizator>();
@@ -76,12 +48,13 @@ public class UITests : IDisposable
         Assert.Equal(SystemLanguage.Russian, LocalizationManager.CurrentLanguage);
         Assert.Equal("Купить", label.GetComponent<Text>().text);
         Assert.Equal("Купить", copy.GetComponent<Text>().text);
+        Assert.Equal("Пистолет", LocalizationManager.GetLocalized("Pistol"));
     }
 
     [Fact]
     public void MissingTextFallsBackToDefaultLanguageThenToKey()
     {
-        Host.Reset(folder, folder);
+        World.Fresh();
         Resources.Register(LocalizationManager.TextsPath, new TextAsset("Key\tEnglish\tRussian\nonlyEnglish\tHello\t\n"));
         LocalizationManager.CurrentLanguage = SystemLanguage.Russian;
 
@@ -96,6 +69,7 @@ public class UITests : IDisposable
     [Fact]
     public void LanguageIsKeptAndChangeIsOnlyRaisedOnRealChange()
     {
+        World.Fresh();
         int raised = 0;
         UnityEngine.Events.UnityAction count = () => raised++;
         LocalizationManager.OnLanguageChanged.AddListener(count);
@@ -103,7 +77,7 @@ public class UITests : IDisposable
         {
             LocalizationManager.CurrentLanguage = SystemLanguage.Russian;
             LocalizationManager.CurrentLanguage = SystemLanguage.Russian;
-            Host.Reset(folder, folder);
+            Host.Reset(World.PersistentDataPath, World.DataPath);
             Assert.Equal(SystemLanguage.Russian, LocalizationManager.CurrentLanguage);
             Assert.Equal(1, raised);
         }
@@ -116,6 +90,7 @@ public class UITests : IDisposable
     [Fact]
     public void GraphicsButtonsApplyAndStoreLevels()
     {
+        World.Fresh();
         var handlerObject = new GameObject("handler");
         handlerObject.SetActive(false);
         var handler = handlerObject.AddComponent<QualityChangeHandler>();
@@ -155,7 +130,7 @@ public class UITests : IDisposable
 
         // A new session applies the stored quality when its QualityManager wakes up.
         QualitySettings.SetQualityLevel(3);
-        Host.Reset(folder, folder);
+        Host.Reset(World.PersistentDataPath, World.DataPath);
         new GameObject("quality").AddComponent<QualityManager>();
         Assert.Equal(0, QualitySettings.GetQualityLevel());
     }
@@ -163,6 +138,7 @@ public class UITests : IDisposable
     [Fact]
     public void WrongQualityIndexIsRejected()
     {
+        World.Fresh();
         QualityManager.GraphicsQuality = 1;
         QualityManager.GraphicsQuality = QualitySettings.names.Length;
 
