@@ -43,7 +43,7 @@ public class FPCamera : FPComponent
 
     void Update()
     {
-        Force = Vector2.Lerp(Force, Vector2.zero, Mathf.Clamp01(Time.deltaTime * 10f));
+        Force *= 1f - Mathf.Clamp01(Time.deltaTime * 10f);
         if (controller == null || !controller.Grounded)
             return;
         walked += controller.Velocity.magnitude * Time.deltaTime;
