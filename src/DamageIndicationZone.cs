@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 
 /// <summary>
 /// Cycles through recently received damage types, one every switchTime seconds, hiding when none
