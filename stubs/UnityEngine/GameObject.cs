@@ -112,6 +112,7 @@ namespace UnityEngine
                     if (type != null && GetComponent(type) == null)
                         AddComponent(type);
             var component = (Component)Activator.CreateInstance(componentType, true);
+            Object.FillSerializedDefaults(component);
             Attach(component);
             if (component is MonoBehaviour behaviour && activeInHierarchy)
                 Host.Sync(behaviour, true);

@@ -116,7 +116,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame of deltaTime seconds: Time advanced, scene loads asked for, Start of the scripts not
-        /// started yet, FixedUpdate, Update, Invoke calls due, coroutines, LateUpdate, coroutines waiting
+        /// started yet, FixedUpdate, Update, navigation agents' steps, Invoke calls due, coroutines, LateUpdate, coroutines waiting
         /// for the end of the frame, and the Destroy calls due.
         /// </summary>
         public static void Frame(float deltaTime = 0.02f)
@@ -139,6 +139,8 @@ namespace UnityEngine
             SendAll(running, "FixedUpdate");
             Time.inFixedUpdate = false;
             SendAll(running, "Update");
+            foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>())
+                agent.Step(Time.deltaTime);
 
             foreach (Invocation call in invokes.ToArray())
             {

@@ -238,6 +238,30 @@ namespace UnityEngine
             (to as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
+        /// <summary>
+        /// What Unity's serializer gives a new script: a serialized field left null gets an empty string,
+        /// array or list, or a new instance of its [Serializable] class (so a UnityEvent field is there).
+        /// </summary>
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            for (Type type = target.GetType(); type != null && !coreTypes.Contains(type) && type != typeof(object); type = type.BaseType)
+            {
+                if (type.Assembly == typeof(Object).Assembly && depth == 0)
+                    return;
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type t = f.FieldType;
+                    if (f.IsInitOnly || f.IsNotSerialized || typeof(Object).IsAssignableFrom(t) || t.IsValueType || !Serializable(t)
+                        || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(target) != null)
+                        continue;
+                    object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : NewInstance(t);
+                    f.SetValue(target, value);
+                    if (depth < 6 && !(value is string) && !(value is IEnumerable))
+                        FillSerializedDefaults(value, depth + 1);
+                }
+            }
+        }
+
         private static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))

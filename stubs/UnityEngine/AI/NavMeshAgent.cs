@@ -50,6 +50,27 @@ namespace UnityEngine.AI
             return true;
         }
 
+        // The host moves an agent each frame straight towards its destination at its speed.
+        internal void Step(float deltaTime)
+        {
+            if (!enabled || !hasPath || isStopped)
+            {
+                velocity = Vector3.zero;
+                return;
+            }
+            Vector3 offset = m_Destination - transform.position;
+            float step = speed * deltaTime;
+            if (offset.magnitude <= Mathf.Max(step, stoppingDistance))
+            {
+                if (offset.magnitude > stoppingDistance)
+                    transform.position = m_Destination;
+                velocity = Vector3.zero;
+                return;
+            }
+            velocity = offset.normalized * speed;
+            transform.position += velocity * deltaTime;
+        }
+
         public bool Warp(Vector3 newPosition)
         {
             transform.position = newPosition;
