@@ -22,9 +22,9 @@ CREATE TABLE SceneData (Id INTEGER PRIMARY KEY, BoxId INTEGER, Item TEXT);
 
 -- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64. WearState: None 0.
 INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 30, 1, 0, 0);
-INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 1, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
+INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
 INSERT INTO AmmoItem VALUES (3, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 8, 1, 0, 0);
-INSERT INTO AmmoItem VALUES (4, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 1, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 0, 6, 0, 0);
+INSERT INTO AmmoItem VALUES (4, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 0, 6, 0, 0);
 INSERT INTO WeaponItem VALUES (1, 'Pistol', 'A worn service pistol.', 0.9, 150, 2, 1, 'Assets/Resources/Icons/Pistol.prefab', 'Pistol', 'Weapons/Pistol', 1, 1, 8, 0.7, 0.8, 25, 5, 16, 0, 3, -1);
 INSERT INTO WeaponItem VALUES (2, 'Rifle', 'An old assault rifle.--preview--[page]Field-stripped[end][page]Assembled[end]', 3.6, 900, 4, 2, 'Assets/Resources/Icons/Rifle.prefab', 'Rifle', 'Weapons/Rifle', 1, 6, 30, 0.8, 0.6, 40, 10, 24, 0, 4, -1);
 INSERT INTO AntiradinItem VALUES (1, 'Antirad', 'Removes radiation.', 0.1, 80, 1, 1, 'Assets/Resources/Icons/Antirad.prefab', 'Antirad', 2, 40, 64, 0, -1);

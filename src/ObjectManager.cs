@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Prefabs of items by the paths the item database names: IconPath ("Assets/Resources/Icons/X.prefab"),
@@ -79,8 +78,7 @@ public class ObjectManager
         var placeholder = new GameObject(GetResourcePath(path));
         if (IsIconPath(path))
         {
-            placeholder.AddComponent<RectTransform>();
-            placeholder.AddComponent<Image>();
+            // IconItem brings its Image and RectTransform.
             placeholder.AddComponent<IconItem>();
         }
         return placeholder;
