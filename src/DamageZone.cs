@@ -28,7 +28,7 @@ public class DamageZone : MonoBehaviour
     void Update()
     {
         FPPlayerDamageHandler player = FindObjectOfType<FPPlayerDamageHandler>();
-        if (player == null || !zone.bounds.Contains(player.transform.position))
+        if (player == null || zone.bounds.SqrDistance(player.transform.position) > 0f)
             return;
 
         float amount = power * Time.deltaTime;
