@@ -59,7 +59,10 @@ public class UIManager : Singleton<UIManager>
     [SerializeField]
     private CellHolder itemsForSale;
 
-    public event Action OnOpenOptionsMenu;
+    /// <summary>
+    /// True when the options menu opens, false when it closes.
+    /// </summary>
+    public event Action<bool> OnOpenOptionsMenu;
 
     public Binoculars Binoculars => binoculars;
 
@@ -121,7 +124,7 @@ public class UIManager : Singleton<UIManager>
     {
         if (OnOpenOptionsMenu != null)
         {
-            OnOpenOptionsMenu();
+            OnOpenOptionsMenu(true);
         }
         gameUI.SetTopBar(GameUI.TopBarState.Options);
         if (optionsWindow != null)
@@ -132,6 +135,10 @@ public class UIManager : Singleton<UIManager>
 
     private void CloseOptionsMenu()
     {
+        if (OnOpenOptionsMenu != null)
+        {
+            OnOpenOptionsMenu(false);
+        }
         gameUI.SetTopBar(GameUI.TopBarState.Default);
         if (optionsWindow != null)
         {
