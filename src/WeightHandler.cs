@@ -25,16 +25,16 @@ public class WeightHandler
 
     private void Update(float weight)
     {
-        // Weight up to MaxWeight is normal, up to OverloadWeight inclusive is Overload, and
-        // anything heavier is Stuck.
-        if (weight <= Inventory.Instance.MaxWeight)
+        // Weight up to OverloadWeight (80% of MaxWeight) is normal, up to MaxWeight inclusive is
+        // Overload, and anything heavier is Stuck.
+        if (weight <= Inventory.Instance.OverloadWeight)
         {
             if (state != STATE.None)
             {
                 SetState(STATE.None);
             }
         }
-        else if (weight > Inventory.Instance.MaxWeight && weight <= Inventory.Instance.OverloadWeight)
+        else if (weight > Inventory.Instance.OverloadWeight && weight <= Inventory.Instance.MaxWeight)
         {
             if (state != STATE.Overload)
             {
