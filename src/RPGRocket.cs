@@ -38,7 +38,7 @@ public class RPGRocket : MonoBehaviour
 
         // The enabled trigger marks the clone as live; collisions are ignored until then and after
         // the explosion.
-        rocket.gameObject.layer = layerForWeapon.Mask;
+        rocket.gameObject.layer = layerForWeapon.LayerIndex;
         rocket.trigger.enabled = true;
 
         Rigidbody rb = obj.GetComponent<Rigidbody>();

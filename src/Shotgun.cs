@@ -211,7 +211,7 @@ public class Shotgun : Firearm, IReloadableWeapon, IZoomableWeapon, IReloadBulle
 
         Eject();
 
-        ((ISoundPlayer)SoundPlayer).PlaySound(audioSound.fire);
+        ((ISoundPlayer)SoundPlayer).PlaySound(audioSound.fire, 0f, 1f);
 
         // An empty magazine starts reloading right after the shot.
         CheckAutoReload();

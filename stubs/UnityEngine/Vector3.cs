@@ -107,6 +107,12 @@ namespace UnityEngine
             return vector - Project(vector, planeNormal);
         }
 
+        // The direction mirrored off a plane with the given (unit) normal.
+        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
+        {
+            return inDirection - inNormal * (2f * Dot(inNormal, inDirection));
+        }
+
         // Unsigned angle in degrees between two directions (0 when either is too short).
         public static float Angle(Vector3 from, Vector3 to)
         {

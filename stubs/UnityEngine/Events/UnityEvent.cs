@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Events.UnityEvent, UnityEvent<T0> and UnityEvent<T0,T1> (Unity's engine
-// is not here). Invoke calls every listener in the order added.
+// Stand-in for UnityEngine.Events.UnityEvent, UnityEvent<T0>, UnityEvent<T0,T1> and
+// UnityEvent<T0,T1,T2,T3> (Unity's engine is not here). Invoke calls every listener in the order added.
 using System;
 
 namespace UnityEngine.Events
@@ -61,6 +61,26 @@ namespace UnityEngine.Events
         {
             foreach (Delegate d in Listeners())
                 ((UnityAction<T0, T1>)d)(arg0, arg1);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2, T3> call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1, T2, T3> call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
+        {
+            foreach (Delegate d in Listeners())
+                ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
         }
     }
 }
