@@ -16,11 +16,8 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Resize(width, height);
         }
-
-        public TextureFormat format { get; private set; }
 
         private void Resize(int newWidth, int newHeight)
         {
@@ -71,6 +68,30 @@ namespace UnityEngine
                     Color color = from != null ? from.GetPixel((int)source.x + x, (int)source.y + y) : Color.black;
                     pixels[ty * width + tx] = color;
                 }
+            }
+        }
+
+        // The pixels as PNG file bytes (StbImageWriteSharp), top row first as image files have it.
+        public byte[] EncodeToPNG()
+        {
+            var data = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+            {
+                int row = (height - 1 - y) * width * 4;
+                for (int x = 0; x < width; x++)
+                {
+                    Color color = pixels[y * width + x];
+                    int i = row + x * 4;
+                    data[i] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.r) * 255f);
+                    data[i + 1] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.g) * 255f);
+                    data[i + 2] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.b) * 255f);
+                    data[i + 3] = (byte)Mathf.RoundToInt(Mathf.Clamp01(color.a) * 255f);
+                }
+            }
+            using (var stream = new System.IO.MemoryStream())
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+                return stream.ToArray();
             }
         }
 
