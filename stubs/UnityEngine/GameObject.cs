@@ -209,16 +209,22 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) => Active().Where(g => g.tag == tag).ToArray();
 
         /// <summary>Calls the method of that name, taking no argument, on every script of the object.</summary>
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName) => SendMessage(methodName, null, Type.EmptyTypes);
+
+        /// <summary>Calls the method of that name, taking the value, on every script of the object (as
+        /// physics sends OnTriggerEnter with the other collider).</summary>
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, new[] { value }, new[] { value.GetType() });
+
+        private void SendMessage(string methodName, object[] arguments, Type[] types)
         {
             bool received = false;
             foreach (Component component in components.ToArray())
             {
                 var method = component is MonoBehaviour ? component.GetType().GetMethod(methodName,
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) : null;
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, types, null) : null;
                 if (method != null)
                 {
-                    method.Invoke(component, null);
+                    method.Invoke(component, arguments);
                     received = true;
                 }
             }
