@@ -17,7 +17,8 @@ public abstract class Weapon : MonoBehaviour
     [SerializeField] AudioClip retrieveSound;
     [SerializeField] AudioClip removeSound;
     /// <summary>
-    /// Animator speed of the reload states at comfort 0.5; more comfortable weapons reload faster.
+    /// Animator speed of the reload states at comfort 50 (of 100); comfort 100 reloads half as fast
+    /// again, comfort 0 at half speed.
     /// </summary>
     [SerializeField] float reloadingSpeed = 1f;
     /// <summary>
@@ -199,13 +200,14 @@ public abstract class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Reload animations run faster on more comfortable weapons.
+    /// Reload animations run faster on more comfortable weapons; comfort, like accuracy, runs from 0
+    /// to 100.
     /// </summary>
     protected void UpdateReloadingSpeed()
     {
         if (m_animator)
         {
-            m_animator.SetFloat("ReloadSpeed", reloadingSpeed * (0.5f + WeaponItem.Comfort));
+            m_animator.SetFloat("ReloadSpeed", reloadingSpeed * (0.5f + Mathf.Clamp01(WeaponItem.Comfort * 0.01f)));
         }
     }
 
