@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GalteVel;
 using TacticalAI;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,21 @@ public class AITests
         HealthScript health = go.AddComponent<HealthScript>();
         go.AddComponent<Target>();
         return health;
+    }
+
+    /// <summary>
+    /// A state machine whose first node runs the action, cloned for its owner and updated once.
+    /// </summary>
+    private static void RunAction<T>(GameObject owner, System.Action<T> setup) where T : GalteVel.Action
+    {
+        StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
+        ActionNode node = machine.GetStateMachineObject<ActionsLayer>().CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        T action = ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
+        setup(action);
+        machine.Clone(owner).Update();
     }
 
     [Fact]
@@ -258,5 +274,74 @@ public class AITests
             }
         }
         Assert.InRange(onceCount, 800, 1200);
+    }
+
+    [Fact]
+    public void SetPersonalRelationMakesAnEnemyTeamFriendsAndRemoveBiasUndoesIt()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        MakeTarget("Intruder", 2, new Vector3(0, 0, 10));
+        Host.Frames(20);
+        Assert.True(guard.IsInBattle);
+
+        RunAction<SetPersonalRelation>(guard.gameObject, action =>
+        {
+            World.Set(action, "npc", new SceneObjectReference());
+            World.Set(action, "fractionToBeChanged", new FractionReference(2));
+            World.Set(action, "actionType", SetPersonalRelation.ActionType.MakeFriends);
+        });
+        Host.Frames(20);
+        Assert.False(guard.IsInBattle);
+        Assert.Empty(guard.TargetScript.EnemyTargets);
+
+        RunAction<SetPersonalRelation>(guard.gameObject, action =>
+        {
+            World.Set(action, "npc", new SceneObjectReference());
+            World.Set(action, "fractionToBeChanged", new FractionReference(2));
+            World.Set(action, "actionType", SetPersonalRelation.ActionType.RemoveBias);
+        });
+        Host.Frames(20);
+        Assert.True(guard.IsInBattle);
+    }
+
+    [Fact]
+    public void ChangeFractionAggressivenessTurnsListedTeamsAgainstOne()
+    {
+        NewWorld();
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        MakeTarget("Stranger", 3, new Vector3(0, 0, 10));
+        MakeTarget("Other", 2, new Vector3(0, 0, -10));
+
+        RunAction<ChangeFractionAggressiveness>(guard.gameObject, action =>
+        {
+            World.Set(action, "fractions", new List<FractionReference> { new FractionReference(3) });
+            World.Set(action, "fractionToBeSet", new FractionReference(1));
+        });
+        Host.Frames(20);
+
+        Assert.True(guard.IsInBattle);
+        Assert.Equal("Stranger", guard.targetTransform.name);
+        Assert.Single(guard.TargetScript.EnemyTargets);
+    }
+
+    [Fact]
+    public void PersonalRelationsSurviveTheSaveFile()
+    {
+        World.Fresh();
+        string path = System.IO.Path.Combine(World.PersistentDataPath, "save");
+        Dictionary<string, object> data = new Dictionary<string, object>
+        {
+            { "relations", new List<TargetScript.RelationInfo> { new TargetScript.RelationInfo(2, TargetScript.RelationInfo.Relation.Friend), new TargetScript.RelationInfo(3, TargetScript.RelationInfo.Relation.Enemy) } }
+        };
+
+        DataPrefs.SaveWithUnityData(path, data);
+        Dictionary<string, object> loaded = DataPrefs.LoadWithUnityData<Dictionary<string, object>>(path);
+
+        List<TargetScript.RelationInfo> relations = (List<TargetScript.RelationInfo>)loaded["relations"];
+        Assert.Equal(2, relations.Count);
+        Assert.Equal(2, relations[0].TeamId);
+        Assert.Equal(TargetScript.RelationInfo.Relation.Friend, relations[0].Value);
+        Assert.Equal(TargetScript.RelationInfo.Relation.Enemy, relations[1].Value);
     }
 }
