@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no members. AIAudioListener looks up the separate AudioSensorDataProvider type.
+/// The noise of an AI character, heard by the AIAudioListener of others.
 /// </summary>
-public class AIAudioSensorDataProvider : MonoBehaviour
+public class AIAudioSensorDataProvider : Sensors.AudioSensorDataProvider
 {
 
 }
