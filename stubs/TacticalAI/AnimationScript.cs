@@ -1,6 +1,6 @@
-// Stand-in for TacticalAI.AnimationScript of the AI package: the animation state of an AI character.
-// Animation is plain: the script keeps the flags and the state that the AI sets.
-using System.Collections.Generic;
+// Stand-in for TacticalAI.AnimationScript of the AI package: drives the Animator of an AI character
+// (one is added when the character has none). Animation is plain: the Animator keeps the parameters
+// and the state that the AI sets.
 using UnityEngine;
 
 namespace TacticalAI
@@ -12,57 +12,50 @@ namespace TacticalAI
         public static readonly int talkingHash = Animator.StringToHash("Talking");
         public static readonly int coverHash = Animator.StringToHash("AdvancedCover");
 
-        private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        private readonly Dictionary<int, int> states = new Dictionary<int, int>();
+        public Animator animator;
+
+        private Animator Animator
+        {
+            get
+            {
+                if (!animator)
+                {
+                    animator = GetComponentInChildren<Animator>() ?? gameObject.AddComponent<Animator>();
+                }
+                return animator;
+            }
+        }
 
         public bool IsTalking => GetBool(talkingHash);
 
-        public int AdvancedCoverDirection { get; private set; }
-
-        public Vector3 AdvancedCoverFaceDir { get; private set; }
-
         public bool GetBool(int hash)
         {
-            bool value;
-            return bools.TryGetValue(hash, out value) && value;
-        }
-
-        public void SetBool(int hash, bool value)
-        {
-            bools[hash] = value;
-        }
-
-        public void SetState(int stateHash, int layer)
-        {
-            states[layer] = stateHash;
+            return Animator.GetBool(hash);
         }
 
         public bool IsInState(int stateHash, int layer)
         {
-            int current;
-            return states.TryGetValue(layer, out current) && current == stateHash;
+            return Animator.GetCurrentAnimatorStateInfo(layer).shortNameHash == stateHash;
         }
 
         public void SetEngaging()
         {
-            SetBool(engagingHash, true);
+            Animator.SetBool(engagingHash, true);
         }
 
         public void SetIsTalking(bool value)
         {
-            SetBool(talkingHash, value);
+            Animator.SetBool(talkingHash, value);
         }
 
         public void StartAdvancedCover(int direction, Vector3 faceDir)
         {
-            AdvancedCoverDirection = direction;
-            AdvancedCoverFaceDir = faceDir;
-            SetBool(coverHash, true);
+            Animator.SetBool(coverHash, true);
         }
 
         public void EndAdvancedCover()
         {
-            SetBool(coverHash, false);
+            Animator.SetBool(coverHash, false);
         }
     }
 }

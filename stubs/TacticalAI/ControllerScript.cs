@@ -107,10 +107,5 @@ namespace TacticalAI
         {
             coverSpots.Remove(position);
         }
-
-        public bool IsCoverSpotTaken(Vector3 position, float radius)
-        {
-            return coverSpots.Exists(x => (x - position).sqrMagnitude < radius * radius);
-        }
     }
 }
