@@ -62,7 +62,7 @@ namespace QuestSystem
                     if (subPart != null && subPart.ControlingVariable != null && subPart.ControlingVariable.IsSet)
                     {
                         var stateVariable = subPart.ControlingVariable.Variable as QuestPartStateVariable;
-                        if (stateVariable == null || stateVariable.State != QuestStates.Complete)
+                        if (stateVariable == null || stateVariable.State != QuestPartState.Complete)
                         {
                             // Each variable becomes a "%database|id%" placeholder and fills {0},
                             // {1}… in the part text; the controlling variable is put in front
