@@ -8,7 +8,7 @@ namespace GalteVel
     /// A transition taken only while all its conditions hold. Cheaper conditions are checked
     /// first; secondary conditions (such as exit time) only after all the others hold.
     /// </summary>
-    public class ConditionalTransition : Transition, IConditionalTransition, IOnEnterHandler
+    public class ConditionalTransition : Transition, IConditionalTransition, IOnEnterHandler, IOnExitHandler
     {
         [SerializeField]
         private List<Condition> conditions = new List<Condition>();
@@ -81,6 +81,13 @@ namespace GalteVel
         public void OnEnter(Transition transition)
         {
             primaryConditionsHeld = false;
+            // Conditions that listen while their node is current (a pushed button) start here.
+            conditions.ForEach(x => (x as IOnEnterHandler)?.OnEnter(transition));
+        }
+
+        public void OnExit(Transition transition)
+        {
+            conditions.ForEach(x => (x as IOnExitHandler)?.OnExit(transition));
         }
 
         void ForEachSecondary(System.Action<ISecondaryCondition> action)
