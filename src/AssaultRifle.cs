@@ -1,6 +1,5 @@
 using System;
 using Modules.General.WeaponRecoil;
-using MyBox;
 using UnityEngine;
 
 [Serializable]

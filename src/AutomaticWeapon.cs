@@ -1,7 +1,6 @@
 using UnityEngine;
 using Modules.General.WeaponRecoil;
 using JetBrains.Annotations;
-using MyBox;
 
 public abstract class AutomaticWeapon : Firearm, IReloadableWeapon
 {

@@ -1,4 +1,3 @@
-using MapMagic;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using TacticalAI;
-using TMPro;
 using UnityEngine;
 
 public class WeaponStateHandler : MonoBehaviour
