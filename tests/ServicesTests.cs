@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using EasyMobile;
+using GalteVel;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The outside services: the licence check, in-app purchases and promo items, cloud sign-in and saves.
+/// The store answers unpaid unless a test pays, nobody is signed in unless a test signs in, and the
+/// licence service always refuses.
+/// </summary>
+public class ServicesTests
+{
+    private static ActionNode Node(NodeLayer layer)
+    {
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        return node;
+    }
+
+    private static void WhenLicensed(StateMachine machine, ActionNode from, ActionNode to, bool allowed)
+    {
+        NodeExit exit = ((SingleNodeExitBehaviour)from.NodeExitBehaviour).NodeExit;
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)to.NodeEnterBehaviour).NodeEnter);
+        IsLicensed condition = machine.CreateStateMachineObject<IsLicensed>();
+        World.Set(condition, "shouldBeAllowed", allowed);
+        World.Get<List<Condition>>(exit.GetTransition(exit.TransitionsCount - 1), "conditions").Add(condition);
+    }
+
+    private static void Fresh()
+    {
+        World.Fresh();
+        StoreAccount.Clear();
+        GameServicesAccount.SignOut();
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void CheckLicenceNodeHoldsUntilTheServiceAnswersThenTakesTheRefusedWay()
+    {
+        Fresh();
+        StateMachine blueprint = StateMachine.CreateStateMachine<StateMachine>();
+        ActionsLayer layer = blueprint.GetStateMachineObject<ActionsLayer>();
+        ActionNode checking = Node(layer);
+        ((MultiActionsNodeBehaviour)checking.ActionsBehaviour).CreateAction<CheckLicence>();
+        ActionNode play = Node(layer);
+        ActionNode refused = Node(layer);
+        WhenLicensed(blueprint, checking, play, true);
+        WhenLicensed(blueprint, checking, refused, false);
+        StateMachine runtime = blueprint.Clone(new GameObject("Owner"));
+        ActionsLayer runtimeLayer = runtime.GetStateMachineObject<ActionsLayer>();
+
+        runtime.Update();
+        Assert.False(LicenceChecker.LicenseChecked);
+        Assert.Equal(checking.ID, runtimeLayer.CurrentNode.OriginalID);
+        for (int i = 0; i < 5; i++)
+        {
+            Host.Frame();
+            runtime.Update();
+        }
+
+        Assert.True(LicenceChecker.LicenseChecked);
+        Assert.False(LicenceChecker.AccessAllowed);
+        Assert.Equal(refused.ID, runtimeLayer.CurrentNode.OriginalID);
+    }
+
+    [Fact]
+    public void PromoCodeRedeemedAtTheStoreIsKeptForThePromoButton()
+    {
+        Fresh();
+        Program.RegisterResources();
+        StoreAccount.Pay("survivor_kit");
+        GameObject menu = new GameObject("IAP menu listener");
+        menu.AddComponent<IAPMenuListener>();
+        Host.Frame();
+
+        Object.Destroy(menu);
+        Host.Frame();
+
+        Assert.Equal(new[] { "survivor_kit" }, JsonConvert.DeserializeObject<string[]>(PlayerPrefs.GetString(IAPMenuListener.Key, "[]")));
+    }
+
+    [Fact]
+    public void CloudUserPanelReportsTheSignedInPlayer()
+    {
+        Fresh();
+        CloudUserPanel panel = World.Make<CloudUserPanel>("Cloud user");
+        World.Set(panel, "image", panel.gameObject.AddComponent<RawImage>());
+        Text name = new GameObject("Name").AddComponent<Text>();
+        World.Set(panel, "nameText", name);
+        var states = new List<bool>();
+        World.Get<UnityEvent>(panel, "onLoggedIn").AddListener(() => states.Add(true));
+        World.Get<UnityEvent>(panel, "onNotLoggedIn").AddListener(() => states.Add(false));
+        panel.gameObject.SetActive(true);
+        Host.Frames(60);
+        Assert.Equal(new[] { false }, states);
+
+        GameServicesAccount.SignIn("Ranger");
+        Host.Frames(50);
+
+        Assert.Equal(new[] { false, true }, states);
+        Assert.Equal("Ranger", name.text);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void WithoutAPaymentTheStoreDeliversNothingToKeep()
+    {
+        Fresh();
+        Program.RegisterResources();
+        GameObject menu = new GameObject("IAP menu listener");
+        menu.AddComponent<IAPMenuListener>();
+        Host.Frame();
+
+        Object.Destroy(menu);
+        Host.Frame();
+
+        Assert.False(PlayerPrefs.HasKey(IAPMenuListener.Key));
+        Assert.Contains("Log: IAP menu listener initialized", Debug.Logged);
+    }
+
+    [Fact]
+    public void LicenceStaysRefusedCheckAfterCheck()
+    {
+        Fresh();
+        var answers = new List<bool>();
+
+        LicenceChecker.UpdateLicenceCheck(answers.Add);
+        Host.Frame();
+        LicenceChecker.UpdateLicenceCheck(answers.Add);
+        Host.Frame();
+
+        Assert.Equal(new[] { false, false }, answers);
+        Assert.False(LicenceChecker.AccessAllowed);
+    }
+}
