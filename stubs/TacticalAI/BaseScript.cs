@@ -67,6 +67,8 @@ namespace TacticalAI
 
         public TargetScript TargetScript => targetScript;
 
+        public NPC NPC => GetComponent<NPC>();
+
         public bool Engaging => targetTransform != null;
 
         public bool IsInBattle => current != null && current == combatBehaviour;

@@ -8,6 +8,8 @@ namespace TacticalAI
     {
         public float health = 100;
         public bool isAllowedToBeKilled = true;
+        // The world variable that this death counts (a spawner's object sets it).
+        public DatabaseVaribleReference variableToSet;
 
         private bool isDead;
 
@@ -61,6 +63,10 @@ namespace TacticalAI
         private void Die()
         {
             isDead = true;
+            if (variableToSet != null && variableToSet.Variable is BoolDatabaseVariable flag)
+                flag.Value = true;
+            else if (variableToSet != null && variableToSet.Variable is IntegerDatabaseVariable count)
+                count.Value++;
             foreach (Target target in GetComponentsInChildren<Target>())
             {
                 target.enabled = false;

@@ -8,5 +8,6 @@ namespace TacticalAI
     public class SpawnObject
     {
         public GameObject ObjectToSpawn;
+        public DatabaseVaribleReference Variable;
     }
 }
