@@ -1,0 +1,431 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Items, the item database, inventory, loot, pickups and save slots.</summary>
+public class ItemsTests
+{
+    /// <summary>A fresh world whose data path holds the shipped Data.db, with ItemDatabase started.</summary>
+    private static ItemDatabase StartDatabase()
+    {
+        World.Fresh();
+        PlayerSaveManager.Reload();
+        ItemDatabaseFile.Make(World.DataPath);
+        ItemDatabase database = World.Make<ItemDatabase>();
+        Object.DontDestroyOnLoad(database.gameObject);
+        database.gameObject.SetActive(true);
+        Host.Frames(3);
+        return database;
+    }
+
+    private static IDKeyPair Key(int id, string key)
+    {
+        IDKeyPair pair = ScriptableObject.CreateInstance<IDKeyPair>();
+        World.Set(pair, "id", id);
+        World.Set(pair, "key", key);
+        return pair;
+    }
+
+
+    /// <summary>The objects that live across scenes (ApplicationManager, AudioManager), the game's
+    /// scenes (the global map, Village with the player, its start point and the preview camera, each
+    /// with its ItemDatabase) and the main menu.</summary>
+    private static MainMenuController StartGame(bool fresh)
+    {
+        string persistent = World.PersistentDataPath, data = World.DataPath;
+        if (fresh)
+            World.Fresh();
+        else
+            Host.Reset(persistent, data);
+        PlayerSaveManager.Reload();
+        ItemDatabaseFile.Make(World.DataPath);
+        Host.RegisterScene("Map", () => new GameObject("Item database").AddComponent<ItemDatabase>());
+        Host.RegisterScene("Village", () =>
+        {
+            new GameObject("Item database").AddComponent<ItemDatabase>();
+            Player player = new GameObject("Player").AddComponent<Player>();
+            player.FPCamera = new GameObject("Camera").AddComponent<FPCamera>();
+            player.FPController = player.gameObject.AddComponent<FPController>();
+            new GameObject("Start point").AddComponent<PlayerStartPoint>().transform.position = new Vector3(10, 0, 3);
+            new GameObject("Screenshot camera").AddComponent<Camera>().gameObject.AddComponent<ScreenshotCamera>().gameObject.SetActive(false);
+        });
+        foreach (System.Type type in new[] { typeof(ApplicationManager), typeof(AudioManager) })
+        {
+            var go = new GameObject(type.Name);
+            Object.DontDestroyOnLoad(go);
+            go.AddComponent(type);
+        }
+        MainMenuController menu = World.Make<MainMenuController>("Main menu");
+        menu.gameObject.AddComponent<Canvas>();
+        World.Set(menu, "levelName", "Map");
+        World.Set(menu, "newGameLevelName", "Village");
+        World.Set(menu, "loadingScreen", new GameObject("Loading screen"));
+        World.Set(menu, "onStartLoading", new UnityEngine.Events.UnityEvent());
+        World.Set(menu, "onLoading", new FloatEvent());
+        menu.gameObject.SetActive(true);
+        Host.Frames(3);
+        return menu;
+    }
+
+    [Fact]
+    public void ANewGameIsSavedIntoTheAutosaveSlotAndResumedInANewSession()
+    {
+        MainMenuController menu = StartGame(true);
+        menu.OnNewGameClick();
+        Host.Frames(100);
+
+        Assert.Equal("Village", SceneManager.GetActiveScene().name);
+        Assert.True(PlayerSaveManager.HasSave(SaveInfo.DefaultName));
+        Assert.True(File.Exists(ItemDatabase.GetDatabasePath(0)));
+        Assert.True((System.DateTime.Now - PlayerSaveManager.GetSaveDateTime(SaveInfo.DefaultName)).TotalMinutes < 1);
+        Object.Destroy(Object.FindObjectsOfType<PickUpItem>().First(x => x.Item.Name == "Battery").gameObject);
+        Player.Instance.transform.position = new Vector3(4, 0, 4);
+        Host.Frame();
+        SaveButton saveButton = new GameObject("Save point").AddComponent<SaveButton>();
+        saveButton.OnUse(Player.Instance);
+        Host.Frames(5);
+
+        menu = StartGame(false);
+        menu.OnResumeGameClick(0);
+        Host.Frames(400);
+
+        Assert.Equal("Village", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "Canned meat", "Rusty key" }, Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name).OrderBy(x => x));
+        Transfer point = PlayerSaveManager.LoadSave<Transfer>("playerLocation");
+        Assert.Equal("Village", point.Scene.SceneName);
+        Assert.NotNull(PlayerSaveManager.GetSpriteForSave(0));
+    }
+
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    private static CellHolder Cells(Component parent, WearState wear)
+    {
+        CellHolder cells = Child<RectTransform>(parent, "Cells").gameObject.AddComponent<CellHolder>();
+        ((RectTransform)cells.transform).sizeDelta = new Vector2(400, 300);
+        cells.holderWear = wear;
+        return cells;
+    }
+
+    private static Localization.LocalizedStringBundle Text(string format)
+    {
+        return new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString(format, SystemLanguage.English) });
+    }
+
+    /// <summary>The backpack screen as the level scene holds it: the sounds, the UI, the player, the equipment,
+    /// with a head slot, the inventory (holder 1) and the loot bag, over a started item database.</summary>
+    private static Inventory Backpack()
+    {
+        StartDatabase();
+        new GameObject("Audio").AddComponent<AudioManager>();
+        new GameObject("UI").AddComponent<UIManager>();
+        Player player = new GameObject("Player").AddComponent<Player>();
+        Equpment equpment = World.Make<Equpment>("Equipment");
+        equpment.gameObject.AddComponent<CanvasGroup>();
+        World.Set(equpment, "holderWear", WearState.Player);
+        World.Set(equpment, "exitButton", Child<UnityEngine.UI.Button>(equpment, "Exit"));
+        World.Set(equpment, "armorText", Child<UnityEngine.UI.Text>(equpment, "Armor"));
+        foreach (string holder in new[] { "bodyHolder", "armorItemsHolder", "quickSelectHolder" })
+            World.Set(equpment, holder, Child<RectTransform>(equpment, holder));
+        EqupmentFrame head = Child<RectTransform>(World.Get<RectTransform>(equpment, "bodyHolder"), "Head").gameObject.AddComponent<EqupmentFrame>();
+        World.Set(head, "wearType", WearTypes.Head);
+        equpment.gameObject.SetActive(true);
+
+        Inventory inventory = World.Make<Inventory>("Inventory");
+        World.Set(inventory, "id", Key(1, "player"));
+        World.Set(inventory, "money", Child<UnityEngine.UI.Text>(inventory, "Money"));
+        World.Set(inventory, "weight", Child<UnityEngine.UI.Text>(inventory, "Weight"));
+        World.Set(inventory, "m_ScrollRect", Child<UnityEngine.UI.ScrollRect>(inventory, "Scroll"));
+        World.Set(inventory, "cellHolder", Cells(inventory, WearState.Inventory));
+        World.Set(inventory, "bottomString", Text("{0:f1}/{1}"));
+        World.Set(inventory, "moneyString", Text("{0}"));
+        inventory.gameObject.SetActive(true);
+
+        DropBag bag = World.Make<DropBag>("Drop bag");
+        bag.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "weight", Child<UnityEngine.UI.Text>(bag, "Weight"));
+        World.Set(bag, "takeAll", Child<UnityEngine.UI.Button>(bag, "Take all"));
+        World.Set(bag, "m_scrollRect", Child<UnityEngine.UI.ScrollRect>(bag, "Scroll"));
+        World.Set(bag, "cellHolder", Cells(bag, WearState.Bag));
+        World.Set(bag, "weightString", Text("{0:f1}"));
+        bag.gameObject.SetActive(true);
+        Host.Frames(5);
+        return inventory;
+    }
+
+    [Fact]
+    public void TheInventoryLoadsThePlayersItemsAndStacksAPickedUpItem()
+    {
+        Inventory inventory = Backpack();
+        Assert.Equal(new[] { "Pistol", "Ammo 9x19", "Bread", "Bandage" }, inventory.Items.Select(x => x.Name));
+        Assert.Equal(inventory.Items.Sum(x => x.TotalWeight), inventory.Weight, 3);
+
+        BaseItem ammo = SQLite.GetAllItems().Find(x => x.PickUpPath == "Ammo9x19" && x.Count == 30).Copy();
+        ammo.Count = 10;
+        PickUpItem pickUp = PickUpManager.Instance.GetPickUp(ammo);
+        pickUp.OnUse(Player.Instance);
+        Host.Frame();
+
+        Assert.Equal(4, inventory.GetIcons(false).Count);
+        Assert.Equal(40, inventory.GetItem("Ammo9x19").Count);
+        Assert.True(pickUp == null);
+        Assert.Equal(inventory.Items.Sum(x => x.TotalWeight), inventory.Weight, 3);
+
+        IconItem bread = inventory.GetIcons(false).Find(x => x.Item.Name == "Bread");
+        BaseItem dropped = null;
+        Inventory.OnDropItem += item => dropped = item;
+        inventory.DropItem(bread, 1);
+        Assert.Equal(1, bread.Item.Count);
+        Assert.Equal(1, dropped.Count);
+        Assert.Equal(inventory.Items.Sum(x => x.TotalWeight), inventory.Weight, 3);
+    }
+
+    [Fact]
+    public void UsingAnItemDroppedOnThePlayerReachesTheUseItemListeners()
+    {
+        Inventory inventory = Backpack();
+        IconItem bandage = inventory.GetIcons(false).Find(x => x.Item.Name == "Bandage");
+        var used = new List<IconItem>();
+        EventManager.Instance.OnUseItem += used.Add;
+        IDropHandler onPlayer = new GameObject("Player body").AddComponent<PlayerDropHandler>();
+
+        Assert.True(onPlayer.IsAllowed(bandage, false));
+        onPlayer.OnItemDrop(bandage, false);
+        onPlayer.OnItemDrop(bandage, false);
+        onPlayer.OnItemDrop(bandage, false);
+        Host.Frame();
+
+        Assert.Equal(new[] { bandage, bandage, bandage }, used);
+        Assert.Null(inventory.GetItem("Bandage"));
+        Assert.True(bandage == null);
+    }
+
+    [Fact]
+    public void ABoxOpensIntoTheBagTakesOneAndKeepsTheRest()
+    {
+        Inventory inventory = Backpack();
+        Box box = StorehouseBox(false);
+        box.gameObject.SetActive(true);
+        Host.Frame();
+
+        box.OnUse(Player.Instance);
+        CellHolder bagCells = World.Get<CellHolder>(DropBag.Instance, "cellHolder");
+        Assert.Equal(4, bagCells.icons.Count);
+        IconItem helmet = bagCells.icons.Find(x => x.Item.Name == "Helmet");
+        ItemActions.BagTake(helmet);
+        Assert.NotNull(inventory.GetItem("Helmet"));
+        DropBag.Instance.SetActive(false);
+        Host.Frame();
+
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Water" }, box.Items.Select(x => x.Name));
+        box.OnUse(Player.Instance);
+        World.Get<UnityEngine.UI.Button>(DropBag.Instance, "takeAll").onClick.Invoke();
+        DropBag.Instance.SetActive(false);
+        Host.Frame();
+        Assert.Empty(box.Items);
+        Assert.Equal(8, inventory.Items.Count);
+    }
+
+
+    private static Box StorehouseBox(bool locked)
+    {
+        Box box = World.Make<Box>("Storehouse box");
+        World.Set(box, "id", Key(100, "storehouse"));
+        World.Set(box, "locked", locked);
+        foreach (string unityEvent in new[] { "onInteractionStart", "onInteractionFinish", "onSeenByPlayer" })
+            World.Set(box, unityEvent, new UnityEngine.Events.UnityEvent());
+        return box;
+    }
+
+    [Fact]
+    public void ALockedBoxOpensWithItsKeyWhichIsUsedUp()
+    {
+        Inventory inventory = Backpack();
+        Box box = StorehouseBox(true);
+        Door door = World.Make<Door>("Storehouse door");
+        World.Set(door, "locked", true);
+        Lock boxLock = box.gameObject.AddComponent<Lock>();
+        var key = new ItemReference { PrefabName = "RustyKey" };
+        World.Set(boxLock, "key", key);
+        World.Set(boxLock, "connectedDoor", door);
+        World.Set(boxLock, "onSuccessMessage", Text("Opened"));
+        foreach (string unityEvent in new[] { "onSuccess", "onFailure", "onAlreadyOpen" })
+            World.Set(boxLock, unityEvent, new UnityEngine.Events.UnityEvent());
+        World.Get<UnityEngine.Events.UnityEvent>(boxLock, "onSuccess").AddListener(door.Open);
+        door.gameObject.SetActive(true);
+        box.gameObject.SetActive(true);
+        Host.Frame();
+
+        box.OnUse(Player.Instance);
+        Assert.True(door.IsLocked);
+        Assert.False(DropBag.Instance.CurrentlyUsingId(100));
+
+        PickUpManager.Instance.GetPickUp(key.Item).OnUse(Player.Instance);
+        box.OnUse(Player.Instance);
+        Assert.True(door.IsOpen);
+        Assert.Null(inventory.GetItem("RustyKey"));
+        Assert.False(DropBag.Instance.CurrentlyUsingId(100));
+        box.OnUse(Player.Instance);
+        Assert.True(DropBag.Instance.CurrentlyUsingId(100));
+    }
+
+    [Fact]
+    public void ArmourIsWornInItsSlotAndTakenOffBackIntoTheBackpack()
+    {
+        Inventory inventory = Backpack();
+        EqupmentFrame head = Equpment.Instance.GetComponentInChildren<EqupmentFrame>();
+        BaseItem helmetItem = SQLite.GetAllItems().Find(x => x.Name == "Helmet");
+        inventory.CreateIcon(helmetItem);
+        IconItem helmet = inventory.GetIcons(false).Find(x => x.Item == helmetItem);
+        float weight = inventory.Weight;
+
+        ItemActions.Equip(helmet);
+        Host.Frames(5);
+        Assert.True(helmetItem.IsWeared);
+        Assert.Same(helmet, head.IconItem);
+        Assert.Equal(WearTypes.Head | WearTypes.HeadWeared, helmetItem.WearType);
+
+        ItemActions.EqupmentTakeOff(helmet);
+        Host.Frames(50);
+        Assert.False(helmetItem.IsWeared);
+        Assert.Equal(WearState.Inventory, helmetItem.wearState);
+        Assert.False(head.Full);
+        Assert.Contains(helmet, inventory.GetIcons(false));
+        Assert.Equal(weight, inventory.Weight, 3);
+    }
+
+
+    [Fact]
+    public void AWeaponIsUnloadedIntoItsAmmoStackAndReloadedByDroppingTheAmmoOnIt()
+    {
+        Inventory inventory = Backpack();
+        IconItem pistol = inventory.GetIcons(false).Find(x => x.Item.Name == "Pistol");
+        WeaponItem pistolItem = (WeaponItem)pistol.Item;
+
+        Assert.True(ItemActions.UnloadWeapon(pistol, null));
+        Assert.Equal(0, pistolItem.Ammo.Count);
+        Assert.Equal(38, inventory.GetItem("Ammo9x19").Count);
+
+        IconItem ammo = inventory.GetIcons(false).Find(x => x.Item.PickUpPath == "Ammo9x19");
+        ((IDropHandler)pistol).OnItemDrop(ammo, false);
+        Assert.Equal(8, pistolItem.Ammo.Count);
+        Assert.Equal(30, ammo.Item.Count);
+        Assert.False(((IDropHandler)pistol).IsAllowed(ammo, false));
+    }
+
+    [Fact]
+    public void AHolderStacksLikeItemsAndKeepsOthersApart()
+    {
+        StartDatabase();
+        Box box = StorehouseBox(false);
+        box.gameObject.SetActive(true);
+        List<BaseItem> all = SQLite.GetAllItems();
+        BaseItem water = all.Find(x => x.Name == "Water");
+        BaseItem rifle = all.Find(x => x.Name == "Rifle");
+
+        box.AddItem(water.Copy(3));
+        box.AddItem(rifle.Copy());
+        box.RemoveItem(water.Copy(2));
+
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Helmet", "Water", "Rifle" }, box.Items.Select(x => x.Name));
+        Assert.Equal(3, box.Items[3].Count);
+        Assert.NotSame(((WeaponItem)box.Items[0]).Ammo, ((WeaponItem)box.Items[4]).Ammo);
+    }
+
+    [Fact]
+    public void DatabaseStartCopiesTheShippedItemsAndReadsEveryTable()
+    {
+        ItemDatabase database = StartDatabase();
+
+        Assert.True(database.Ready);
+        Assert.True(File.Exists(Path.Combine(World.PersistentDataPath, "data", "data.db")));
+        Assert.True(File.Exists(ItemDatabase.GetDatabasePath(-1)));
+        List<BaseItem> items = SQLite.GetAllItems();
+        Assert.Equal(11, items.Select(x => x.GetType()).Distinct().Count());
+        WeaponItem rifle = (WeaponItem)items.Find(x => x.Name == "Rifle");
+        Assert.Equal(30, rifle.AmmoCount);
+        Assert.Equal("Ammo545", rifle.Ammo.PickUpPath);
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Helmet", "Water" }, SQLite.Instance.GetItems(100).Select(x => x.Name));
+    }
+
+    [Fact]
+    public void ABoxSavedIntoTheSaveKeepsItsItemsAndAnEmptiedBoxStaysEmpty()
+    {
+        StartDatabase();
+        List<BaseItem> box = SQLite.Instance.GetItems(100);
+        WeaponItem rifle = (WeaponItem)box[0];
+        rifle.Ammo.Count = 12;
+        box.RemoveAt(3);
+
+        SQLite.Instance.UpdateBoxItems(new List<KeyValuePair<int, List<BaseItem>>>
+        {
+            new KeyValuePair<int, List<BaseItem>>(100, box),
+            new KeyValuePair<int, List<BaseItem>>(1, new List<BaseItem>())
+        });
+
+        List<BaseItem> saved = SQLite.Instance.GetItems(100);
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Helmet" }, saved.Select(x => x.Name));
+        WeaponItem savedRifle = (WeaponItem)saved[0];
+        Assert.Equal(12, savedRifle.Ammo.Count);
+        Assert.Equal(new ItemSize(2, 4), savedRifle.IconSize);
+        Assert.Equal(new ItemSize(1, 2), savedRifle.Ammo.IconSize);
+        Assert.Empty(SQLite.Instance.GetItems(1));
+        Assert.Equal(4, SQLite.Instance.GetItems(1, true).Count);
+    }
+
+    [Fact]
+    public void ASceneSavesItsPickupsAndPlacesThemAgainOnLoad()
+    {
+        StartDatabase();
+        SceneManager.LoadScene("Village");
+        Host.Frame();
+        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        Host.Frame();
+        PickUpItem[] placed = Object.FindObjectsOfType<PickUpItem>();
+        Assert.Equal(new[] { "Battery", "Canned meat", "Rusty key" }, placed.Select(x => x.Item.Name).OrderBy(x => x));
+        PickUpItem bread = placed.First(x => x.Item.Name == "Canned meat");
+        Assert.Equal(new Vector3(2, 0, 5), bread.transform.position);
+        Object.Destroy(placed.First(x => x.Item.Name == "Battery").gameObject);
+        bread.transform.position = new Vector3(7, 1, 7);
+        Host.Frame();
+
+        PickUpManager.Instance.SavePickUpItems("Village");
+        foreach (PickUpItem pickUp in Object.FindObjectsOfType<PickUpItem>())
+            Object.Destroy(pickUp.gameObject);
+        Host.Frame();
+        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        Host.Frame();
+
+        placed = Object.FindObjectsOfType<PickUpItem>();
+        Assert.Equal(new[] { "Canned meat", "Rusty key" }, placed.Select(x => x.Item.Name).OrderBy(x => x));
+        Assert.Equal(new Vector3(7, 1, 7), placed.First(x => x.Item.Name == "Canned meat").transform.position);
+    }
+
+    [Fact]
+    public void SlotsHaveTheirOwnSaveNames()
+    {
+        Assert.Equal(SaveInfo.TempSave, ApplicationManager.GetSaveName(-1));
+        Assert.Equal(SaveInfo.DefaultName, ApplicationManager.GetSaveName(0));
+        Assert.Equal("save_3", ApplicationManager.GetSaveName(3));
+        Assert.Equal(SaveInfo.IAPName, ApplicationManager.GetSaveName(SaveInfo.IAPSaveIndex));
+    }
+
+    [Fact]
+    public void AMissingSaveIsReportedAndDated()
+    {
+        World.Fresh();
+        Assert.False(PlayerSaveManager.HasSave(ApplicationManager.GetSaveName(2)));
+        Assert.Null(PlayerSaveManager.GetSpriteForSave(2));
+        System.DateTime date = PlayerSaveManager.GetSaveDateTime(ApplicationManager.GetSaveName(2));
+        Assert.True((System.DateTime.Now - date).TotalMinutes < 1);
+        Assert.Contains(Debug.Logged, x => x.Contains("No save on path"));
+    }
+}
