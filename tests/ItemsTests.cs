@@ -340,6 +340,32 @@ public class ItemsTests
         Assert.NotSame(((WeaponItem)box.Items[0]).Ammo, ((WeaponItem)box.Items[4]).Ammo);
     }
 
+
+    [Fact]
+    public void ASceneChangeBringsTheShippedStatsToTheSavedPickupsOfTheScene()
+    {
+        StartDatabase();
+        SceneManager.LoadScene("Village");
+        Host.Frame();
+        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        Host.Frame();
+        PickUpManager.Instance.SavePickUpItems("Village");
+        using (var connection = new Mono.Data.Sqlite.SqliteConnection(ItemDatabase.DefaultConnectionString))
+        {
+            connection.Open();
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = "UPDATE FoodItem SET Price = 45 WHERE Name = 'Canned meat'";
+                command.ExecuteNonQuery();
+            }
+        }
+
+        SQLite.Instance.UpdateSaveData("Village");
+
+        Assert.Equal(45, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Canned meat").Item.Price);
+        Assert.Equal(0, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Rusty key").Item.Price);
+    }
+
     [Fact]
     public void DatabaseStartCopiesTheShippedItemsAndReadsEveryTable()
     {
