@@ -121,13 +121,21 @@ public class ItemsTests
     }
 
     /// <summary>The backpack screen as the level scene holds it: the sounds, the UI, the player, the equipment,
-    /// with a head slot, the inventory (holder 1) and the loot bag, over a started item database.</summary>
+    /// with a head slot and a quick slot, the inventory (holder 1) and the loot bag, over a started item database.</summary>
     private static Inventory Backpack()
     {
         StartDatabase();
         new GameObject("Audio").AddComponent<AudioManager>();
         new GameObject("UI").AddComponent<UIManager>();
         Player player = new GameObject("Player").AddComponent<Player>();
+        DropBag bag = World.Make<DropBag>("Drop bag");
+        bag.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "weight", Child<UnityEngine.UI.Text>(bag, "Weight"));
+        World.Set(bag, "takeAll", Child<UnityEngine.UI.Button>(bag, "Take all"));
+        World.Set(bag, "m_scrollRect", Child<UnityEngine.UI.ScrollRect>(bag, "Scroll"));
+        World.Set(bag, "cellHolder", Cells(bag, WearState.Bag));
+        World.Set(bag, "weightString", Text("{0:f1}"));
+        bag.gameObject.SetActive(true);
         Equpment equpment = World.Make<Equpment>("Equipment");
         equpment.gameObject.AddComponent<CanvasGroup>();
         World.Set(equpment, "holderWear", WearState.Player);
@@ -137,6 +145,13 @@ public class ItemsTests
             World.Set(equpment, holder, Child<RectTransform>(equpment, holder));
         EqupmentFrame head = Child<RectTransform>(World.Get<RectTransform>(equpment, "bodyHolder"), "Head").gameObject.AddComponent<EqupmentFrame>();
         World.Set(head, "wearType", WearTypes.Head);
+        EqupmentFrameQuickSelect quick = Child<RectTransform>(World.Get<RectTransform>(equpment, "quickSelectHolder"), "Slot 1").gameObject.AddComponent<EqupmentFrameQuickSelect>();
+        World.Set(quick, "wearType", WearTypes.QuickSelect);
+        World.Set(quick, "m_index", 0);
+        World.Set(quick, "image", new UnityEngine.UI.Image[0]);
+        World.Set(quick, "counter", System.Array.CreateInstance(typeof(EqupmentFrameQuickSelect).GetField("counter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType.GetElementType(), 0));
+        World.Set(quick, "useTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Use"));
+        World.Set(quick, "showActionsTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Actions"));
         equpment.gameObject.SetActive(true);
 
         Inventory inventory = World.Make<Inventory>("Inventory");
@@ -149,14 +164,6 @@ public class ItemsTests
         World.Set(inventory, "moneyString", Text("{0}"));
         inventory.gameObject.SetActive(true);
 
-        DropBag bag = World.Make<DropBag>("Drop bag");
-        bag.gameObject.AddComponent<CanvasGroup>();
-        World.Set(bag, "weight", Child<UnityEngine.UI.Text>(bag, "Weight"));
-        World.Set(bag, "takeAll", Child<UnityEngine.UI.Button>(bag, "Take all"));
-        World.Set(bag, "m_scrollRect", Child<UnityEngine.UI.ScrollRect>(bag, "Scroll"));
-        World.Set(bag, "cellHolder", Cells(bag, WearState.Bag));
-        World.Set(bag, "weightString", Text("{0:f1}"));
-        bag.gameObject.SetActive(true);
         Host.Frames(5);
         return inventory;
     }
@@ -364,6 +371,28 @@ public class ItemsTests
 
         Assert.Equal(45, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Canned meat").Item.Price);
         Assert.Equal(0, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Rusty key").Item.Price);
+    }
+
+
+    [Fact]
+    public void AQuickSlotItemIsUsedByItsSlotUntilItRunsOut()
+    {
+        Inventory inventory = Backpack();
+        IconItem bread = inventory.GetIcons(false).Find(x => x.Item.Name == "Bread");
+        EqupmentFrameQuickSelect slot = Equpment.Instance.GetComponentInChildren<EqupmentFrameQuickSelect>();
+        var used = new List<IconItem>();
+        EventManager.Instance.OnUseItem += used.Add;
+
+        ItemActions.Equip(bread);
+        Assert.Same(bread, slot.IconItem);
+        Assert.True(bread.Item.IsQuickSlotWeared);
+        EventManager.Instance.UseSlot(0);
+        EventManager.Instance.UseSlot(0);
+        Host.Frame();
+
+        Assert.Equal(2, used.Count);
+        Assert.False(slot.Full);
+        Assert.Null(inventory.GetItem("Bread"));
     }
 
     [Fact]
