@@ -21,6 +21,7 @@ CREATE TABLE PickUpData (Id INTEGER PRIMARY KEY, PositionX REAL, PositionY REAL,
 CREATE TABLE SceneData (Id INTEGER PRIMARY KEY, BoxId INTEGER, Item TEXT);
 
 -- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64. WearState: None 0.
+-- A drug's or food's HealPower names its item script (src/Resources/Item scripts) as "include: Name".
 INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 30, 1, 0, 0);
 INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
 INSERT INTO AmmoItem VALUES (3, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 8, 1, 0, 0);
@@ -28,15 +29,15 @@ INSERT INTO AmmoItem VALUES (4, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 
 INSERT INTO WeaponItem VALUES (1, 'Pistol', 'A worn service pistol.', 0.9, 150, 2, 1, 'Assets/Resources/Icons/Pistol.prefab', 'Pistol', 'Weapons/Pistol', 1, 1, 8, 0.7, 0.8, 25, 5, 16, 0, 3, -1);
 INSERT INTO WeaponItem VALUES (2, 'Rifle', 'An old assault rifle.--preview--[page]Field-stripped[end][page]Assembled[end]', 3.6, 900, 4, 2, 'Assets/Resources/Icons/Rifle.prefab', 'Rifle', 'Weapons/Rifle', 1, 6, 30, 0.8, 0.6, 40, 10, 24, 0, 4, -1);
 INSERT INTO AntiradinItem VALUES (1, 'Antirad', 'Removes radiation.', 0.1, 80, 1, 1, 'Assets/Resources/Icons/Antirad.prefab', 'Antirad', 2, 40, 64, 0, -1);
-INSERT INTO AquaItem VALUES (1, 'Water', 'A bottle of water.', 0.5, 10, 1, 2, 'Assets/Resources/Icons/Water.prefab', 'Water', 2, '5', 0, 64, 0, -1);
+INSERT INTO AquaItem VALUES (1, 'Water', 'A bottle of water.', 0.5, 10, 1, 2, 'Assets/Resources/Icons/Water.prefab', 'Water', 2, 'include: Water', 300, 64, 0, -1);
 INSERT INTO ArmorItem VALUES (1, 'Helmet', 'A steel helmet.', 1.5, 200, 2, 2, 'Assets/Resources/Icons/Helmet.prefab', 'Helmet', 1, 10, '[{"Type":0,"Power":5}]', 2, 0);
 INSERT INTO ArmorItem VALUES (2, 'Vest', 'A bulletproof vest.', 6, 700, 2, 3, 'Assets/Resources/Icons/Vest.prefab', 'Vest', 1, 30, '[{"Type":1,"Power":10},{"Type":3,"Power":15}]', 4, 0);
 INSERT INTO BatteryItem VALUES (1, 'Battery', 'Powers a flashlight.', 0.1, 15, 1, 1, 'Assets/Resources/Icons/Battery.prefab', 'Battery', 3, 100, 64, 0, -1);
-INSERT INTO DrugItem VALUES (1, 'Bandage', 'Stops bleeding.', 0.1, 20, 1, 1, 'Assets/Resources/Icons/Bandage.prefab', 'Bandage', 3, '10', 64, 0, -1);
+INSERT INTO DrugItem VALUES (1, 'Bandage', 'Stops bleeding.', 0.1, 20, 1, 1, 'Assets/Resources/Icons/Bandage.prefab', 'Bandage', 3, 'include: Bandage', 64, 0, -1);
 INSERT INTO DrugItem VALUES (2, 'Medkit', 'Heals wounds.', 0.3, 60, 1, 1, 'Assets/Resources/Icons/Medkit.prefab', 'Medkit', 1, 'include: Medkit', 64, 0, -1);
 INSERT INTO EnergyItem VALUES (1, 'Energy drink', 'Restores stamina.', 0.3, 25, 1, 2, 'Assets/Resources/Icons/EnergyDrink.prefab', 'EnergyDrink', 1, 30, 64, 0, -1);
-INSERT INTO FoodItem VALUES (1, 'Bread', 'A loaf of bread.', 0.4, 12, 2, 1, 'Assets/Resources/Icons/Bread.prefab', 'Bread', 2, '3', 250, 64, 0, -1);
-INSERT INTO FoodItem VALUES (2, 'Canned meat', 'Tinned meat.', 0.5, 30, 1, 1, 'Assets/Resources/Icons/CannedMeat.prefab', 'CannedMeat', 1, '6', 400, 64, 0, -1);
+INSERT INTO FoodItem VALUES (1, 'Bread', 'A loaf of bread.', 0.4, 12, 2, 1, 'Assets/Resources/Icons/Bread.prefab', 'Bread', 2, 'include: Bread', 250, 64, 0, -1);
+INSERT INTO FoodItem VALUES (2, 'Canned meat', 'Tinned meat.', 0.5, 30, 1, 1, 'Assets/Resources/Icons/CannedMeat.prefab', 'CannedMeat', 1, 'include: CannedMeat', 400, 64, 0, -1);
 INSERT INTO GarbageItem VALUES (1, 'Scrap', 'Worth a little to a trader.', 1, 5, 1, 1, 'Assets/Resources/Icons/Scrap.prefab', 'Scrap', 1, 0, 0);
 INSERT INTO GarbageItem VALUES (2, 'Rusty key', 'Opens the storehouse.', 0.05, 0, 1, 1, 'Assets/Resources/Icons/RustyKey.prefab', 'RustyKey', 1, 0, 0);
 INSERT INTO SpecialItem VALUES (1, 'Detector', 'Finds anomalies.', 0.8, 300, 1, 2, 'Assets/Resources/Icons/Detector.prefab', 'Detector', 1, 'Items/Detector', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"detect","featureValue":20}]}', 8, 0);

@@ -30,9 +30,9 @@ public class ItemsTests
     }
 
 
-    /// <summary>The objects that live across scenes (ApplicationManager, AudioManager), the game's
-    /// scenes (the global map, Village with the player, its start point and the preview camera, each
-    /// with its ItemDatabase) and the main menu.</summary>
+    /// <summary>The objects that live across scenes (ApplicationManager and the persistent ones), the
+    /// game's scenes (the global map, Village with the player's start point and the preview camera,
+    /// each with its ItemDatabase) and the main menu.</summary>
     private static MainMenuController StartGame(bool fresh)
     {
         string persistent = World.PersistentDataPath, data = World.DataPath;
@@ -46,18 +46,11 @@ public class ItemsTests
         Host.RegisterScene("Village", () =>
         {
             new GameObject("Item database").AddComponent<ItemDatabase>();
-            Player player = new GameObject("Player").AddComponent<Player>();
-            player.FPCamera = new GameObject("Camera").AddComponent<FPCamera>();
-            player.FPController = player.gameObject.AddComponent<FPController>();
             new GameObject("Start point").AddComponent<PlayerStartPoint>().transform.position = new Vector3(10, 0, 3);
             new GameObject("Screenshot camera").AddComponent<Camera>().gameObject.AddComponent<ScreenshotCamera>().gameObject.SetActive(false);
         });
-        foreach (System.Type type in new[] { typeof(ApplicationManager), typeof(AudioManager) })
-        {
-            var go = new GameObject(type.Name);
-            Object.DontDestroyOnLoad(go);
-            go.AddComponent(type);
-        }
+        Object.DontDestroyOnLoad(new GameObject("Application", typeof(ApplicationManager)));
+        Persistent();
         MainMenuController menu = World.Make<MainMenuController>("Main menu");
         menu.gameObject.AddComponent<Canvas>();
         World.Set(menu, "levelName", "Map");
@@ -120,14 +113,17 @@ public class ItemsTests
         return new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString(format, SystemLanguage.English) });
     }
 
-    /// <summary>The backpack screen as the level scene holds it: the sounds, the UI, the player, the equipment,
-    /// with a head slot and a quick slot, the inventory (holder 1) and the loot bag, over a started item database.</summary>
-    private static Inventory Backpack()
+    /// <summary>What the game keeps across scenes: the sounds, the UI, the time, the item scripts,
+    /// the loot bag, the equipment with a head slot and a quick slot, the inventory (holder 1) and the
+    /// player with its first-person parts.</summary>
+    private static Inventory Persistent()
     {
-        StartDatabase();
-        new GameObject("Audio").AddComponent<AudioManager>();
-        new GameObject("UI").AddComponent<UIManager>();
-        Player player = new GameObject("Player").AddComponent<Player>();
+        Program.RegisterResources();
+        var roots = new List<GameObject>
+        {
+            new GameObject("Audio", typeof(AudioManager)), new GameObject("UI", typeof(UIManager)),
+            new GameObject("Time", typeof(TimeCounter)), new GameObject("Scripts", typeof(ScriptExecutor))
+        };
         DropBag bag = World.Make<DropBag>("Drop bag");
         bag.gameObject.AddComponent<CanvasGroup>();
         World.Set(bag, "weight", Child<UnityEngine.UI.Text>(bag, "Weight"));
@@ -148,8 +144,6 @@ public class ItemsTests
         EqupmentFrameQuickSelect quick = Child<RectTransform>(World.Get<RectTransform>(equpment, "quickSelectHolder"), "Slot 1").gameObject.AddComponent<EqupmentFrameQuickSelect>();
         World.Set(quick, "wearType", WearTypes.QuickSelect);
         World.Set(quick, "m_index", 0);
-        World.Set(quick, "image", new UnityEngine.UI.Image[0]);
-        World.Set(quick, "counter", System.Array.CreateInstance(typeof(EqupmentFrameQuickSelect).GetField("counter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType.GetElementType(), 0));
         World.Set(quick, "useTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Use"));
         World.Set(quick, "showActionsTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Actions"));
         equpment.gameObject.SetActive(true);
@@ -164,6 +158,32 @@ public class ItemsTests
         World.Set(inventory, "moneyString", Text("{0}"));
         inventory.gameObject.SetActive(true);
 
+        Player player = World.Make<Player>("Player");
+        GameObject go = player.gameObject;
+        foreach (System.Type part in new[] { typeof(AudioSource), typeof(FPPlayerEventHandler), typeof(FPPlayerDamageHandler), typeof(FPController), typeof(FPInputMobile) })
+            go.AddComponent(part);
+        Child<FPCamera>(player, "Camera").gameObject.AddComponent<Camera>();
+        GameObject handlers = Child<RadiationHandler>(player, "Handlers").gameObject;
+        handlers.AddComponent<ToxicityHandler>();
+        handlers.AddComponent<BleedingHandler>();
+        Child<Thrower>(player, "Thrower").gameObject.AddComponent<Animator>();
+        World.Set(player, "weaponHolder", Child<PlayerWeapon>(player, "Weapons"));
+        World.Set(player, "energyHandler", new EnergyHandler());
+        World.Set(player, "weightHandler", new WeightHandler());
+        World.Set(player, "flashLight", Child<Light>(player, "Flashlight").gameObject.AddComponent<FlashLight>());
+        go.SetActive(true);
+
+        roots.AddRange(new[] { bag.gameObject, equpment.gameObject, inventory.gameObject });
+        foreach (GameObject root in roots)
+            Object.DontDestroyOnLoad(root);
+        return inventory;
+    }
+
+    /// <summary>The backpack over a started item database, its items loaded.</summary>
+    private static Inventory Backpack()
+    {
+        StartDatabase();
+        Inventory inventory = Persistent();
         Host.Frames(5);
         return inventory;
     }
