@@ -1,0 +1,416 @@
+using System.Collections.Generic;
+using GalteVel;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayerTests
+{
+    // ---- the player as the game scene holds it ----
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>The equipment and drop bag screens that the player subscribes to.</summary>
+    static void Screens()
+    {
+        GameObject equipmentGo = new GameObject("Equipment");
+        equipmentGo.SetActive(false);
+        equipmentGo.AddComponent<CanvasGroup>();
+        Equpment equipment = equipmentGo.AddComponent<Equpment>();
+        World.Set(equipment, "exitButton", Child<Button>(equipmentGo, "Exit"));
+        World.Set(equipment, "armorText", Child<Text>(equipmentGo, "Armor"));
+        World.Set(equipment, "bodyHolder", Child<RectTransform>(equipmentGo, "Body"));
+        World.Set(equipment, "armorItemsHolder", Child<RectTransform>(equipmentGo, "Armor items"));
+        World.Set(equipment, "quickSelectHolder", Child<RectTransform>(equipmentGo, "Quick select"));
+        equipmentGo.SetActive(true);
+
+        GameObject bagGo = new GameObject("Drop bag");
+        bagGo.SetActive(false);
+        bagGo.AddComponent<CanvasGroup>();
+        DropBag bag = bagGo.AddComponent<DropBag>();
+        World.Set(bag, "takeAll", Child<Button>(bagGo, "Take all"));
+        World.Set(bag, "cellHolder", Child<CellHolder>(bagGo, "Cells"));
+        bagGo.SetActive(true);
+
+        GameObject inventoryGo = new GameObject("Inventory");
+        inventoryGo.SetActive(false);
+        inventoryGo.AddComponent<CanvasGroup>();
+        Inventory inventory = inventoryGo.AddComponent<Inventory>();
+        World.Set(inventory, "cellHolder", Child<CellHolder>(inventoryGo, "Cells"));
+        World.Set(inventory, "weight", Child<Text>(inventoryGo, "Weight"));
+        World.Set(inventory, "bottomString", new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString("{0}/{1}", SystemLanguage.English) }));
+        inventoryGo.SetActive(true);
+    }
+
+    /// <summary>The player with its first-person parts, handlers, weapon holder and flashlight.</summary>
+    static Player Rig()
+    {
+        PlayerSaveManager.Reload();
+        Program.RegisterItemScripts();
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Items").AddComponent<ItemDatabase>();
+        Screens();
+        new GameObject("UI").AddComponent<UIManager>();
+        new GameObject("Audio").AddComponent<AudioManager>();
+        new GameObject("Time").AddComponent<TimeCounter>();
+        new GameObject("Scripts").AddComponent<ScriptExecutor>();
+        GameObject go = new GameObject("Player");
+        go.SetActive(false);
+        go.AddComponent<AudioSource>();
+        go.AddComponent<FPPlayerEventHandler>();
+        go.AddComponent<FPPlayerDamageHandler>();
+        go.AddComponent<FPController>();
+        go.AddComponent<FPInputMobile>();
+        Child<FPCamera>(go, "Camera").gameObject.AddComponent<Camera>();
+        GameObject handlers = new GameObject("Handlers");
+        handlers.transform.SetParent(go.transform, false);
+        handlers.AddComponent<RadiationHandler>();
+        handlers.AddComponent<ToxicityHandler>();
+        handlers.AddComponent<BleedingHandler>();
+        Child<Thrower>(go, "Thrower").gameObject.AddComponent<Animator>();
+        Light light = Child<Light>(go, "Flashlight");
+        FlashLight flashLight = light.gameObject.AddComponent<FlashLight>();
+        Player player = go.AddComponent<Player>();
+        World.Set(player, "weaponHolder", Child<PlayerWeapon>(go, "Weapons"));
+        World.Set(player, "energyHandler", new EnergyHandler());
+        World.Set(player, "weightHandler", new WeightHandler());
+        World.Set(player, "flashLight", flashLight);
+        World.Set(player, "money", (EncryptedInteger)100);
+        go.SetActive(true);
+        Host.Frame();
+        return player;
+    }
+
+    /// <summary>A new session on the same save folder.</summary>
+    static void Restart()
+    {
+        Host.Reset(World.PersistentDataPath, World.DataPath);
+    }
+
+    /// <summary>An inventory icon of the item, as the inventory makes it.</summary>
+    static IconItem Icon(BaseItem item)
+    {
+        IconItem icon = new GameObject(item.Name).AddComponent<IconItem>();
+        icon.Initialize(item);
+        Inventory.Instance.Items = new List<BaseItem> { item };
+        return icon;
+    }
+
+    static DrugItem Medkit()
+    {
+        return new DrugItem("DrugItem", 2, "Medkit", "Heals wounds.", 0.3f, 60, new ItemSize(1, 1), "", "Medkit", 1, "include: Medkit", WearTypes.QuickSelect, WearState.Inventory);
+    }
+
+    static void Seconds(float seconds)
+    {
+        Host.Frames(Mathf.RoundToInt(seconds / 0.02f));
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void PlayerSavesHealthEnergyMoneyAndFailureAndLoadsThemInTheNextSession()
+    {
+        World.Fresh();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(30f, null, DamageInfo.DamageType.Physical));
+        player.EnergyHandler.Energy = 40f;
+        player.Money = 250;
+        player.FailGame();
+
+        EventManager.Instance.SaveGame();
+        Restart();
+        player = Rig();
+
+        Assert.Equal(70f, player.DamageHandler.CurrentHealth);
+        Assert.InRange(player.EnergyHandler.Energy, 40f, 41f);
+        Assert.Equal(250, player.Money);
+        Assert.True(player.IsGameFailed);
+    }
+
+    [Fact]
+    public void DeathStopsTheGameplayInputAndTheLevelReloadRevivesThePlayer()
+    {
+        World.Fresh();
+        Player player = Rig();
+        int deaths = 0;
+        EventManager.Instance.OnPlayerDie += dead => deaths++;
+
+        player.DamageHandler.Damage(new DamageInfo(150f, null, DamageInfo.DamageType.Bullet));
+
+        Assert.True(player.FPPlayer.Dead.Active);
+        Assert.False(player.DamageHandler.IsAlive);
+        Assert.False(player.GetComponent<FPInputMobile>().AllowGameplayInput);
+        Assert.Equal(1, deaths);
+
+        EventManager.Instance.LevelReloadEnd();
+
+        Assert.False(player.FPPlayer.Dead.Active);
+        Assert.Equal(100f, player.DamageHandler.CurrentHealth);
+        Assert.True(player.GetComponent<FPInputMobile>().AllowGameplayInput);
+        Assert.False(player.FPController.StateEnabled("Dead"));
+    }
+
+    [Fact]
+    public void FailGameNodeShowsTheFailScreenWhileThePlayerLives()
+    {
+        World.Fresh();
+        Player player = Rig();
+        CanvasGroup screen = World.Make<FailScreen>("Fail screen").gameObject.AddComponent<CanvasGroup>();
+        screen.gameObject.SetActive(true);
+        StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
+        ActionsLayer layer = machine.GetStateMachineObject<ActionsLayer>();
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<FailGame>();
+        Host.Frame();
+        Assert.Equal(0f, screen.alpha);
+
+        StateMachine runtime = machine.Clone(new GameObject("Owner"));
+        runtime.Update();
+        Host.Frame();
+
+        Assert.True(player.IsGameFailed);
+        Assert.Equal(1f, screen.alpha);
+    }
+
+    [Fact]
+    public void MedkitUsedFromTheInventoryHealsAndStopsBleedingOverItsScriptTime()
+    {
+        World.Fresh();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(60f, null, DamageInfo.DamageType.Physical));
+        player.BleedingHandler.AddBleeding(50f);
+        IconItem icon = Icon(Medkit());
+
+        ItemActions.UseItem(icon);
+        Seconds(6f);
+
+        Assert.InRange(player.DamageHandler.CurrentHealth, 88f, 92f);
+        Assert.True(player.BleedingHandler.IsSafe);
+        Assert.Equal(0, icon.Item.Count);
+        Assert.True(icon == null);
+    }
+
+    [Fact]
+    public void RunningItemScriptIsSavedAndGoesOnInTheNextSession()
+    {
+        World.Fresh();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(60f, null, DamageInfo.DamageType.Physical));
+        ItemActions.UseItem(Icon(Medkit()));
+        Seconds(2f);
+        float health = player.DamageHandler.CurrentHealth;
+        Assert.InRange(health, 55f, 65f);
+
+        EventManager.Instance.SaveGame();
+        Restart();
+        player = Rig();
+        Seconds(5f);
+
+        Assert.InRange(player.DamageHandler.CurrentHealth, 85f, 95f);
+    }
+
+    [Fact]
+    public void EnergyDrinkQuickensRestForItsTimeAndABatteryRechargesTheFlashlight()
+    {
+        World.Fresh();
+        Player player = Rig();
+        float growth = player.EnergyHandler.GrowthSpeed;
+        player.EnergyHandler.Energy = 50f;
+        FlashLight flashLight = player.GetComponentInChildren<FlashLight>();
+        flashLight.BatteryCharge = 10f;
+
+        ItemActions.UseItem(Icon(new EnergyItem("EnergyItem", 1, "Energy drink", "", 0.3f, 25, new ItemSize(1, 1), "", "EnergyDrink", 1, 3f, WearTypes.QuickSelect, WearState.Inventory)));
+        ItemActions.UseItem(Icon(new BatteryItem("BatteryItem", 1, "Battery", "", 0.1f, 15, new ItemSize(1, 1), "", "Battery", 1, 100f, WearTypes.QuickSelect, WearState.Inventory)));
+
+        Assert.Equal(growth + 4f, player.EnergyHandler.GrowthSpeed);
+        Assert.Equal(300f, flashLight.BatteryCharge);
+        Seconds(3.5f);
+        Assert.Equal(growth, player.EnergyHandler.GrowthSpeed);
+    }
+
+    [Fact]
+    public void WeightSwitchesBetweenNoneOverloadAndStuck()
+    {
+        World.Fresh();
+        Player player = Rig();
+        List<WeightHandler.STATE> states = new List<WeightHandler.STATE>();
+        player.OnChangeState += states.Add;
+        float growth = player.EnergyHandler.GrowthSpeed;
+
+        EventManager.Instance.UpdatePlayerItemsWeight(60f);
+        Assert.Equal(growth - 1f, player.EnergyHandler.GrowthSpeed);
+        EventManager.Instance.UpdatePlayerItemsWeight(80f);
+        Assert.True(player.FPController.StateEnabled("Stuck"));
+        EventManager.Instance.UpdatePlayerItemsWeight(20f);
+
+        Assert.Equal(new[] { WeightHandler.STATE.Overload, WeightHandler.STATE.Stuck, WeightHandler.STATE.None }, states.ToArray());
+        Assert.False(player.FPController.StateEnabled("Stuck"));
+        Assert.Equal(growth, player.EnergyHandler.GrowthSpeed);
+    }
+
+    [Fact]
+    public void FlashlightDrainsBlinksWhenEmptyAndKeepsItsChargeInTheSave()
+    {
+        World.Fresh();
+        Player player = Rig();
+        Image level = World.Make<FlashlightChargeLevelDisplayer>("Charge").gameObject.AddComponent<Image>();
+        level.gameObject.SetActive(true);
+        FlashLight flashLight = player.GetComponentInChildren<FlashLight>();
+        flashLight.BatteryCharge = 1f;
+
+        player.FlashlightSwitch();
+        Assert.Equal(FlashLight.STATE.On, flashLight.State);
+        Seconds(1.5f);
+        Assert.Equal(FlashLight.STATE.Blink, flashLight.State);
+        flashLight.Recharge(150f);
+        Seconds(1f);
+        Assert.Equal(FlashLight.STATE.On, flashLight.State);
+        Assert.InRange(level.fillAmount, 0.45f, 0.5f);
+
+        EventManager.Instance.SaveGame();
+        Restart();
+        player = Rig();
+        flashLight = player.GetComponentInChildren<FlashLight>();
+        Assert.InRange(flashLight.BatteryCharge, 145f, 150f);
+        Assert.Equal(FlashLight.STATE.On, flashLight.State);
+    }
+
+    [Fact]
+    public void SleepPanelSpeedsTheClockToTheChosenHourAndTheWatchShowsIt()
+    {
+        World.Fresh();
+        Player player = Rig();
+        GameObject panelGo = new GameObject("Sleep");
+        panelGo.SetActive(false);
+        SleepPanel panel = panelGo.AddComponent<SleepPanel>();
+        Button sleep = Child<Button>(panelGo, "Sleep");
+        Slider hours = Child<Slider>(panelGo, "Hours");
+        hours.maxValue = 12f;
+        World.Set(panel, "sleepButton", sleep);
+        World.Set(panel, "timeSlider", hours);
+        panelGo.SetActive(true);
+        Text watch = World.Make<Watch>("Watch").gameObject.AddComponent<Text>();
+        watch.gameObject.SetActive(true);
+        Host.Frame();
+        double start = TimeCounter.Instance.HoursSinceStart;
+        float scale = TimeCounter.Instance.TimeScale;
+        Assert.Equal("09:00 AM", watch.text);
+
+        hours.value = 6f;
+        sleep.onClick.Invoke();
+        Seconds(40f);
+
+        Assert.InRange(TimeCounter.Instance.HoursSinceStart - start, 6.0, 6.2);
+        Assert.Equal(scale, TimeCounter.Instance.TimeScale);
+        Assert.StartsWith("03:", watch.text);
+        Assert.True(panelGo == null);
+        Assert.False(EventManager.Instance.IsInputFreezed);
+    }
+
+    [Fact]
+    public void CheatLineTurnsGodmodeOnAndSetsMoney()
+    {
+        World.Fresh();
+        GameObject line = new GameObject("Cheats");
+        line.SetActive(false);
+        InputField field = line.AddComponent<InputField>();
+        CheatManager cheats = line.AddComponent<CheatManager>();
+        World.Set(cheats, "resultFields", new List<Text> { Child<Text>(line, "Result") });
+        World.Set(cheats, "onCheatEntered", new CheatEvent());
+        line.SetActive(true);
+        Player player = Rig();
+
+        field.onEndEdit.Invoke(Cheats.GodmodeCheat + " on");
+        field.onEndEdit.Invoke(Cheats.MoneyCheat + " 5000");
+        float energy = player.EnergyHandler.Energy;
+        player.FPController.MoveDirection = Vector3.forward;
+        Seconds(0.2f);
+        player.FPPlayer.Run.TryStart();
+        Seconds(1f);
+
+        Assert.Equal(5000, player.Money);
+        Assert.True(player.FPPlayer.Run.Active);
+        Assert.True(player.EnergyHandler.Energy >= energy);
+        Assert.Equal("", field.text);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void ArmourFromAnItemCutsBulletsButNotHunger()
+    {
+        World.Fresh();
+        Player player = Rig();
+        ChangeArmorFeature vest = new GameObject("Vest").AddComponent<ChangeArmorFeature>();
+        World.Set(vest, "amount", 50f);
+        vest.Init(new SpecialItemHolder(Icon(Medkit()), vest.gameObject));
+
+        player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Bullet));
+        player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Hungry));
+        Object.Destroy(vest.gameObject);
+        Host.Frame();
+        player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Bullet));
+
+        Assert.Equal(50f, player.DamageHandler.CurrentHealth);
+    }
+
+    [Fact]
+    public void DeadPlayerTakesNoMoreDamageAndIsNotHealed()
+    {
+        World.Fresh();
+        Player player = Rig();
+        int deaths = 0;
+        player.FPPlayer.Dead.StartCallbacks += () => deaths++;
+
+        player.DamageHandler.Damage(new DamageInfo(100f, null, DamageInfo.DamageType.Physical));
+        player.DamageHandler.Damage(new DamageInfo(10f, null, DamageInfo.DamageType.Physical));
+        player.DamageHandler.Heal(30f);
+
+        Assert.Equal(1, deaths);
+        Assert.Equal(0f, player.DamageHandler.CurrentHealth);
+    }
+
+    [Fact]
+    public void ScriptWaitHoldsTheNextCommandsForItsTime()
+    {
+        World.Fresh();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
+        ScriptExecutor executor = Object.FindObjectOfType<ScriptExecutor>();
+        executor.GetScript("Medkit");
+        TextAsset script = new TextAsset("{ }\nWait() : 2;\nHeal(20) : 1");
+        script.name = "Delayed";
+        Resources.Register("Item scripts/Delayed", script);
+        ScriptExecutor fresh = new GameObject("Scripts 2").AddComponent<ScriptExecutor>();
+        Host.Frame();
+
+        fresh.ExecuteScript("Delayed");
+        Seconds(1.5f);
+        Assert.Equal(50f, player.DamageHandler.CurrentHealth);
+        Seconds(2f);
+
+        Assert.InRange(player.DamageHandler.CurrentHealth, 69f, 71f);
+    }
+
+    [Fact]
+    public void BatteryOnAFullFlashlightKeepsItAtFullCharge()
+    {
+        World.Fresh();
+        Player player = Rig();
+        FlashLight flashLight = player.GetComponentInChildren<FlashLight>();
+
+        ItemActions.UseItem(Icon(new BatteryItem("BatteryItem", 1, "Battery", "", 0.1f, 15, new ItemSize(1, 1), "", "Battery", 2, 100f, WearTypes.QuickSelect, WearState.Inventory)));
+
+        Assert.Equal(300f, flashLight.BatteryCharge);
+        Assert.Equal(1f, flashLight.ChargeAmount);
+    }
+}
