@@ -106,6 +106,15 @@ public class PlayerTests
         return new DrugItem("DrugItem", 2, "Medkit", "Heals wounds.", 0.3f, 60, new ItemSize(1, 1), "", "Medkit", 1, "include: Medkit", WearTypes.QuickSelect, WearState.Inventory);
     }
 
+    static ActionNode Node(NodeLayer layer)
+    {
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        return node;
+    }
+
     static void Seconds(float seconds)
     {
         Host.Frames(Mathf.RoundToInt(seconds / 0.02f));
@@ -165,10 +174,7 @@ public class PlayerTests
         screen.gameObject.SetActive(true);
         StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
         ActionsLayer layer = machine.GetStateMachineObject<ActionsLayer>();
-        ActionNode node = layer.CreateNode<ActionNode>();
-        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
-        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
-        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        ActionNode node = Node(layer);
         ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<FailGame>();
         Host.Frame();
         Assert.Equal(0f, screen.alpha);
@@ -341,6 +347,156 @@ public class PlayerTests
         Assert.True(player.FPPlayer.Run.Active);
         Assert.True(player.EnergyHandler.Energy >= energy);
         Assert.Equal("", field.text);
+    }
+
+    static HungryHandler.Hungry Meter(string image, float speed)
+    {
+        HungryHandler.Hungry meter = new HungryHandler.Hungry();
+        World.Set(meter, "imageName", image);
+        World.Set(meter, "hungrySpeed", speed);
+        World.Set(meter, "yellowStateDamage", new ColorTransition.DamageData { damage = 1f, delay = 1f });
+        World.Set(meter, "redStateDamage", new ColorTransition.DamageData { damage = 5f, delay = 1f });
+        GameObject icon = new GameObject(image);
+        StatusImage status = icon.AddComponent<StatusImage>();
+        World.Set(status, "imageName", image);
+        World.Set(status, "back", Child<Image>(icon, "Back"));
+        World.Set(status, "highlight", Child<Image>(icon, "Highlight"));
+        return meter;
+    }
+
+    [Fact]
+    public void HungerRisesHurtsWhenHighFallsWithFoodAndIsSaved()
+    {
+        World.Fresh();
+        Player player = Rig();
+        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
+        World.Set(hunger, "hungryLevel", Meter("hunger", 100f));
+        World.Set(hunger, "thirstyLevel", Meter("thirst", 10f));
+
+        Seconds(9f);
+        Assert.Equal(ColorTransition.State.Red, hunger.HungryLevel.State);
+        Assert.Equal(ColorTransition.State.None, hunger.ThirstyLevel.State);
+        Assert.True(player.DamageHandler.CurrentHealth < 100f);
+
+        ItemActions.UseItem(Icon(new FoodItem("FoodItem", 2, "Canned meat", "", 0.5f, 30, new ItemSize(1, 1), "", "CannedMeat", 1, "include: CannedMeat", 800f, WearTypes.QuickSelect, WearState.Inventory)));
+        Assert.Equal(ColorTransition.State.None, hunger.HungryLevel.State);
+        float health = player.DamageHandler.CurrentHealth;
+        Seconds(1.5f);
+        Assert.True(player.DamageHandler.CurrentHealth >= health);
+        float level = hunger.HungryLevel.hungry;
+
+        EventManager.Instance.SaveGame();
+        Restart();
+        player = Rig();
+        hunger = player.gameObject.AddComponent<HungryHandler>();
+        World.Set(hunger, "hungryLevel", Meter("hunger", 0f));
+        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        Host.Frame();
+
+        Assert.Equal(level, hunger.HungryLevel.hungry);
+    }
+
+    [Fact]
+    public void SpecialItemFeaturesHealIrradiateAndChargeWhileTheItemIsOn()
+    {
+        World.Fresh();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
+        FlashLight flashLight = player.GetComponentInChildren<FlashLight>();
+        flashLight.BatteryCharge = 0f;
+        SpecialItem item = new SpecialItem("SpecialItem", 3, "Artifact", "", 1f, 500, new ItemSize(1, 1), "", "Artifact", "Items/Artifact",
+            "{\"features\":[{\"featureName\":\"heal\",\"featureValue\":1},{\"featureName\":\"radiation\",\"featureValue\":2},{\"featureName\":\"battery\",\"featureValue\":3}]}",
+            WearTypes.TechnicalSlotA, WearState.Player, 1);
+        GameObject worn = new GameObject("Artifact");
+        SpecialItemHolder holder = new SpecialItemHolder(Icon(item), worn);
+        foreach (IInitializableSpecialItem feature in new IInitializableSpecialItem[] { worn.AddComponent<HealPlayerFeature>(), worn.AddComponent<IrradiatePlayerFeature>(), worn.AddComponent<ChargeBattery>() })
+        {
+            feature.Init(holder);
+        }
+
+        Seconds(2f);
+
+        float scale = TimeCounter.Instance.TimeScale;
+        Assert.InRange(player.DamageHandler.CurrentHealth, 50f + 1.8f * scale, 50f + 2.2f * scale);
+        Assert.InRange(player.RadiationHandler.Level, 3.6f * scale, 4.4f * scale);
+        Assert.InRange(flashLight.BatteryCharge, 5.4f * scale, 6.6f * scale);
+    }
+
+    [Fact]
+    public void DetectorTextShowsTheLevelOfARadiationZoneInSight()
+    {
+        World.Fresh();
+        Player player = Rig();
+        GameObject zone = new GameObject("Hot spot");
+        zone.transform.position = new Vector3(0f, 0f, 5f);
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<DamageZone>();
+        GameObject detectorGo = new GameObject("Detector");
+        detectorGo.SetActive(false);
+        DetectorController controller = detectorGo.AddComponent<DetectorController>();
+        MeshRenderer markerRenderer = Child<MeshRenderer>(detectorGo, "Marker");
+        markerRenderer.sharedMaterial = new Material((Shader)null);
+        GameObject marker = markerRenderer.gameObject;
+        World.Set(controller, "marker", marker);
+        World.Set(controller, "distortionOverDistance", AnimationCurve.Linear(0f, 1f, 20f, 0f));
+        World.Set(controller, "alphaOverDistance", AnimationCurve.Linear(0f, 1f, 20f, 0f));
+        World.Set(controller, "pitchOverDistance", AnimationCurve.Linear(0f, 2f, 20f, 1f));
+        World.Set(controller, "source", detectorGo.AddComponent<AudioSource>());
+        Child<ZoneDetector>(detectorGo, "Radiation");
+        detectorGo.SetActive(true);
+        Text display = World.Make<DetectorText>("Display").gameObject.AddComponent<Text>();
+        display.gameObject.SetActive(true);
+        display.GetComponent<DetectorText>().OnItemCreated(new SpecialItemHolder(null, detectorGo));
+
+        Seconds(2f);
+
+        ZoneDetector radiation = detectorGo.GetComponentInChildren<ZoneDetector>();
+        Assert.Equal(0.775f, radiation.Level, 3);
+        Assert.Equal(radiation.Level, World.Get<float>(display.GetComponent<DetectorText>(), "currentValue"));
+        Assert.Equal(4.5f, marker.transform.position.z, 3);
+        Assert.True(player.RadiationHandler.IsSafeDose);
+    }
+
+    [Fact]
+    public void DaytimeConditionLetsTheMachineOnAtNineAndTheMoonFollowsTheMonth()
+    {
+        World.Fresh();
+        Player player = Rig();
+        Object.Destroy(TimeCounter.Instance.gameObject);
+        GameObject clock = new GameObject("Sky");
+        clock.SetActive(false);
+        TimeController controller = clock.AddComponent<TimeController>();
+        World.Set(controller, "startHour", 8f);
+        World.Set(controller, "timeScale", 3600f);
+        clock.SetActive(true);
+        GameObject moon = new GameObject("Moon");
+        moon.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        MeshRenderer moonRenderer = moon.AddComponent<MeshRenderer>();
+        moonRenderer.sharedMaterial = new Material((Shader)null);
+        MoonPhaseChanger phases = moon.AddComponent<MoonPhaseChanger>();
+        List<Texture2D> textures = new List<Texture2D> { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+        World.Set(phases, "phases", textures);
+        StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
+        ActionsLayer layer = machine.GetStateMachineObject<ActionsLayer>();
+        ActionNode night = Node(layer);
+        ActionNode day = Node(layer);
+        NodeExit exit = ((SingleNodeExitBehaviour)night.NodeExitBehaviour).NodeExit;
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)day.NodeEnterBehaviour).NodeEnter);
+        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(machine.CreateStateMachineObject<IsTimeOfDayCondition>());
+        Host.Frame();
+        StateMachine runtime = machine.Clone(new GameObject("Owner"));
+        runtime.Update();
+        Host.Frame();
+        Assert.Equal(night.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+
+        for (int i = 0; i < 60; i++)
+        {
+            runtime.Update();
+            Host.Frame();
+        }
+
+        Assert.Equal(day.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+        Assert.Same(textures[0], moonRenderer.material.mainTexture);
     }
 
     // ---- rules ----
