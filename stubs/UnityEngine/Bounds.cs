@@ -44,6 +44,8 @@ namespace UnityEngine
             return Vector3.Min(Vector3.Max(point, min), max);
         }
 
+        public bool Contains(Vector3 point) => ClosestPoint(point) == point;
+
         public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
