@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Extension methods of lists.
+/// Extension methods for lists, visible without a using (IAPBoughtWindow shuffles its rewards).
 /// </summary>
 public static class ListExtensions
 {
     /// <summary>
-    /// Puts the items in a random order, in place.
+    /// Puts the items in a random order (Fisher-Yates, with Unity's random numbers).
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {
