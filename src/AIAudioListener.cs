@@ -11,7 +11,7 @@ public class AIAudioListener : MonoBehaviour
 	[SerializeField]
 	float updatePerioud = .5f;
 
-	List<AudioSensorDataProvider> providers = new List<AudioSensorDataProvider>();
+	List<AIAudioSensorDataProvider> providers = new List<AIAudioSensorDataProvider>();
 
 	TargetScript target;
 
@@ -25,7 +25,7 @@ public class AIAudioListener : MonoBehaviour
 	/// </summary>
 	private void OnTriggerEnter(Collider other)
 	{
-		AudioSensorDataProvider provider = other.GetComponent<AudioSensorDataProvider>();
+		AIAudioSensorDataProvider provider = other.GetComponent<AIAudioSensorDataProvider>();
 		if (provider == null)
 			return;
 		if (!providers.Contains(provider))
@@ -34,7 +34,7 @@ public class AIAudioListener : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		AudioSensorDataProvider provider = other.GetComponent<AudioSensorDataProvider>();
+		AIAudioSensorDataProvider provider = other.GetComponent<AIAudioSensorDataProvider>();
 		if (provider == null)
 			return;
 		providers.Remove(provider);

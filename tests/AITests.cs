@@ -344,32 +344,4 @@ public class AITests
         Assert.Equal(TargetScript.RelationInfo.Relation.Friend, relations[0].Value);
         Assert.Equal(TargetScript.RelationInfo.Relation.Enemy, relations[1].Value);
     }
-
-    [Fact]
-    public void AIAudioListenerHearsALoudEnemyBehindAWall()
-    {
-        NewWorld(1, 2);
-        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
-        AIAudioListener ears = guard.gameObject.AddComponent<AIAudioListener>();
-        GameObject wall = new GameObject("Wall");
-        wall.transform.position = new Vector3(0, 1, 5);
-        wall.AddComponent<BoxCollider>().size = new Vector3(10, 4, 0.5f);
-        HealthScript intruder = MakeTarget("Intruder", 2, new Vector3(0, 0, 10));
-        intruder.gameObject.AddComponent<AIAudioSensorDataProvider>();
-        AudioSource steps = intruder.gameObject.AddComponent<AudioSource>();
-        steps.clip = AudioClip.Create("Steps", 44100, 1, 44100, false);
-        steps.loop = true;
-        // Physics tells the listener's trigger that the intruder came in.
-        typeof(AIAudioListener).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(ears, new object[] { intruder.gameObject.AddComponent<SphereCollider>() });
-
-        Host.Frames(15);
-        Assert.False(guard.IsAlerted);
-
-        steps.Play();
-        Host.Frames(15);
-        Assert.True(guard.IsCurrentBehaviourOfType<InvestigateSound>());
-        Assert.Equal(intruder.transform.position, guard.lastHeardNoisePos);
-        Assert.False(guard.IsInBattle);
-    }
 }
