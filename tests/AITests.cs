@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using GalteVel;
 using TacticalAI;
 using UnityEngine;
@@ -343,5 +344,32 @@ public class AITests
         Assert.Equal(2, relations[0].TeamId);
         Assert.Equal(TargetScript.RelationInfo.Relation.Friend, relations[0].Value);
         Assert.Equal(TargetScript.RelationInfo.Relation.Enemy, relations[1].Value);
+    }
+
+    [Fact]
+    public void AIAudioListenerHearsANearEnemyBehindAWallAndNotAFarOne()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        AIAudioListener ears = guard.gameObject.AddComponent<AIAudioListener>();
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(0, 1, 4);
+        wall.AddComponent<BoxCollider>().size = new Vector3(40, 4, 0.5f);
+        HealthScript far = MakeTarget("Far intruder", 2, new Vector3(-5, 0, 14));
+        far.gameObject.AddComponent<AIAudioSensorDataProvider>();
+        HealthScript near = MakeTarget("Near intruder", 2, new Vector3(0, 0, 8));
+        near.gameObject.AddComponent<AIAudioSensorDataProvider>();
+        MethodInfo onTriggerEnter = typeof(AIAudioListener).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        // Physics tells the listener's trigger who came in.
+        onTriggerEnter.Invoke(ears, new object[] { far.gameObject.AddComponent<SphereCollider>() });
+        Host.Frames(15);
+        Assert.False(guard.IsAlerted);
+
+        onTriggerEnter.Invoke(ears, new object[] { near.gameObject.AddComponent<SphereCollider>() });
+        Host.Frames(15);
+        Assert.True(guard.IsCurrentBehaviourOfType<InvestigateSound>());
+        Assert.Equal(near.transform.position, guard.lastHeardNoisePos);
+        Assert.False(guard.IsInBattle);
     }
 }
