@@ -332,7 +332,9 @@ namespace QuestSystem
 
             activeQuests.RemoveAll(x => x.Key.QuestId == quest.QuestId);
             questStates.Remove(quest.QuestId);
-            completedQuests.Add(quest);
+            // The original is kept, not the runtime copy that a quest completing itself hands in
+            // and that was just deleted.
+            completedQuests.Add(activeQuestsToDestroy.Count > 0 ? activeQuestsToDestroy[0].Key : quest);
             UpdateScenesToUpdate();
         }
 
