@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using GalteVel;
 using TacticalAI;
 using UnityEngine;
@@ -346,30 +347,29 @@ public class AITests
     }
 
     [Fact]
-    public void AIAudioListenerHearsALoudEnemyBehindAWall()
+    public void AIAudioListenerHearsANearEnemyBehindAWallAndNotAFarOne()
     {
         NewWorld(1, 2);
         BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
         AIAudioListener ears = guard.gameObject.AddComponent<AIAudioListener>();
         GameObject wall = new GameObject("Wall");
-        wall.transform.position = new Vector3(0, 1, 5);
-        wall.AddComponent<BoxCollider>().size = new Vector3(10, 4, 0.5f);
-        HealthScript intruder = MakeTarget("Intruder", 2, new Vector3(0, 0, 10));
-        intruder.gameObject.AddComponent<AIAudioSensorDataProvider>();
-        AudioSource steps = intruder.gameObject.AddComponent<AudioSource>();
-        steps.clip = AudioClip.Create("Steps", 44100, 1, 44100, false);
-        steps.loop = true;
-        // Physics tells the listener's trigger that the intruder came in.
-        typeof(AIAudioListener).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(ears, new object[] { intruder.gameObject.AddComponent<SphereCollider>() });
+        wall.transform.position = new Vector3(0, 1, 4);
+        wall.AddComponent<BoxCollider>().size = new Vector3(40, 4, 0.5f);
+        HealthScript far = MakeTarget("Far intruder", 2, new Vector3(-5, 0, 14));
+        far.gameObject.AddComponent<AIAudioSensorDataProvider>();
+        HealthScript near = MakeTarget("Near intruder", 2, new Vector3(0, 0, 8));
+        near.gameObject.AddComponent<AIAudioSensorDataProvider>();
+        MethodInfo onTriggerEnter = typeof(AIAudioListener).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic);
 
+        // Physics tells the listener's trigger who came in.
+        onTriggerEnter.Invoke(ears, new object[] { far.gameObject.AddComponent<SphereCollider>() });
         Host.Frames(15);
         Assert.False(guard.IsAlerted);
 
-        steps.Play();
+        onTriggerEnter.Invoke(ears, new object[] { near.gameObject.AddComponent<SphereCollider>() });
         Host.Frames(15);
         Assert.True(guard.IsCurrentBehaviourOfType<InvestigateSound>());
-        Assert.Equal(intruder.transform.position, guard.lastHeardNoisePos);
+        Assert.Equal(near.transform.position, guard.lastHeardNoisePos);
         Assert.False(guard.IsInBattle);
     }
 }
