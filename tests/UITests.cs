@@ -1,15 +1,31 @@
+using System.Collections.Generic;
 using Localization;
+using Performance;
 using QualityManagment;
+using QuestSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The UI jobs: language switching, graphics quality, and their rules.
+/// The UI jobs: language switching, graphics quality, the palmtop's skills page, the HUD's movable
+/// buttons, behaviour levels by distance, and their rules.
 /// </summary>
 public class UITests
 {
     private static void Set(object target, string field, object value) => World.Set(target, field, value);
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    private static LocalizedStringBundle Text(string english)
+    {
+        return new LocalizedStringBundle(new[] { new LocalizedString(english, SystemLanguage.English) });
+    }
 
     private static LocalizedStringBundle Bundle(string key)
     {
@@ -144,5 +160,196 @@ public class UITests
 
         Assert.Equal(1, QualityManager.GraphicsQuality);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
+    }
+
+    /// <summary>
+    /// The palmtop prefab: a skills page listing the stats, the skill panel and the free points.
+    /// Kept under an inactive holder, as an asset outside the scene.
+    /// </summary>
+    private static GameObject PalmtopPrefab()
+    {
+        var assets = new GameObject("assets");
+        assets.SetActive(false);
+        var palmtop = new GameObject("Palmtop").AddComponent<Palmtop>();
+        palmtop.transform.SetParent(assets.transform, false);
+        Set(palmtop, "closeButton", Child<Button>(palmtop, "close"));
+
+        var page = Child<PalmtopPage>(palmtop, "Skills");
+        var template = Child<StatButton>(page, "Stat");
+        template.gameObject.AddComponent<Button>();
+        Set(template, "text", Child<Text>(template, "text"));
+        Set(template, "image", Child<Image>(template, "image"));
+        Set(page.gameObject.AddComponent<StatsPage>(), "template", template.gameObject);
+        Set(Child<OpenPageButton>(palmtop, "Skills tab"), "page", page);
+        Child<PalmtopPage>(palmtop, "Quests");
+
+        var panel = Child<StatDescriptionPanel>(palmtop, "Skill panel");
+        panel.gameObject.AddComponent<CanvasGroup>();
+        Set(panel, "source", panel.gameObject.AddComponent<AudioSource>());
+        foreach (string text in new[] { "nameText", "description", "applyButtonText" })
+        {
+            Set(panel, text, Child<Text>(panel, text));
+        }
+        Set(panel, "image", Child<Image>(panel, "image"));
+        Set(panel, "learnButton", Child<Button>(panel, "learn"));
+        Set(panel, "closeButton", Child<Button>(panel, "close"));
+        Set(panel, "learnText", Text("Learn for {0}"));
+        Set(panel, "notEnoughText", Text("Not enough points"));
+        Set(panel, "maxedOutText", Text("Maximum level"));
+        Child<Text>(palmtop, "Free points").gameObject.AddComponent<FreeSkillPointsText>();
+        return palmtop.gameObject;
+    }
+
+    [Fact]
+    public void PalmtopSkillsPageLearnsASkillAndSpendsPoints()
+    {
+        World.Fresh();
+        PlayerSaveManager.Reload();
+        var stats = World.Make<StatStateHolder>();
+        var charisma = new Stat();
+        Set(charisma, "key", "charisma");
+        Set(charisma, "text", "Charisma {0}, next {1}");
+        Set(charisma, "masterText", "Charisma master");
+        Set(charisma, "pointsForLevel", new[] { 2, 3 });
+        Set(stats, "stats", new List<Stat> { charisma });
+        stats.gameObject.SetActive(true);
+        stats.AddStatPoints(4);
+        var button = World.Make<Button>("Palmtop button");
+        Set(button.gameObject.AddComponent<PaltopButton>(), "palmtopPrefab", PalmtopPrefab());
+        button.gameObject.SetActive(true);
+        Host.Frame();
+
+        button.onClick.Invoke();
+        Host.Frames(2);
+        Palmtop palmtop = Object.FindObjectOfType<Palmtop>();
+        Assert.NotNull(palmtop);
+        StatButton statButton = palmtop.GetComponentInChildren<StatButton>();
+        Assert.Equal("Charisma 0/2, next 2", World.Get<Text>(statButton, "text").text);
+        Assert.Equal("4", palmtop.GetComponentInChildren<FreeSkillPointsText>().GetComponent<Text>().text);
+
+        statButton.GetComponent<Button>().onClick.Invoke();
+        var panel = palmtop.GetComponentInChildren<StatDescriptionPanel>();
+        Assert.Equal("Learn for 2", World.Get<Text>(panel, "applyButtonText").text);
+        World.Get<Button>(panel, "learnButton").onClick.Invoke();
+        Host.Frame();
+
+        Assert.Equal(1, charisma.Level);
+        Assert.Equal(2, stats.StatsPoints);
+        Assert.Equal("2", palmtop.GetComponentInChildren<FreeSkillPointsText>().GetComponent<Text>().text);
+        Assert.Equal("Charisma 1/2, next 3", World.Get<Text>(statButton, "text").text);
+        Assert.Equal("Not enough points", World.Get<Text>(panel, "applyButtonText").text);
+
+        World.Get<Button>(panel, "learnButton").onClick.Invoke();
+        Assert.Equal(1, charisma.Level);
+        Assert.Equal(2, stats.StatsPoints);
+
+        World.Get<Button>(palmtop, "closeButton").onClick.Invoke();
+        Host.Frame();
+        Assert.Null(Object.FindObjectOfType<Palmtop>());
+    }
+
+    [Fact]
+    public void PalmtopTabsShowOnePageAtATime()
+    {
+        World.Fresh();
+        World.Make<StatStateHolder>().gameObject.SetActive(true);
+        var palmtop = Object.Instantiate(PalmtopPrefab(), Vector3.zero, Quaternion.identity);
+        Host.Frame();
+        PalmtopPage[] pages = palmtop.GetComponentsInChildren<PalmtopPage>(true);
+        pages[1].SetState(true);
+        pages[0].SetState(false);
+
+        palmtop.GetComponentInChildren<OpenPageButton>().GetComponent<Button>().onClick.Invoke();
+
+        Assert.True(pages[0].gameObject.activeSelf);
+        Assert.False(pages[1].gameObject.activeSelf);
+    }
+
+    /// <summary>
+    /// The HUD with two movable buttons, the options and edit buttons that UIManager wires up.
+    /// </summary>
+    private static GameUI Hud(out RectTransform[] buttons)
+    {
+        var hud = World.Make<GameUI>();
+        hud.gameObject.AddComponent<RectTransform>();
+        foreach (string button in new[] { "openOptions", "closeOptions", "totalSettings", "buttonsSettings", "exitGame", "saveButtons" })
+        {
+            Set(hud, button, Child<Button>(hud, button));
+        }
+        buttons = new[] { Child<Image>(hud, "Fire").rectTransform, Child<Image>(hud, "Jump").rectTransform };
+        buttons[0].gameObject.AddComponent<Button>();
+        Set(hud, "gameButton", buttons);
+        Set(hud, "optionsUIItems", new RectTransform[0]);
+        Set(hud, "defaultUIItems", new RectTransform[0]);
+        Set(hud, "editModeDescription", Child<Text>(hud, "description"));
+        Set(hud, "optionsBacklight", Child<Image>(hud, "options backlight"));
+        Set(hud, "settingsBacklight", Child<Image>(hud, "settings backlight"));
+        Set(hud, "topBar", Child<RectTransform>(hud, "top"));
+        Set(hud, "bottomBar", Child<RectTransform>(hud, "bottom"));
+
+        var binoculars = World.Make<Binoculars>();
+        Set(binoculars, "mask", Child<RectTransform>(binoculars, "mask"));
+        Set(binoculars, "zoomIn", Child<Button>(binoculars, "in"));
+        Set(binoculars, "zoomOut", Child<Button>(binoculars, "out"));
+        var ui = World.Make<UIManager>();
+        Set(ui, "gameUI", hud);
+        Set(ui, "binoculars", binoculars);
+        foreach (Component c in new Component[] { hud, binoculars, ui })
+        {
+            c.gameObject.SetActive(true);
+        }
+        Host.Frame();
+        return hud;
+    }
+
+    [Fact]
+    public void HudButtonsMovedInEditModeAreSavedAndRestored()
+    {
+        World.Fresh();
+        PlayerSaveManager.Reload();
+        RectTransform[] buttons;
+        GameUI hud = Hud(out buttons);
+
+        hud.buttonsSettings.onClick.Invoke();
+        Assert.Equal(GameUI.Mode.Edit, hud.EditMode);
+        Assert.False(buttons[0].GetComponent<Button>().interactable);
+        buttons[0].localPosition = new Vector3(120, -40, 0);
+        buttons[1].sizeDelta = new Vector2(80, 60);
+        hud.saveButtons.onClick.Invoke();
+
+        Host.Reset(World.PersistentDataPath, World.DataPath);
+        PlayerSaveManager.Reload();
+        Hud(out buttons);
+
+        Assert.Equal(new Vector3(120, -40, 0), buttons[0].localPosition);
+        Assert.Equal(new Vector2(80, 60), buttons[1].sizeDelta);
+    }
+
+    private class Listener : MonoBehaviour, IBehaviourLevelChangeListener
+    {
+        public readonly List<float> ratings = new List<float>();
+
+        public void UpdateBehaviour(float rating)
+        {
+            ratings.Add(rating);
+        }
+    }
+
+    [Fact]
+    public void BehaviourLevelCheckerRatesThePlayersDistanceForItsListeners()
+    {
+        World.Fresh();
+        World.Make<Player>().gameObject.SetActive(true);
+        var checker = new GameObject("far object");
+        checker.transform.position = new Vector3(0, 0, 50);
+        checker.AddComponent<BehaviourLevelChecker>();
+        var listener = checker.AddComponent<Listener>();
+
+        Host.Frames(30, 0.05f);
+        Assert.Empty(listener.ratings);
+        Host.Frames(20, 0.05f);
+
+        Assert.NotEmpty(listener.ratings);
+        Assert.Equal(2.5f, listener.ratings[0], 3);
     }
 }
