@@ -81,17 +81,21 @@ public class TradingTests
         {
             World.Set(equipment, holder, Child<RectTransform>(equipment, holder));
         }
-        equipment.gameObject.AddComponent<CanvasGroup>();
+        World.Set(equipment, "armorText", Child<Text>(equipment, "armor"));
+        World.Set(equipment, "armorFeatureView", System.Array.CreateInstance(typeof(Equpment).GetNestedType("ArmorFeatureView", System.Reflection.BindingFlags.NonPublic), 0));
         equipment.gameObject.SetActive(true);
 
         var bag = Window<DropBag>("takeAll");
-        bag.gameObject.AddComponent<CanvasGroup>();
+        // The loot bag's screen is closed until a box opens it.
+        var bagView = bag.GetComponent<CanvasGroup>();
+        bagView.alpha = 0;
+        bagView.interactable = false;
+        bagView.blocksRaycasts = false;
         World.Set(bag, "cellHolder", Holder(bag, WearState.Bag));
         World.Set(bag, "weight", Child<Text>(bag, "weight"));
         bag.gameObject.SetActive(true);
 
         var inventory = World.Make<Inventory>();
-        inventory.gameObject.AddComponent<CanvasGroup>();
         var inventoryCells = Holder(inventory, WearState.Inventory);
         World.Set(inventory, "cellHolder", inventoryCells);
         World.Set(inventory, "money", Child<Text>(inventory, "money"));
@@ -332,5 +336,32 @@ public class TradingTests
         Host.Frame();
         Assert.Equal(3, shop.player.Money);
         Assert.Equal(0, shop.npc.Money);
+    }
+
+    [Fact]
+    public void TouchingAnInventoryItemListsItsStatsAndOffersItsActions()
+    {
+        var helmet = new ArmorItem("ArmorItem", 1, "Helmet", "A steel helmet.", 1.5f, 200, new ItemSize(2, 2), "Assets/Resources/Icons/Helmet.prefab", "Helmet", 10, WearTypes.Head, WearState.None, new ArmorFeature(ArmorFeature.TYPE.Chemical, 5));
+        Shop shop = Build(new List<BaseItem>(), npcMoney: 0, playerMoney: 0, helmet);
+        IconItem icon = World.Get<CellHolder>(Inventory.Instance, "cellHolder").icons[0];
+
+        Touch(icon);
+
+        var rows = new List<string>();
+        foreach (ItemPropertiesLine row in shop.properties.GetComponentsInChildren<ItemPropertiesLine>())
+        {
+            rows.Add(World.Get<Text>(row, "text").text + "=" + World.Get<Text>(row, "count").text);
+        }
+        Assert.Contains("armor=10", rows);
+        Assert.Contains("chemical=5", rows);
+        Assert.True(shop.popup.isActive);
+        Assert.Equal(new[] { "Drop" }, System.Array.ConvertAll(System.Array.FindAll(shop.buttons, b => b.gameObject.activeSelf), b => World.Get<Text>(b, "label").text));
+
+        Shown(shop, "Drop").GetComponent<Button>().onClick.Invoke();
+        Host.Frame();
+
+        Assert.False(Inventory.Instance.HasItem(helmet));
+        Assert.False(shop.popup.isActive);
+        Assert.False(shop.properties.isActive);
     }
 }
