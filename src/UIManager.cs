@@ -113,6 +113,19 @@ public class UIManager : Singleton<UIManager>
         EventManager.Instance.OnAmmoChanged -= OnAmmoChanged;
     }
 
+    /// <summary>
+    /// Each frame the HUD asks what the player looks at (EventManager.GetLookItem, set by the
+    /// player) and tells the interaction prompt and the crosshair.
+    /// </summary>
+    private void LateUpdate()
+    {
+        EventManager events = EventManager.Instance;
+        if (events.GetLookItem != null && events.OnGetInteractionObject != null)
+        {
+            events.OnGetInteractionObject(events.GetLookItem());
+        }
+    }
+
     private void OnSplashScreenStateChanged(bool state)
     {
         IsSplashScreenActive = state;

@@ -352,4 +352,49 @@ public class UITests
         Assert.NotEmpty(listener.ratings);
         Assert.Equal(2.5f, listener.ratings[0], 3);
     }
+
+    [Fact]
+    public void LookButtonPromptsForTheObjectThePlayerLooksAt()
+    {
+        World.Fresh();
+        World.Make<UIManager>().gameObject.SetActive(true);
+        var player = World.Make<Player>();
+        foreach (System.Type part in new[] { typeof(FPInputMobile), typeof(FPPlayerEventHandler), typeof(FPController), typeof(FPPlayerDamageHandler) })
+        {
+            player.gameObject.AddComponent(part);
+        }
+        Child<FPCamera>(player, "camera");
+        Set(player, "energyHandler", new EnergyHandler());
+        Set(player, "weightHandler", new WeightHandler());
+        Set(player, "weaponHolder", Child<PlayerWeapon>(player, "weapons"));
+        Set(player, "itemMask", (LayerMask)~0);
+        player.gameObject.SetActive(true);
+
+        var save = World.Make<SaveButton>("Save point");
+        save.transform.position = new Vector3(0, 0, 1.5f);
+        var body = save.gameObject.AddComponent<BoxCollider>();
+        Set(save, "m_name", Text("Save the game"));
+        save.gameObject.SetActive(true);
+
+        var look = World.Make<Button>("Look button");
+        Child<Text>(look, "text");
+        var additional = Child<Text>(look, "additional");
+        Set(look.gameObject.AddComponent<LookButton>(), "additionalText", additional);
+        look.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.False(look.GetComponentInChildren<Text>().enabled);
+
+        EventManager.Instance.OnViewFieldEnter(player.GetComponent<Collider>(), body);
+        Host.Frame();
+
+        Text prompt = look.GetComponentInChildren<Text>();
+        Assert.True(prompt.enabled);
+        Assert.Equal("Save the game", prompt.text);
+        Assert.True(look.interactable);
+
+        save.transform.position = new Vector3(0, 0, 5);
+        Host.Frame();
+        Assert.False(prompt.enabled);
+        Assert.False(look.interactable);
+    }
 }
