@@ -51,7 +51,7 @@ public class PlayerTests
     static Player Rig()
     {
         PlayerSaveManager.Reload();
-        Program.RegisterItemScripts();
+        Program.RegisterResources();
         ItemDatabaseFile.Make(World.DataPath);
         new GameObject("Items").AddComponent<ItemDatabase>();
         Screens();
