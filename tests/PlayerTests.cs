@@ -323,9 +323,12 @@ public class PlayerTests
     }
 
     [Fact]
-    public void CheatLineTurnsGodmodeOnAndSetsMoney()
+    public void CheatLineTurnsGodmodeOnSetsMoneyAndOpensTheLocations()
     {
         World.Fresh();
+        Host.RegisterScene("Level", () => { });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+        Host.Frame();
         GameObject line = new GameObject("Cheats");
         line.SetActive(false);
         InputField field = line.AddComponent<InputField>();
@@ -334,9 +337,12 @@ public class PlayerTests
         World.Set(cheats, "onCheatEntered", new CheatEvent());
         line.SetActive(true);
         Player player = Rig();
+        GlobalMapLocation village = World.Make<GlobalMapLocation>("Village");
 
         field.onEndEdit.Invoke(Cheats.GodmodeCheat + " on");
         field.onEndEdit.Invoke(Cheats.MoneyCheat + " 5000");
+        field.onEndEdit.Invoke(Cheats.OpenAllLocations);
+        Assert.True(village.gameObject.activeSelf);
         float energy = player.EnergyHandler.Energy;
         player.FPController.MoveDirection = Vector3.forward;
         Seconds(0.2f);
