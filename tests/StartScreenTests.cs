@@ -10,6 +10,8 @@ public class StartScreenTests
     public void NewGameEmptiesTheAutosaveFolderAndLoadsTheNextScene()
     {
         World.Boot();
+        while (!ItemDatabase.Instance.Ready)
+            Host.Frame();
         string autosave = Path.Combine(Application.persistentDataPath, "autosave");
         Directory.CreateDirectory(autosave);
         File.WriteAllText(Path.Combine(autosave, "player.json"), "{}");
@@ -18,7 +20,8 @@ public class StartScreenTests
         World.Get<Button>(screen, "newGame").onClick.Invoke();
         Host.Frame();
 
-        Assert.False(Directory.Exists(autosave));
+        // The next scene's load may make the folder again, empty.
+        Assert.True(!Directory.Exists(autosave) || Directory.GetFileSystemEntries(autosave).Length == 0);
         Assert.Equal(Program.MainMenuScene, SceneManager.GetActiveScene().name);
     }
 
