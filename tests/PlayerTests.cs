@@ -131,6 +131,8 @@ public class PlayerTests
         player.EnergyHandler.Energy = 40f;
         player.Money = 250;
         player.FailGame();
+        player.RadiationHandler.Irradiate(5f);
+        double time = TimeCounter.Instance.TimeSinceStart;
 
         EventManager.Instance.SaveGame();
         Restart();
@@ -140,6 +142,8 @@ public class PlayerTests
         Assert.InRange(player.EnergyHandler.Energy, 40f, 41f);
         Assert.Equal(250, player.Money);
         Assert.True(player.IsGameFailed);
+        Assert.Equal(5f, player.RadiationHandler.Level);
+        Assert.InRange(TimeCounter.Instance.TimeSinceStart, time, time + 1.0);
     }
 
     [Fact]

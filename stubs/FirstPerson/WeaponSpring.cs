@@ -4,5 +4,5 @@ using UnityEngine;
 
 public class WeaponSpring : MonoBehaviour
 {
-    public MonoBehaviour Target { get; set; }
+    public TacticalAI.TargetScript Target { get; set; }
 }
