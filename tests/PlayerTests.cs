@@ -549,17 +549,13 @@ public class PlayerTests
     public void ScriptWaitHoldsTheNextCommandsForItsTime()
     {
         World.Fresh();
-        Player player = Rig();
-        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
-        ScriptExecutor executor = Object.FindObjectOfType<ScriptExecutor>();
-        executor.GetScript("Medkit");
         TextAsset script = new TextAsset("{ }\nWait() : 2;\nHeal(20) : 1");
         script.name = "Delayed";
         Resources.Register("Item scripts/Delayed", script);
-        ScriptExecutor fresh = new GameObject("Scripts 2").AddComponent<ScriptExecutor>();
-        Host.Frame();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
 
-        fresh.ExecuteScript("Delayed");
+        Object.FindObjectOfType<ScriptExecutor>().ExecuteScript("Delayed");
         Seconds(1.5f);
         Assert.Equal(50f, player.DamageHandler.CurrentHealth);
         Seconds(2f);
