@@ -82,29 +82,24 @@ public class StateMachineTests
         }
     }
 
-    // ---- jobs ----
-
-    [Fact]
-    public void MachineLoopsOnAddUntilEqualHoldsThenMultipliesInTheNextNode()
+    // What a level holds before its machines start: the save data and the item database.
+    static void Level()
     {
-        World.Fresh();
-        StateMachine blueprint = Blueprint(out ActionsLayer layer);
-        IntegerVariable counter = Int(blueprint, "counter", 0);
-        IntegerVariable one = Int(blueprint, "one", 1);
-        IntegerVariable three = Int(blueprint, "three", 3);
-        ActionNode counting = Node(layer);
-        Math<AddAction>(counting, counter, one, counter);
-        ActionNode done = Node(layer);
-        Math<MultiplyAction>(done, counter, three, counter);
-        When<Equal>(blueprint, Link<ConditionalTransition>(counting, done), counter, three);
-        Link<Transition>(counting, counting);
-
-        StateMachine runtime = Run(blueprint, 5);
-
-        Assert.Equal(9, Value(runtime, "counter"));
-        Assert.Equal(done.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
-        Assert.Equal(0, counter.IntegerValue);
+        ItemDatabaseFile.Make(World.DataPath);
+        PlayerSaveManager.Reload();
+        new GameObject("Items").AddComponent<ItemDatabase>();
     }
+
+    static StateMachineOwner Owner(StateMachine blueprint, string key)
+    {
+        StateMachineOwner owner = World.Make<StateMachineOwner>("Owner of " + key);
+        World.Set(owner, "stateMachineBlueprint", blueprint);
+        World.Set(owner, "key", key);
+        owner.gameObject.SetActive(true);
+        return owner;
+    }
+
+    // ---- jobs ----
 
     [Fact]
     public void EventSentByAButtonRunsTheEventLayerOfThatName()
@@ -118,7 +113,9 @@ public class StateMachineTests
         ActionNode count = Node(eventLayer);
         eventLayer.DefaultNode = count;
         Math<AddAction>(count, opened, one, opened);
-        StateMachine runtime = Run(blueprint, 1);
+        Level();
+        StateMachineOwner owner = Owner(blueprint, "gate");
+        Host.Frames(5);
         EventSender sender = World.Make<EventSender>("Gate");
         World.Set(sender, "eventName", "gate opened");
         sender.gameObject.SetActive(true);
@@ -128,7 +125,7 @@ public class StateMachineTests
         button.onClick.Invoke();
         button.onClick.Invoke();
 
-        Assert.Equal(2, Value(runtime, "opened"));
+        Assert.Equal(2, Value(owner.RuntimeStateMachine, "opened"));
         Assert.Equal(0, opened.IntegerValue);
     }
 
@@ -153,12 +150,93 @@ public class StateMachineTests
         SetObjectState hide = Act<SetObjectState>(night);
         World.Set(hide, "key", "gate");
         World.Set(hide, "state", false);
+        Level();
+        Owner(blueprint, "night");
 
-        Run(blueprint, 25);
+        Host.Frames(28);
+        Assert.InRange(screen.alpha, 0.4f, 0.6f);
+        Host.Frames(30);
 
-        Assert.Equal(0.5f, screen.alpha, 2);
+        Assert.Equal(1f, screen.alpha);
         Assert.Equal(0f, AudioListener.volume);
         Assert.False(gate.activeSelf);
+    }
+
+    [Fact]
+    public void OwnerRunsItsMachineAndAFreshOwnerRestoresTheSavedState()
+    {
+        World.Fresh();
+        Level();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        IntegerVariable counter = Int(blueprint, "counter", 0);
+        IntegerVariable one = Int(blueprint, "one", 1);
+        IntegerVariable three = Int(blueprint, "three", 3);
+        ActionNode counting = Node(layer);
+        Math<AddAction>(counting, counter, one, counter);
+        ActionNode done = Node(layer);
+        Math<MultiplyAction>(done, counter, three, counter);
+        World.Set(Act<SaveState>(done), "stateName", "counted");
+        When<Equal>(blueprint, Link<ConditionalTransition>(counting, done), counter, three);
+        Link<Transition>(counting, counting);
+        StateMachineOwner first = Owner(blueprint, "gate");
+
+        Host.Frames(10);
+        EventManager.Instance.SaveGame();
+        PlayerSaveManager.WriteSave();
+        Assert.Equal(9, Value(first.RuntimeStateMachine, "counter"));
+        Object.Destroy(first.gameObject);
+        Host.Frame();
+        PlayerSaveManager.Reload();
+        StateMachineOwner second = Owner(blueprint, "gate");
+        Host.Frames(10);
+
+        Assert.Equal(done.ID, second.RuntimeStateMachine.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+        Assert.Equal(0, Value(second.RuntimeStateMachine, "counter"));
+    }
+
+    static DatabaseVaribleReference Reference(GalteVelDatabase database, string id)
+    {
+        var reference = new DatabaseVaribleReference();
+        World.Set(reference, "database", database);
+        World.Set(reference, "id", id);
+        return reference;
+    }
+
+    [Fact]
+    public void DatabaseVariablesSetByANodeAndAButtonAreKeptThroughSaveAndLoad()
+    {
+        World.Fresh();
+        Level();
+        GalteVelDatabase world = ScriptableObject.CreateInstance<GalteVelDatabase>();
+        World.Set(world, "id", "world");
+        world["bridge repaired"] = new BoolDatabaseVariable(false);
+        world["gate open"] = new BoolDatabaseVariable(false);
+        Resources.Register("Galtevel databases/world", world);
+        new GameObject("Quests").AddComponent<QuestSystem.PlayerQuestsHolder>();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        SetBoolDatabaseAction repair = Act<SetBoolDatabaseAction>(Node(layer));
+        World.Set(repair, "variable", Reference(world, "bridge repaired"));
+        Owner(blueprint, "bridge");
+        DatabaseBoolChanger changer = World.Make<DatabaseBoolChanger>("Gate lever");
+        World.Set(changer, "variable", Reference(world, "gate open"));
+        World.Set(changer, "changeType", DatabaseBoolChanger.ChangeType.Toggle);
+        changer.gameObject.SetActive(true);
+        Button lever = new GameObject("Lever").AddComponent<Button>();
+        lever.onClick.AddListener(changer.Change);
+
+        Host.Frames(10);
+        lever.onClick.Invoke();
+        EventManager.Instance.SaveGame();
+        PlayerSaveManager.WriteSave();
+        Host.Reset(World.PersistentDataPath, World.DataPath);
+        Level();
+        Resources.Register("Galtevel databases/world", world);
+        QuestSystem.PlayerQuestsHolder quests = new GameObject("Quests").AddComponent<QuestSystem.PlayerQuestsHolder>();
+        Host.Frames(5);
+
+        Assert.True(((BoolDatabaseVariable)quests.GetDatabase("world")["bridge repaired"]).Value);
+        Assert.True(((BoolDatabaseVariable)quests.GetDatabase("world")["gate open"]).Value);
+        Assert.False(((BoolDatabaseVariable)world["bridge repaired"]).Value);
     }
 
     // ---- rules ----
