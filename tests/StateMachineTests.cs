@@ -99,6 +99,14 @@ public class StateMachineTests
         return owner;
     }
 
+    static DatabaseVaribleReference Reference(GalteVelDatabase database, string id)
+    {
+        var reference = new DatabaseVaribleReference();
+        World.Set(reference, "database", database);
+        World.Set(reference, "id", id);
+        return reference;
+    }
+
     // ---- jobs ----
 
     [Fact]
@@ -184,22 +192,13 @@ public class StateMachineTests
         EventManager.Instance.SaveGame();
         PlayerSaveManager.WriteSave();
         Assert.Equal(9, Value(first.RuntimeStateMachine, "counter"));
-        Object.Destroy(first.gameObject);
-        Host.Frame();
-        PlayerSaveManager.Reload();
+        Host.Reset(World.PersistentDataPath, World.DataPath);
+        Level();
         StateMachineOwner second = Owner(blueprint, "gate");
         Host.Frames(10);
 
         Assert.Equal(done.ID, second.RuntimeStateMachine.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
         Assert.Equal(0, Value(second.RuntimeStateMachine, "counter"));
-    }
-
-    static DatabaseVaribleReference Reference(GalteVelDatabase database, string id)
-    {
-        var reference = new DatabaseVaribleReference();
-        World.Set(reference, "database", database);
-        World.Set(reference, "id", id);
-        return reference;
     }
 
     [Fact]
