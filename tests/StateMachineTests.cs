@@ -66,6 +66,7 @@ public class StateMachineTests
         return machine.Find<IntegerVariable>(x => x.VariableName == name).IntegerValue;
     }
 
+    // A runtime clone updated once a frame, as StateMachineOwner's loop does, for the rules below.
     static StateMachine Run(StateMachine blueprint, int frames)
     {
         StateMachine runtime = blueprint.Clone(new GameObject("Owner"));
