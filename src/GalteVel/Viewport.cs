@@ -23,7 +23,7 @@ namespace GalteVel
         {
             get
             {
-                return this.field;
+                return field;
             }
         }
 
