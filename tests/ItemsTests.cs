@@ -236,7 +236,7 @@ public class ItemsTests
     }
 
     [Fact]
-    public void ABoxOpensIntoTheBagTakesOneAndKeepsTheRest()
+    public void ABoxOpensIntoTheBagItemsMoveBothWaysAndTheBoxKeepsTheRest()
     {
         Inventory inventory = Backpack();
         Box box = StorehouseBox(false);
@@ -249,10 +249,12 @@ public class ItemsTests
         IconItem helmet = bagCells.icons.Find(x => x.Item.Name == "Helmet");
         ItemActions.BagTake(helmet);
         Assert.NotNull(inventory.GetItem("Helmet"));
+        ItemActions.MoveFromInventoryToDropBag(inventory.GetIcons(false).Find(x => x.Item.Name == "Pistol"));
+        Assert.Null(inventory.GetItem("Pistol"));
         DropBag.Instance.SetActive(false);
         Host.Frame();
 
-        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Water" }, box.Items.Select(x => x.Name));
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Water", "Pistol" }, box.Items.Select(x => x.Name));
         box.OnUse(Player.Instance);
         World.Get<UnityEngine.UI.Button>(DropBag.Instance, "takeAll").onClick.Invoke();
         DropBag.Instance.SetActive(false);
