@@ -877,12 +877,14 @@ public class SQLite
                     }
                 }
 
-                // Names are read from the save, since the rows were written by this save.
-                dbCmd.Parameters.Clear();
+                // Names are read from the save, since the rows were written by this save. The table
+                // is one of the item tables (checked against itemFactory above).
                 var names = new List<KeyValuePair<string, string>>();
                 foreach (var row in rows)
                 {
-                    dbCmd.CommandText = $"SELECT Name FROM {row.Table} WHERE Id = {row.Id}";
+                    dbCmd.CommandText = $"SELECT Name FROM {row.Table} WHERE Id = @Id";
+                    dbCmd.Parameters.Clear();
+                    dbCmd.Parameters.Add(new SqliteParameter("@Id", row.Id));
                     var name = dbCmd.ExecuteScalar() as string;
                     if (name != null)
                         names.Add(new KeyValuePair<string, string>(row.Table, name));
