@@ -310,6 +310,12 @@ public class UITests
         RectTransform[] buttons;
         GameUI hud = Hud(out buttons);
 
+        int opened = 0;
+        Object.FindObjectOfType<UIManager>().OnOpenOptionsMenu += open => opened += open ? 1 : 0;
+        hud.openOptions.onClick.Invoke();
+        Assert.Equal(1, opened);
+        Assert.Equal(GameUI.TopBarState.Options, hud.State);
+
         hud.buttonsSettings.onClick.Invoke();
         Assert.Equal(GameUI.Mode.Edit, hud.EditMode);
         Assert.False(buttons[0].GetComponent<Button>().interactable);
