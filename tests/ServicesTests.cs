@@ -88,6 +88,35 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ShopPackagesShowTheCatalogAndTheOneTimeWarningOnlyOnNonConsumables()
+    {
+        Fresh();
+        Program.RegisterResources();
+        IAPButton.IAPButtonStoreManager.Instance.Reinit();
+        var warnings = new List<GameObject>();
+        var prices = new List<Text>();
+        foreach (string id in new[] { "survivor_kit", "coins_small" })
+        {
+            IAPButton package = World.Make<IAPButton>(id);
+            package.productId = id;
+            package.priceText = new GameObject("Price").AddComponent<Text>();
+            prices.Add(package.priceText);
+            IAPWarningHandler warning = World.Make<IAPWarningHandler>("One-time warning");
+            World.Set(warning, "type", ProductType.NonConsumable);
+            warning.transform.SetParent(package.transform, false);
+            warning.gameObject.SetActive(true);
+            warnings.Add(warning.gameObject);
+            package.gameObject.SetActive(true);
+        }
+
+        Host.Frames(2);
+
+        Assert.Equal(new[] { "$4.99", "$0.99" }, prices.ConvertAll(x => x.text));
+        Assert.True(warnings[0].activeSelf);
+        Assert.False(warnings[1].activeSelf);
+    }
+
+    [Fact]
     public void CloudUserPanelReportsTheSignedInPlayer()
     {
         Fresh();
