@@ -33,7 +33,7 @@ public class ItemsTests
     /// <summary>The objects that live across scenes (ApplicationManager and the persistent ones), the
     /// game's scenes (the global map, Village with the player's start point and the preview camera,
     /// each with its ItemDatabase) and the main menu.</summary>
-    private static MainMenuController StartGame(bool fresh)
+    internal static MainMenuController StartGame(bool fresh)
     {
         string persistent = World.PersistentDataPath, data = World.DataPath;
         if (fresh)

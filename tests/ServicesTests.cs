@@ -4,6 +4,7 @@ using GalteVel;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Playables;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -40,6 +41,65 @@ public class ServicesTests
         GameServicesAccount.SignOut();
     }
 
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>A game started from the main menu, in its first level, with the store's catalog.</summary>
+    private static void InGame()
+    {
+        ItemsTests.StartGame(true).OnNewGameClick();
+        Host.Frames(100);
+        StoreAccount.Clear();
+        GameServicesAccount.SignOut();
+    }
+
+    /// <summary>The shop window with its bought panel and one package per product, each giving money.</summary>
+    private static IAPSWindow Shop(params string[] productIds)
+    {
+        GameObject shop = new GameObject("Shop");
+        shop.SetActive(false);
+        IAPBoughtWindow bought = Child<IAPBoughtWindow>(shop, "Bought");
+        bought.gameObject.SetActive(false);
+        bought.gameObject.AddComponent<PlayableDirector>();
+        foreach (string name in new[] { "Template", "Rolling" })
+        {
+            IAPSItemPanel panel = Child<IAPSItemPanel>(bought.gameObject, name);
+            panel.gameObject.AddComponent<PlayableDirector>();
+            World.Set(panel, "countText", Child<Text>(panel.gameObject, "Count"));
+            World.Set(panel, "image", Child<Image>(panel.gameObject, "Icon"));
+            World.Set(bought, "panel", panel);
+        }
+        World.Set(bought, "panelBackground", Child<RectTransform>(bought.gameObject, "Background"));
+        bought.gameObject.SetActive(true);
+        IAPSWindow window = shop.AddComponent<IAPSWindow>();
+        World.Set(window, "boughtPanel", bought);
+        foreach (string id in productIds)
+        {
+            Button button = Child<Button>(shop, id);
+            button.gameObject.SetActive(false);
+            IAPButton iap = button.gameObject.AddComponent<IAPButton>();
+            iap.productId = id;
+            iap.priceText = Child<Text>(button.gameObject, "Price");
+            IAPHandler handler = button.gameObject.AddComponent<IAPHandler>();
+            handler.Iaps.Add(new IAPHandler.IAPInfo { type = IAPHandler.IAPInfo.Type.Money, count = 500 });
+            button.gameObject.SetActive(true);
+        }
+        shop.SetActive(true);
+        Host.Frames(2);
+        window.SetState(true);
+        return window;
+    }
+
+    private static void Buy(IAPSWindow shop, string productId)
+    {
+        shop.transform.Find(productId).GetComponent<Button>().onClick.Invoke();
+        Host.Frames(350);
+    }
+
     // ---- jobs ----
 
     [Fact]
@@ -69,6 +129,21 @@ public class ServicesTests
         Assert.True(LicenceChecker.LicenseChecked);
         Assert.False(LicenceChecker.AccessAllowed);
         Assert.Equal(refused.ID, runtimeLayer.CurrentNode.OriginalID);
+    }
+
+    [Fact]
+    public void BoughtPackageGivesItsMoneyAndSavesIntoTheIAPSlot()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+
+        StoreAccount.Pay("coins_small");
+        Buy(shop, "coins_small");
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.True(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+        Assert.True(PlayerSaveManager.IsPurchasingPlayer);
     }
 
     [Fact]
@@ -139,6 +214,21 @@ public class ServicesTests
     }
 
     // ---- rules ----
+
+    [Fact]
+    public void UnpaidPurchaseIsDeclinedAndGrantsNothing()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+
+        Buy(shop, "coins_small");
+
+        Assert.Equal(money, Player.Instance.Money);
+        Assert.False(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+        Assert.Contains("Log: Purchase of coins_small failed: PaymentDeclined", Debug.Logged);
+    }
+
 
     [Fact]
     public void WithoutAPaymentTheStoreDeliversNothingToKeep()
