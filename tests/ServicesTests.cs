@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using EasyMobile;
 using GalteVel;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -100,6 +103,55 @@ public class ServicesTests
         Host.Frames(350);
     }
 
+    /// <summary>The cloud save (or load) button with its window prefab: the list's item template, the new
+    /// save's name panel, the progress window and the three yes/no questions.</summary>
+    private static CloudSaveButton CloudButton(bool save)
+    {
+        GameObject prefab = Host.MakePrefab(new GameObject("Cloud saves"));
+        CloudSaveLoadWindow window = prefab.AddComponent<CloudSaveLoadWindow>();
+        CloudSaveLoadItem item = Child<CloudSaveLoadItem>(prefab, "Saved game");
+        World.Set(item, "nameText", Child<Text>(item.gameObject, "Name"));
+        World.Set(item, "timeText", Child<Text>(item.gameObject, "Time"));
+        World.Set(item, "actionButton", Child<Button>(item.gameObject, "Action"));
+        World.Set(item, "deleteButton", Child<Button>(item.gameObject, "Delete"));
+        World.Set(window, "cloudSaveLoadItem", item);
+        World.Set(window, "saveNameInputField", Child<InputField>(prefab, "New name"));
+        foreach (string field in new[] { "createSaveButton", "closeCreateSaveButton", "openCreateSavePanelButton", "closeButton" })
+            World.Set(window, field, Child<Button>(prefab, field));
+        foreach (string field in new[] { "createSaveCanvasGroup", "progressWindowCanvasGroup" })
+            World.Set(window, field, Child<CanvasGroup>(prefab, field));
+        foreach (string field in new[] { "saveBivariantWindow", "deleteSaveBivariantWindow", "loadBivariantWindow" })
+        {
+            BivariantWindow question = Child<BivariantWindow>(prefab, field);
+            World.Set(question, "yesButton", Child<Button>(question.gameObject, "Yes"));
+            World.Set(question, "noButton", Child<Button>(question.gameObject, "No"));
+            World.Set(window, field, question);
+        }
+        CloudSaveButton button = World.Make<CloudSaveButton>(save ? "Cloud save" : "Cloud load");
+        World.Set(button, "isSaveButton", save);
+        World.Set(button, "saveLoadWindowPrefab", window);
+        button.gameObject.SetActive(true);
+        return button;
+    }
+
+    private static CloudSaveLoadWindow Open(CloudSaveButton button)
+    {
+        ((IPointerDownHandler)button).OnPointerDown(null);
+        Host.Frames(3);
+        return Object.FindObjectsOfType<CloudSaveLoadWindow>().Last();
+    }
+
+    private static string[] Listed(CloudSaveLoadWindow window)
+    {
+        return window.GetComponentsInChildren<CloudSaveLoadItem>().Select(x => World.Get<Text>(x, "nameText").text).ToArray();
+    }
+
+    private static void Answer(CloudSaveLoadWindow window, string question)
+    {
+        World.Get<Button>(World.Get<BivariantWindow>(window, question), "yesButton").onClick.Invoke();
+        Host.Frames(30);
+    }
+
     // ---- jobs ----
 
     [Fact]
@@ -144,6 +196,37 @@ public class ServicesTests
         Assert.Equal(money + 500, Player.Instance.Money);
         Assert.True(PlayerSaveManager.HasSave(SaveInfo.IAPName));
         Assert.True(PlayerSaveManager.IsPurchasingPlayer);
+    }
+
+    [Fact]
+    public void CloudSaveIsListedLoadedBackAndDeleted()
+    {
+        InGame();
+        GameServicesAccount.SignIn("Ranger");
+        int money = Player.Instance.Money;
+        CloudSaveLoadWindow saving = Open(CloudButton(true));
+        World.Get<InputField>(saving, "saveNameInputField").text = "camp_1";
+        World.Get<Button>(saving, "createSaveButton").onClick.Invoke();
+        Host.Frames(30);
+        Assert.Equal(new[] { "camp_1" }, Listed(saving));
+        Assert.Equal(0f, World.Get<CanvasGroup>(saving, "progressWindowCanvasGroup").alpha);
+        Assert.Equal(PlayerSaveManager.ReadFromTempJson(), CloudSaveHelper.DecompressFiles(
+            File.ReadAllBytes(Path.Combine(World.PersistentDataPath, "Cloud saves", "Ranger", "camp_1.sav"))).JsonFile);
+        World.Get<Button>(saving, "closeButton").onClick.Invoke();
+
+        Player.Instance.Money = money + 70;
+        Singleton<ApplicationManager>.Instance.CreateGameSave();
+        CloudSaveLoadWindow loading = Open(CloudButton(false));
+        loading.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Answer(loading, "loadBivariantWindow");
+        Host.Frames(300);
+        Assert.Equal(money, Player.Instance.Money);
+
+        CloudSaveLoadWindow deleting = Open(CloudButton(false));
+        deleting.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[1].onClick.Invoke();
+        Answer(deleting, "deleteSaveBivariantWindow");
+
+        Assert.Empty(Listed(deleting));
     }
 
     [Fact]
