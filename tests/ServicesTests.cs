@@ -299,6 +299,33 @@ public class ServicesTests
     // ---- rules ----
 
     [Fact]
+    public void SaveNameCheckRefusesEmptySpacedAndAccentedNames()
+    {
+        Fresh();
+        CloudSaveLoadWindow window = Open(CloudButton(true));
+        var verdicts = new List<bool>();
+        World.Get<UnityEvent>(window, "onValidName").AddListener(() => verdicts.Add(true));
+        World.Get<UnityEvent>(window, "onInvalidName").AddListener(() => verdicts.Add(false));
+        InputField name = World.Get<InputField>(window, "saveNameInputField");
+
+        foreach (string text in new[] { "Camp-1_b", "", "camp 1", "caf\u00e9", "camp/1" })
+            name.text = text;
+
+        Assert.Equal(new[] { true, false, false, false, false }, verdicts);
+    }
+
+    [Fact]
+    public void WithNobodySignedInTheCloudListsNothing()
+    {
+        Fresh();
+
+        CloudSaveLoadWindow window = Open(CloudButton(false));
+
+        Assert.Empty(Listed(window));
+        Assert.Contains("Error: Error fetching games! The user is not signed in", Debug.Logged);
+    }
+
+    [Fact]
     public void UnpaidPurchaseIsDeclinedAndGrantsNothing()
     {
         InGame();
