@@ -87,6 +87,8 @@ public class ServicesTests
             IAPButton iap = button.gameObject.AddComponent<IAPButton>();
             iap.productId = id;
             iap.priceText = Child<Text>(button.gameObject, "Price");
+            iap.titleText = Child<Text>(button.gameObject, "Title");
+            iap.descriptionText = Child<Text>(button.gameObject, "Description");
             IAPHandler handler = button.gameObject.AddComponent<IAPHandler>();
             handler.Iaps.Add(new IAPHandler.IAPInfo { type = IAPHandler.IAPInfo.Type.Money, count = 500 });
             button.gameObject.SetActive(true);
@@ -227,6 +229,80 @@ public class ServicesTests
         Answer(deleting, "deleteSaveBivariantWindow");
 
         Assert.Empty(Listed(deleting));
+    }
+
+    [Fact]
+    public void PromoButtonGivesTheRedeemedPackageOnceAndSaves()
+    {
+        InGame();
+        PlayerPrefs.SetString(IAPMenuListener.Key, "[\"coins_small\"]");
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+        Button promo = Child<Button>(shop.gameObject, "Promo");
+        promo.gameObject.AddComponent<ActivatePromoItemsButton>();
+        Host.Frame();
+
+        promo.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.Equal("[]", PlayerPrefs.GetString(IAPMenuListener.Key));
+        Assert.False(promo.gameObject.activeSelf);
+        Assert.True(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+    }
+
+    [Fact]
+    public void RestoreGivesOnlyTheOneTimePackagesThePlayerOwns()
+    {
+        InGame();
+        StoreAccount.Pay("survivor_kit");
+        IAPSWindow shop = Shop("survivor_kit", "coins_small");
+        int money = Player.Instance.Money;
+        Button restore = Child<Button>(shop.gameObject, "Restore");
+        restore.gameObject.AddComponent<RestorePurchasedButton>();
+        Host.Frame();
+
+        restore.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.False(shop.transform.Find("survivor_kit").GetComponent<IAPButton>().enabled);
+    }
+
+    [Fact]
+    public void PackageInfoListsThePackageAndBuysFromThePanel()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        Transform package = shop.transform.Find("coins_small");
+        Button info = Child<Button>(package.gameObject, "Info");
+        info.gameObject.AddComponent<IAPInfoButton>();
+        PackageInfoPanel panel = World.Make<PackageInfoPanel>("Package info");
+        panel.gameObject.AddComponent<CanvasGroup>();
+        foreach (string field in new[] { "title", "text", "priceText" })
+            World.Set(panel, field, Child<Text>(panel.gameObject, field));
+        GameObject icons = new GameObject("Icons");
+        icons.transform.SetParent(panel.transform, false);
+        PackageInfoItemIcon icon = Child<PackageInfoItemIcon>(icons, "Icon");
+        World.Set(icon, "image", Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
+        icon.gameObject.AddComponent<Button>();
+        Button buy = Child<Button>(panel.gameObject, "Buy");
+        buy.onClick.AddListener(panel.Buy);
+        panel.gameObject.SetActive(true);
+        Host.Frame();
+        int money = Player.Instance.Money;
+
+        info.onClick.Invoke();
+        Assert.Equal(new[] { "Handful of coins", "$0.99", "Money to spend at the traders." },
+            new[] { "title", "priceText", "text" }.Select(x => World.Get<Text>(panel, x).text));
+        Assert.Equal(new[] { "500" }, icons.GetComponentsInChildren<PackageInfoItemIcon>().Select(x => World.Get<Text>(x, "countText").text));
+        StoreAccount.Pay("coins_small");
+        buy.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(0f, panel.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(money + 500, Player.Instance.Money);
     }
 
     [Fact]
