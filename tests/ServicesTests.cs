@@ -306,6 +306,32 @@ public class ServicesTests
     }
 
     [Fact]
+    public void CategoryButtonShowsOnlyItsCategoryOfPackages()
+    {
+        Fresh();
+        GameObject shop = new GameObject("Shop");
+        ScrollRect scroll = Child<ScrollRect>(shop, "Packages");
+        scroll.content = Child<RectTransform>(scroll.gameObject, "Content");
+        scroll.gameObject.AddComponent<IAPScrollView>();
+        var packages = new List<GameObject>();
+        foreach (string category in new[] { "Item", "Money", "Money" })
+        {
+            IAPCategoryItem package = World.Make<IAPCategoryItem>(category);
+            World.Set(package, "categoryName", category);
+            package.transform.SetParent(scroll.content, false);
+            package.gameObject.SetActive(true);
+            packages.Add(package.gameObject);
+        }
+        Button money = Child<Button>(shop, "Money");
+        World.Set(money.gameObject.AddComponent<IAPCategoryButton>(), "categoryName", "Money");
+        Host.Frames(3);
+
+        money.onClick.Invoke();
+
+        Assert.Equal(new[] { false, true, true }, packages.Select(x => x.activeSelf));
+    }
+
+    [Fact]
     public void PromoCodeRedeemedAtTheStoreIsKeptForThePromoButton()
     {
         Fresh();
