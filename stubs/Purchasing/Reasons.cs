@@ -9,14 +9,12 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
         ProductUnavailable,
         PaymentDeclined
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 }
