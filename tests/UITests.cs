@@ -403,4 +403,55 @@ public class UITests
         Assert.False(prompt.enabled);
         Assert.False(look.interactable);
     }
+
+    [Fact]
+    public void FastTravelButtonsListOpenedLocationsAndSendTheMapCharacterThere()
+    {
+        World.Fresh();
+        PlayerSaveManager.Reload();
+        ItemDatabaseFile.Make(World.DataPath);
+        World.Make<ItemDatabase>().gameObject.SetActive(true);
+        var character = new GameObject("Map character");
+        character.SetActive(false);
+        character.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        character.AddComponent<GlobalMapCharacter>();
+        character.SetActive(true);
+
+        var village = World.Make<Teleport>("Village gate");
+        Set(village, "transfer", new Transfer(new SceneReference("Assets/Scenes/Village.unity"), "gate"));
+        Set(village, "image", new Texture2D(2, 2));
+        var entry = village.gameObject.AddComponent<GlobalMapEntryPoint>();
+        Set(entry, "pointName", Text("Village"));
+        Transform destination = new GameObject("destination").transform;
+        destination.SetParent(village.transform, false);
+        destination.position = new Vector3(30, 0, 40);
+        Set(entry, "destianationPoint", destination);
+        village.gameObject.SetActive(true);
+
+        var assets = new GameObject("assets");
+        assets.SetActive(false);
+        var buttonPrefab = new GameObject("Location button").AddComponent<Button>();
+        buttonPrefab.transform.SetParent(assets.transform, false);
+        Set(buttonPrefab.gameObject.AddComponent<FastLocationButton>(), "image", Child<RawImage>(buttonPrefab, "image"));
+        Child<Text>(buttonPrefab, "label").gameObject.AddComponent<TextLocalizator>();
+        var panel = World.Make<FastLocationButtonsPanel>();
+        panel.gameObject.AddComponent<CanvasGroup>();
+        var content = Child<RectTransform>(panel, "content");
+        content.gameObject.AddComponent<VerticalLayoutGroup>();
+        Set(panel, "contentPanel", content);
+        Set(panel, "buttonPrefab", buttonPrefab.gameObject);
+        Set(panel, "buttonHeight", 80f);
+        panel.gameObject.SetActive(true);
+        Host.Frames(3);
+
+        entry.OpenLocation();
+        Host.Frame();
+
+        Button[] listed = content.GetComponentsInChildren<Button>();
+        Assert.Single(listed);
+        Assert.Equal("Village", listed[0].GetComponentInChildren<Text>().text);
+        Assert.Equal(80f, content.sizeDelta.y);
+        listed[0].onClick.Invoke();
+        Assert.Equal(new Vector3(30, 0, 40), character.GetComponent<UnityEngine.AI.NavMeshAgent>().destination);
+    }
 }
