@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,7 +32,7 @@ public class CraftingTests
         GameObject child = new GameObject(name);
         child.AddComponent<RectTransform>();
         child.transform.SetParent(parent.transform, false);
-        return child.AddComponent<T>();
+        return child.GetComponent<T>() ?? child.AddComponent<T>();
     }
 
     [Fact]
@@ -72,5 +73,89 @@ public class CraftingTests
         RecipeItemIcon metal = World.Get<RectTransform>(listed[1], "recipeResultsPanel").GetComponentInChildren<RecipeItemIcon>(true);
         Assert.False(World.Get<RectTransform>(metal, "probabilityPanel").gameObject.activeSelf);
         Assert.Equal(240f, ((RectTransform)panel.transform).sizeDelta.y);
+    }
+
+    // ---- a workbench opened in the drop bag, with its craft panel ----
+
+    static Recipe.ResutingCraftInfo Result(string prefabName, int count) => Info<Recipe.ResutingCraftInfo>(prefabName, count, 1f);
+
+    static RecipeGroup Group(params Recipe[] recipes)
+    {
+        RecipeGroup group = ScriptableObject.CreateInstance<RecipeGroup>();
+        World.Set(group, "recipes", new List<Recipe>(recipes));
+        return group;
+    }
+
+    static CellHolder Workbench(out Button assemble, out List<BaseItem> items, RecipeGroup recipes, RecipeGroup failures)
+    {
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Item database").AddComponent<ItemDatabase>();
+        Host.Frames(5);
+        items = SQLite.GetAllItems(false);
+        Workbench workbench = World.Make<Workbench>();
+        World.Set(workbench, "recipeGroups", new List<RecipeGroup> { recipes });
+        World.Set(workbench, "failureGroups", new List<RecipeGroup> { failures });
+        workbench.gameObject.SetActive(true);
+        CellHolder cells = World.Make<CellHolder>();
+        ((RectTransform)cells.transform).sizeDelta = new Vector2(400f, 400f);
+        cells.gameObject.SetActive(true);
+        DropBag bag = World.Make<DropBag>();
+        World.Set(bag, "takeAll", Child<Button>(bag.gameObject, "Take all"));
+        assemble = Child<Button>(bag.gameObject, "Assemble");
+        assemble.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "craftButton", assemble);
+        World.Set(bag, "cellHolder", cells);
+        World.Set(bag, "weight", Child<Text>(bag.gameObject, "Weight"));
+        World.Set(bag, "m_Box", workbench);
+        bag.gameObject.SetActive(true);
+        CraftPanel panel = World.Make<CraftPanel>();
+        GameObject view = Child<RectTransform>(panel.gameObject, "View").gameObject;
+        World.Set(panel, "view", view);
+        World.Set(panel, "titleText", Child<Text>(view, "Title"));
+        World.Set(panel, "resultsPanel", Child<RectTransform>(view, "Results"));
+        CraftItemIcon icon = new GameObject("Result icon prefab").AddComponent<CraftItemIcon>();
+        World.Set(icon, "icon", Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
+        World.Set(icon, "probabilityText", Child<Text>(icon.gameObject, "Chance"));
+        World.Set(panel, "iconPrefab", icon);
+        panel.gameObject.SetActive(true);
+        Host.Frame();
+        return cells;
+    }
+
+    [Fact]
+    public void AssembleButtonTurnsTheIngredientsOnTheWorkbenchIntoTheRecipesResult()
+    {
+        World.Fresh();
+        RecipeGroup recipes = Group(), failures = Group();
+        CellHolder cells = Workbench(out Button assemble, out List<BaseItem> all, recipes, failures);
+        BaseItem first = all.First(x => !x.IsStackable), second = all.Last(x => !x.IsStackable), product = all[all.Count / 2];
+        World.Set(recipes, "recipes", new List<Recipe> { MakeRecipe("Gadget", Recipe.RecipeType.Assembly, Result(product.PickUpPath, 1),
+            Info<Recipe.CraftItemInfo>(first.PickUpPath, 1), Info<Recipe.CraftItemInfo>(second.PickUpPath, 1)) });
+        cells.CreateItem(first.Copy());
+        cells.CreateItem(second.Copy());
+
+        assemble.onClick.Invoke();
+
+        Assert.Equal(new[] { product.PickUpPath }, cells.icons.ConvertAll(x => x.Item.PickUpPath));
+        Assert.Equal("Gadget", World.Get<Text>(Object.FindObjectOfType<CraftPanel>(), "titleText").text);
+    }
+
+    [Fact]
+    public void MixMissingAnIngredientFailsIntoTheFailureGroupsTrash()
+    {
+        World.Fresh();
+        RecipeGroup recipes = Group(), failures = Group();
+        CellHolder cells = Workbench(out Button assemble, out List<BaseItem> all, recipes, failures);
+        BaseItem first = all.First(x => !x.IsStackable), second = all.Last(x => !x.IsStackable), trash = all[all.Count / 3];
+        World.Set(recipes, "recipes", new List<Recipe> { MakeRecipe("Gadget", Recipe.RecipeType.Assembly, Result(all[0].PickUpPath, 1),
+            Info<Recipe.CraftItemInfo>(first.PickUpPath, 1), Info<Recipe.CraftItemInfo>(second.PickUpPath, 1)) });
+        World.Set(failures, "recipes", new List<Recipe> { MakeRecipe("Scrap", Recipe.RecipeType.Assembly, Result(trash.PickUpPath, 1)) });
+        cells.CreateItem(first.Copy());
+
+        assemble.onClick.Invoke();
+
+        Assert.All(cells.icons, x => Assert.Equal(trash.PickUpPath, x.Item.PickUpPath));
+        Assert.NotEmpty(cells.icons);
     }
 }

@@ -1,20 +1,249 @@
+using System.Collections.Generic;
 using GalteVel;
 using GalteVelDialogueSystem;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class DialogueTests
 {
+    // ---- the scene's dialogue window and a dialogue as the editor leaves it ----
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.AddComponent<RectTransform>();
+        child.transform.SetParent(parent.transform, false);
+        return child.GetComponent<T>() ?? child.AddComponent<T>();
+    }
+
+    internal static MainDialogueWindow Window()
+    {
+        new GameObject("Dialogue windows").AddComponent<DialogueWindowsManager>();
+        MainDialogueWindow window = World.Make<MainDialogueWindow>("Main dialogue");
+        window.GetComponent<CanvasGroup>().alpha = 0f;
+        World.Set(window, "authorText", Child<Text>(window.gameObject, "Author"));
+        World.Set(window, "statementText", Child<Text>(window.gameObject, "Statement"));
+        World.Set(window, "variantsPanel", Child<RectTransform>(window.gameObject, "Variants"));
+        Button variant = new GameObject("Variant prefab").AddComponent<Button>();
+        Child<Text>(variant.gameObject, "Label");
+        World.Set(window, "variantPrefab", variant);
+        GameObject bottom = Child<RectTransform>(window.gameObject, "Bottom buttons").gameObject;
+        Child<Button>(bottom, "Trade").gameObject.AddComponent<StartTradingButton>();
+        World.Set(window, "bottomButtons", bottom);
+        World.Set(window, "finishButton", Child<Button>(bottom, "Leave"));
+        window.gameObject.SetActive(true);
+        return window;
+    }
+
+    static DialogueTextStatement Say(DialogueStatementsGroup group, string text)
+    {
+        DialogueTextStatement statement = group.CreateSubObject<DialogueTextStatement>();
+        statement.SetLocalization(text, SystemLanguage.English);
+        return statement;
+    }
+
+    static ActionNode Node(NodeLayer layer)
+    {
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<DialogueNodeExitBehaviour>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        return node;
+    }
+
+    static void Answer(ActionNode from, DialogueStatement answer, ActionNode to)
+    {
+        DialogueNodeExit exit = ((DialogueNodeExitBehaviour)from.NodeExitBehaviour).AddExit<DialogueNodeExit>();
+        World.Set(exit.CreateAction<ShowVariant>(), "statement", answer);
+        exit.Connect<Transition>(((SingleNodeEnterBehaviour)to.NodeEnterBehaviour).NodeEnter);
+    }
+
+    static DialogueStateMachine Start(DialogueStateMachine blueprint, MainDialogueWindow window)
+    {
+        var runtime = (DialogueStateMachine)blueprint.Clone(new GameObject("Stranger"));
+        runtime.SelectedWindow = window;
+        runtime.DefaultVariantAuthor.SetLocalization("Player", SystemLanguage.English);
+        Run(runtime, 3);
+        return runtime;
+    }
+
+    static void Run(StateMachine runtime, int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            runtime.Update();
+            Host.Frame();
+        }
+    }
+
+    static Button[] Offered(MainDialogueWindow window)
+    {
+        return World.Get<RectTransform>(window, "variantsPanel").GetComponentsInChildren<Button>();
+    }
+
+    static Node Current(StateMachine runtime) => runtime.GetStateMachineObject<ActionsLayer>().CurrentNode;
+
+    static Localization.LocalizedStringBundle Named(string name)
+    {
+        return new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString(name, SystemLanguage.English) });
+    }
+
+    /// <summary>The player as the talk reads it: name, weapon holder and dialogue history.</summary>
+    static Player ThePlayer()
+    {
+        Player player = World.Make<Player>("Player");
+        World.Set(player, "playerName", Named("Player"));
+        World.Set(player, "weaponHolder", player.gameObject.AddComponent<PlayerWeapon>());
+        player.gameObject.AddComponent<DialogueInfoHolder>();
+        Singleton<Player>.instance = player;
+        return player;
+    }
+
+    static NPC Trader(DialogueStateMachine dialogue, string id = "trader")
+    {
+        NPCStateSaver saver = World.Make<NPCStateSaver>(id);
+        World.Set(saver, "key", id);
+        World.Set(saver.gameObject.AddComponent<SceneObject>(), "id", id);
+        NPC npc = saver.gameObject.AddComponent<NPC>();
+        World.Set(npc, "dialogue", dialogue);
+        World.Set(npc, "m_name", Named("Trader"));
+        saver.gameObject.SetActive(true);
+        return npc;
+    }
+
+    static DialogueStateMachine Greeting(out ActionNode farewell)
+    {
+        var blueprint = StateMachine.CreateStateMachine<DialogueStateMachine>();
+        ActionsLayer layer = blueprint.GetStateMachineObject<ActionsLayer>();
+        var texts = blueprint.VariablesGroup.CreateSubObject<DialogueStatementsGroup>();
+        ActionNode greeting = Node(layer), trade = Node(layer);
+        farewell = Node(layer);
+        Answer(greeting, Say(texts, "Show me your goods"), trade);
+        Answer(greeting, Say(texts, "Goodbye"), farewell);
+        return blueprint;
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void ForcedStartOpensTheTradersTalkTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
+    {
+        World.Fresh();
+        Host.RunInitializeOnLoadMethods(typeof(SceneObject).Assembly);
+        MainDialogueWindow window = null;
+        Player player = null;
+        NPC trader = null;
+        ActionNode farewell = null;
+        Host.RegisterScene("Market", () =>
+        {
+            new GameObject("Time").AddComponent<TimeCounter>();
+            new GameObject("UI").AddComponent<UIManager>();
+            window = Window();
+            player = ThePlayer();
+            trader = Trader(Greeting(out farewell));
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Market");
+        Host.Frame();
+        StateMachine quest = StateMachine.CreateStateMachine<StateMachine>();
+        var talk = ((MultiActionsNodeBehaviour)Node(quest.GetStateMachineObject<ActionsLayer>()).ActionsBehaviour).CreateAction<ForceStartDialogue>();
+        var npc = new SceneObjectReference();
+        World.Set(npc, "id", "trader");
+        World.Set(talk, "npc", npc);
+
+        quest.Clone(new GameObject("Quest holder")).Update();
+        Host.Frames(2);
+
+        Assert.True(window.IsVisible);
+        Assert.True(World.Get<GameObject>(window, "bottomButtons").activeSelf);
+        Assert.Equal(1, player.GetComponent<DialogueInfoHolder>().Info.GetDialoguesCount("trader", trader.Dialogue.DialogueID));
+        Button[] offered = Offered(window);
+        Assert.Equal(new[] { "Show me your goods", "Goodbye" }, System.Array.ConvertAll(offered, x => x.GetComponentInChildren<Text>().text));
+        offered[1].onClick.Invoke();
+        Host.Frames(2);
+        Assert.Equal(farewell.ID, Current(trader.RuntimeStateMachine).OriginalID);
+        Assert.Equal("Player", World.Get<Text>(window, "authorText").text);
+
+        World.Get<Button>(window, "finishButton").onClick.Invoke();
+
+        Assert.False(window.IsVisible);
+        Assert.Null(trader.RuntimeStateMachine);
+    }
+
+    [Fact]
+    public void ShowWindowAndSetTradeStateNodesShowTheWindowWithoutTrading()
+    {
+        World.Fresh();
+        MainDialogueWindow window = Window();
+        var blueprint = StateMachine.CreateStateMachine<DialogueStateMachine>();
+        ActionNode quarrel = Node(blueprint.GetStateMachineObject<ActionsLayer>());
+        ((MultiActionsNodeBehaviour)quarrel.ActionsBehaviour).CreateAction<ShowWindowAction>();
+        World.Set(((MultiActionsNodeBehaviour)quarrel.ActionsBehaviour).CreateAction<SetTradeState>(), "state", false);
+
+        Start(blueprint, window);
+
+        Assert.True(window.IsVisible);
+        Assert.False(World.Get<GameObject>(window, "bottomButtons").activeSelf);
+    }
+
+    [Fact]
+    public void DialogueAndMarkupGivenToAnAbsentCharacterWaitInTheSaveUntilItComes()
+    {
+        World.Fresh();
+        DialogueStateMachine harvestTalk = Greeting(out _);
+        Resources.Register("Dialogues/Harvest talk", harvestTalk);
+        StateMachine quest = StateMachine.CreateStateMachine<StateMachine>();
+        StringVariable farmer = quest.VariablesGroup.CreateSubObject<StringVariable>();
+        World.Set(farmer, "value", "farmer");
+        FloatVariable markup = quest.VariablesGroup.CreateSubObject<FloatVariable>();
+        World.Set(markup, "value", 1.5f);
+        var node = (MultiActionsNodeBehaviour)Node(quest.GetStateMachineObject<ActionsLayer>()).ActionsBehaviour;
+        var change = node.CreateAction<TheSunGalteVel.ChangeDialogue>();
+        World.Set(change, "charactedId", farmer);
+        World.Set(change, "dialogue", harvestTalk);
+        var price = node.CreateAction<SetMarkup>();
+        World.Set(price, "charactedId", farmer);
+        World.Set(price, "markup", markup);
+        quest.Clone(new GameObject("Quest holder")).Update();
+
+        EventManager.Instance.SaveGame();
+        NPC comes = Trader(Greeting(out _), "farmer");
+
+        Assert.Same(harvestTalk, comes.Dialogue);
+        Assert.Equal(1.5f, comes.Markup);
+    }
+
     // ---- rules ----
+
+    [Fact]
+    public void WithoutAPickTheDialogueWaitsAndAnAnswerWithoutTextIsNeverOffered()
+    {
+        World.Fresh();
+        MainDialogueWindow window = Window();
+        var blueprint = StateMachine.CreateStateMachine<DialogueStateMachine>();
+        ActionsLayer layer = blueprint.GetStateMachineObject<ActionsLayer>();
+        var texts = blueprint.VariablesGroup.CreateSubObject<DialogueStatementsGroup>();
+        ActionNode question = Node(layer), yes = Node(layer), silent = Node(layer);
+        Answer(question, null, silent);
+        Answer(question, Say(texts, "Yes"), yes);
+
+        DialogueStateMachine runtime = Start(blueprint, window);
+        Run(runtime, 20);
+
+        Assert.Equal(question.ID, Current(runtime).OriginalID);
+        Button only = Assert.Single(Offered(window));
+        only.onClick.Invoke();
+        Run(runtime, 2);
+        Assert.Equal(yes.ID, Current(runtime).OriginalID);
+    }
 
     [Fact]
     public void StatementsFollowTheLanguagesOfTheirGroup()
     {
         World.Fresh();
-        var blueprint = StateMachine.CreateStateMachine<StateMachine>();
+        var blueprint = StateMachine.CreateStateMachine<DialogueStateMachine>();
         var texts = blueprint.VariablesGroup.CreateSubObject<DialogueStatementsGroup>();
-        DialogueTextStatement hello = texts.CreateSubObject<DialogueTextStatement>();
-        hello.SetLocalization("Hello", SystemLanguage.English);
+        DialogueTextStatement hello = Say(texts, "Hello");
         hello.SetLocalization("Privet", SystemLanguage.Russian);
 
         texts.RemoveLanguage(SystemLanguage.Russian);

@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using GalteVel;
+using GalteVelDialogueSystem;
+using Localization;
+using QuestSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class QuestTests
+{
+    // ---- a village database, a rat hunt quest and the player's quest holder ----
+
+    static DatabaseVaribleReference Ref(GalteVelDatabase database, string id)
+    {
+        var reference = new DatabaseVaribleReference();
+        World.Set(reference, "database", database);
+        World.Set(reference, "id", id);
+        return reference;
+    }
+
+    static GalteVelDatabase Village()
+    {
+        var database = ScriptableObject.CreateInstance<GalteVelDatabase>();
+        World.Set(database, "id", "Village");
+        database["rats"] = new QuestPartStateVariable();
+        database["rats killed"] = new IntegerDatabaseVariable(0);
+        Resources.Register("Galtevel databases/Village", database);
+        return database;
+    }
+
+    static ActionNode Node(NodeLayer layer)
+    {
+        ActionNode node = layer.CreateNode<ActionNode>();
+        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
+        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
+        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
+        return node;
+    }
+
+    static T Act<T>(ActionNode node) where T : GalteVel.Action
+    {
+        return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
+    }
+
+    /// <summary>The hunt ends once more than two rats are killed.</summary>
+    static void AfterKills(StateMachine quest, GalteVelDatabase village, ActionNode from, ActionNode to)
+    {
+        NodeExit exit = ((SingleNodeExitBehaviour)from.NodeExitBehaviour).NodeExit;
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)to.NodeEnterBehaviour).NodeEnter);
+        var kills = quest.CreateStateMachineObject<CheckInteraction>();
+        World.Set(kills, "variable", Ref(village, "rats killed"));
+        World.Set(kills, "compareType", CheckInteraction.CompareType.Greater);
+        World.Set(kills, "count", 2);
+        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(kills);
+    }
+
+    /// <summary>Hunt: the rats part opens with a message in the main dialogue window; then an end node.</summary>
+    static QuestStateMachine RatHunt(GalteVelDatabase village, out ActionNode end)
+    {
+        var quest = StateMachine.CreateStateMachine<QuestStateMachine>();
+        Resources.Register("Quests/Rat hunt", quest);
+        var part = new QuestStateMachine.QuestSubPart
+        {
+            ControlingVariable = Ref(village, "rats"),
+            Variables = new List<DatabaseVaribleReference>(),
+            SubPartText = new LocalizedStringBundle(new[] { new LocalizedString("Kill the rats", SystemLanguage.English) })
+        };
+        World.Set(quest, "questsMailstones", new List<QuestStateMachine.QuestSubPart> { part });
+        ActionsLayer layer = quest.GetStateMachineObject<ActionsLayer>();
+        ActionNode hunt = Node(layer);
+        end = Node(layer);
+        var message = quest.CreateStateMachineObject<DialogueTextStatement>();
+        message.SetLocalization("The cellar is full of rats", SystemLanguage.English);
+        var window = new DialogueWindowTypeReference();
+        World.Set(window, "typeName", typeof(MainDialogueWindow).AssemblyQualifiedName);
+        var open = Act<SetQuestPartStateDatabaseVariable>(hunt);
+        World.Set(open, "variable", Ref(village, "rats"));
+        World.Set(open, "newState", QuestPartState.NotComplete);
+        World.Set(open, "dialogueWindowType", window);
+        World.Set(open, "messageToShow", message);
+        AfterKills(quest, village, hunt, end);
+        return quest;
+    }
+
+    static PlayerQuestsHolder Holder()
+    {
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Item database").AddComponent<ItemDatabase>();
+        PlayerQuestsHolder holder = new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
+        Host.Frames(10);
+        return holder;
+    }
+
+    static void Run(StateMachine blueprint)
+    {
+        blueprint.Clone(new GameObject("Story")).Update();
+    }
+
+    static void KillRats(int count) => ((IntegerDatabaseVariable)PlayerQuestsHolder.Instance.GetDatabase("Village")["rats killed"]).Value = count;
+
+    static QuestPartState Rats() => ((QuestPartStateVariable)PlayerQuestsHolder.Instance.GetDatabase("Village")["rats"]).State;
+
+    // ---- jobs ----
+
+    [Fact]
+    public void StartedQuestOpensItsPartCompletesAndIsRememberedAfterLoading()
+    {
+        World.Fresh();
+        MainDialogueWindow window = DialogueTests.Window();
+        GalteVelDatabase village = Village();
+        QuestStateMachine hunt = RatHunt(village, out ActionNode end);
+        var done = Act<SetQuestPartStateDatabaseVariable>(end);
+        World.Set(done, "variable", Ref(village, "rats"));
+        World.Set(done, "newState", QuestPartState.Complete);
+        Act<CompleteQuest>(end);
+        PlayerQuestsHolder holder = Holder();
+        StateMachine story = StateMachine.CreateStateMachine<StateMachine>();
+        World.Set(Act<StartQuest>(Node(story.GetStateMachineObject<ActionsLayer>())), "quest", hunt);
+
+        Run(story);
+        Host.Frames(30);
+
+        Assert.True(holder.HasActiveQuest(hunt));
+        Assert.Equal(QuestPartState.NotComplete, Rats());
+        Assert.True(window.IsVisible);
+        Assert.Equal("The cellar is full of rats", World.Get<Text>(window, "statementText").text);
+        KillRats(3);
+        Host.Frames(60);
+        Assert.False(holder.HasActiveQuest(hunt));
+        Assert.True(holder.HasCompletedQuest(hunt));
+        Assert.Equal(QuestPartState.Complete, Rats());
+
+        EventManager.Instance.SaveGame();
+        Object.Destroy(holder.gameObject);
+        Host.Frame();
+        PlayerQuestsHolder loaded = new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
+        Host.Frames(10);
+
+        Assert.True(loaded.HasCompletedQuest(hunt));
+        Assert.Equal(QuestPartState.Complete, Rats());
+    }
+
+    [Fact]
+    public void QuestLogListsTheActiveQuestAndItsDescriptionColoursThePartByItsState()
+    {
+        World.Fresh();
+        DialogueTests.Window();
+        GalteVelDatabase village = Village();
+        QuestStateMachine hunt = RatHunt(village, out _);
+        World.Set(hunt, "questName", new LocalizedStringBundle(new[] { new LocalizedString("Rat hunt", SystemLanguage.English) }));
+        PlayerQuestsHolder holder = Holder();
+        holder.StartQuest(hunt);
+        Host.Frames(30);
+        new GameObject("Quests page").AddComponent<QuestsPage>();
+        QuestDescriptionPanel description = World.Make<QuestDescriptionPanel>();
+        description.gameObject.AddComponent<CanvasGroup>();
+        World.Set(description, "questName", new GameObject("Name").AddComponent<Text>());
+        World.Set(description, "questDescription", new GameObject("Description").AddComponent<Text>());
+        description.gameObject.SetActive(true);
+        QuestPalmtopItem item = World.Make<QuestPalmtopItem>("Quest item prefab");
+        World.Set(item, "questName", new GameObject("Label").AddComponent<Text>());
+        item.gameObject.AddComponent<Button>();
+        item.gameObject.AddComponent<LayoutElement>().preferredHeight = 40f;
+        QuestLogPanel log = World.Make<QuestLogPanel>();
+        log.gameObject.AddComponent<RectTransform>();
+        log.gameObject.AddComponent<VerticalLayoutGroup>();
+        World.Set(log, "questItemPrefab", item.gameObject);
+        World.Set(log, "rectToSetSize", log.transform);
+        log.gameObject.SetActive(true);
+        Host.Frames(2);
+
+        Button listed = log.GetComponentInChildren<Button>(true);
+        listed.onClick.Invoke();
+
+        Assert.Equal("Rat hunt", World.Get<Text>(description, "questName").text);
+        Assert.EndsWith("<color=#" + ColorUtility.ToHtmlStringRGBA(Color.gray) + ">Kill the rats</color>", World.Get<Text>(description, "questDescription").text);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void QuestCancelledHalfwayLeavesTheActiveListButKeepsItsPartState()
+    {
+        World.Fresh();
+        DialogueTests.Window();
+        GalteVelDatabase village = Village();
+        QuestStateMachine hunt = RatHunt(village, out ActionNode end);
+        World.Set(Act<CancelQuest>(end), "quest", hunt);
+        PlayerQuestsHolder holder = Holder();
+        holder.StartQuest(hunt);
+        Host.Frames(30);
+        KillRats(3);
+        Host.Frames(60);
+
+        Assert.False(holder.HasActiveQuest(hunt));
+        Assert.False(holder.HasCompletedQuest(hunt));
+        Assert.Equal(QuestPartState.NotComplete, Rats());
+    }
+}
