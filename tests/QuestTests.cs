@@ -177,6 +177,53 @@ public class QuestTests
         Assert.EndsWith("<color=#" + ColorUtility.ToHtmlStringRGBA(Color.gray) + ">Kill the rats</color>", World.Get<Text>(description, "questDescription").text);
     }
 
+    [Fact]
+    public void StoryWaitsForTheCompletedQuestThenFindsAndCountsTheTaggedObjects()
+    {
+        World.Fresh();
+        DialogueTests.Window();
+        QuestStateMachine hunt = RatHunt(Village(), out _);
+        PlayerQuestsHolder holder = Holder();
+        GameObject[] rats = new GameObject[2];
+        for (int i = 0; i < rats.Length; i++)
+        {
+            Tag tag = World.Make<Tag>("Rat " + i);
+            World.Set(tag, "objectTag", "rat of the cellar");
+            tag.gameObject.SetActive(true);
+            rats[i] = tag.gameObject;
+        }
+        StateMachine story = StateMachine.CreateStateMachine<StateMachine>();
+        ActionsLayer layer = story.GetStateMachineObject<ActionsLayer>();
+        ActionNode waiting = Node(layer), counting = Node(layer);
+        NodeExit exit = ((SingleNodeExitBehaviour)waiting.NodeExitBehaviour).NodeExit;
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)counting.NodeEnterBehaviour).NodeEnter);
+        HasQuest completed = story.CreateStateMachineObject<HasQuest>();
+        World.Set(completed, "quest", hunt);
+        World.Set(completed, "state", HasQuest.QuestState.Completed);
+        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(completed);
+        IntegerVariable count = story.VariablesGroup.CreateSubObject<IntegerVariable>();
+        GameObjectVariable first = story.VariablesGroup.CreateSubObject<GameObjectVariable>();
+        var counter = Act<GetObjectsWithQuestTagCount>(counting);
+        World.Set(World.Get<StringVariable>(counter, "tag"), "value", "rat of the cellar");
+        World.Set(counter, "target", count);
+        var finder = Act<FindObjectWithQuestTag>(counting);
+        World.Set(World.Get<StringVariable>(finder, "tag"), "value", "rat of the cellar");
+        World.Set(finder, "target", first);
+        StateMachine runtime = story.Clone(new GameObject("Story"));
+        holder.StartQuest(hunt);
+        Host.Frames(2);
+        runtime.Update();
+        runtime.Update();
+        Assert.Equal(waiting.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+
+        holder.CompleteQuest(hunt);
+        Host.Frames(2);
+        runtime.Update();
+
+        Assert.Equal(2, runtime.Find<IntegerVariable>(x => x.OriginalID == count.ID).IntegerValue);
+        Assert.Same(rats[0], runtime.Find<GameObjectVariable>(x => x.OriginalID == first.ID).GameObject);
+    }
+
     // ---- rules ----
 
     [Fact]
