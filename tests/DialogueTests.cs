@@ -190,6 +190,8 @@ public class DialogueTests
     public void DialogueAndMarkupGivenToAnAbsentCharacterWaitInTheSaveUntilItComes()
     {
         World.Fresh();
+        PlayerSaveManager.Reload();
+        typeof(DialogueSaveData).GetField("dialogues", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         DialogueStateMachine harvestTalk = Greeting(out _);
         Resources.Register("Dialogues/Harvest talk", harvestTalk);
         StateMachine quest = StateMachine.CreateStateMachine<StateMachine>();

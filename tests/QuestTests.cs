@@ -83,8 +83,11 @@ public class QuestTests
         return quest;
     }
 
+    /// <summary>A new game: the saves of this world's folder and the quests of this world's Resources.</summary>
     static PlayerQuestsHolder Holder()
     {
+        PlayerSaveManager.Reload();
+        typeof(QuestHolderSerializedData).GetField("availableQuests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         ItemDatabaseFile.Make(World.DataPath);
         new GameObject("Item database").AddComponent<ItemDatabase>();
         PlayerQuestsHolder holder = new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
