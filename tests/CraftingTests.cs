@@ -87,6 +87,9 @@ public class CraftingTests
     }
 
     static CellHolder Workbench(out Button assemble, out List<BaseItem> items, RecipeGroup recipes, RecipeGroup failures)
+        => Workbench(out assemble, out _, out items, recipes, failures);
+
+    static CellHolder Workbench(out Button assemble, out Button disassemble, out List<BaseItem> items, RecipeGroup recipes, RecipeGroup failures)
     {
         ItemDatabaseFile.Make(World.DataPath);
         new GameObject("Item database").AddComponent<ItemDatabase>();
@@ -104,6 +107,9 @@ public class CraftingTests
         assemble = Child<Button>(bag.gameObject, "Assemble");
         assemble.gameObject.AddComponent<CanvasGroup>();
         World.Set(bag, "craftButton", assemble);
+        disassemble = Child<Button>(bag.gameObject, "Disassemble");
+        disassemble.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "disasembleButton", disassemble);
         World.Set(bag, "cellHolder", cells);
         World.Set(bag, "weight", Child<Text>(bag.gameObject, "Weight"));
         World.Set(bag, "m_Box", workbench);
@@ -157,5 +163,22 @@ public class CraftingTests
 
         Assert.All(cells.icons, x => Assert.Equal(trash.PickUpPath, x.Item.PickUpPath));
         Assert.NotEmpty(cells.icons);
+    }
+
+    [Fact]
+    public void DisassembleButtonBreaksAnItemIntoAllItsParts()
+    {
+        World.Fresh();
+        RecipeGroup recipes = Group(), failures = Group();
+        CellHolder cells = Workbench(out _, out Button disassemble, out List<BaseItem> all, recipes, failures);
+        BaseItem gadget = all.First(x => !x.IsStackable), part = all.Last(x => !x.IsStackable), spare = all.Where(x => !x.IsStackable).ElementAt(1);
+        Recipe breakUp = MakeRecipe("Gadget parts", Recipe.RecipeType.Disassembly, Result(part.PickUpPath, 2), Info<Recipe.CraftItemInfo>(gadget.PickUpPath, 1));
+        breakUp.ResultingItems.Add(Result(spare.PickUpPath, 1));
+        World.Set(recipes, "recipes", new List<Recipe> { breakUp });
+        cells.CreateItem(gadget.Copy());
+
+        disassemble.onClick.Invoke();
+
+        Assert.Equal(new[] { part.PickUpPath, part.PickUpPath, spare.PickUpPath }, cells.icons.ConvertAll(x => x.Item.PickUpPath));
     }
 }
