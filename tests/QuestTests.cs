@@ -227,6 +227,34 @@ public class QuestTests
         Assert.Same(rats[0], runtime.Find<GameObjectVariable>(x => x.OriginalID == first.ID).GameObject);
     }
 
+    [Fact]
+    public void TickLayerThatDisablesItselfStaysOffAfterLoading()
+    {
+        World.Fresh();
+        GalteVelDatabase village = Village();
+        var watch = StateMachine.CreateStateMachine<QuestStateMachine>();
+        Resources.Register("Quests/Watch", watch);
+        TickLayer tick = watch.LayersGroup.CreateSubObject<TickLayer>();
+        tick.LayerName = "Rat watch";
+        tick.DefaultNode = Node(tick);
+        var spotted = Act<SetQuestPartStateDatabaseVariable>(tick.DefaultNode);
+        World.Set(spotted, "variable", Ref(village, "rats"));
+        World.Set(spotted, "newState", QuestPartState.NotComplete);
+        Act<DisableTickLayer>(tick.DefaultNode);
+        PlayerQuestsHolder holder = Holder();
+        Host.Frames(30);
+        Assert.Equal(QuestPartState.NotComplete, Rats());
+        ((QuestPartStateVariable)holder.GetDatabase("Village")["rats"]).State = QuestPartState.Hidden;
+
+        EventManager.Instance.SaveGame();
+        Object.Destroy(holder.gameObject);
+        Host.Frame();
+        new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
+        Host.Frames(60);
+
+        Assert.Equal(QuestPartState.Hidden, Rats());
+    }
+
     // ---- rules ----
 
     [Fact]
