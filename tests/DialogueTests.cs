@@ -126,33 +126,77 @@ public class DialogueTests
 
     // ---- jobs ----
 
-    [Fact]
-    public void ForcedStartOpensTheTradersTalkTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
+    /// <summary>The market scene, and a quest node that forces the trader's talk with the player.</summary>
+    static void Market(out MainDialogueWindow window, out Player player, out NPC trader, out ActionNode farewell, System.Action more = null)
     {
         World.Fresh();
         Host.RunInitializeOnLoadMethods(typeof(SceneObject).Assembly);
-        MainDialogueWindow window = null;
-        Player player = null;
-        NPC trader = null;
-        ActionNode farewell = null;
+        MainDialogueWindow w = null;
+        Player p = null;
+        NPC t = null;
+        ActionNode f = null;
         Host.RegisterScene("Market", () =>
         {
             new GameObject("Time").AddComponent<TimeCounter>();
-            new GameObject("UI").AddComponent<UIManager>();
-            window = Window();
-            player = ThePlayer();
-            trader = Trader(Greeting(out farewell));
+            w = Window();
+            p = ThePlayer();
+            t = Trader(Greeting(out f));
+            more?.Invoke();
         });
         UnityEngine.SceneManagement.SceneManager.LoadScene("Market");
         Host.Frame();
+        window = w;
+        player = p;
+        trader = t;
+        farewell = f;
         StateMachine quest = StateMachine.CreateStateMachine<StateMachine>();
         var talk = ((MultiActionsNodeBehaviour)Node(quest.GetStateMachineObject<ActionsLayer>()).ActionsBehaviour).CreateAction<ForceStartDialogue>();
         var npc = new SceneObjectReference();
         World.Set(npc, "id", "trader");
         World.Set(talk, "npc", npc);
-
         quest.Clone(new GameObject("Quest holder")).Update();
         Host.Frames(2);
+    }
+
+    /// <summary>The shop screen with the inventory and equipment it fills.</summary>
+    static void Shop()
+    {
+        GameObject equipment = new GameObject("Equipment");
+        equipment.SetActive(false);
+        equipment.AddComponent<CanvasGroup>();
+        Equpment equpment = equipment.AddComponent<Equpment>();
+        World.Set(equpment, "exitButton", Child<Button>(equipment, "Exit"));
+        World.Set(equpment, "armorText", Child<Text>(equipment, "Armor"));
+        World.Set(equpment, "bodyHolder", Child<RectTransform>(equipment, "Body"));
+        World.Set(equpment, "armorItemsHolder", Child<RectTransform>(equipment, "Armor items"));
+        World.Set(equpment, "quickSelectHolder", Child<RectTransform>(equipment, "Quick select"));
+        equipment.SetActive(true);
+        Inventory inventory = World.Make<Inventory>();
+        inventory.gameObject.AddComponent<CanvasGroup>();
+        World.Set(inventory, "cellHolder", Child<CellHolder>(inventory.gameObject, "Cells"));
+        World.Set(inventory, "weight", Child<Text>(inventory.gameObject, "Weight"));
+        World.Set(inventory, "bottomString", Named("{0}/{1}"));
+        World.Set(inventory, "m_holder", new List<BaseItem>());
+        inventory.gameObject.SetActive(true);
+        new GameObject("Audio").AddComponent<AudioManager>();
+        UIManager ui = World.Make<UIManager>("UI");
+        Window shop = World.Make<Window>("Shop");
+        shop.gameObject.AddComponent<CanvasGroup>();
+        foreach (string field in new[] { "dealButton", "closeButton" })
+            World.Set(shop, field, Child<Button>(shop.gameObject, field));
+        foreach (string field in new[] { "buyPrice", "sellPrice" })
+            World.Set(shop, field, Child<Text>(shop.gameObject, field));
+        shop.gameObject.SetActive(true);
+        World.Set(ui, "shopWindow", shop);
+        foreach (string field in new[] { "allBuyItems", "itemsForBuy", "allSaleItems", "itemsForSale" })
+            World.Set(ui, field, Child<CellHolder>(ui.gameObject, field));
+        ui.gameObject.SetActive(true);
+    }
+
+    [Fact]
+    public void ForcedStartOpensTheTradersTalkTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
+    {
+        Market(out MainDialogueWindow window, out Player player, out NPC trader, out ActionNode farewell, () => new GameObject("UI").AddComponent<UIManager>());
 
         Assert.True(window.IsVisible);
         Assert.True(World.Get<GameObject>(window, "bottomButtons").activeSelf);
@@ -168,6 +212,20 @@ public class DialogueTests
 
         Assert.False(window.IsVisible);
         Assert.Null(trader.RuntimeStateMachine);
+    }
+
+    [Fact]
+    public void TradeButtonOfTheTalkOpensTheTradersShopAndClosingItReturnsToTheTalk()
+    {
+        Market(out MainDialogueWindow window, out _, out NPC trader, out _, Shop);
+
+        window.GetComponentInChildren<StartTradingButton>().GetComponent<Button>().onClick.Invoke();
+
+        Assert.Same(trader, UIManager.Instance.CurrentShopNPC);
+        Assert.False(window.IsVisible);
+        UIManager.Instance.CloseShop();
+        Assert.True(window.IsVisible);
+        Assert.NotNull(trader.RuntimeStateMachine);
     }
 
     [Fact]
