@@ -258,6 +258,29 @@ public class QuestTests
     // ---- rules ----
 
     [Fact]
+    public void ActiveQuestResumesAtItsLastSavedStateAfterLoading()
+    {
+        World.Fresh();
+        DialogueTests.Window();
+        QuestStateMachine hunt = RatHunt(Village(), out ActionNode end);
+        World.Set(Act<SaveState>(end), "stateName", "Waiting for the reward");
+        PlayerQuestsHolder holder = Holder();
+        holder.StartQuest(hunt);
+        Host.Frames(30);
+        KillRats(3);
+        Host.Frames(30);
+
+        EventManager.Instance.SaveGame();
+        Object.Destroy(holder.gameObject);
+        Host.Frame();
+        PlayerQuestsHolder loaded = new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
+        Host.Frame();
+
+        Assert.True(loaded.HasActiveQuest(hunt));
+        Assert.Equal(end.ID, loaded.GetActiveQuest(0).Value.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+    }
+
+    [Fact]
     public void QuestCancelledHalfwayLeavesTheActiveListButKeepsItsPartState()
     {
         World.Fresh();
