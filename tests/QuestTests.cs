@@ -269,6 +269,7 @@ public class QuestTests
         Host.Frames(30);
         KillRats(3);
         Host.Frames(30);
+        KillRats(0);
 
         EventManager.Instance.SaveGame();
         Object.Destroy(holder.gameObject);
