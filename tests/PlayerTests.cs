@@ -131,6 +131,8 @@ public class PlayerTests
         player.EnergyHandler.Energy = 40f;
         player.Money = 250;
         player.FailGame();
+        player.RadiationHandler.Irradiate(5f);
+        double time = TimeCounter.Instance.TimeSinceStart;
 
         EventManager.Instance.SaveGame();
         Restart();
@@ -140,6 +142,8 @@ public class PlayerTests
         Assert.InRange(player.EnergyHandler.Energy, 40f, 41f);
         Assert.Equal(250, player.Money);
         Assert.True(player.IsGameFailed);
+        Assert.Equal(5f, player.RadiationHandler.Level);
+        Assert.InRange(TimeCounter.Instance.TimeSinceStart, time, time + 1.0);
     }
 
     [Fact]
@@ -323,9 +327,12 @@ public class PlayerTests
     }
 
     [Fact]
-    public void CheatLineTurnsGodmodeOnAndSetsMoney()
+    public void CheatLineTurnsGodmodeOnSetsMoneyAndOpensTheLocations()
     {
         World.Fresh();
+        Host.RegisterScene("Level", () => { });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+        Host.Frame();
         GameObject line = new GameObject("Cheats");
         line.SetActive(false);
         InputField field = line.AddComponent<InputField>();
@@ -334,9 +341,12 @@ public class PlayerTests
         World.Set(cheats, "onCheatEntered", new CheatEvent());
         line.SetActive(true);
         Player player = Rig();
+        GlobalMapLocation village = World.Make<GlobalMapLocation>("Village");
 
         field.onEndEdit.Invoke(Cheats.GodmodeCheat + " on");
         field.onEndEdit.Invoke(Cheats.MoneyCheat + " 5000");
+        field.onEndEdit.Invoke(Cheats.OpenAllLocations);
+        Assert.True(village.gameObject.activeSelf);
         float energy = player.EnergyHandler.Energy;
         player.FPController.MoveDirection = Vector3.forward;
         Seconds(0.2f);
@@ -539,17 +549,13 @@ public class PlayerTests
     public void ScriptWaitHoldsTheNextCommandsForItsTime()
     {
         World.Fresh();
-        Player player = Rig();
-        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
-        ScriptExecutor executor = Object.FindObjectOfType<ScriptExecutor>();
-        executor.GetScript("Medkit");
         TextAsset script = new TextAsset("{ }\nWait() : 2;\nHeal(20) : 1");
         script.name = "Delayed";
         Resources.Register("Item scripts/Delayed", script);
-        ScriptExecutor fresh = new GameObject("Scripts 2").AddComponent<ScriptExecutor>();
-        Host.Frame();
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
 
-        fresh.ExecuteScript("Delayed");
+        Object.FindObjectOfType<ScriptExecutor>().ExecuteScript("Delayed");
         Seconds(1.5f);
         Assert.Equal(50f, player.DamageHandler.CurrentHealth);
         Seconds(2f);
