@@ -66,6 +66,7 @@ public class TradingTests
     private static Shop Build(List<BaseItem> stock, float npcMoney, int playerMoney, params BaseItem[] carried)
     {
         World.Fresh();
+        PlayerSaveManager.Reload();
         var shop = new Shop();
         World.Make<AudioManager>().gameObject.SetActive(true);
 

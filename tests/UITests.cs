@@ -345,6 +345,7 @@ public class UITests
     public void BehaviourLevelCheckerRatesThePlayersDistanceForItsListeners()
     {
         World.Fresh();
+        PlayerSaveManager.Reload();
         World.Make<Player>().gameObject.SetActive(true);
         var checker = new GameObject("far object");
         checker.transform.position = new Vector3(0, 0, 50);
@@ -363,6 +364,7 @@ public class UITests
     public void LookButtonPromptsForTheObjectThePlayerLooksAt()
     {
         World.Fresh();
+        PlayerSaveManager.Reload();
         World.Make<UIManager>().gameObject.SetActive(true);
         var player = World.Make<Player>();
         foreach (System.Type part in new[] { typeof(FPInputMobile), typeof(FPPlayerEventHandler), typeof(FPController), typeof(FPPlayerDamageHandler) })
