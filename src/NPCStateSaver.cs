@@ -17,6 +17,17 @@ public class NPCStateSaver : MonoBehaviour, IEnableHandler
 
     public string Key => key;
 
+    private void Awake()
+    {
+        EventManager.Instance.OnSaveGame += SaveState;
+        LoadState();
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.Instance.OnSaveGame -= SaveState;
+    }
+
     public void EnableAI()
     {
         var scripts = GetComponentsInChildren<IEnableAIHandler>(true);

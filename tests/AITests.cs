@@ -372,4 +372,199 @@ public class AITests
         Assert.Equal(near.transform.position, guard.lastHeardNoisePos);
         Assert.False(guard.IsInBattle);
     }
+
+    [Fact]
+    public void TeamsInfoHolderKeepsTheRelationsOfTheSave()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        TeamsInfoHolder holder = new GameObject("Teams").AddComponent<TeamsInfoHolder>();
+        Host.Frame();
+        TeamsInfo.Info.MakeEnemy(1, 3);
+        EventManager.Instance.SaveGame();
+
+        Object.Destroy(holder.gameObject);
+        Host.Frame();
+        TeamsInfo.Reset();
+        Assert.False(TeamsInfo.Info.IsEnemy(1, 3));
+        new GameObject("Teams").AddComponent<TeamsInfoHolder>();
+        Host.Frame();
+
+        Assert.True(TeamsInfo.Info.IsEnemy(3, 1));
+    }
+
+    /// <summary>
+    /// A spawner of the level with one set: the template of a bandit, kept inactive with its AI off.
+    /// </summary>
+    private static Spawner MakeSpawner(int maxCount)
+    {
+        GameObject template = new GameObject("Bandit");
+        template.SetActive(false);
+        template.AddComponent<SpawnerTemplate>();
+        template.AddComponent<TargetScript>().myTeamID = 2;
+        template.AddComponent<NavmeshInterface>();
+        template.AddComponent<HealthScript>();
+        template.AddComponent<Target>();
+        BaseScript ai = template.AddComponent<BaseScript>();
+        ai.idleBehaviour = template.AddComponent<Wander>();
+        ai.enabled = false;
+        template.AddComponent<NPCSaver>();
+        template.AddComponent<PopulationNPCHandler>();
+        Spawner spawner = World.Make<Spawner>("Spawner");
+        spawner.transform.position = new Vector3(10, 0, 10);
+        SpawnerSet set = new SpawnerSet();
+        set.ObjectsToSpawn.Add(new SpawnObject { ObjectToSpawn = template });
+        World.Set(spawner, "sets", new List<SpawnerSet> { set });
+        World.Set(spawner, "maxCount", maxCount);
+        spawner.gameObject.SetActive(true);
+        return spawner;
+    }
+
+    [Fact]
+    public void SpawnerCreatesAStartedNPCUnderPopulationControl()
+    {
+        NewWorld();
+        Spawner spawner = MakeSpawner(5);
+        int population = PopulationNPCHandler.Population;
+
+        spawner.Use(true);
+        Host.Frames(3);
+
+        BaseScript bandit = System.Array.Find(Object.FindObjectsOfType<BaseScript>(), x => x.name == "Bandit(Clone)");
+        Assert.NotNull(bandit);
+        Assert.True(bandit.enabled);
+        Assert.InRange((bandit.transform.position - spawner.transform.position).magnitude, 0, 0.5f);
+        Assert.Null(bandit.GetComponent<SpawnerTemplate>());
+        Assert.Equal(population + 1, PopulationNPCHandler.Population);
+        Host.Frames(20);
+        Assert.True(bandit.IsCurrentBehaviourOfType<Wander>());
+
+        spawner.Clear();
+        Host.Frame();
+        Assert.Equal(population, PopulationNPCHandler.Population);
+    }
+
+    [Fact]
+    public void SpawnerAtItsMaximumCreatesNoMore()
+    {
+        NewWorld();
+        Spawner spawner = MakeSpawner(1);
+        spawner.Use(false);
+        Host.Frames(3);
+        spawner.Use(false);
+        Host.Frames(3);
+
+        Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<BaseScript>(), x => x.name == "Bandit(Clone)"));
+    }
+
+    /// <summary>
+    /// A guard placed in the level, saved under its key: its body's bones carry hit boxes.
+    /// </summary>
+    private static NPCStateSaver MakePlacedGuard()
+    {
+        GameObject guard = new GameObject("Guard");
+        guard.SetActive(false);
+        Transform body = new GameObject("Body").transform;
+        body.SetParent(guard.transform);
+        Transform spine = new GameObject("Spine").transform;
+        spine.SetParent(body);
+        spine.gameObject.AddComponent<HitBox>();
+        Transform head = new GameObject("Head").transform;
+        head.SetParent(spine);
+        head.localPosition = new Vector3(0, 0.5f, 0);
+        head.gameObject.AddComponent<HitBox>();
+        World.Set(guard.AddComponent<NPCPositionSaver>(), "root", body);
+        NPCStateSaver saver = guard.AddComponent<NPCStateSaver>();
+        World.Set(saver, "key", "guard 1");
+        guard.SetActive(true);
+        return saver;
+    }
+
+    [Fact]
+    public void NPCStateSaverRestoresAPlacedGuardWhereTheSaveLeftIt()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        NPCStateSaver guard = MakePlacedGuard();
+        guard.transform.position = new Vector3(5, 0, 5);
+        guard.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Transform head = guard.transform.Find("Body/Spine/Head");
+        head.rotation = Quaternion.Euler(30, 0, 0);
+        EventManager.Instance.SaveGame();
+
+        Object.Destroy(guard.gameObject);
+        Host.Frame();
+        NPCStateSaver again = MakePlacedGuard();
+        Host.Frame();
+
+        Assert.Equal(new Vector3(5, 0, 5), again.transform.position);
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(0, 90, 0), again.transform.rotation), 0, 0.1f);
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(30, 0, 0), again.transform.Find("Body/Spine/Head").rotation), 0, 0.1f);
+    }
+
+    /// <summary>
+    /// Gives an AI character its saved id and its talkable side (the NPC on a child), as its
+    /// prefab has them.
+    /// </summary>
+    private static NPC MakeTalker(BaseScript ai, string key)
+    {
+        World.Set(ai.gameObject.AddComponent<NPCStateSaver>(), "key", key);
+        NPC npc = World.Make<NPC>("Talker");
+        npc.transform.SetParent(ai.transform);
+        World.Set(npc, "alternatives", new List<IDKeyPair>());
+        npc.gameObject.SetActive(true);
+        return npc;
+    }
+
+    [Fact]
+    public void KillNPCKillsTheNPCOfTheIdUnlessItMayNotBeKilled()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        NPC talker = MakeTalker(guard, "guard 1");
+        BaseScript bandit = MakeNPC("Bandit", 2, new Vector3(0, 0, 10));
+        Host.Frames(20);
+        Assert.Same(talker, NPC.GetNPC("guard 1"));
+        Assert.True(bandit.IsInBattle);
+
+        RunAction<SetKillAlowementState>(guard.gameObject, action => World.Set(action, "npc", new SceneObjectReference()));
+        RunAction<KillNPC>(guard.gameObject, action => World.Set(action, "key", "guard 1"));
+        Assert.False(guard.healthScript.IsDead);
+
+        RunAction<SetKillAlowementState>(guard.gameObject, action =>
+        {
+            World.Set(action, "npc", new SceneObjectReference());
+            World.Set(action, "state", true);
+        });
+        RunAction<KillNPC>(guard.gameObject, action => World.Set(action, "key", "guard 1"));
+        Host.Frames(20);
+
+        Assert.True(guard.healthScript.IsDead);
+        Assert.False(guard.enabled);
+        Assert.False(bandit.IsInBattle);
+    }
+
+    [Fact]
+    public void ChangeBehaviourSendsAStandingNPCWandering()
+    {
+        NewWorld();
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        guard.gameObject.AddComponent<PeacefulBehaviour>();
+        guard.gameObject.AddComponent<StayStill>();
+        guard.gameObject.AddComponent<WanderBehaviour>();
+        MakeTalker(guard, "guard 1");
+        Host.Frames(20);
+        Assert.True(guard.IsCurrentBehaviourOfType<StayStill>());
+        Assert.Equal(Vector3.zero, guard.transform.position);
+
+        RunAction<ChangeBehaviour>(guard.gameObject, action =>
+        {
+            World.Set(action, "npc", new SceneObjectReference());
+            World.Set(action, "type", PeacefulBehaviour.BehaviourType.Wander);
+        });
+        Host.Frames(50);
+
+        Assert.True(guard.IsCurrentBehaviourOfType<WanderBehaviour>());
+        Assert.NotEqual(Vector3.zero, guard.transform.position);
+    }
 }

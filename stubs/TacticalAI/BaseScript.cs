@@ -67,7 +67,11 @@ namespace TacticalAI
 
         public TargetScript TargetScript => targetScript;
 
-        public NPC NPC => GetComponent<NPC>();
+        /// <summary>
+        /// The talkable side of the character, on it or on a child (NPC finds its TargetScript in
+        /// its parents).
+        /// </summary>
+        public NPC NPC => GetComponentInChildren<NPC>(true);
 
         public bool Engaging => targetTransform != null;
 
