@@ -3,6 +3,7 @@ using System.Reflection;
 using GalteVel;
 using TacticalAI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -566,5 +567,122 @@ public class AITests
 
         Assert.True(guard.IsCurrentBehaviourOfType<WanderBehaviour>());
         Assert.NotEqual(Vector3.zero, guard.transform.position);
+    }
+
+    /// <summary>
+    /// The player as the game scene holds it (PlayerTests' rig), the application manager, and the
+    /// empty scene that every travel passes through.
+    /// </summary>
+    private static Player TravellingPlayer()
+    {
+        Player player = PlayerTests.Rig();
+        new GameObject("Application").AddComponent<ApplicationManager>();
+        Host.RegisterScene("Empty", () => { });
+        return player;
+    }
+
+    [Fact]
+    public void TeleportTakesThePlayerToTheEntryPointOfTheNextLevelAndSavesItThere()
+    {
+        NewWorld();
+        Player player = TravellingPlayer();
+        Host.RegisterScene("Level B", () =>
+        {
+            new GameObject("Audio").AddComponent<AudioManager>();
+            EntryPoint entry = World.Make<EntryPoint>("From A");
+            World.Set(entry, "entryTag", "door");
+            entry.transform.position = new Vector3(50, 0, 0);
+            entry.gameObject.SetActive(true);
+        });
+        Teleport teleport = World.Make<Teleport>("Door to B");
+        World.Set(teleport, "transfer", new Transfer(new SceneReference("Assets/Scenes/Level B.unity"), "door"));
+        teleport.gameObject.SetActive(true);
+
+        teleport.OnUse(player);
+        Host.Frames(250);
+
+        Assert.Equal("Level B", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(new Vector3(50, 0, 0), player.transform.position);
+        Transfer spawn = PlayerSaveManager.LoadSave<Transfer>("playerLocation");
+        Assert.Equal("Level B", spawn.Scene.SceneName);
+        Assert.Equal(new Vector3(50, 0, 0), spawn.Position);
+    }
+
+    [Fact]
+    public void EncounterPutsThePlayerAtAStartPositionWithNewNPCsAndLeavingReturnsToTheMap()
+    {
+        NewWorld(1, 2);
+        Player player = TravellingPlayer();
+        player.transform.position = new Vector3(7, 0, 7);
+        Host.RegisterScene("Ambush", () =>
+        {
+            new GameObject("Audio").AddComponent<AudioManager>();
+            new GameObject("Encounter").AddComponent<EncounterController>();
+            new GameObject("Start").AddComponent<EncounterStartPosition>().transform.position = new Vector3(20, 0, 0);
+            new GameObject("AI controller").AddComponent<ControllerScript>();
+        });
+        Host.RegisterScene("Global map", () =>
+        {
+            new GameObject("Audio").AddComponent<AudioManager>();
+            new GameObject("Time").AddComponent<TimeCounter>();
+            GameObject character = new GameObject("Map character");
+            character.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            new GameObject("Model").AddComponent<Animator>().transform.SetParent(character.transform);
+            character.AddComponent<GlobalMapCharacter>();
+        });
+        PlayerSaveManager.AddSave("Globalmap character info", new GlobalMapCharacter.CharacterInfo { position = new Vector3(3, 0, 4), rotation = Quaternion.identity });
+        PlayerSaveManager.AddSave("NPCs: Ambush", new List<NPCSaver.SaveData> { new NPCSaver.SaveData { prefabPath = "NPC/Bandit" } });
+
+        ApplicationManager.Instance.LoadEncounter(new Transfer(new SceneReference("Assets/Scenes/Ambush.unity"), player.transform.position, player.transform.rotation));
+        Host.Frames(250);
+
+        Assert.Equal("Ambush", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(EncounterController.IsEncounterLevel);
+        Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
+        // The bandits saved for this encounter before are forgotten: it starts anew.
+        Assert.Null(PlayerSaveManager.LoadSave<List<NPCSaver.SaveData>>("NPCs: Ambush"));
+
+        ApplicationManager.Instance.LeaveEncounter(new SceneReference("Assets/Scenes/Global map.unity"));
+        Host.Frames(250);
+
+        Assert.Equal("Global map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(EncounterController.IsEncounterLevel);
+        Assert.Equal(new Vector3(3, 0, 4), GlobalMapCharacter.Instance.transform.position);
+    }
+
+    [Fact]
+    public void OpenedAndRevealedLocationsAreSavedAtTheNextSaveAndShownOnTheMap()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Items").AddComponent<ItemDatabase>();
+        LocationOpener opener = World.Make<LocationOpener>("Opener");
+        World.Set(opener, "locationID", "farm");
+        opener.gameObject.SetActive(true);
+        LocationRevealer revealer = World.Make<LocationRevealer>("Revealer");
+        World.Set(revealer, "scene", new SceneReference("Assets/Scenes/Farm.unity"));
+        World.Set(revealer, "tags", new List<string> { "gate" });
+        revealer.gameObject.SetActive(true);
+        Button questDone = new GameObject("Quest done").AddComponent<Button>();
+        questDone.onClick.AddListener(opener.OpenLocation);
+        questDone.onClick.AddListener(revealer.RevealLocation);
+
+        questDone.onClick.Invoke();
+        Assert.False(PlayerSaveManager.HasKey(GlobalMapLocation.Key + "farm"));
+        EventManager.Instance.SaveGame();
+
+        // The map, on its next visit.
+        GlobalMapLocation farm = World.Make<GlobalMapLocation>("Farm");
+        World.Set(farm, "id", "farm");
+        farm.gameObject.SetActive(true);
+        GlobalMapEntryPoint gate = World.Make<GlobalMapEntryPoint>("Farm gate");
+        World.Set(gate.gameObject.AddComponent<Teleport>(), "transfer", new Transfer(new SceneReference("Assets/Scenes/Farm.unity"), "gate"));
+        gate.gameObject.SetActive(true);
+        Host.Frames(30);
+
+        Assert.True(farm.gameObject.activeSelf);
+        Assert.True(gate.IsVisible);
+        Assert.True(gate.IsOpen);
     }
 }

@@ -48,7 +48,7 @@ public class PlayerTests
     }
 
     /// <summary>The player with its first-person parts, handlers, weapon holder and flashlight.</summary>
-    static Player Rig()
+    internal static Player Rig()
     {
         PlayerSaveManager.Reload();
         Program.RegisterResources();
