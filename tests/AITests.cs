@@ -685,4 +685,66 @@ public class AITests
         Assert.True(gate.IsVisible);
         Assert.True(gate.IsOpen);
     }
+
+    [Fact]
+    public void AIIrritantOnceActivatedSendsAGuardThatSeesItToCheck()
+    {
+        NewWorld();
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        guard.gameObject.AddComponent<AlertAndCheck>();
+        AIIrritant radio = new GameObject("Radio").AddComponent<AIIrritant>();
+        radio.transform.position = new Vector3(0, 1, 8);
+        // Physics tells the lure's trigger that the guard came in.
+        typeof(AIIrritant).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(radio, new object[] { guard.gameObject.AddComponent<SphereCollider>() });
+        Host.Frames(40);
+        Assert.False(guard.IsAlerted);
+
+        radio.Activate();
+        Host.Frames(40);
+
+        Assert.True(guard.IsCurrentBehaviourOfType<AlertAndCheck>());
+        Assert.True(guard.IsAlerted);
+    }
+
+    [Fact]
+    public void NPCsMadeAtRunTimeAreSavedWithTheirSceneAndMadeAgainWhenTheAIStarts()
+    {
+        NewWorld();
+        Host.RunInitializeOnLoadMethods(typeof(NPCSaveHandler).Assembly);
+        PlayerSaveManager.ClearData();
+        Spawner spawner = MakeSpawner(5);
+        GameObject prefab = Host.MakePrefab(new GameObject("Bandit"));
+        prefab.AddComponent<TargetScript>();
+        prefab.AddComponent<NavmeshInterface>();
+        prefab.AddComponent<Target>();
+        prefab.AddComponent<BaseScript>().enabled = false;
+        World.Set(prefab.AddComponent<NPCSaver>(), "prefabPath", "NPC/Bandit");
+        Resources.Register("NPC/Bandit", prefab);
+        World.Set(spawner, "sets", new List<SpawnerSet> { new SpawnerSet { ObjectsToSpawn = new List<SpawnObject> { new SpawnObject { ObjectToSpawn = prefab } } } });
+        spawner.Use(false);
+        Host.Frames(3);
+        TargetScript bandit = System.Array.Find(Object.FindObjectsOfType<TargetScript>(), x => x.name == "Bandit(Clone)");
+        bandit.transform.position = new Vector3(3, 0, 4);
+        bandit.myTeamID = 2;
+        bandit.SetPersonalRelation(1, TargetScript.RelationInfo.Relation.Friend);
+        EventManager.Instance.SaveGame();
+
+        Object.Destroy(bandit.gameObject);
+        Host.Frame();
+        EventManager.Instance.StartAI();
+        Host.Frame();
+
+        TargetScript again = System.Array.Find(Object.FindObjectsOfType<TargetScript>(), x => x.name == "Bandit(Clone)");
+        Assert.NotNull(again);
+        Assert.Equal(new Vector3(3, 0, 4), again.transform.position);
+        Assert.Equal(2, again.myTeamID);
+        Assert.Equal(TargetScript.RelationInfo.Relation.Friend, again.Relations[0].Value);
+        Assert.True(again.GetComponent<BaseScript>().enabled);
+
+        // A second start in the same scene makes no copies.
+        EventManager.Instance.StartAI();
+        Host.Frame();
+        Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<TargetScript>(), x => x.name == "Bandit(Clone)"));
+    }
 }
