@@ -747,4 +747,28 @@ public class AITests
         Host.Frame();
         Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<TargetScript>(), x => x.name == "Bandit(Clone)"));
     }
+
+    [Fact]
+    public void WaitForDialogueFacesThePlayerUntilThePlayerIsOutOfSight()
+    {
+        NewWorld();
+        Player player = PlayerTests.Rig();
+        player.tag = "Player";
+        player.transform.position = new Vector3(3, 0, 3);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        WaitForDialogue waiting = guard.gameObject.AddComponent<WaitForDialogue>();
+        Host.Frame();
+
+        guard.SetOverrideBehaviour(waiting, false);
+        Host.Frames(100);
+        Assert.True(guard.IsCurrentBehaviourOfType<WaitForDialogue>());
+        Assert.InRange(Vector3.Angle(guard.transform.forward, player.transform.position - guard.transform.position), 0, 5);
+
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(1.5f, 1, 1.5f);
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.2f);
+        wall.transform.rotation = Quaternion.Euler(0, 45, 0);
+        Host.Frames(2);
+        Assert.False(guard.IsCurrentBehaviourOfType<WaitForDialogue>());
+    }
 }

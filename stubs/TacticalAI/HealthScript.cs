@@ -1,5 +1,6 @@
-// Stand-in for TacticalAI.HealthScript of the AI package: the health of an AI character. At zero it
-// dies: its AI and targets stop, and the game fails if its TargetScript says so.
+// Stand-in for TacticalAI.HealthScript of the AI package (edited by the project to count the death in
+// a world variable): the health of an AI character. At zero it dies: its AI and targets stop, the
+// variable is set, and the game fails if its TargetScript says so.
 using UnityEngine;
 
 namespace TacticalAI

@@ -1,4 +1,5 @@
-// Stand-in for TacticalAI.SpawnObject of the AI package: one object of a SpawnerSet.
+// Stand-in for TacticalAI.SpawnObject of the AI package (edited by the project to carry a world
+// variable): one object of a SpawnerSet and the variable that its death counts.
 using System;
 using UnityEngine;
 
