@@ -771,4 +771,57 @@ public class AITests
         Host.Frames(2);
         Assert.False(guard.IsCurrentBehaviourOfType<WaitForDialogue>());
     }
+
+    [Fact]
+    public void WalkingInAnEncounterRegionStartsItsEncounterWhenThePlayerSaysYes()
+    {
+        NewWorld(1, 2);
+        Player player = TravellingPlayer();
+        Host.RegisterScene("Ambush", () =>
+        {
+            new GameObject("Audio").AddComponent<AudioManager>();
+            new GameObject("Encounter").AddComponent<EncounterController>();
+            new GameObject("Start").AddComponent<EncounterStartPosition>().transform.position = new Vector3(20, 0, 0);
+        });
+        GameObject canvas = Host.MakePrefab(new GameObject("Encounter canvas"));
+        Link.ModalWindow question = canvas.AddComponent<Link.ModalWindow>();
+        foreach (string part in new[] { "text", "yes", "no" })
+        {
+            GameObject child = new GameObject(part);
+            child.transform.SetParent(canvas.transform, false);
+            if (part == "text")
+                World.Set(question, "textField", child.AddComponent<Text>());
+            else
+                World.Set(question, part + "Button", child.AddComponent<Button>());
+        }
+        EncounterHolder forest = World.Make<EncounterHolder>("Forest");
+        EncounterHolder.EncounterInfo ambush = new EncounterHolder.EncounterInfo();
+        World.Set(ambush, "scene", new SceneReference("Assets/Scenes/Ambush.unity"));
+        World.Set(forest, "encounters", new List<EncounterHolder.EncounterInfo> { ambush });
+        forest.gameObject.SetActive(true);
+        GlobalMapCharacter character = World.Make<GlobalMapCharacter>("Map character");
+        UnityEngine.AI.NavMeshAgent agent = character.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        new GameObject("Model").AddComponent<Animator>().transform.SetParent(character.transform);
+        World.Set(character, "encounterCanvas", canvas);
+        World.Set(character, "encounterChance", 1f);
+        World.Set(character, "encounterText", new Localization.LocalizedStringBundle());
+        character.gameObject.SetActive(true);
+        Host.Frame();
+
+        Inventory.Instance.SetActive(false);
+        // Physics tells the character it walks in the forest; a click sends it on.
+        typeof(GlobalMapCharacter).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(character, new object[] { forest.gameObject.AddComponent<BoxCollider>() });
+        agent.destination = new Vector3(0, 0, 100);
+        Host.Frames(250);
+        Link.ModalWindow shown = Object.FindObjectOfType<Link.ModalWindow>();
+        Assert.NotNull(shown);
+        Assert.True(agent.isStopped);
+
+        shown.YesButton.onClick.Invoke();
+        Host.Frames(250);
+
+        Assert.Equal("Ambush", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
+    }
 }
