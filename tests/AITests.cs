@@ -824,4 +824,38 @@ public class AITests
         Assert.Equal("Ambush", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
     }
+
+    [Fact]
+    public void CreateMonstersPutsTheMonstersAroundTheTaggedPlaceAndStartsThem()
+    {
+        NewWorld();
+        QuestSystem.Tag den = World.Make<QuestSystem.Tag>("Den");
+        World.Set(den, "objectTag", "den");
+        den.transform.position = new Vector3(10, 0, 0);
+        den.gameObject.SetActive(true);
+        GameObject wolf = Host.MakePrefab(new GameObject("Wolf"));
+        wolf.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        wolf.AddComponent<AnimalHealth>();
+        wolf.AddComponent<TargetScript>().myTeamID = 3;
+        wolf.AddComponent<Target>();
+        wolf.AddComponent<BaseScript>().enabled = false;
+        wolf.AddComponent<NPCSaver>();
+        Host.Frame();
+
+        RunAction<CreateMonsters>(den.gameObject, action =>
+        {
+            World.Set(action, "monsters", new List<GameObject> { wolf, null, wolf });
+            World.Set(action, "tag", "den");
+            World.Set(action, "variableToSetToHealth", new DatabaseVaribleReference());
+        });
+
+        BaseScript[] wolves = System.Array.FindAll(Object.FindObjectsOfType<BaseScript>(), x => x.name == "Wolf(Clone)");
+        Assert.Equal(2, wolves.Length);
+        foreach (BaseScript made in wolves)
+        {
+            Assert.True(made.enabled);
+            Assert.InRange((made.transform.position - den.transform.position).magnitude, 0, 2);
+            Assert.True(made.GetComponent<AnimalHealth>().IsQuestIndependent);
+        }
+    }
 }
