@@ -858,4 +858,27 @@ public class AITests
             Assert.True(made.GetComponent<AnimalHealth>().IsQuestIndependent);
         }
     }
+
+    [Fact]
+    public void ChangeFractionTurnsAGuardAgainstItsFormerTeam()
+    {
+        NewWorld(1, 2);
+        BaseScript guard = MakeNPC("Guard", 1, Vector3.zero);
+        NPC talker = MakeTalker(guard, "guard 1");
+        MakeTarget("Villager", 1, new Vector3(0, 0, 10));
+        Host.Frames(20);
+        Assert.False(guard.IsInBattle);
+
+        // With no NPC referenced, the machine's owner is the NPC itself.
+        RunAction<ChangeFraction>(talker.gameObject, action =>
+        {
+            World.Set(action, "npc", new SceneObjectReference());
+            World.Set(action, "fractionToBeSet", new FractionReference(2));
+        });
+        Host.Frames(20);
+
+        Assert.Equal(2, guard.TargetScript.myTeamID);
+        Assert.True(guard.IsInBattle);
+        Assert.Equal("Villager", guard.targetTransform.name);
+    }
 }
