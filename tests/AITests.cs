@@ -881,4 +881,22 @@ public class AITests
         Assert.True(guard.IsInBattle);
         Assert.Equal("Villager", guard.targetTransform.name);
     }
+
+    [Fact]
+    public void AShotOnAHitBoxHurtsItsCharacterByThePartsMultiplier()
+    {
+        World.Fresh();
+        HealthScript guard = new GameObject("Guard").AddComponent<HealthScript>();
+        GameObject head = new GameObject("Head");
+        head.transform.SetParent(guard.transform, false);
+        head.transform.position = new Vector3(0, 0, 10);
+        head.AddComponent<SphereCollider>();
+        head.AddComponent<HitBox>().damageMultiplier = 2;
+        AnimationCurve flat = AnimationCurve.Linear(0, 1, 1, 1);
+
+        HitHelper.MakeShoot(new Bullet(10, 100, 0, flat, 0, 0, flat, flat), new GameObject("Muzzle").transform, ~0,
+            QueryTriggerInteraction.Ignore, null, null, 0, null);
+
+        Assert.Equal(80, guard.health);
+    }
 }

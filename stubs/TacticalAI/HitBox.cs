@@ -1,10 +1,11 @@
 // Stand-in for TacticalAI.HitBox of the AI package: a body part of an AI character; damage to it goes
-// to the character's HealthScript, scaled by the part's multiplier.
+// to the character's HealthScript, scaled by the part's multiplier (a shot or a blast finds it as the
+// game's IDamagable).
 using UnityEngine;
 
 namespace TacticalAI
 {
-    public class HitBox : MonoBehaviour
+    public class HitBox : MonoBehaviour, IDamagable
     {
         public HealthScript myScript;
         public float damageMultiplier = 1;
@@ -17,7 +18,9 @@ namespace TacticalAI
             }
         }
 
-        public void Damage(float amount, TargetScript source)
+        public bool IsDead => myScript && myScript.IsDead;
+
+        public void Damage(float amount, Transform origin, DamageInfo.DamageType type, TargetScript source)
         {
             if (myScript)
             {
