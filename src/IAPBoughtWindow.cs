@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;
+using Utils.Extensions;
 
 public class IAPBoughtWindow : MonoBehaviour
 {
