@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using TacticalAI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -233,5 +235,221 @@ public class WeaponTests
         AssaultRifle rifle = MakeRifle(10);
 
         Assert.False(rifle.CanReload());
+    }
+
+    /// <summary>
+    /// The game scene as the player meets it: the item database, the HUD, the equipment with its
+    /// hand slots, the bag, the inventory (loaded from the database: a pistol, 30 rounds for it...),
+    /// the weapon list with its hide button, and the player with camera, weapon holder and thrower.
+    /// The pistol's prefab is registered where the item names its model.
+    /// </summary>
+    private static Player MakeGame()
+    {
+        NewWorld();
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Item database").AddComponent<ItemDatabase>();
+        new GameObject("Audio").AddComponent<AudioManager>();
+        MakeSkills();
+        MakePistolPrefab();
+
+        UIManager ui = World.Make<UIManager>("UI");
+        World.Set(ui, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
+        World.Set(ui, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
+        World.Set(ui, "message", new GameObject("Message").AddComponent<Text>());
+        ui.gameObject.SetActive(true);
+
+        Equpment equpment = World.Make<Equpment>("Equpment");
+        equpment.gameObject.AddComponent<CanvasGroup>();
+        RectTransform body = new GameObject("Body").AddComponent<RectTransform>();
+        body.gameObject.AddComponent<Image>();
+        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand })
+        {
+            EqupmentFrame frame = World.Make<EqupmentFrame>(hand.ToString());
+            frame.gameObject.AddComponent<RectTransform>();
+            World.Set(frame, "wearType", hand);
+            frame.transform.SetParent(body, false);
+            frame.gameObject.SetActive(true);
+        }
+        World.Set(equpment, "bodyHolder", body);
+        World.Set(equpment, "armorItemsHolder", new GameObject("Armor").AddComponent<RectTransform>());
+        World.Set(equpment, "quickSelectHolder", new GameObject("Quick").AddComponent<RectTransform>());
+        World.Set(equpment, "exitButton", new GameObject("Exit").AddComponent<Button>());
+        equpment.gameObject.SetActive(true);
+
+        DropBag bag = World.Make<DropBag>("Bag");
+        bag.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "takeAll", new GameObject("Take all").AddComponent<Button>());
+        World.Set(bag, "cellHolder", new GameObject("Bag cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
+        bag.gameObject.SetActive(true);
+
+        Inventory inventory = World.Make<Inventory>("Inventory");
+        inventory.gameObject.AddComponent<CanvasGroup>();
+        World.Set(inventory, "cellHolder", new GameObject("Inventory cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
+        World.Set(inventory, "weight", new GameObject("Weight").AddComponent<Text>());
+        World.Set(inventory, "money", new GameObject("Money").AddComponent<Text>());
+        IDKeyPair key = ScriptableObject.CreateInstance<IDKeyPair>();
+        World.Set(key, "id", 1);
+        World.Set(key, "key", "Player inventory");
+        World.Set(inventory, "id", key);
+        inventory.gameObject.SetActive(true);
+
+        WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
+        selector.gameObject.AddComponent<CanvasGroup>();
+        World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
+        new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
+        selector.gameObject.SetActive(true);
+
+        GameObject go = new GameObject("Player");
+        go.SetActive(false);
+        go.AddComponent<AudioSource>();
+        World.Set(go.AddComponent<HitMaker>(), "hitLayers", (LayerMask)(~0));
+        go.AddComponent<TargetScript>().myTeamID = 1;
+        go.AddComponent<Sensors.DamageSensorDataProvider>();
+        go.AddComponent<FPPlayerEventHandler>();
+        go.AddComponent<FPController>();
+        go.AddComponent<FPInputMobile>();
+        go.AddComponent<FPPlayerDamageHandler>();
+        GameObject camera = new GameObject("Camera");
+        camera.transform.SetParent(go.transform, false);
+        camera.transform.localPosition = new Vector3(0, 1.6f, 0);
+        camera.AddComponent<FPCamera>();
+        GameObject weapons = new GameObject("Weapons");
+        weapons.transform.SetParent(camera.transform, false);
+        GameObject thrower = new GameObject("Thrower");
+        thrower.transform.SetParent(camera.transform, false);
+        // The thrower's hands rest in their Idle state.
+        thrower.AddComponent<Animator>().Play("Idle", 0, 5f);
+        thrower.AddComponent<Thrower>();
+        Player player = go.AddComponent<Player>();
+        World.Set(player, "weaponHolder", weapons.AddComponent<PlayerWeapon>());
+        World.Set(player, "weightHandler", new WeightHandler());
+        World.Set(player, "energyHandler", new EnergyHandler());
+        go.SetActive(true);
+        Host.Frames(5);
+        return player;
+    }
+
+    /// <summary>
+    /// The player's weapon skills at level 0, which scale damage and spread.
+    /// </summary>
+    private static void MakeSkills()
+    {
+        StatStateHolder stats = World.Make<StatStateHolder>();
+        List<Stat> skills = new List<Stat>();
+        foreach (string key in new[] { "weapon_usage", "accuracy" })
+        {
+            Stat stat = new Stat();
+            World.Set(stat, "key", key);
+            skills.Add(stat);
+        }
+        World.Set(stats, "stats", skills);
+        stats.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The pistol's model: animator, sound player and the Pistol script, active as prefabs are
+    /// when the game copies them.
+    /// </summary>
+    private static void MakePistolPrefab()
+    {
+        GameObject prefab = new GameObject("Pistol");
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<PooledSoundPlayer>();
+        Pistol pistol = prefab.AddComponent<Pistol>();
+        World.Set(pistol, "ammoShell", new AmmoShell());
+        World.Set(pistol, "gunRaycastStart", prefab.transform);
+        World.Set(pistol, "gunRaycastEnd", prefab.transform);
+        World.Set(pistol, "shootingPlace", prefab.transform);
+        World.Set(pistol, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
+        World.Set(pistol, "putAwayTime", 0.1f);
+        Resources.Register("Weapons/Pistol", prefab);
+    }
+
+    /// <summary>
+    /// The inventory's pistol put in the hand slot, as dropping it on the slot does.
+    /// </summary>
+    private static WeaponItem EquipPistol()
+    {
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem);
+        GameObject prefab = ObjectManager.Instance.GetPrefab("Weapons/Pistol");
+        prefab.SetActive(true);
+        Equpment.Instance.AddItem(icon);
+        prefab.SetActive(false);
+        Host.Frames(3);
+        return (WeaponItem)icon.Item;
+    }
+
+    private static int InventoryRounds()
+    {
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is AmmoItem);
+        return icon == null ? 0 : icon.Item.Count;
+    }
+
+    [Fact]
+    public void ThePlayersPistolHitsWhatItAimsAt()
+    {
+        Player player = MakeGame();
+        WeaponItem pistol = EquipPistol();
+        Assert.Same(pistol, player.UsedWeapon.WeaponItem);
+        Assert.Equal(8, pistol.Ammo.Count);
+        Body enemy = MakeCharacter(2, new Vector3(0, 0.6f, 3));
+        Host.Frame();
+
+        // The fire button starts the attack; the fire clip's animation event fires the round.
+        player.FPPlayer.Attack.TryStart();
+        Assert.True(player.UsedWeapon.GetComponent<Animator>().GetBool("Fire"));
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+
+        // The pistol's damage (25), the magazine one round lighter, shown on the HUD.
+        Assert.Equal(25, enemy.taken, 3);
+        Assert.Equal(7, pistol.Ammo.Count);
+        Assert.Equal("7", World.Get<Text>(UIManager.Instance, "ammoCount").text);
+    }
+
+    [Fact]
+    public void ReloadingMovesRoundsFromTheInventoryIntoTheMagazine()
+    {
+        Player player = MakeGame();
+        WeaponItem pistol = EquipPistol();
+        player.FPPlayer.Attack.TryStart();
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+        player.FPPlayer.Attack.TryStop();
+        Assert.Equal(6, pistol.Ammo.Count);
+
+        // The reload button starts the reload; the animator plays its reload state to the end.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        Animator animator = player.UsedWeapon.GetComponent<Animator>();
+        ReloadStateHandler state = ScriptableObject.CreateInstance<ReloadStateHandler>();
+        state.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        state.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+
+        Assert.Equal(8, pistol.Ammo.Count);
+        Assert.Equal(28, InventoryRounds());
+        Assert.False(player.FPPlayer.Reload.Active);
+        // Full, it cannot reload again.
+        Assert.False(player.FPPlayer.Reload.TryStart());
+    }
+
+    [Fact]
+    public void TheHideButtonPutsTheWeaponAwayAndTheChoiceIsSaved()
+    {
+        Player player = MakeGame();
+        EquipPistol();
+        Weapon pistol = player.UsedWeapon;
+
+        ((IPointerDownHandler)Object.FindObjectOfType<WeaponHideButton>()).OnPointerDown(new PointerEventData(EventSystem.current));
+        Host.Frames(10);
+
+        Assert.True(pistol.InHideState);
+        Assert.False(pistol.gameObject.activeSelf);
+        EventManager.Instance.SaveGame();
+        Assert.Equal(new[] { true, false, false }, PlayerSaveManager.LoadSave<bool[]>("weaponVisibilityState"));
+
+        ((IPointerDownHandler)Object.FindObjectOfType<WeaponHideButton>()).OnPointerDown(new PointerEventData(EventSystem.current));
+        Host.Frame();
+        Assert.False(pistol.InHideState);
+        Assert.True(pistol.gameObject.activeSelf);
     }
 }

@@ -12,8 +12,9 @@ namespace UnityEngine
 
         public int shortNameHash { get; }
 
-        // Tags belong to the controller's states, and there is no controller here.
-        public int tagHash => 0;
+        // Tags belong to the controller's states; with no controller here, a state is tagged with its
+        // own name (a thrower's "Idle" state carries the tag "Idle").
+        public int tagHash => shortNameHash;
 
         public float normalizedTime { get; }
 
