@@ -252,6 +252,12 @@ public class WeaponTests
         MakeSkills();
         MakePistolPrefab();
 
+        // Made first, so that the world's teardown ends it before the equipment it unsubscribes from.
+        WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
+        selector.gameObject.AddComponent<CanvasGroup>();
+        World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
+        new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
+
         UIManager ui = World.Make<UIManager>("UI");
         World.Set(ui, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
         World.Set(ui, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
@@ -293,10 +299,6 @@ public class WeaponTests
         World.Set(inventory, "id", key);
         inventory.gameObject.SetActive(true);
 
-        WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
-        selector.gameObject.AddComponent<CanvasGroup>();
-        World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
-        new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
         selector.gameObject.SetActive(true);
 
         GameObject go = new GameObject("Player");
