@@ -407,6 +407,7 @@ public class WeaponTests
         Assert.Equal(25, enemy.taken, 3);
         Assert.Equal(7, pistol.Ammo.Count);
         Assert.Equal("7", World.Get<Text>(UIManager.Instance, "ammoCount").text);
+        Assert.Empty(Debug.Logged);
     }
 
     [Fact]
@@ -432,6 +433,7 @@ public class WeaponTests
         Assert.False(player.FPPlayer.Reload.Active);
         // Full, it cannot reload again.
         Assert.False(player.FPPlayer.Reload.TryStart());
+        Assert.Empty(Debug.Logged);
     }
 
     [Fact]
@@ -453,5 +455,6 @@ public class WeaponTests
         Host.Frame();
         Assert.False(pistol.InHideState);
         Assert.True(pistol.gameObject.activeSelf);
+        Assert.Empty(Debug.Logged);
     }
 }
