@@ -457,4 +457,25 @@ public class WeaponTests
         Assert.True(pistol.gameObject.activeSelf);
         Assert.Empty(Debug.Logged);
     }
+
+    [Fact]
+    public void ZoomAimsThePistolUntilTheZoomEnds()
+    {
+        Player player = MakeGame();
+        EquipPistol();
+        Pistol pistol = (Pistol)player.UsedWeapon;
+        Animator animator = pistol.GetComponent<Animator>();
+
+        // The zoom button asks the weapon to zoom; its animator enters and leaves the zoom states.
+        Assert.True(player.FPPlayer.Zoom.TryStart());
+        Assert.True(animator.GetBool("ZoomOn"));
+        ScriptableObject.CreateInstance<ZoomInStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.True(pistol.IsZoomed);
+
+        Assert.True(player.FPPlayer.Zoom.TryStop());
+        Assert.True(animator.GetBool("ZoomOff"));
+        ScriptableObject.CreateInstance<ZoomOutStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.False(pistol.IsZoomed);
+        Assert.Empty(Debug.Logged);
+    }
 }
