@@ -250,10 +250,12 @@ public class WeaponTests
         new GameObject("Item database").AddComponent<ItemDatabase>();
         new GameObject("Audio").AddComponent<AudioManager>();
         MakeSkills();
-        MakePistolPrefab();
+        MakeWeaponPrefab<Pistol>("Weapons/Pistol");
+        MakeWeaponPrefab<AssaultRifle>("Weapons/Rifle");
 
         // Made first, so that the world's teardown ends it before the equipment it unsubscribes from.
         WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
+        selector.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(300, 100);
         selector.gameObject.AddComponent<CanvasGroup>();
         World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
         new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
@@ -280,6 +282,7 @@ public class WeaponTests
         World.Set(equpment, "armorItemsHolder", new GameObject("Armor").AddComponent<RectTransform>());
         World.Set(equpment, "quickSelectHolder", new GameObject("Quick").AddComponent<RectTransform>());
         World.Set(equpment, "exitButton", new GameObject("Exit").AddComponent<Button>());
+        World.Set(equpment, "holderWear", WearState.Player);
         equpment.gameObject.SetActive(true);
 
         DropBag bag = World.Make<DropBag>("Bag");
@@ -349,32 +352,32 @@ public class WeaponTests
     }
 
     /// <summary>
-    /// The pistol's model: animator, sound player and the Pistol script, active as prefabs are
-    /// when the game copies them.
+    /// A firearm's model where its item names it: animator, sound player and the weapon's script.
     /// </summary>
-    private static void MakePistolPrefab()
+    private static void MakeWeaponPrefab<T>(string path) where T : Firearm
     {
-        GameObject prefab = new GameObject("Pistol");
+        GameObject prefab = new GameObject(path);
         prefab.SetActive(false);
         prefab.AddComponent<Animator>();
         prefab.AddComponent<PooledSoundPlayer>();
-        Pistol pistol = prefab.AddComponent<Pistol>();
+        T pistol = prefab.AddComponent<T>();
         World.Set(pistol, "ammoShell", new AmmoShell());
         World.Set(pistol, "gunRaycastStart", prefab.transform);
         World.Set(pistol, "gunRaycastEnd", prefab.transform);
         World.Set(pistol, "shootingPlace", prefab.transform);
         World.Set(pistol, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
         World.Set(pistol, "putAwayTime", 0.1f);
-        Resources.Register("Weapons/Pistol", prefab);
+        Resources.Register(path, prefab);
     }
 
     /// <summary>
-    /// The inventory's pistol put in the hand slot, as dropping it on the slot does.
+    /// A weapon of the inventory put in a free hand slot, as dropping it on the slot does (the
+    /// model's prefab is active, as prefabs are when the game copies them).
     /// </summary>
-    private static WeaponItem EquipPistol()
+    private static WeaponItem EquipWeapon()
     {
-        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem);
-        GameObject prefab = ObjectManager.Instance.GetPrefab("Weapons/Pistol");
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem && x.Item.wearState != WearState.Player);
+        GameObject prefab = ObjectManager.Instance.GetPrefab(((WeaponItem)icon.Item).ModelPath);
         prefab.SetActive(true);
         Equpment.Instance.AddItem(icon);
         prefab.SetActive(false);
@@ -392,7 +395,7 @@ public class WeaponTests
     public void ThePlayersPistolHitsWhatItAimsAt()
     {
         Player player = MakeGame();
-        WeaponItem pistol = EquipPistol();
+        WeaponItem pistol = EquipWeapon();
         Assert.Same(pistol, player.UsedWeapon.WeaponItem);
         Assert.Equal(8, pistol.Ammo.Count);
         Body enemy = MakeCharacter(2, new Vector3(0, 0.6f, 3));
@@ -414,7 +417,7 @@ public class WeaponTests
     public void ReloadingMovesRoundsFromTheInventoryIntoTheMagazine()
     {
         Player player = MakeGame();
-        WeaponItem pistol = EquipPistol();
+        WeaponItem pistol = EquipWeapon();
         player.FPPlayer.Attack.TryStart();
         player.UsedWeapon.gameObject.SendMessage("Shoot");
         player.UsedWeapon.gameObject.SendMessage("Shoot");
@@ -440,7 +443,7 @@ public class WeaponTests
     public void TheHideButtonPutsTheWeaponAwayAndTheChoiceIsSaved()
     {
         Player player = MakeGame();
-        EquipPistol();
+        EquipWeapon();
         Weapon pistol = player.UsedWeapon;
 
         ((IPointerDownHandler)Object.FindObjectOfType<WeaponHideButton>()).OnPointerDown(new PointerEventData(EventSystem.current));
@@ -462,7 +465,7 @@ public class WeaponTests
     public void ZoomAimsThePistolUntilTheZoomEnds()
     {
         Player player = MakeGame();
-        EquipPistol();
+        EquipWeapon();
         Pistol pistol = (Pistol)player.UsedWeapon;
         Animator animator = pistol.GetComponent<Animator>();
 
@@ -476,6 +479,35 @@ public class WeaponTests
         Assert.True(animator.GetBool("ZoomOff"));
         ScriptableObject.CreateInstance<ZoomOutStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
         Assert.False(pistol.IsZoomed);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void ASwipeOnTheWeaponListTakesTheNextWeaponAndTheChoiceIsSaved()
+    {
+        Player player = MakeGame();
+        WeaponItem first = EquipWeapon();
+        // The database's rifle, bought, goes to the other hand.
+        WeaponItem second = (WeaponItem)Inventory.AllItems.Find(x => x.Name == "Rifle").Copy();
+        second.wearState = WearState.Inventory;
+        Inventory.Instance.CreateIcon(second);
+        Assert.Same(second, EquipWeapon());
+        Weapon firstWeapon = player.UsedWeapon;
+        Assert.Same(first, firstWeapon.WeaponItem);
+        Assert.Equal(2, player.WeaponCount);
+
+        // A swipe to the right across half the list.
+        PointerEventData swipe = new PointerEventData(EventSystem.current);
+        swipe.pressPosition = new Vector2(100, 50);
+        swipe.position = new Vector2(250, 50);
+        ((IEndDragHandler)Object.FindObjectOfType<WeaponSelector>()).OnEndDrag(swipe);
+        Host.Frames(15);
+
+        Assert.Same(second, player.UsedWeapon.WeaponItem);
+        Assert.True(player.UsedWeapon.gameObject.activeSelf);
+        Assert.False(firstWeapon.gameObject.activeSelf);
+        EventManager.Instance.SaveGame();
+        Assert.Equal(1, PlayerSaveManager.LoadSave<int>("selectedWeaponIndex"));
         Assert.Empty(Debug.Logged);
     }
 }
