@@ -374,9 +374,10 @@ public class WeaponTests
     /// A weapon of the inventory put in a free hand slot, as dropping it on the slot does (the
     /// model's prefab is active, as prefabs are when the game copies them).
     /// </summary>
-    private static WeaponItem EquipWeapon()
+    private static WeaponItem EquipWeapon(string name = null)
     {
-        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem && x.Item.wearState != WearState.Player);
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem && x.Item.wearState != WearState.Player
+            && (name == null || x.Item.Name == name));
         GameObject prefab = ObjectManager.Instance.GetPrefab(((WeaponItem)icon.Item).ModelPath);
         prefab.SetActive(true);
         Equpment.Instance.AddItem(icon);
@@ -508,6 +509,71 @@ public class WeaponTests
         Assert.False(firstWeapon.gameObject.activeSelf);
         EventManager.Instance.SaveGame();
         Assert.Equal(1, PlayerSaveManager.LoadSave<int>("selectedWeaponIndex"));
+        Assert.Empty(Debug.Logged);
+    }
+
+    /// <summary>
+    /// The RPG's model: the launcher with its loaded rocket (trigger off until launched, an
+    /// explosive), the points its muzzle check runs between and where a blocked launch explodes.
+    /// </summary>
+    private static void MakeRPGPrefab()
+    {
+        GameObject prefab = new GameObject("RPG");
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        RPG rpg = prefab.AddComponent<RPG>();
+        GameObject rocket = new GameObject("Rocket");
+        rocket.transform.SetParent(prefab.transform, false);
+        rocket.transform.localPosition = new Vector3(0, 0, 0.5f);
+        SphereCollider trigger = rocket.AddComponent<SphereCollider>();
+        trigger.radius = 0.1f;
+        trigger.isTrigger = true;
+        trigger.enabled = false;
+        rocket.AddComponent<Rigidbody>();
+        rocket.AddComponent<Weaponry.Explosive>();
+        RPGRocket script = rocket.AddComponent<RPGRocket>();
+        World.Set(script, "trigger", trigger);
+        World.Set(script, "layerForWeapon", new SingleUnityLayer());
+        foreach (string point in new[] { "raycastStart", "raycastEnd", "failExplosionPosition" })
+        {
+            Transform child = new GameObject(point).transform;
+            child.SetParent(prefab.transform, false);
+            World.Set(rpg, point, child);
+        }
+        World.Get<Transform>(rpg, "raycastEnd").localPosition = new Vector3(0, 0, 1);
+        Resources.Register("Weapons/RPG", prefab);
+    }
+
+    [Fact]
+    public void AnRPGRocketExplodesWhereItHitsAndHurtsWhatIsNear()
+    {
+        Player player = MakeGame();
+        MakeRPGPrefab();
+        AmmoItem rockets = new AmmoItem("AmmoItem", 90, "Rocket", "", 2, 100, ItemSize.Zero, "", "Rocket", 1, CALIBER.None, WearTypes.None, WearState.None);
+        WeaponItem item = new WeaponItem("WeaponItem", 90, "RPG", "", 6, 2000, ItemSize.Zero, "Assets/Resources/Icons/RPG.prefab", "RPG", "Weapons/RPG", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, rockets);
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("RPG");
+        Weapon rpg = player.UsedWeapon;
+        Assert.Same(item, rpg.WeaponItem);
+        Body near = MakeCharacter(2, new Vector3(0, 0, 10));
+        Body far = MakeCharacter(2, new Vector3(30, 0, 10));
+        Host.Frame();
+
+        // The attack starts the fire animation, whose state launches the rocket.
+        player.FPPlayer.Attack.TryStart();
+        Animator animator = rpg.GetComponent<Animator>();
+        ScriptableObject.CreateInstance<FireStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.Equal(0, rockets.Count);
+        RPGRocket flying = System.Array.Find(Object.FindObjectsOfType<RPGRocket>(), x => x.transform.parent == null);
+
+        // It flies to the ground by the enemy and hits it.
+        GameObject ground = new GameObject("Ground");
+        Collider groundCollider = ground.AddComponent<BoxCollider>();
+        flying.transform.position = new Vector3(0, 0.2f, 9);
+        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(groundCollider));
+
+        Assert.True(near.taken > 50);
+        Assert.Equal(0, far.taken);
         Assert.Empty(Debug.Logged);
     }
 }
