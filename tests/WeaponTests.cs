@@ -386,9 +386,9 @@ public class WeaponTests
         return (WeaponItem)icon.Item;
     }
 
-    private static int InventoryRounds()
+    private static int InventoryRounds(string name = null)
     {
-        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is AmmoItem);
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is AmmoItem && (name == null || x.Item.Name == name));
         return icon == null ? 0 : icon.Item.Count;
     }
 
@@ -574,6 +574,73 @@ public class WeaponTests
 
         Assert.True(near.taken > 50);
         Assert.Equal(0, far.taken);
+        Assert.Empty(Debug.Logged);
+    }
+
+    /// <summary>
+    /// The bow's model: the bow with its nocked arrow (collider off and body kinematic until shot).
+    /// </summary>
+    private static void MakeBowPrefab()
+    {
+        GameObject prefab = new GameObject("Bow");
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<PooledSoundPlayer>();
+        Bow bow = prefab.AddComponent<Bow>();
+        World.Set(bow, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
+        GameObject arrow = new GameObject("Arrow");
+        arrow.transform.SetParent(prefab.transform, false);
+        BoxCollider collider = arrow.AddComponent<BoxCollider>();
+        collider.size = new Vector3(0.02f, 0.02f, 0.8f);
+        collider.enabled = false;
+        Rigidbody body = arrow.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        Arrow script = arrow.AddComponent<Arrow>();
+        World.Set(script, "arrowCollider", collider);
+        World.Set(script, "body", body);
+        World.Set(script, "arrowLayer", new SingleUnityLayer());
+        Resources.Register("Weapons/Bow", prefab);
+    }
+
+    private static AmmoItem Arrows(int count)
+    {
+        return new AmmoItem("AmmoItem", 91, "Arrows", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Arrows.prefab", "Arrows", count, CALIBER.None, WearTypes.None, WearState.Inventory);
+    }
+
+    [Fact]
+    public void TheBowsArrowHurtsWhatItHitsAndTheNextComesFromTheInventory()
+    {
+        Player player = MakeGame();
+        MakeBowPrefab();
+        Inventory.Instance.CreateIcon(Arrows(5));
+        WeaponItem item = new WeaponItem("WeaponItem", 92, "Bow", "", 1, 300, ItemSize.Zero, "Assets/Resources/Icons/Bow.prefab", "Bow", "Weapons/Bow", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, Arrows(1));
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("Bow");
+        Weapon bow = player.UsedWeapon;
+        Assert.Same(item, bow.WeaponItem);
+        Body enemy = MakeCharacter(2, new Vector3(0, 0, 10));
+        Host.Frame();
+
+        // The attack starts the fire animation, whose state looses the arrow.
+        Assert.True(player.FPPlayer.Attack.TryStart());
+        Animator animator = bow.GetComponent<Animator>();
+        ScriptableObject.CreateInstance<FireStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        player.FPPlayer.Attack.TryStop();
+        Assert.Equal(0, item.Ammo.Count);
+        Arrow flying = System.Array.Find(Object.FindObjectsOfType<Arrow>(), x => x.transform.parent == null);
+        Assert.False(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
+
+        // It flies into the enemy's body.
+        flying.transform.position = enemy.transform.position;
+        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(enemy.GetComponent<Collider>()));
+        Assert.Equal(80, enemy.taken, 3);
+
+        // The reload takes the next arrow from the inventory and nocks it.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        ScriptableObject.CreateInstance<ReloadStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.Equal(1, item.Ammo.Count);
+        Assert.Equal(4, InventoryRounds("Arrows"));
+        Assert.True(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
         Assert.Empty(Debug.Logged);
     }
 }
