@@ -250,8 +250,8 @@ public class WeaponTests
         new GameObject("Item database").AddComponent<ItemDatabase>();
         new GameObject("Audio").AddComponent<AudioManager>();
         MakeSkills();
-        MakeWeaponPrefab<Pistol>("Weapons/Pistol");
-        MakeWeaponPrefab<AssaultRifle>("Weapons/Rifle");
+        MakeWeaponPrefab<Pistol>("Weapons/Pistol", new Modules.General.WeaponRecoil.RifleAudio());
+        MakeWeaponPrefab<AssaultRifle>("Weapons/Rifle", new Modules.General.WeaponRecoil.RifleAudio());
 
         // Made first, so that the world's teardown ends it before the equipment it unsubscribes from.
         WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
@@ -354,7 +354,7 @@ public class WeaponTests
     /// <summary>
     /// A firearm's model where its item names it: animator, sound player and the weapon's script.
     /// </summary>
-    private static void MakeWeaponPrefab<T>(string path) where T : Firearm
+    private static void MakeWeaponPrefab<T>(string path, Modules.General.WeaponRecoil.RifleAudio audio) where T : Firearm
     {
         GameObject prefab = new GameObject(path);
         prefab.SetActive(false);
@@ -365,7 +365,7 @@ public class WeaponTests
         World.Set(pistol, "gunRaycastStart", prefab.transform);
         World.Set(pistol, "gunRaycastEnd", prefab.transform);
         World.Set(pistol, "shootingPlace", prefab.transform);
-        World.Set(pistol, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
+        World.Set(pistol, "audioSound", audio);
         World.Set(pistol, "putAwayTime", 0.1f);
         Resources.Register(path, prefab);
     }
@@ -641,6 +641,37 @@ public class WeaponTests
         Assert.Equal(1, item.Ammo.Count);
         Assert.Equal(4, InventoryRounds("Arrows"));
         Assert.True(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void TheShotgunReloadsShellByShell()
+    {
+        Player player = MakeGame();
+        MakeWeaponPrefab<Shotgun>("Weapons/Shotgun", new ShotgunAudio());
+        AmmoItem shells = new AmmoItem("AmmoItem", 93, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 10, CALIBER.None, WearTypes.None, WearState.Inventory);
+        Inventory.Instance.CreateIcon(shells);
+        AmmoItem loaded = new AmmoItem("AmmoItem", 94, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 3, CALIBER.None, WearTypes.None, WearState.Inventory);
+        WeaponItem item = new WeaponItem("WeaponItem", 95, "Shotgun", "", 3, 700, ItemSize.Zero, "Assets/Resources/Icons/Shotgun.prefab", "Shotgun", "Weapons/Shotgun", CALIBER.None, 5, 100, 50, 60, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded);
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("Shotgun");
+        Weapon shotgun = player.UsedWeapon;
+        Animator animator = shotgun.GetComponent<Animator>();
+
+        // The reload asks for as many shells as fit; each pass of the reload state loads one.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        ReloadBullets pass = ScriptableObject.CreateInstance<ReloadBullets>();
+        for (int i = 0; i < 2; i++)
+        {
+            animator.Play("Reload", 0, 0f);
+            pass.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+            pass.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+        ScriptableObject.CreateInstance<ReloadStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+
+        Assert.Equal(5, item.Ammo.Count);
+        Assert.Equal(8, InventoryRounds("Shells"));
+        Assert.False(animator.GetBool("Reload"));
         Assert.Empty(Debug.Logged);
     }
 }
