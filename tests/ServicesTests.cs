@@ -1,9 +1,13 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using EasyMobile;
 using GalteVel;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.Playables;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -40,6 +44,116 @@ public class ServicesTests
         GameServicesAccount.SignOut();
     }
 
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>A game started from the main menu, in its first level, with the store's catalog.</summary>
+    private static void InGame()
+    {
+        ItemsTests.StartGame(true).OnNewGameClick();
+        Host.Frames(100);
+        StoreAccount.Clear();
+        GameServicesAccount.SignOut();
+    }
+
+    /// <summary>The shop window with its bought panel and one package per product, each giving money.</summary>
+    private static IAPSWindow Shop(params string[] productIds)
+    {
+        GameObject shop = new GameObject("Shop");
+        shop.SetActive(false);
+        IAPBoughtWindow bought = Child<IAPBoughtWindow>(shop, "Bought");
+        bought.gameObject.SetActive(false);
+        bought.gameObject.AddComponent<PlayableDirector>();
+        foreach (string name in new[] { "Template", "Rolling" })
+        {
+            IAPSItemPanel panel = Child<IAPSItemPanel>(bought.gameObject, name);
+            panel.gameObject.AddComponent<PlayableDirector>();
+            World.Set(panel, "countText", Child<Text>(panel.gameObject, "Count"));
+            World.Set(panel, "image", Child<Image>(panel.gameObject, "Icon"));
+            World.Set(bought, "panel", panel);
+        }
+        World.Set(bought, "panelBackground", Child<RectTransform>(bought.gameObject, "Background"));
+        bought.gameObject.SetActive(true);
+        IAPSWindow window = shop.AddComponent<IAPSWindow>();
+        World.Set(window, "boughtPanel", bought);
+        foreach (string id in productIds)
+        {
+            Button button = Child<Button>(shop, id);
+            button.gameObject.SetActive(false);
+            IAPButton iap = button.gameObject.AddComponent<IAPButton>();
+            iap.productId = id;
+            iap.priceText = Child<Text>(button.gameObject, "Price");
+            iap.titleText = Child<Text>(button.gameObject, "Title");
+            iap.descriptionText = Child<Text>(button.gameObject, "Description");
+            IAPHandler handler = button.gameObject.AddComponent<IAPHandler>();
+            handler.Iaps.Add(new IAPHandler.IAPInfo { type = IAPHandler.IAPInfo.Type.Money, count = 500 });
+            button.gameObject.SetActive(true);
+        }
+        shop.SetActive(true);
+        Host.Frames(2);
+        window.SetState(true);
+        return window;
+    }
+
+    private static void Buy(IAPSWindow shop, string productId)
+    {
+        shop.transform.Find(productId).GetComponent<Button>().onClick.Invoke();
+        Host.Frames(350);
+    }
+
+    /// <summary>The cloud save (or load) button with its window prefab: the list's item template, the new
+    /// save's name panel, the progress window and the three yes/no questions.</summary>
+    private static CloudSaveButton CloudButton(bool save)
+    {
+        GameObject prefab = Host.MakePrefab(new GameObject("Cloud saves"));
+        CloudSaveLoadWindow window = prefab.AddComponent<CloudSaveLoadWindow>();
+        CloudSaveLoadItem item = Child<CloudSaveLoadItem>(prefab, "Saved game");
+        World.Set(item, "nameText", Child<Text>(item.gameObject, "Name"));
+        World.Set(item, "timeText", Child<Text>(item.gameObject, "Time"));
+        World.Set(item, "actionButton", Child<Button>(item.gameObject, "Action"));
+        World.Set(item, "deleteButton", Child<Button>(item.gameObject, "Delete"));
+        World.Set(window, "cloudSaveLoadItem", item);
+        World.Set(window, "saveNameInputField", Child<InputField>(prefab, "New name"));
+        foreach (string field in new[] { "createSaveButton", "closeCreateSaveButton", "openCreateSavePanelButton", "closeButton" })
+            World.Set(window, field, Child<Button>(prefab, field));
+        foreach (string field in new[] { "createSaveCanvasGroup", "progressWindowCanvasGroup" })
+            World.Set(window, field, Child<CanvasGroup>(prefab, field));
+        foreach (string field in new[] { "saveBivariantWindow", "deleteSaveBivariantWindow", "loadBivariantWindow" })
+        {
+            BivariantWindow question = Child<BivariantWindow>(prefab, field);
+            World.Set(question, "yesButton", Child<Button>(question.gameObject, "Yes"));
+            World.Set(question, "noButton", Child<Button>(question.gameObject, "No"));
+            World.Set(window, field, question);
+        }
+        CloudSaveButton button = World.Make<CloudSaveButton>(save ? "Cloud save" : "Cloud load");
+        World.Set(button, "isSaveButton", save);
+        World.Set(button, "saveLoadWindowPrefab", window);
+        button.gameObject.SetActive(true);
+        return button;
+    }
+
+    private static CloudSaveLoadWindow Open(CloudSaveButton button)
+    {
+        ((IPointerDownHandler)button).OnPointerDown(null);
+        Host.Frames(3);
+        return Object.FindObjectsOfType<CloudSaveLoadWindow>().Last();
+    }
+
+    private static string[] Listed(CloudSaveLoadWindow window)
+    {
+        return window.GetComponentsInChildren<CloudSaveLoadItem>().Select(x => World.Get<Text>(x, "nameText").text).ToArray();
+    }
+
+    private static void Answer(CloudSaveLoadWindow window, string question)
+    {
+        World.Get<Button>(World.Get<BivariantWindow>(window, question), "yesButton").onClick.Invoke();
+        Host.Frames(30);
+    }
+
     // ---- jobs ----
 
     [Fact]
@@ -72,6 +186,152 @@ public class ServicesTests
     }
 
     [Fact]
+    public void BoughtPackageGivesItsMoneyAndSavesIntoTheIAPSlot()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+
+        StoreAccount.Pay("coins_small");
+        Buy(shop, "coins_small");
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.True(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+        Assert.True(PlayerSaveManager.IsPurchasingPlayer);
+    }
+
+    [Fact]
+    public void CloudSaveIsListedLoadedBackAndDeleted()
+    {
+        InGame();
+        GameServicesAccount.SignIn("Ranger");
+        int money = Player.Instance.Money;
+        CloudSaveLoadWindow saving = Open(CloudButton(true));
+        World.Get<InputField>(saving, "saveNameInputField").text = "camp_1";
+        World.Get<Button>(saving, "createSaveButton").onClick.Invoke();
+        Host.Frames(30);
+        Assert.Equal(new[] { "camp_1" }, Listed(saving));
+        Assert.Equal(0f, World.Get<CanvasGroup>(saving, "progressWindowCanvasGroup").alpha);
+        Assert.Equal(PlayerSaveManager.ReadFromTempJson(), CloudSaveHelper.DecompressFiles(
+            File.ReadAllBytes(Path.Combine(World.PersistentDataPath, "Cloud saves", "Ranger", "camp_1.sav"))).JsonFile);
+        World.Get<Button>(saving, "closeButton").onClick.Invoke();
+
+        Player.Instance.Money = money + 70;
+        Singleton<ApplicationManager>.Instance.CreateGameSave();
+        CloudSaveLoadWindow loading = Open(CloudButton(false));
+        loading.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Answer(loading, "loadBivariantWindow");
+        Host.Frames(300);
+        Assert.Equal(money, Player.Instance.Money);
+
+        CloudSaveLoadWindow deleting = Open(CloudButton(false));
+        deleting.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[1].onClick.Invoke();
+        Answer(deleting, "deleteSaveBivariantWindow");
+
+        Assert.Empty(Listed(deleting));
+    }
+
+    [Fact]
+    public void PromoButtonGivesTheRedeemedPackageOnceAndSaves()
+    {
+        InGame();
+        PlayerPrefs.SetString(IAPMenuListener.Key, "[\"coins_small\"]");
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+        Button promo = Child<Button>(shop.gameObject, "Promo");
+        promo.gameObject.AddComponent<ActivatePromoItemsButton>();
+        Host.Frame();
+
+        promo.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.Equal("[]", PlayerPrefs.GetString(IAPMenuListener.Key));
+        Assert.False(promo.gameObject.activeSelf);
+        Assert.True(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+    }
+
+    [Fact]
+    public void RestoreGivesOnlyTheOneTimePackagesThePlayerOwns()
+    {
+        InGame();
+        StoreAccount.Pay("survivor_kit");
+        IAPSWindow shop = Shop("survivor_kit", "coins_small");
+        int money = Player.Instance.Money;
+        Button restore = Child<Button>(shop.gameObject, "Restore");
+        restore.gameObject.AddComponent<RestorePurchasedButton>();
+        Host.Frame();
+
+        restore.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(money + 500, Player.Instance.Money);
+        Assert.False(shop.transform.Find("survivor_kit").GetComponent<IAPButton>().enabled);
+    }
+
+    [Fact]
+    public void PackageInfoListsThePackageAndBuysFromThePanel()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        Transform package = shop.transform.Find("coins_small");
+        Button info = Child<Button>(package.gameObject, "Info");
+        info.gameObject.AddComponent<IAPInfoButton>();
+        PackageInfoPanel panel = World.Make<PackageInfoPanel>("Package info");
+        panel.gameObject.AddComponent<CanvasGroup>();
+        foreach (string field in new[] { "title", "text", "priceText" })
+            World.Set(panel, field, Child<Text>(panel.gameObject, field));
+        GameObject icons = new GameObject("Icons");
+        icons.transform.SetParent(panel.transform, false);
+        PackageInfoItemIcon icon = Child<PackageInfoItemIcon>(icons, "Icon");
+        World.Set(icon, "image", Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
+        icon.gameObject.AddComponent<Button>();
+        Button buy = Child<Button>(panel.gameObject, "Buy");
+        buy.onClick.AddListener(panel.Buy);
+        panel.gameObject.SetActive(true);
+        Host.Frame();
+        int money = Player.Instance.Money;
+
+        info.onClick.Invoke();
+        Assert.Equal(new[] { "Handful of coins", "$0.99", "Money to spend at the traders." },
+            new[] { "title", "priceText", "text" }.Select(x => World.Get<Text>(panel, x).text));
+        Assert.Equal(new[] { "500" }, icons.GetComponentsInChildren<PackageInfoItemIcon>().Select(x => World.Get<Text>(x, "countText").text));
+        StoreAccount.Pay("coins_small");
+        buy.onClick.Invoke();
+        Host.Frames(350);
+
+        Assert.Equal(0f, panel.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(money + 500, Player.Instance.Money);
+    }
+
+    [Fact]
+    public void CategoryButtonShowsOnlyItsCategoryOfPackages()
+    {
+        Fresh();
+        GameObject shop = new GameObject("Shop");
+        ScrollRect scroll = Child<ScrollRect>(shop, "Packages");
+        scroll.content = Child<RectTransform>(scroll.gameObject, "Content");
+        scroll.gameObject.AddComponent<IAPScrollView>();
+        var packages = new List<GameObject>();
+        foreach (string category in new[] { "Item", "Money", "Money" })
+        {
+            IAPCategoryItem package = World.Make<IAPCategoryItem>(category);
+            World.Set(package, "categoryName", category);
+            package.transform.SetParent(scroll.content, false);
+            package.gameObject.SetActive(true);
+            packages.Add(package.gameObject);
+        }
+        Button money = Child<Button>(shop, "Money");
+        World.Set(money.gameObject.AddComponent<IAPCategoryButton>(), "categoryName", "Money");
+        Host.Frames(3);
+
+        money.onClick.Invoke();
+
+        Assert.Equal(new[] { false, true, true }, packages.Select(x => x.activeSelf));
+    }
+
+    [Fact]
     public void PromoCodeRedeemedAtTheStoreIsKeptForThePromoButton()
     {
         Fresh();
@@ -85,6 +345,35 @@ public class ServicesTests
         Host.Frame();
 
         Assert.Equal(new[] { "survivor_kit" }, JsonConvert.DeserializeObject<string[]>(PlayerPrefs.GetString(IAPMenuListener.Key, "[]")));
+    }
+
+    [Fact]
+    public void ShopPackagesShowTheCatalogAndTheOneTimeWarningOnlyOnNonConsumables()
+    {
+        Fresh();
+        Program.RegisterResources();
+        IAPButton.IAPButtonStoreManager.Instance.Reinit();
+        var warnings = new List<GameObject>();
+        var prices = new List<Text>();
+        foreach (string id in new[] { "survivor_kit", "coins_small" })
+        {
+            IAPButton package = World.Make<IAPButton>(id);
+            package.productId = id;
+            package.priceText = new GameObject("Price").AddComponent<Text>();
+            prices.Add(package.priceText);
+            IAPWarningHandler warning = World.Make<IAPWarningHandler>("One-time warning");
+            World.Set(warning, "type", ProductType.NonConsumable);
+            warning.transform.SetParent(package.transform, false);
+            warning.gameObject.SetActive(true);
+            warnings.Add(warning.gameObject);
+            package.gameObject.SetActive(true);
+        }
+
+        Host.Frames(2);
+
+        Assert.Equal(new[] { "$4.99", "$0.99" }, prices.ConvertAll(x => x.text));
+        Assert.True(warnings[0].activeSelf);
+        Assert.False(warnings[1].activeSelf);
     }
 
     [Fact]
@@ -110,6 +399,48 @@ public class ServicesTests
     }
 
     // ---- rules ----
+
+    [Fact]
+    public void SaveNameCheckRefusesEmptySpacedAndAccentedNames()
+    {
+        Fresh();
+        CloudSaveLoadWindow window = Open(CloudButton(true));
+        var verdicts = new List<bool>();
+        World.Get<UnityEvent>(window, "onValidName").AddListener(() => verdicts.Add(true));
+        World.Get<UnityEvent>(window, "onInvalidName").AddListener(() => verdicts.Add(false));
+        InputField name = World.Get<InputField>(window, "saveNameInputField");
+
+        foreach (string text in new[] { "Camp-1_b", "", "camp 1", "caf\u00e9", "camp/1" })
+            name.text = text;
+
+        Assert.Equal(new[] { true, false, false, false, false }, verdicts);
+    }
+
+    [Fact]
+    public void WithNobodySignedInTheCloudListsNothing()
+    {
+        Fresh();
+
+        CloudSaveLoadWindow window = Open(CloudButton(false));
+
+        Assert.Empty(Listed(window));
+        Assert.Contains("Error: Error fetching games! The user is not signed in", Debug.Logged);
+    }
+
+    [Fact]
+    public void UnpaidPurchaseIsDeclinedAndGrantsNothing()
+    {
+        InGame();
+        IAPSWindow shop = Shop("coins_small");
+        int money = Player.Instance.Money;
+
+        Buy(shop, "coins_small");
+
+        Assert.Equal(money, Player.Instance.Money);
+        Assert.False(PlayerSaveManager.HasSave(SaveInfo.IAPName));
+        Assert.Contains("Log: Purchase of coins_small failed: PaymentDeclined", Debug.Logged);
+    }
+
 
     [Fact]
     public void WithoutAPaymentTheStoreDeliversNothingToKeep()
