@@ -82,21 +82,6 @@ public class WeaponTests
         Assert.Null(guard.lastHeardNoisePos);
     }
 
-    /// <summary>
-    /// A body that takes the shots' damage, as a character's damage handler does.
-    /// </summary>
-    private class Body : MonoBehaviour, IDamagable
-    {
-        public float taken;
-
-        public void Damage(float amount, Transform source, DamageInfo.DamageType type, TargetScript provider)
-        {
-            taken += amount;
-        }
-
-        public bool IsDead => false;
-    }
-
     private static Bullet MakeBullet(float damage, float range, AnimationCurve falloff)
     {
         return new Bullet(damage, range, 0f, falloff, 0, 0f, AnimationCurve.Linear(0, 1, 1, 0), AnimationCurve.Linear(0, 1, 1, 1));
@@ -128,20 +113,28 @@ public class WeaponTests
     }
 
     /// <summary>
-    /// A character of the team that turrets may aim at, with its body's collider.
+    /// A character of the team with 100 health, marked for turrets, whose body part (a hit box)
+    /// passes the damage it takes on to its health.
     /// </summary>
-    private static Body MakeCharacter(int team, Vector3 position)
+    private static HealthScript MakeCharacter(int team, Vector3 position)
     {
         GameObject go = new GameObject("Character " + team);
         go.transform.position = position;
         go.AddComponent<TargetScript>().myTeamID = team;
         go.AddComponent<Target>();
         go.AddComponent<Weaponry.TargetMarker>();
+        HealthScript health = go.AddComponent<HealthScript>();
         GameObject body = new GameObject("Body");
         body.transform.SetParent(go.transform, false);
         body.transform.localPosition = new Vector3(0, 1, 0);
         body.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
-        return body.AddComponent<Body>();
+        body.AddComponent<HitBox>();
+        return health;
+    }
+
+    private static float Taken(HealthScript character)
+    {
+        return 100 - character.health;
     }
 
     [Fact]
@@ -149,14 +142,14 @@ public class WeaponTests
     {
         NewWorld();
         GameObject turret = MakeTurret(MakeBullet(10, 50, AnimationCurve.Linear(0, 1, 1, 1)));
-        Body friend = MakeCharacter(1, new Vector3(-10, 0, 10));
-        Body enemy = MakeCharacter(2, new Vector3(10, 0, 20));
+        HealthScript friend = MakeCharacter(1, new Vector3(-10, 0, 10));
+        HealthScript enemy = MakeCharacter(2, new Vector3(10, 0, 20));
 
         Host.Frames(200);
 
         Assert.InRange(Vector3.Angle(turret.transform.forward, new Vector3(10, 0, 20)), 0, 5);
-        Assert.True(enemy.taken >= 10);
-        Assert.Equal(0, friend.taken);
+        Assert.True(Taken(enemy) >= 10);
+        Assert.Equal(0, Taken(friend));
     }
 
     [Fact]
@@ -165,15 +158,15 @@ public class WeaponTests
         NewWorld();
         // Full damage at the muzzle, none at the end of the 50-unit range.
         MakeTurret(MakeBullet(100, 50, AnimationCurve.Linear(0, 1, 1, 0)));
-        Body enemy = MakeCharacter(2, new Vector3(0, 0, 25.5f));
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0, 25.5f));
 
-        for (int i = 0; i < 200 && enemy.taken == 0; i++)
+        for (int i = 0; i < 200 && Taken(enemy) == 0; i++)
         {
             Host.Frame();
         }
 
         // The body's front face is 25 units away: half the range, half the damage.
-        Assert.InRange(enemy.taken, 49f, 51f);
+        Assert.InRange(Taken(enemy), 49f, 51f);
     }
 
     /// <summary>
@@ -399,7 +392,7 @@ public class WeaponTests
         WeaponItem pistol = EquipWeapon();
         Assert.Same(pistol, player.UsedWeapon.WeaponItem);
         Assert.Equal(8, pistol.Ammo.Count);
-        Body enemy = MakeCharacter(2, new Vector3(0, 0.6f, 3));
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0.6f, 3));
         Host.Frame();
 
         // The fire button starts the attack; the fire clip's animation event fires the round.
@@ -408,7 +401,7 @@ public class WeaponTests
         player.UsedWeapon.gameObject.SendMessage("Shoot");
 
         // The pistol's damage (25), the magazine one round lighter, shown on the HUD.
-        Assert.Equal(25, enemy.taken, 3);
+        Assert.Equal(25, Taken(enemy), 3);
         Assert.Equal(7, pistol.Ammo.Count);
         Assert.Equal("7", World.Get<Text>(UIManager.Instance, "ammoCount").text);
         Assert.Empty(Debug.Logged);
@@ -555,8 +548,8 @@ public class WeaponTests
         EquipWeapon("RPG");
         Weapon rpg = player.UsedWeapon;
         Assert.Same(item, rpg.WeaponItem);
-        Body near = MakeCharacter(2, new Vector3(0, 0, 10));
-        Body far = MakeCharacter(2, new Vector3(30, 0, 10));
+        HealthScript near = MakeCharacter(2, new Vector3(0, 0, 10));
+        HealthScript far = MakeCharacter(2, new Vector3(30, 0, 10));
         Host.Frame();
 
         // The attack starts the fire animation, whose state launches the rocket.
@@ -572,8 +565,8 @@ public class WeaponTests
         flying.transform.position = new Vector3(0, 0.2f, 9);
         flying.gameObject.SendMessage("OnCollisionEnter", new Collision(groundCollider));
 
-        Assert.True(near.taken > 50);
-        Assert.Equal(0, far.taken);
+        Assert.True(Taken(near) > 50);
+        Assert.Equal(0, Taken(far));
         Assert.Empty(Debug.Logged);
     }
 
@@ -618,7 +611,7 @@ public class WeaponTests
         EquipWeapon("Bow");
         Weapon bow = player.UsedWeapon;
         Assert.Same(item, bow.WeaponItem);
-        Body enemy = MakeCharacter(2, new Vector3(0, 0, 10));
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0, 10));
         Host.Frame();
 
         // The attack starts the fire animation, whose state looses the arrow.
@@ -631,9 +624,9 @@ public class WeaponTests
         Assert.False(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
 
         // It flies into the enemy's body.
-        flying.transform.position = enemy.transform.position;
-        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(enemy.GetComponent<Collider>()));
-        Assert.Equal(80, enemy.taken, 3);
+        flying.transform.position = enemy.transform.position + Vector3.up;
+        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(enemy.GetComponentInChildren<Collider>()));
+        Assert.Equal(80, Taken(enemy), 3);
 
         // The reload takes the next arrow from the inventory and nocks it.
         Assert.True(player.FPPlayer.Reload.TryStart());
