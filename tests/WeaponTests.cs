@@ -310,6 +310,7 @@ public class WeaponTests
         GameObject camera = new GameObject("Camera");
         camera.transform.SetParent(go.transform, false);
         camera.transform.localPosition = new Vector3(0, 1.6f, 0);
+        camera.AddComponent<Camera>();
         camera.AddComponent<FPCamera>();
         GameObject weapons = new GameObject("Weapons");
         weapons.transform.SetParent(camera.transform, false);
@@ -665,6 +666,37 @@ public class WeaponTests
         Assert.Equal(5, item.Ammo.Count);
         Assert.Equal(8, InventoryRounds("Shells"));
         Assert.False(animator.GetBool("Reload"));
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void TheCrosshairTellsWhenAnEnemyWithinReachIsAimedAt()
+    {
+        Player player = MakeGame();
+        EquipWeapon();
+        // The HUD's crosshair: characters on the Default layer are enemies, shown red.
+        Crosshair crosshair = World.Make<Crosshair>("Crosshair");
+        crosshair.gameObject.AddComponent<Image>();
+        System.Type setupType = typeof(Crosshair).GetNestedType("LayerSetup", System.Reflection.BindingFlags.NonPublic);
+        System.Array layers = System.Array.CreateInstance(setupType, 1);
+        object enemies = System.Activator.CreateInstance(setupType);
+        World.Set(enemies, "layerName", "Default");
+        World.Set(enemies, "layerColor", Color.red);
+        World.Set(enemies, "isEnemy", true);
+        layers.SetValue(enemies, 0);
+        World.Set(crosshair, "layerView", layers);
+        crosshair.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.False(crosshair.AimingEnemy);
+
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0.6f, 20));
+        Host.Frame();
+        Assert.True(crosshair.AimingEnemy);
+        Assert.Equal(Color.red, crosshair.GetComponent<Image>().color);
+
+        Object.Destroy(enemy.gameObject);
+        Host.Frames(2);
+        Assert.False(crosshair.AimingEnemy);
         Assert.Empty(Debug.Logged);
     }
 }
