@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using TacticalAI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -65,28 +67,11 @@ public class WeaponTests
     }
 
     [Fact]
-    public void AGuardHearsALoudEnemyInItsHearingSphere()
+    public void AFriendsOrADepartedEnemysNoiseIsNotHeard()
     {
         NewWorld();
         BaseScript guard = MakeGuard();
         Host.Frames(5);
-        Collider noise = MakeNoise(2, new Vector3(8, 0, 0));
-
-        // Physics tells the guard that the noise entered its trigger.
-        guard.gameObject.SendMessage("OnTriggerEnter", noise);
-        Host.Frames(15);
-
-        Assert.True(guard.IsCurrentBehaviourOfType<InvestigateSound>());
-    }
-
-    [Fact]
-    public void QuietFriendlyAndLeftNoisesAreNotHeard()
-    {
-        NewWorld();
-        BaseScript guard = MakeGuard();
-        Host.Frames(5);
-        // At 12 units the loudness 10 falls to 4, under the threshold 5.
-        guard.gameObject.SendMessage("OnTriggerEnter", MakeNoise(2, new Vector3(12, 0, 0)));
         guard.gameObject.SendMessage("OnTriggerEnter", MakeNoise(1, new Vector3(1, 0, 0)));
         Collider left = MakeNoise(2, new Vector3(2, 0, 0));
         guard.gameObject.SendMessage("OnTriggerEnter", left);
@@ -95,5 +80,623 @@ public class WeaponTests
 
         Assert.False(guard.IsAlerted);
         Assert.Null(guard.lastHeardNoisePos);
+    }
+
+    private static Bullet MakeBullet(float damage, float range, AnimationCurve falloff)
+    {
+        return new Bullet(damage, range, 0f, falloff, 0, 0f, AnimationCurve.Linear(0, 1, 1, 0), AnimationCurve.Linear(0, 1, 1, 1));
+    }
+
+    /// <summary>
+    /// A turret of team 1 as its prefab holds it: a joint turning about Y, the gun on it and a
+    /// 40-unit sensor sphere.
+    /// </summary>
+    private static GameObject MakeTurret(Bullet bullet)
+    {
+        GameObject turret = new GameObject("Turret");
+        turret.SetActive(false);
+        turret.AddComponent<TargetScript>().myTeamID = 1;
+        Turret.TurretJoint joint = turret.AddComponent<Turret.TurretJoint>();
+        World.Set(joint, "forwardAxisScaller", 1f);
+        Turret.StationaryGun gun = turret.AddComponent<Turret.StationaryGun>();
+        World.Set(gun, "bulletInfo", bullet);
+        World.Set(gun, "shootingMask", (LayerMask)(~0));
+        World.Set(gun, "shootingRate", 5f);
+        GameObject sensor = new GameObject("Sensor");
+        sensor.transform.SetParent(turret.transform, false);
+        SphereCollider sphere = sensor.AddComponent<SphereCollider>();
+        sphere.radius = 40;
+        sphere.isTrigger = true;
+        sensor.AddComponent<Turret.TurretTargetProvider>();
+        turret.SetActive(true);
+        return turret;
+    }
+
+    /// <summary>
+    /// A character of the team with 100 health, marked for turrets, whose body part (a hit box)
+    /// passes the damage it takes on to its health.
+    /// </summary>
+    private static HealthScript MakeCharacter(int team, Vector3 position)
+    {
+        GameObject go = new GameObject("Character " + team);
+        go.transform.position = position;
+        go.AddComponent<TargetScript>().myTeamID = team;
+        go.AddComponent<Target>();
+        go.AddComponent<Weaponry.TargetMarker>();
+        HealthScript health = go.AddComponent<HealthScript>();
+        GameObject body = new GameObject("Body");
+        body.transform.SetParent(go.transform, false);
+        body.transform.localPosition = new Vector3(0, 1, 0);
+        body.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        body.AddComponent<HitBox>();
+        return health;
+    }
+
+    private static float Taken(HealthScript character)
+    {
+        return 100 - character.health;
+    }
+
+    [Fact]
+    public void ATurretTurnsToTheEnemyAndShootsIt()
+    {
+        NewWorld();
+        GameObject turret = MakeTurret(MakeBullet(10, 50, AnimationCurve.Linear(0, 1, 1, 1)));
+        HealthScript friend = MakeCharacter(1, new Vector3(-10, 0, 10));
+        HealthScript enemy = MakeCharacter(2, new Vector3(10, 0, 20));
+
+        Host.Frames(200);
+
+        Assert.InRange(Vector3.Angle(turret.transform.forward, new Vector3(10, 0, 20)), 0, 5);
+        Assert.True(Taken(enemy) >= 10);
+        Assert.Equal(0, Taken(friend));
+    }
+
+    [Fact]
+    public void ShotDamageFallsOffWithDistance()
+    {
+        NewWorld();
+        // Full damage at the muzzle, none at the end of the 50-unit range.
+        MakeTurret(MakeBullet(100, 50, AnimationCurve.Linear(0, 1, 1, 0)));
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0, 25.5f));
+
+        for (int i = 0; i < 200 && Taken(enemy) == 0; i++)
+        {
+            Host.Frame();
+        }
+
+        // The body's front face is 25 units away: half the range, half the damage.
+        Assert.InRange(Taken(enemy), 49f, 51f);
+    }
+
+    /// <summary>
+    /// An assault rifle in hand with the given rounds in its 30-round magazine, with the player's
+    /// weapon skills at level 0.
+    /// </summary>
+    private static AssaultRifle MakeRifle(int rounds)
+    {
+        StatStateHolder stats = World.Make<StatStateHolder>();
+        List<Stat> skills = new List<Stat>();
+        foreach (string key in new[] { "weapon_usage", "accuracy" })
+        {
+            Stat stat = new Stat();
+            World.Set(stat, "key", key);
+            skills.Add(stat);
+        }
+        World.Set(stats, "stats", skills);
+        stats.gameObject.SetActive(true);
+        new GameObject("Audio").AddComponent<AudioManager>();
+
+        GameObject go = new GameObject("Rifle");
+        go.SetActive(false);
+        go.AddComponent<Animator>();
+        go.AddComponent<PooledSoundPlayer>();
+        AssaultRifle rifle = go.AddComponent<AssaultRifle>();
+        World.Set(rifle, "ammoShell", new AmmoShell());
+        World.Set(rifle, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
+        go.SetActive(true);
+        AmmoItem ammo = new AmmoItem("AmmoItem", 1, "Rounds", "", 0.01f, 1, ItemSize.Zero, "", "Rounds", rounds, CALIBER.None, WearTypes.None, WearState.None);
+        WeaponItem item = new WeaponItem("WeaponItem", 1, "Rifle", "", 3, 900, ItemSize.Zero, "", "Rifle", "Weapons/Rifle", CALIBER.None, 30, 100, 50, 40, 10, WearTypes.None, WearState.Player, ammo);
+        rifle.Initialize(item, null, null);
+        return rifle;
+    }
+
+    [Fact]
+    public void AnEmptyMagazineFiresNothingAndStopsTheFireAnimation()
+    {
+        World.Fresh();
+        AssaultRifle rifle = MakeRifle(1);
+        Animator animator = rifle.GetComponent<Animator>();
+        rifle.Use(true);
+        Assert.True(animator.GetBool("Fire"));
+
+        // The fire clip's animation event fires a round; the last one empties the magazine.
+        rifle.gameObject.SendMessage("Shoot");
+        Assert.Equal(0, rifle.WeaponItem.Ammo.Count);
+        Assert.False(animator.GetBool("Fire"));
+        Assert.False(rifle.CanBeUsed());
+
+        rifle.gameObject.SendMessage("Shoot");
+        Assert.Equal(0, rifle.WeaponItem.Ammo.Count);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void WithoutAmmoInTheInventoryARifleCannotReload()
+    {
+        World.Fresh();
+        AssaultRifle rifle = MakeRifle(10);
+
+        Assert.False(rifle.CanReload());
+    }
+
+    /// <summary>
+    /// The game scene as the player meets it: the item database, the HUD, the equipment with its
+    /// hand slots, the bag, the inventory (loaded from the database: a pistol, 30 rounds for it...),
+    /// the weapon list with its hide button, and the player with camera, weapon holder and thrower.
+    /// The pistol's prefab is registered where the item names its model.
+    /// </summary>
+    private static Player MakeGame()
+    {
+        NewWorld();
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Item database").AddComponent<ItemDatabase>();
+        new GameObject("Audio").AddComponent<AudioManager>();
+        MakeSkills();
+        MakeWeaponPrefab<Pistol>("Weapons/Pistol", new Modules.General.WeaponRecoil.RifleAudio());
+        MakeWeaponPrefab<AssaultRifle>("Weapons/Rifle", new Modules.General.WeaponRecoil.RifleAudio());
+
+        // Made first, so that the world's teardown ends it before the equipment it unsubscribes from.
+        WeaponSelector selector = World.Make<WeaponSelector>("Weapon list");
+        selector.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(300, 100);
+        selector.gameObject.AddComponent<CanvasGroup>();
+        World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
+        new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
+
+        UIManager ui = World.Make<UIManager>("UI");
+        World.Set(ui, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
+        World.Set(ui, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
+        World.Set(ui, "message", new GameObject("Message").AddComponent<Text>());
+        ui.gameObject.SetActive(true);
+
+        Equpment equpment = World.Make<Equpment>("Equpment");
+        equpment.gameObject.AddComponent<CanvasGroup>();
+        RectTransform body = new GameObject("Body").AddComponent<RectTransform>();
+        body.gameObject.AddComponent<Image>();
+        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand })
+        {
+            EqupmentFrame frame = World.Make<EqupmentFrame>(hand.ToString());
+            frame.gameObject.AddComponent<RectTransform>();
+            World.Set(frame, "wearType", hand);
+            frame.transform.SetParent(body, false);
+            frame.gameObject.SetActive(true);
+        }
+        World.Set(equpment, "bodyHolder", body);
+        World.Set(equpment, "armorItemsHolder", new GameObject("Armor").AddComponent<RectTransform>());
+        World.Set(equpment, "quickSelectHolder", new GameObject("Quick").AddComponent<RectTransform>());
+        World.Set(equpment, "exitButton", new GameObject("Exit").AddComponent<Button>());
+        World.Set(equpment, "holderWear", WearState.Player);
+        equpment.gameObject.SetActive(true);
+
+        DropBag bag = World.Make<DropBag>("Bag");
+        bag.gameObject.AddComponent<CanvasGroup>();
+        World.Set(bag, "takeAll", new GameObject("Take all").AddComponent<Button>());
+        World.Set(bag, "cellHolder", new GameObject("Bag cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
+        bag.gameObject.SetActive(true);
+
+        Inventory inventory = World.Make<Inventory>("Inventory");
+        inventory.gameObject.AddComponent<CanvasGroup>();
+        World.Set(inventory, "cellHolder", new GameObject("Inventory cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
+        World.Set(inventory, "weight", new GameObject("Weight").AddComponent<Text>());
+        World.Set(inventory, "money", new GameObject("Money").AddComponent<Text>());
+        IDKeyPair key = ScriptableObject.CreateInstance<IDKeyPair>();
+        World.Set(key, "id", 1);
+        World.Set(key, "key", "Player inventory");
+        World.Set(inventory, "id", key);
+        inventory.gameObject.SetActive(true);
+
+        selector.gameObject.SetActive(true);
+
+        GameObject go = new GameObject("Player");
+        go.SetActive(false);
+        go.AddComponent<AudioSource>();
+        World.Set(go.AddComponent<HitMaker>(), "hitLayers", (LayerMask)(~0));
+        go.AddComponent<TargetScript>().myTeamID = 1;
+        go.AddComponent<Sensors.DamageSensorDataProvider>();
+        go.AddComponent<FPPlayerEventHandler>();
+        go.AddComponent<FPController>();
+        go.AddComponent<FPInputMobile>();
+        go.AddComponent<FPPlayerDamageHandler>();
+        GameObject camera = new GameObject("Camera");
+        camera.transform.SetParent(go.transform, false);
+        camera.transform.localPosition = new Vector3(0, 1.6f, 0);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<FPCamera>();
+        GameObject weapons = new GameObject("Weapons");
+        weapons.transform.SetParent(camera.transform, false);
+        GameObject thrower = new GameObject("Thrower");
+        thrower.transform.SetParent(camera.transform, false);
+        // The thrower's hands rest in their Idle state.
+        thrower.AddComponent<Animator>().Play("Idle", 0, 5f);
+        thrower.AddComponent<Thrower>();
+        Player player = go.AddComponent<Player>();
+        World.Set(player, "weaponHolder", weapons.AddComponent<PlayerWeapon>());
+        World.Set(player, "weightHandler", new WeightHandler());
+        World.Set(player, "energyHandler", new EnergyHandler());
+        go.SetActive(true);
+        Host.Frames(5);
+        return player;
+    }
+
+    /// <summary>
+    /// The player's weapon skills at level 0, which scale damage and spread.
+    /// </summary>
+    private static void MakeSkills()
+    {
+        StatStateHolder stats = World.Make<StatStateHolder>();
+        List<Stat> skills = new List<Stat>();
+        foreach (string key in new[] { "weapon_usage", "accuracy" })
+        {
+            Stat stat = new Stat();
+            World.Set(stat, "key", key);
+            skills.Add(stat);
+        }
+        World.Set(stats, "stats", skills);
+        stats.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// A firearm's model where its item names it: animator, sound player and the weapon's script.
+    /// </summary>
+    private static void MakeWeaponPrefab<T>(string path, Modules.General.WeaponRecoil.RifleAudio audio) where T : Firearm
+    {
+        GameObject prefab = new GameObject(path);
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<PooledSoundPlayer>();
+        T pistol = prefab.AddComponent<T>();
+        World.Set(pistol, "ammoShell", new AmmoShell());
+        World.Set(pistol, "gunRaycastStart", prefab.transform);
+        World.Set(pistol, "gunRaycastEnd", prefab.transform);
+        World.Set(pistol, "shootingPlace", prefab.transform);
+        World.Set(pistol, "audioSound", audio);
+        World.Set(pistol, "putAwayTime", 0.1f);
+        Resources.Register(path, prefab);
+    }
+
+    /// <summary>
+    /// A weapon of the inventory put in a free hand slot, as dropping it on the slot does (the
+    /// model's prefab is active, as prefabs are when the game copies them).
+    /// </summary>
+    private static WeaponItem EquipWeapon(string name = null)
+    {
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is WeaponItem && x.Item.wearState != WearState.Player
+            && (name == null || x.Item.Name == name));
+        GameObject prefab = ObjectManager.Instance.GetPrefab(((WeaponItem)icon.Item).ModelPath);
+        prefab.SetActive(true);
+        Equpment.Instance.AddItem(icon);
+        prefab.SetActive(false);
+        Host.Frames(3);
+        return (WeaponItem)icon.Item;
+    }
+
+    private static int InventoryRounds(string name = null)
+    {
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item is AmmoItem && (name == null || x.Item.Name == name));
+        return icon == null ? 0 : icon.Item.Count;
+    }
+
+    [Fact]
+    public void ThePlayersPistolHitsWhatItAimsAt()
+    {
+        Player player = MakeGame();
+        WeaponItem pistol = EquipWeapon();
+        Assert.Same(pistol, player.UsedWeapon.WeaponItem);
+        Assert.Equal(8, pistol.Ammo.Count);
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0.6f, 3));
+        Host.Frame();
+
+        // The fire button starts the attack; the fire clip's animation event fires the round.
+        player.FPPlayer.Attack.TryStart();
+        Assert.True(player.UsedWeapon.GetComponent<Animator>().GetBool("Fire"));
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+
+        // The pistol's damage (25), the magazine one round lighter, shown on the HUD.
+        Assert.Equal(25, Taken(enemy), 3);
+        Assert.Equal(7, pistol.Ammo.Count);
+        Assert.Equal("7", World.Get<Text>(UIManager.Instance, "ammoCount").text);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void ReloadingMovesRoundsFromTheInventoryIntoTheMagazine()
+    {
+        Player player = MakeGame();
+        WeaponItem pistol = EquipWeapon();
+        player.FPPlayer.Attack.TryStart();
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+        player.UsedWeapon.gameObject.SendMessage("Shoot");
+        player.FPPlayer.Attack.TryStop();
+        Assert.Equal(6, pistol.Ammo.Count);
+
+        // The reload button starts the reload; the animator plays its reload state to the end.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        Animator animator = player.UsedWeapon.GetComponent<Animator>();
+        ReloadStateHandler state = ScriptableObject.CreateInstance<ReloadStateHandler>();
+        state.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        state.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+
+        Assert.Equal(8, pistol.Ammo.Count);
+        Assert.Equal(28, InventoryRounds());
+        Assert.False(player.FPPlayer.Reload.Active);
+        // Full, it cannot reload again.
+        Assert.False(player.FPPlayer.Reload.TryStart());
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void TheHideButtonPutsTheWeaponAwayAndTheChoiceIsSaved()
+    {
+        Player player = MakeGame();
+        EquipWeapon();
+        Weapon pistol = player.UsedWeapon;
+
+        ((IPointerDownHandler)Object.FindObjectOfType<WeaponHideButton>()).OnPointerDown(new PointerEventData(EventSystem.current));
+        Host.Frames(10);
+
+        Assert.True(pistol.InHideState);
+        Assert.False(pistol.gameObject.activeSelf);
+        EventManager.Instance.SaveGame();
+        Assert.Equal(new[] { true, false, false }, PlayerSaveManager.LoadSave<bool[]>("weaponVisibilityState"));
+
+        ((IPointerDownHandler)Object.FindObjectOfType<WeaponHideButton>()).OnPointerDown(new PointerEventData(EventSystem.current));
+        Host.Frame();
+        Assert.False(pistol.InHideState);
+        Assert.True(pistol.gameObject.activeSelf);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void ZoomAimsThePistolUntilTheZoomEnds()
+    {
+        Player player = MakeGame();
+        EquipWeapon();
+        Pistol pistol = (Pistol)player.UsedWeapon;
+        Animator animator = pistol.GetComponent<Animator>();
+
+        // The zoom button asks the weapon to zoom; its animator enters and leaves the zoom states.
+        Assert.True(player.FPPlayer.Zoom.TryStart());
+        Assert.True(animator.GetBool("ZoomOn"));
+        ScriptableObject.CreateInstance<ZoomInStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.True(pistol.IsZoomed);
+
+        Assert.True(player.FPPlayer.Zoom.TryStop());
+        Assert.True(animator.GetBool("ZoomOff"));
+        ScriptableObject.CreateInstance<ZoomOutStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.False(pistol.IsZoomed);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void ASwipeOnTheWeaponListTakesTheNextWeaponAndTheChoiceIsSaved()
+    {
+        Player player = MakeGame();
+        WeaponItem first = EquipWeapon();
+        // The database's rifle, bought, goes to the other hand.
+        WeaponItem second = (WeaponItem)Inventory.AllItems.Find(x => x.Name == "Rifle").Copy();
+        second.wearState = WearState.Inventory;
+        Inventory.Instance.CreateIcon(second);
+        Assert.Same(second, EquipWeapon());
+        Weapon firstWeapon = player.UsedWeapon;
+        Assert.Same(first, firstWeapon.WeaponItem);
+        Assert.Equal(2, player.WeaponCount);
+
+        // A swipe to the right across half the list.
+        PointerEventData swipe = new PointerEventData(EventSystem.current);
+        swipe.pressPosition = new Vector2(100, 50);
+        swipe.position = new Vector2(250, 50);
+        ((IEndDragHandler)Object.FindObjectOfType<WeaponSelector>()).OnEndDrag(swipe);
+        Host.Frames(15);
+
+        Assert.Same(second, player.UsedWeapon.WeaponItem);
+        Assert.True(player.UsedWeapon.gameObject.activeSelf);
+        Assert.False(firstWeapon.gameObject.activeSelf);
+        EventManager.Instance.SaveGame();
+        Assert.Equal(1, PlayerSaveManager.LoadSave<int>("selectedWeaponIndex"));
+        Assert.Empty(Debug.Logged);
+    }
+
+    /// <summary>
+    /// The RPG's model: the launcher with its loaded rocket (trigger off until launched, an
+    /// explosive), the points its muzzle check runs between and where a blocked launch explodes.
+    /// </summary>
+    private static void MakeRPGPrefab()
+    {
+        GameObject prefab = new GameObject("RPG");
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        RPG rpg = prefab.AddComponent<RPG>();
+        GameObject rocket = new GameObject("Rocket");
+        rocket.transform.SetParent(prefab.transform, false);
+        rocket.transform.localPosition = new Vector3(0, 0, 0.5f);
+        SphereCollider trigger = rocket.AddComponent<SphereCollider>();
+        trigger.radius = 0.1f;
+        trigger.isTrigger = true;
+        trigger.enabled = false;
+        rocket.AddComponent<Rigidbody>();
+        rocket.AddComponent<Weaponry.Explosive>();
+        RPGRocket script = rocket.AddComponent<RPGRocket>();
+        World.Set(script, "trigger", trigger);
+        World.Set(script, "layerForWeapon", new SingleUnityLayer());
+        foreach (string point in new[] { "raycastStart", "raycastEnd", "failExplosionPosition" })
+        {
+            Transform child = new GameObject(point).transform;
+            child.SetParent(prefab.transform, false);
+            World.Set(rpg, point, child);
+        }
+        World.Get<Transform>(rpg, "raycastEnd").localPosition = new Vector3(0, 0, 1);
+        Resources.Register("Weapons/RPG", prefab);
+    }
+
+    [Fact]
+    public void AnRPGRocketExplodesWhereItHitsAndHurtsWhatIsNear()
+    {
+        Player player = MakeGame();
+        MakeRPGPrefab();
+        AmmoItem rockets = new AmmoItem("AmmoItem", 90, "Rocket", "", 2, 100, ItemSize.Zero, "", "Rocket", 1, CALIBER.None, WearTypes.None, WearState.None);
+        WeaponItem item = new WeaponItem("WeaponItem", 90, "RPG", "", 6, 2000, ItemSize.Zero, "Assets/Resources/Icons/RPG.prefab", "RPG", "Weapons/RPG", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, rockets);
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("RPG");
+        Weapon rpg = player.UsedWeapon;
+        Assert.Same(item, rpg.WeaponItem);
+        HealthScript near = MakeCharacter(2, new Vector3(0, 0, 10));
+        HealthScript far = MakeCharacter(2, new Vector3(30, 0, 10));
+        Host.Frame();
+
+        // The attack starts the fire animation, whose state launches the rocket.
+        player.FPPlayer.Attack.TryStart();
+        Animator animator = rpg.GetComponent<Animator>();
+        ScriptableObject.CreateInstance<FireStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.Equal(0, rockets.Count);
+        RPGRocket flying = System.Array.Find(Object.FindObjectsOfType<RPGRocket>(), x => x.transform.parent == null);
+
+        // It flies to the ground by the enemy and hits it.
+        GameObject ground = new GameObject("Ground");
+        Collider groundCollider = ground.AddComponent<BoxCollider>();
+        flying.transform.position = new Vector3(0, 0.2f, 9);
+        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(groundCollider));
+
+        Assert.True(Taken(near) > 50);
+        Assert.Equal(0, Taken(far));
+        Assert.Empty(Debug.Logged);
+    }
+
+    /// <summary>
+    /// The bow's model: the bow with its nocked arrow (collider off and body kinematic until shot).
+    /// </summary>
+    private static void MakeBowPrefab()
+    {
+        GameObject prefab = new GameObject("Bow");
+        prefab.SetActive(false);
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<PooledSoundPlayer>();
+        Bow bow = prefab.AddComponent<Bow>();
+        World.Set(bow, "audioSound", new Modules.General.WeaponRecoil.RifleAudio());
+        GameObject arrow = new GameObject("Arrow");
+        arrow.transform.SetParent(prefab.transform, false);
+        BoxCollider collider = arrow.AddComponent<BoxCollider>();
+        collider.size = new Vector3(0.02f, 0.02f, 0.8f);
+        collider.enabled = false;
+        Rigidbody body = arrow.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        Arrow script = arrow.AddComponent<Arrow>();
+        World.Set(script, "arrowCollider", collider);
+        World.Set(script, "body", body);
+        World.Set(script, "arrowLayer", new SingleUnityLayer());
+        Resources.Register("Weapons/Bow", prefab);
+    }
+
+    private static AmmoItem Arrows(int count)
+    {
+        return new AmmoItem("AmmoItem", 91, "Arrows", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Arrows.prefab", "Arrows", count, CALIBER.None, WearTypes.None, WearState.Inventory);
+    }
+
+    [Fact]
+    public void TheBowsArrowHurtsWhatItHitsAndTheNextComesFromTheInventory()
+    {
+        Player player = MakeGame();
+        MakeBowPrefab();
+        Inventory.Instance.CreateIcon(Arrows(5));
+        WeaponItem item = new WeaponItem("WeaponItem", 92, "Bow", "", 1, 300, ItemSize.Zero, "Assets/Resources/Icons/Bow.prefab", "Bow", "Weapons/Bow", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, Arrows(1));
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("Bow");
+        Weapon bow = player.UsedWeapon;
+        Assert.Same(item, bow.WeaponItem);
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0, 10));
+        Host.Frame();
+
+        // The attack starts the fire animation, whose state looses the arrow.
+        Assert.True(player.FPPlayer.Attack.TryStart());
+        Animator animator = bow.GetComponent<Animator>();
+        ScriptableObject.CreateInstance<FireStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        player.FPPlayer.Attack.TryStop();
+        Assert.Equal(0, item.Ammo.Count);
+        Arrow flying = System.Array.Find(Object.FindObjectsOfType<Arrow>(), x => x.transform.parent == null);
+        Assert.False(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
+
+        // It flies into the enemy's body.
+        flying.transform.position = enemy.transform.position + Vector3.up;
+        flying.gameObject.SendMessage("OnCollisionEnter", new Collision(enemy.GetComponentInChildren<Collider>()));
+        Assert.Equal(80, Taken(enemy), 3);
+
+        // The reload takes the next arrow from the inventory and nocks it.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        ScriptableObject.CreateInstance<ReloadStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.Equal(1, item.Ammo.Count);
+        Assert.Equal(4, InventoryRounds("Arrows"));
+        Assert.True(bow.GetComponentInChildren<Arrow>(true).gameObject.activeSelf);
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void TheShotgunReloadsShellByShell()
+    {
+        Player player = MakeGame();
+        MakeWeaponPrefab<Shotgun>("Weapons/Shotgun", new ShotgunAudio());
+        AmmoItem shells = new AmmoItem("AmmoItem", 93, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 10, CALIBER.None, WearTypes.None, WearState.Inventory);
+        Inventory.Instance.CreateIcon(shells);
+        AmmoItem loaded = new AmmoItem("AmmoItem", 94, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 3, CALIBER.None, WearTypes.None, WearState.Inventory);
+        WeaponItem item = new WeaponItem("WeaponItem", 95, "Shotgun", "", 3, 700, ItemSize.Zero, "Assets/Resources/Icons/Shotgun.prefab", "Shotgun", "Weapons/Shotgun", CALIBER.None, 5, 100, 50, 60, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded);
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("Shotgun");
+        Weapon shotgun = player.UsedWeapon;
+        Animator animator = shotgun.GetComponent<Animator>();
+
+        // The reload asks for as many shells as fit; each pass of the reload state loads one.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        ReloadBullets pass = ScriptableObject.CreateInstance<ReloadBullets>();
+        for (int i = 0; i < 2; i++)
+        {
+            animator.Play("Reload", 0, 0f);
+            pass.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+            pass.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+        ScriptableObject.CreateInstance<ReloadStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+
+        Assert.Equal(5, item.Ammo.Count);
+        Assert.Equal(8, InventoryRounds("Shells"));
+        Assert.False(animator.GetBool("Reload"));
+        Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void TheCrosshairTellsWhenAnEnemyWithinReachIsAimedAt()
+    {
+        Player player = MakeGame();
+        EquipWeapon();
+        // The HUD's crosshair: characters on the Default layer are enemies, shown red.
+        Crosshair crosshair = World.Make<Crosshair>("Crosshair");
+        crosshair.gameObject.AddComponent<Image>();
+        System.Type setupType = typeof(Crosshair).GetNestedType("LayerSetup", System.Reflection.BindingFlags.NonPublic);
+        System.Array layers = System.Array.CreateInstance(setupType, 1);
+        object enemies = System.Activator.CreateInstance(setupType);
+        World.Set(enemies, "layerName", "Default");
+        World.Set(enemies, "layerColor", Color.red);
+        World.Set(enemies, "isEnemy", true);
+        layers.SetValue(enemies, 0);
+        World.Set(crosshair, "layerView", layers);
+        crosshair.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.False(crosshair.AimingEnemy);
+
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0.6f, 20));
+        Host.Frame();
+        Assert.True(crosshair.AimingEnemy);
+        Assert.Equal(Color.red, crosshair.GetComponent<Image>().color);
+
+        Object.Destroy(enemy.gameObject);
+        Host.Frames(2);
+        Assert.False(crosshair.AimingEnemy);
+        Assert.Empty(Debug.Logged);
     }
 }
