@@ -6,6 +6,7 @@ using QuestSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static StateMachineTests;
 
 public class QuestTests
 {
@@ -27,20 +28,6 @@ public class QuestTests
         database["rats killed"] = new IntegerDatabaseVariable(0);
         Resources.Register("Galtevel databases/Village", database);
         return database;
-    }
-
-    static ActionNode Node(NodeLayer layer)
-    {
-        ActionNode node = layer.CreateNode<ActionNode>();
-        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
-        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
-        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
-        return node;
-    }
-
-    static T Act<T>(ActionNode node) where T : GalteVel.Action
-    {
-        return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
     }
 
     /// <summary>The hunt ends once more than two rats are killed.</summary>

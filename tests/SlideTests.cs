@@ -4,6 +4,7 @@ using GalteVelDialogueSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static StateMachineTests;
 
 public class SlideTests
 {
@@ -22,15 +23,6 @@ public class SlideTests
         skip = new GameObject("Skip").AddComponent<Button>();
         skip.onClick.AddListener(displayer.Skip);
         return displayer;
-    }
-
-    static ActionNode Node(NodeLayer layer)
-    {
-        ActionNode node = layer.CreateNode<ActionNode>();
-        node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
-        node.SetExitBehaviour<SingleNodeExitBehaviour>().SetNodeExit<MultiTransitionsNodeExit>();
-        node.SetActionsBehaviour<MultiActionsNodeBehaviour>();
-        return node;
     }
 
     static T Act<T>(ActionNode node, params (string field, object value)[] fields) where T : GalteVel.Action

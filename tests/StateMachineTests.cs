@@ -16,7 +16,8 @@ public class StateMachineTests
         return machine;
     }
 
-    static ActionNode Node(NodeLayer layer)
+    /// <summary>A node of the framework's own parts, as the editor makes one.</summary>
+    internal static ActionNode Node(NodeLayer layer)
     {
         ActionNode node = layer.CreateNode<ActionNode>();
         node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
@@ -25,7 +26,7 @@ public class StateMachineTests
         return node;
     }
 
-    static T Act<T>(ActionNode node) where T : GalteVel.Action
+    internal static T Act<T>(ActionNode node) where T : GalteVel.Action
     {
         return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
     }
