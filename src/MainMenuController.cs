@@ -73,6 +73,12 @@ public class MainMenuController : MonoBehaviour
             // Temporary data is cleared only for a true new game, not saves or forced loads.
             ApplicationManager.ClearTemp();
         }
+        else if (loadingSave)
+        {
+            // The chosen slot becomes the temp save that the level is loaded from.
+            PlayerSaveManager.CloneTempSaveTo(slot, false);
+            ItemDatabase.CloneDatabase(slot, false);
+        }
 
         AsyncOperation operation = SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Single);
         

@@ -93,6 +93,26 @@ public class ItemsTests
     }
 
 
+    [Fact]
+    public void ResumingASlotLoadsThatSlotsGameBack()
+    {
+        MainMenuController menu = StartGame(true);
+        menu.OnNewGameClick();
+        Host.Frames(100);
+        ApplicationManager.Instance.SaveGame(2);
+        Host.Frames(5);
+        Object.Destroy(Object.FindObjectsOfType<PickUpItem>().First(x => x.Item.Name == "Battery").gameObject);
+        Host.Frame();
+        new GameObject("Save point").AddComponent<SaveButton>().OnUse(Player.Instance);
+        Host.Frames(5);
+
+        menu = StartGame(false);
+        menu.OnResumeGameClick(2);
+        Host.Frames(400);
+
+        Assert.Contains("Battery", Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name));
+    }
+
     private static T Child<T>(Component parent, string name) where T : Component
     {
         var go = new GameObject(name);
