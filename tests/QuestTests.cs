@@ -19,7 +19,7 @@ public class QuestTests
         return reference;
     }
 
-    static GalteVelDatabase Village()
+    internal static GalteVelDatabase Village()
     {
         var database = ScriptableObject.CreateInstance<GalteVelDatabase>();
         World.Set(database, "id", "Village");
@@ -29,7 +29,7 @@ public class QuestTests
         return database;
     }
 
-    static ActionNode Node(NodeLayer layer)
+    internal static ActionNode Node(NodeLayer layer)
     {
         ActionNode node = layer.CreateNode<ActionNode>();
         node.SetEnterBehaviour<SingleNodeEnterBehaviour>().SetNodeEnter<NodeEnter>();
@@ -38,7 +38,7 @@ public class QuestTests
         return node;
     }
 
-    static T Act<T>(ActionNode node) where T : GalteVel.Action
+    internal static T Act<T>(ActionNode node) where T : GalteVel.Action
     {
         return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
     }
@@ -56,7 +56,7 @@ public class QuestTests
     }
 
     /// <summary>Hunt: the rats part opens with a message in the main dialogue window; then an end node.</summary>
-    static QuestStateMachine RatHunt(GalteVelDatabase village, out ActionNode end)
+    internal static QuestStateMachine RatHunt(GalteVelDatabase village, out ActionNode end)
     {
         var quest = StateMachine.CreateStateMachine<QuestStateMachine>();
         Resources.Register("Quests/Rat hunt", quest);
@@ -84,7 +84,7 @@ public class QuestTests
     }
 
     /// <summary>A new game: the saves of this world's folder and the quests of this world's Resources.</summary>
-    static PlayerQuestsHolder Holder()
+    internal static PlayerQuestsHolder Holder()
     {
         PlayerSaveManager.Reload();
         typeof(QuestHolderSerializedData).GetField("availableQuests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -95,7 +95,7 @@ public class QuestTests
         return holder;
     }
 
-    static void Run(StateMachine blueprint)
+    internal static void Run(StateMachine blueprint)
     {
         blueprint.Clone(new GameObject("Story")).Update();
     }

@@ -265,6 +265,57 @@ public class UITests
         Assert.False(pages[1].gameObject.activeSelf);
     }
 
+    [Fact]
+    public void PalmtopQuestsPageListsTheStartedQuestAndShowsItsDescription()
+    {
+        World.Fresh();
+        DialogueTests.Window();
+        QuestStateMachine hunt = QuestTests.RatHunt(QuestTests.Village(), out _);
+        Set(hunt, "questName", Text("Rat hunt"));
+        Set(hunt, "questDescription", Text("Clear the cellar"));
+        QuestTests.Holder();
+        var story = GalteVel.StateMachine.CreateStateMachine<GalteVel.StateMachine>();
+        Set(QuestTests.Act<StartQuest>(QuestTests.Node(story.GetStateMachineObject<GalteVel.ActionsLayer>())), "quest", hunt);
+        QuestTests.Run(story);
+        Host.Frames(30);
+        World.Make<StatStateHolder>().gameObject.SetActive(true);
+        Palmtop prefab = PalmtopPrefab().GetComponent<Palmtop>();
+        PalmtopPage page = prefab.GetComponentsInChildren<PalmtopPage>(true)[1];
+        page.gameObject.AddComponent<QuestsPage>();
+        Set(Child<OpenPageButton>(prefab, "Quests tab"), "page", page);
+        var item = Child<QuestPalmtopItem>(prefab.transform.parent, "Quest item");
+        item.gameObject.AddComponent<Button>();
+        item.gameObject.AddComponent<LayoutElement>().preferredHeight = 40f;
+        Set(item, "questName", Child<Text>(item, "name"));
+        var log = Child<QuestLogPanel>(page, "Active quests");
+        log.gameObject.AddComponent<RectTransform>();
+        log.gameObject.AddComponent<VerticalLayoutGroup>();
+        Set(log, "questItemPrefab", item.gameObject);
+        Set(log, "rectToSetSize", log.transform);
+        var description = Child<QuestDescriptionPanel>(prefab, "Quest description");
+        description.gameObject.AddComponent<CanvasGroup>();
+        Set(description, "questName", Child<Text>(description, "name"));
+        Set(description, "questDescription", Child<Text>(description, "description"));
+        var button = World.Make<Button>("Palmtop button");
+        Set(button.gameObject.AddComponent<PaltopButton>(), "palmtopPrefab", prefab.gameObject);
+        button.gameObject.SetActive(true);
+        Host.Frame();
+
+        button.onClick.Invoke();
+        Host.Frames(2);
+        Palmtop palmtop = Object.FindObjectOfType<Palmtop>();
+        palmtop.GetComponentsInChildren<OpenPageButton>()[1].GetComponent<Button>().onClick.Invoke();
+        Host.Frames(2);
+        QuestPalmtopItem listed = palmtop.GetComponentInChildren<QuestPalmtopItem>();
+        Assert.Equal("Rat hunt", World.Get<Text>(listed, "questName").text);
+        listed.GetComponent<Button>().onClick.Invoke();
+
+        QuestDescriptionPanel shown = palmtop.GetComponentInChildren<QuestDescriptionPanel>();
+        Assert.True(shown.IsVisible);
+        Assert.StartsWith("Clear the cellar", World.Get<Text>(shown, "questDescription").text);
+        Assert.False(palmtop.GetComponentInChildren<QuestsPage>(true).gameObject.activeSelf);
+    }
+
     /// <summary>
     /// The HUD with two movable buttons, the options and edit buttons that UIManager wires up.
     /// </summary>
