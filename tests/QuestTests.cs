@@ -20,7 +20,7 @@ public class QuestTests
         return reference;
     }
 
-    static GalteVelDatabase Village()
+    internal static GalteVelDatabase Village()
     {
         var database = ScriptableObject.CreateInstance<GalteVelDatabase>();
         World.Set(database, "id", "Village");
@@ -43,7 +43,7 @@ public class QuestTests
     }
 
     /// <summary>Hunt: the rats part opens with a message in the main dialogue window; then an end node.</summary>
-    static QuestStateMachine RatHunt(GalteVelDatabase village, out ActionNode end)
+    internal static QuestStateMachine RatHunt(GalteVelDatabase village, out ActionNode end)
     {
         var quest = StateMachine.CreateStateMachine<QuestStateMachine>();
         Resources.Register("Quests/Rat hunt", quest);
@@ -71,7 +71,7 @@ public class QuestTests
     }
 
     /// <summary>A new game: the saves of this world's folder and the quests of this world's Resources.</summary>
-    static PlayerQuestsHolder Holder()
+    internal static PlayerQuestsHolder Holder()
     {
         PlayerSaveManager.Reload();
         typeof(QuestHolderSerializedData).GetField("availableQuests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -82,7 +82,7 @@ public class QuestTests
         return holder;
     }
 
-    static void Run(StateMachine blueprint)
+    internal static void Run(StateMachine blueprint)
     {
         blueprint.Clone(new GameObject("Story")).Update();
     }
