@@ -20,7 +20,7 @@ CREATE TABLE PickUpData (Id INTEGER PRIMARY KEY, PositionX REAL, PositionY REAL,
 -- Contents of item holders (boxes, the player's inventory) by holder id: a JSON list of SQLite.Item.
 CREATE TABLE SceneData (Id INTEGER PRIMARY KEY, BoxId INTEGER, Item TEXT);
 
--- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64. WearState: None 0.
+-- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64, FastWeapon 512. WearState: None 0.
 -- A drug's or food's HealPower names its item script (src/Resources/Item scripts) as "include: Name".
 INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 30, 1, 0, 0);
 INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
@@ -42,6 +42,7 @@ INSERT INTO GarbageItem VALUES (1, 'Scrap', 'Worth a little to a trader.', 1, 5,
 INSERT INTO GarbageItem VALUES (2, 'Rusty key', 'Opens the storehouse.', 0.05, 0, 1, 1, 'Assets/Resources/Icons/RustyKey.prefab', 'RustyKey', 1, 0, 0);
 INSERT INTO SpecialItem VALUES (1, 'Detector', 'Finds anomalies.', 0.8, 300, 1, 2, 'Assets/Resources/Icons/Detector.prefab', 'Detector', 1, 'Items/Detector', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"detect","featureValue":20}]}', 8, 0);
 INSERT INTO SpecialItem VALUES (2, 'Scope', 'A rifle scope.', 0.4, 250, 2, 1, 'Assets/Resources/Icons/Scope.prefab', 'Scope', 1, 'Items/Scope', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"accuracy","featureValue":1.5}]}', 0, 0);
+INSERT INTO SpecialItem VALUES (3, 'Grenade', 'A hand grenade: the longer the throw button is held, the farther it flies.', 0.4, 120, 1, 1, 'Assets/Resources/Icons/Grenade.prefab', 'Grenade', 3, 'Items/Grenade', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"stackable","featureValue":0}]}', 512, 0);
 
 -- Holder 1: the player's inventory at a new game. Holder 100: the storehouse box.
 INSERT INTO SceneData VALUES (1, 1, '[{"Id":1,"Table":"WeaponItem","Data":null},{"Id":1,"Table":"AmmoItem","Data":null},{"Id":1,"Table":"FoodItem","Data":null},{"Id":1,"Table":"DrugItem","Data":null}]');

@@ -856,6 +856,12 @@ public class Player : Singleton<Player>, IInputLocker
 
     void Equpment_OnCreateItem(IconItem icon)
     {
+        // The throwable worn in the fast-weapon slot is handed to the thrower: its model is thrown.
+        if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
+        {
+            thrower.Item = icon;
+            thrower.ObjectToThrow = ObjectManager.Instance.GetPrefab(((SpecialItem)icon.Item).ModelPath);
+        }
 
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
@@ -892,6 +898,12 @@ public class Player : Singleton<Player>, IInputLocker
 
     void Equpment_OnWearItem(IconItem icon, bool playSound)
     {
+        // The throwable worn in the fast-weapon slot is handed to the thrower: its model is thrown.
+        if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
+        {
+            thrower.Item = icon;
+            thrower.ObjectToThrow = ObjectManager.Instance.GetPrefab(((SpecialItem)icon.Item).ModelPath);
+        }
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
 
@@ -924,6 +936,11 @@ public class Player : Singleton<Player>, IInputLocker
 
     void Equpment_OnRemoveItem(IconItem icon, bool playSound)
     {
+        // Taking the throwable off leaves the thrower empty-handed.
+        if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
+        {
+            thrower.ObjectToThrow = null;
+        }
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
         

@@ -263,7 +263,7 @@ public class WeaponTests
         equpment.gameObject.AddComponent<CanvasGroup>();
         RectTransform body = new GameObject("Body").AddComponent<RectTransform>();
         body.gameObject.AddComponent<Image>();
-        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand })
+        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand, WearTypes.FastWeapon })
         {
             EqupmentFrame frame = World.Make<EqupmentFrame>(hand.ToString());
             frame.gameObject.AddComponent<RectTransform>();
@@ -276,6 +276,8 @@ public class WeaponTests
         World.Set(equpment, "quickSelectHolder", new GameObject("Quick").AddComponent<RectTransform>());
         World.Set(equpment, "exitButton", new GameObject("Exit").AddComponent<Button>());
         World.Set(equpment, "holderWear", WearState.Player);
+        World.Set(equpment, "armorText", new GameObject("Armor value").AddComponent<Text>());
+        World.Set(equpment, "armorFeatureView", System.Array.CreateInstance(typeof(Equpment).GetNestedType("ArmorFeatureView", System.Reflection.BindingFlags.NonPublic), 0));
         equpment.gameObject.SetActive(true);
 
         DropBag bag = World.Make<DropBag>("Bag");
@@ -319,6 +321,10 @@ public class WeaponTests
         // The thrower's hands rest in their Idle state.
         thrower.AddComponent<Animator>().Play("Idle", 0, 5f);
         thrower.AddComponent<Thrower>();
+        GameObject throwButton = new GameObject("Throw button");
+        throwButton.AddComponent<CanvasGroup>();
+        throwButton.AddComponent<EventTrigger>();
+        throwButton.AddComponent<ThrowButton>();
         Player player = go.AddComponent<Player>();
         World.Set(player, "weaponHolder", weapons.AddComponent<PlayerWeapon>());
         World.Set(player, "weightHandler", new WeightHandler());
@@ -698,5 +704,43 @@ public class WeaponTests
         Host.Frames(2);
         Assert.False(crosshair.AimingEnemy);
         Assert.Empty(Debug.Logged);
+    }
+
+    [Fact]
+    public void HoldingTheThrowButtonChargesAThrowAndReleasingItThrowsTheGrenade()
+    {
+        Player player = MakeGame();
+        GameObject grenade = new GameObject("Items/Grenade");
+        grenade.SetActive(false);
+        grenade.AddComponent<Rigidbody>().isKinematic = true;
+        Resources.Register("Items/Grenade", grenade);
+        Thrower thrower = Object.FindObjectOfType<Thrower>();
+        World.Set(thrower, "speedOverTime", new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 12)));
+        World.Set(thrower, "weaponHolderAnimator", World.Get<PlayerWeapon>(player, "weaponHolder").gameObject.AddComponent<Animator>());
+        World.Set(thrower, "anchor", thrower.transform);
+        EventTrigger trigger = Object.FindObjectOfType<ThrowButton>().GetComponent<EventTrigger>();
+
+        // The grenade of the item database is worn in the fast-weapon slot.
+        Inventory.Instance.CreateIcon(SQLite.GetAllItems().Find(x => x.Name == "Grenade").Copy());
+        IconItem icon = Inventory.Instance.GetIcons().Find(x => x.Item.Name == "Grenade");
+        Equpment.Instance.AddItem(icon);
+        Host.Frames(2);
+        Assert.True(thrower.Active);
+
+        // Held for half a second, the throw charges; released, the throw animation lets it go.
+        trigger.OnPointerDown(new PointerEventData(null));
+        Host.Frames(25);
+        Assert.True(thrower.IsThrowing);
+        Rigidbody held = thrower.GetComponentInChildren<Rigidbody>();
+        trigger.OnPointerUp(new PointerEventData(null));
+        Host.Frame();
+        thrower.gameObject.SendMessage("Throw");
+
+        Assert.Null(held.transform.parent);
+        Assert.False(held.isKinematic);
+        Assert.True(held.velocity.magnitude > 10);
+        Assert.Equal(2, icon.Item.Count);
+        // The world has no wear sounds: only their warning is logged.
+        Assert.DoesNotContain(Debug.Logged, x => !x.StartsWith("Warning: No sound named"));
     }
 }
