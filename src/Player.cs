@@ -854,14 +854,21 @@ public class Player : Singleton<Player>, IInputLocker
         m_input.MouseLookSensitivity = m_sensivity;
     }
 
-    void Equpment_OnCreateItem(IconItem icon)
+    /// <summary>
+    /// The throwable worn in the fast-weapon slot is handed to the thrower: its model is thrown.
+    /// </summary>
+    void HandThrowable(IconItem icon)
     {
-        // The throwable worn in the fast-weapon slot is handed to the thrower: its model is thrown.
         if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
         {
             thrower.Item = icon;
             thrower.ObjectToThrow = ObjectManager.Instance.GetPrefab(((SpecialItem)icon.Item).ModelPath);
         }
+    }
+
+    void Equpment_OnCreateItem(IconItem icon)
+    {
+        HandThrowable(icon);
 
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
@@ -898,12 +905,7 @@ public class Player : Singleton<Player>, IInputLocker
 
     void Equpment_OnWearItem(IconItem icon, bool playSound)
     {
-        // The throwable worn in the fast-weapon slot is handed to the thrower: its model is thrown.
-        if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
-        {
-            thrower.Item = icon;
-            thrower.ObjectToThrow = ObjectManager.Instance.GetPrefab(((SpecialItem)icon.Item).ModelPath);
-        }
+        HandThrowable(icon);
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
 
