@@ -699,4 +699,22 @@ public class WeaponTests
         Assert.False(crosshair.AimingEnemy);
         Assert.Empty(Debug.Logged);
     }
+    [Fact]
+    public void AimAssistTurnsTheViewToAnEnemyInReachOnlyWhenTurnedOn()
+    {
+        Player player = MakeGame();
+        Transform view = Object.FindObjectOfType<FPCamera>().transform;
+        view.gameObject.AddComponent<AimHelper>();
+        HealthScript enemy = MakeCharacter(2, new Vector3(4, 0, 20));
+        enemy.gameObject.AddComponent<AutoAimDataProvider>();
+        Vector3 toEnemy = enemy.transform.position - view.position;
+        Host.Frames(100);
+        Assert.Equal(0, Vector3.Angle(view.forward, Vector3.forward), 1);
+
+        SettingsController.Instance.GetSetting("aim is turned on", false).Value = true;
+        Host.Frames(300);
+
+        Assert.True(Vector3.Angle(view.forward, toEnemy) < Vector3.Angle(Vector3.forward, toEnemy) / 2);
+        Assert.Empty(Debug.Logged);
+    }
 }
