@@ -717,4 +717,30 @@ public class WeaponTests
         Assert.True(Vector3.Angle(view.forward, toEnemy) < Vector3.Angle(Vector3.forward, toEnemy) / 2);
         Assert.Empty(Debug.Logged);
     }
+    [Fact]
+    public void TheRevolverReloadsOneRoundAtEachPassOfItsReloadState()
+    {
+        Player player = MakeGame();
+        MakeWeaponPrefab<Revolver>("Weapons/Revolver", new Modules.General.WeaponRecoil.RifleAudio());
+        Inventory.Instance.CreateIcon(new AmmoItem("AmmoItem", 96, "Magnum", "", 0.01f, 1, ItemSize.Zero, "Assets/Resources/Icons/Magnum.prefab", "Magnum", 10, CALIBER.None, WearTypes.None, WearState.Inventory));
+        AmmoItem loaded = new AmmoItem("AmmoItem", 96, "Magnum", "", 0.01f, 1, ItemSize.Zero, "Assets/Resources/Icons/Magnum.prefab", "Magnum", 3, CALIBER.None, WearTypes.None, WearState.Inventory);
+        WeaponItem item = new WeaponItem("WeaponItem", 97, "Revolver", "", 1, 500, ItemSize.Zero, "Assets/Resources/Icons/Revolver.prefab", "Revolver", "Weapons/Revolver", CALIBER.None, 6, 100, 50, 30, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded);
+        Inventory.Instance.CreateIcon(item);
+        EquipWeapon("Revolver");
+        Animator animator = player.UsedWeapon.GetComponent<Animator>();
+
+        // The reload tells the animator to load three rounds; its reload state loops that often.
+        Assert.True(player.FPPlayer.Reload.TryStart());
+        ReloadStateHandler state = ScriptableObject.CreateInstance<ReloadStateHandler>();
+        for (int i = 0; i < 3; i++)
+        {
+            state.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+            state.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+
+        Assert.Equal(6, item.Ammo.Count);
+        Assert.Equal(7, InventoryRounds("Magnum"));
+        Assert.False(player.FPPlayer.Reload.Active);
+        Assert.Empty(Debug.Logged);
+    }
 }
