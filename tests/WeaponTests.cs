@@ -702,7 +702,9 @@ public class WeaponTests
     [Fact]
     public void AimAssistTurnsTheViewToAnEnemyInReachOnlyWhenTurnedOn()
     {
-        Player player = MakeGame();
+        MakeGame();
+        // The saves and settings of this world, as the game's start loads them.
+        PlayerSaveManager.Reload();
         Transform view = Object.FindObjectOfType<FPCamera>().transform;
         view.gameObject.AddComponent<AimHelper>();
         HealthScript enemy = MakeCharacter(2, new Vector3(4, 0, 20));
@@ -741,6 +743,43 @@ public class WeaponTests
         Assert.Equal(6, item.Ammo.Count);
         Assert.Equal(7, InventoryRounds("Magnum"));
         Assert.False(player.FPPlayer.Reload.Active);
+        Assert.Empty(Debug.Logged);
+    }
+    [Fact]
+    public void TheSniperScopeHidesTheWeaponWhileZoomedAndAStateThatDisablesItRestoresIt()
+    {
+        Player player = MakeGame();
+        MakeWeaponPrefab<SniperRifle>("Weapons/Sniper", new SniperAudio());
+        AmmoItem loaded = new AmmoItem("AmmoItem", 98, "Sniper rounds", "", 0.01f, 1, ItemSize.Zero, "Assets/Resources/Icons/Sniper rounds.prefab", "Sniper rounds", 5, CALIBER.None, WearTypes.None, WearState.Inventory);
+        Inventory.Instance.CreateIcon(new WeaponItem("WeaponItem", 99, "Sniper", "", 5, 1500, ItemSize.Zero, "Assets/Resources/Icons/Sniper.prefab", "Sniper", "Weapons/Sniper", CALIBER.None, 5, 100, 100, 5, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded));
+        EquipWeapon("Sniper");
+        Camera weaponCamera = new GameObject("Weapon camera").AddComponent<Camera>();
+        weaponCamera.gameObject.AddComponent<WeaponCamera>();
+        Animator animator = player.UsedWeapon.GetComponent<Animator>();
+        AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
+
+        // The zoom state's scope comes up after its delay and hides the weapon's model.
+        Assert.True(player.FPPlayer.Zoom.TryStart());
+        SniperZoomHandler zoom = ScriptableObject.CreateInstance<SniperZoomHandler>();
+        World.Set(zoom, "delay", 0.2f);
+        zoom.OnStateEnter(animator, info, 0);
+        zoom.OnStateUpdate(animator, info, 0);
+        Assert.True(weaponCamera.enabled);
+        Host.Frames(15);
+        zoom.OnStateUpdate(animator, info, 0);
+        Assert.False(weaponCamera.enabled);
+
+        // A state that disables the scope drops the zoom and brings both back when it ends.
+        SniperZoomDisabler disabler = ScriptableObject.CreateInstance<SniperZoomDisabler>();
+        disabler.OnStateEnter(animator, info, 0);
+        Assert.False(player.FPPlayer.Zoom.Active);
+        Assert.True(weaponCamera.enabled);
+        disabler.OnStateExit(animator, info, 0);
+        Assert.True(player.FPPlayer.Zoom.Active);
+        Assert.False(weaponCamera.enabled);
+
+        zoom.OnStateExit(animator, info, 0);
+        Assert.True(weaponCamera.enabled);
         Assert.Empty(Debug.Logged);
     }
 }
