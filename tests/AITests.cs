@@ -42,7 +42,7 @@ public class AITests
     /// <summary>
     /// An AI character as its prefab holds it: the package's parts and the project's behaviours.
     /// </summary>
-    private static BaseScript MakeNPC(string name, int team, Vector3 position)
+    internal static BaseScript MakeNPC(string name, int team, Vector3 position)
     {
         GameObject go = new GameObject(name);
         go.transform.position = position;

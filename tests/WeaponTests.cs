@@ -36,19 +36,8 @@ public class WeaponTests
     /// </summary>
     private static BaseScript MakeGuard()
     {
-        GameObject go = new GameObject("Guard");
-        go.AddComponent<TargetScript>().myTeamID = 1;
-        go.AddComponent<NavmeshInterface>();
-        go.AddComponent<AnimationScript>();
-        go.AddComponent<HealthScript>();
-        go.AddComponent<GunScript>();
-        go.AddComponent<Target>();
-        go.AddComponent<AIAudioListener>();
-        BaseScript ai = go.AddComponent<BaseScript>();
-        ai.combatBehaviour = go.AddComponent<BattleBehaviour>();
-        ai.searchBehaviour = go.AddComponent<Search>();
-        ai.investigateBehaviour = go.AddComponent<InvestigateSound>();
-        ai.idleBehaviour = go.AddComponent<Wander>();
+        BaseScript ai = AITests.MakeNPC("Guard", 1, Vector3.zero);
+        ai.gameObject.AddComponent<AIAudioListener>();
         return ai;
     }
 
@@ -175,16 +164,7 @@ public class WeaponTests
     /// </summary>
     private static AssaultRifle MakeRifle(int rounds)
     {
-        StatStateHolder stats = World.Make<StatStateHolder>();
-        List<Stat> skills = new List<Stat>();
-        foreach (string key in new[] { "weapon_usage", "accuracy" })
-        {
-            Stat stat = new Stat();
-            World.Set(stat, "key", key);
-            skills.Add(stat);
-        }
-        World.Set(stats, "stats", skills);
-        stats.gameObject.SetActive(true);
+        MakeSkills();
         new GameObject("Audio").AddComponent<AudioManager>();
 
         GameObject go = new GameObject("Rifle");
