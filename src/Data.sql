@@ -26,8 +26,8 @@ INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'A
 INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
 INSERT INTO AmmoItem VALUES (3, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 8, 1, 0, 0);
 INSERT INTO AmmoItem VALUES (4, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 0, 6, 0, 0);
-INSERT INTO WeaponItem VALUES (1, 'Pistol', 'A worn service pistol.', 0.9, 150, 2, 1, 'Assets/Resources/Icons/Pistol.prefab', 'Pistol', 'Weapons/Pistol', 1, 1, 8, 0.7, 0.8, 25, 5, 16, 0, 3, -1);
-INSERT INTO WeaponItem VALUES (2, 'Rifle', 'An old assault rifle.--preview--[page]Field-stripped[end][page]Assembled[end]', 3.6, 900, 4, 2, 'Assets/Resources/Icons/Rifle.prefab', 'Rifle', 'Weapons/Rifle', 1, 6, 30, 0.8, 0.6, 40, 10, 24, 0, 4, -1);
+INSERT INTO WeaponItem VALUES (1, 'Pistol', 'A worn service pistol.', 0.9, 150, 2, 1, 'Assets/Resources/Icons/Pistol.prefab', 'Pistol', 'Weapons/Pistol', 1, 1, 8, 70, 80, 25, 5, 16, 0, 3, -1);
+INSERT INTO WeaponItem VALUES (2, 'Rifle', 'An old assault rifle.--preview--[page]Field-stripped[end][page]Assembled[end]', 3.6, 900, 4, 2, 'Assets/Resources/Icons/Rifle.prefab', 'Rifle', 'Weapons/Rifle', 1, 6, 30, 80, 60, 40, 10, 24, 0, 4, -1);
 INSERT INTO AntiradinItem VALUES (1, 'Antirad', 'Removes radiation.', 0.1, 80, 1, 1, 'Assets/Resources/Icons/Antirad.prefab', 'Antirad', 2, 40, 64, 0, -1);
 INSERT INTO AquaItem VALUES (1, 'Water', 'A bottle of water.', 0.5, 10, 1, 2, 'Assets/Resources/Icons/Water.prefab', 'Water', 2, 'include: Water', 300, 64, 0, -1);
 INSERT INTO ArmorItem VALUES (1, 'Helmet', 'A steel helmet.', 1.5, 200, 2, 2, 'Assets/Resources/Icons/Helmet.prefab', 'Helmet', 1, 10, '[{"Type":0,"Power":5}]', 2, 0);
