@@ -158,26 +158,11 @@ public class DialogueTests
         Host.Frames(2);
     }
 
-    /// <summary>The shop screen with the inventory and equipment it fills.</summary>
+    /// <summary>The shop screen with the player's screens (inventory, equipment) that it fills.</summary>
     static void Shop()
     {
-        GameObject equipment = new GameObject("Equipment");
-        equipment.SetActive(false);
-        equipment.AddComponent<CanvasGroup>();
-        Equpment equpment = equipment.AddComponent<Equpment>();
-        World.Set(equpment, "exitButton", Child<Button>(equipment, "Exit"));
-        World.Set(equpment, "armorText", Child<Text>(equipment, "Armor"));
-        World.Set(equpment, "bodyHolder", Child<RectTransform>(equipment, "Body"));
-        World.Set(equpment, "armorItemsHolder", Child<RectTransform>(equipment, "Armor items"));
-        World.Set(equpment, "quickSelectHolder", Child<RectTransform>(equipment, "Quick select"));
-        equipment.SetActive(true);
-        Inventory inventory = World.Make<Inventory>();
-        inventory.gameObject.AddComponent<CanvasGroup>();
-        World.Set(inventory, "cellHolder", Child<CellHolder>(inventory.gameObject, "Cells"));
-        World.Set(inventory, "weight", Child<Text>(inventory.gameObject, "Weight"));
-        World.Set(inventory, "bottomString", Named("{0}/{1}"));
-        World.Set(inventory, "m_holder", new List<BaseItem>());
-        inventory.gameObject.SetActive(true);
+        PlayerTests.Screens();
+        World.Set(Inventory.Instance, "m_holder", new List<BaseItem>());
         new GameObject("Audio").AddComponent<AudioManager>();
         UIManager ui = World.Make<UIManager>("UI");
         Window shop = World.Make<Window>("Shop");

@@ -16,7 +16,7 @@ public class PlayerTests
     }
 
     /// <summary>The equipment and drop bag screens that the player subscribes to.</summary>
-    static void Screens()
+    internal static void Screens()
     {
         GameObject equipmentGo = new GameObject("Equipment");
         equipmentGo.SetActive(false);
