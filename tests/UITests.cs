@@ -246,6 +246,10 @@ public class UITests
         World.Get<Button>(palmtop, "closeButton").onClick.Invoke();
         Host.Frame();
         Assert.Null(Object.FindObjectOfType<Palmtop>());
+
+        button.onClick.Invoke();
+        Host.Frames(2);
+        Assert.NotNull(Object.FindObjectOfType<Palmtop>());
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AsyncOperation (Unity's engine is not here): work that ends in a later
-// frame, such as SceneManager.LoadSceneAsync. A coroutine that yields it waits until isDone.
+// frame, such as SceneManager.LoadSceneAsync. A coroutine that yields it waits until isDone, and at
+// least until the next frame.
 using System;
 
 namespace UnityEngine

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Coroutine (Unity's engine is not here): a running coroutine of a
 // MonoBehaviour. Yielding it waits until it ends; a yielded IEnumerator (a CustomYieldInstruction too)
-// runs to its end before the one that yielded it goes on.
+// runs to its end before the one that yielded it goes on. A yielded AsyncOperation, done or not, lets it go
+// on in a later frame at the earliest, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,7 +83,7 @@ namespace UnityEngine
                     stack.Push(nested);
                     continue;
                 }
-                if ((current is Coroutine c && c.done) || (current is AsyncOperation o && o.isDone))
+                if (current is Coroutine c && c.done)
                     continue;
                 waitFor = current;
                 yieldFrame = Time.frameCount;

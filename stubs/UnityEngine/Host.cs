@@ -115,7 +115,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame of deltaTime seconds: Time advanced, scene loads asked for, Start of the scripts not
+        /// One frame of deltaTime seconds: Time advanced, scene loads and asset unloads asked for, Start of the scripts not
         /// started yet, FixedUpdate, Update, navigation agents' steps, Invoke calls due, coroutines, LateUpdate, coroutines waiting
         /// for the end of the frame, and the Destroy calls due.
         /// </summary>
@@ -123,6 +123,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(deltaTime);
             SceneManager.RunPendingLoads();
+            Resources.RunPendingUnloads();
 
             for (int i = 0; i < behaviours.Count; i++)
             {

@@ -10,6 +10,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly List<KeyValuePair<string, Object>> assets = new List<KeyValuePair<string, Object>>();
+        private static readonly List<AsyncOperation> unloads = new List<AsyncOperation>();
 
         /// <summary>Makes asset loadable at path (relative to a Resources folder, no extension, e.g. "Quests/Intro").</summary>
         public static void Register(string path, Object asset)
@@ -17,8 +18,12 @@ namespace UnityEngine
             assets.Add(new KeyValuePair<string, Object>(Normalize(path), asset));
         }
 
-        /// <summary>Forgets every registered asset (Host.Reset).</summary>
-        internal static void Clear() => assets.Clear();
+        /// <summary>Forgets every registered asset and pending unload (Host.Reset).</summary>
+        internal static void Clear()
+        {
+            assets.Clear();
+            unloads.Clear();
+        }
 
         private static string Normalize(string path) => (path ?? "").Replace('\\', '/').Trim('/');
 
@@ -69,12 +74,21 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>Nothing is held that is not used: the operation is done at once.</summary>
+        /// <summary>Nothing is held that is not used, yet as in Unity the operation is done only in a later frame.</summary>
         public static AsyncOperation UnloadUnusedAssets()
         {
             var operation = new AsyncOperation();
-            operation.Complete();
+            unloads.Add(operation);
             return operation;
+        }
+
+        /// <summary>Ends the unloads asked for before this frame (the host calls it as a frame begins).</summary>
+        internal static void RunPendingUnloads()
+        {
+            AsyncOperation[] operations = unloads.ToArray();
+            unloads.Clear();
+            foreach (AsyncOperation operation in operations)
+                operation.Complete();
         }
     }
 }
