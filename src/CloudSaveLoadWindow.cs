@@ -184,6 +184,12 @@ public class CloudSaveLoadWindow : MonoBehaviour
 		UnityEngine.Debug.Log("Updating saves");
 		handler.GetSaves((data) =>
 		{
+			// A cloud load in the game restarts the level, which destroys the window before its
+			// list arrives.
+			if (this == null)
+			{
+				return;
+			}
 			foreach (var item in listItems)
 			{
 				Destroy(item);

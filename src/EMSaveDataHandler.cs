@@ -13,12 +13,11 @@ public class EMSaveDataHandler : SaveDataHandler
 		UnityEngine.Debug.Log("Fetching saved games");
 		EasyMobile.GameServices.SavedGames.FetchAllSavedGames((SavedGame[] games, string error) =>
 		{
-			// On a fetch error onComplete is never called, so callers waiting on the list get no
-			// callback.
+			// On a fetch error the list is empty, so callers waiting on it still get their callback.
 			if (!string.IsNullOrEmpty(error))
 			{
 				UnityEngine.Debug.LogError("Error fetching games! " + error);
-				return;
+				games = new SavedGame[0];
 			}
 			var dataResult = new List<SaveData>();
 			foreach (var game in games)
@@ -57,8 +56,11 @@ public class EMSaveDataHandler : SaveDataHandler
 			if (!string.IsNullOrEmpty(error))
 			{
 				UnityEngine.Debug.LogError("Error opening save game " + error);
-				// On open failure onComplete is skipped, so a caller's progress window stays
-				// shown.
+				// Completion runs on open failure too, so a caller's progress window hides.
+				if (onComplete != null)
+				{
+					MainThreadExecutor.ExecuteOnMainThread(onComplete);
+				}
 				return;
 			}
 			EasyMobile.GameServices.SavedGames.WriteSavedGameData(gameToBeSaved, data, (savedGame, savingError) =>

@@ -75,9 +75,11 @@ public class MainMenuController : MonoBehaviour
         }
         else if (loadingSave)
         {
-            // The chosen slot becomes the temp save that the level is loaded from.
+            // The chosen slot becomes the temp save that the level is loaded from, and the save
+            // data is reloaded from it.
             PlayerSaveManager.CloneTempSaveTo(slot, false);
             ItemDatabase.CloneDatabase(slot, false);
+            PlayerSaveManager.Reload();
         }
 
         AsyncOperation operation = SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Single);

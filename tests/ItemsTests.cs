@@ -99,9 +99,11 @@ public class ItemsTests
         MainMenuController menu = StartGame(true);
         menu.OnNewGameClick();
         Host.Frames(100);
+        Player.Instance.transform.position = new Vector3(4, 0, 4);
         ApplicationManager.Instance.SaveGame(2);
         Host.Frames(5);
         Object.Destroy(Object.FindObjectsOfType<PickUpItem>().First(x => x.Item.Name == "Battery").gameObject);
+        Player.Instance.transform.position = new Vector3(7, 0, 7);
         Host.Frame();
         new GameObject("Save point").AddComponent<SaveButton>().OnUse(Player.Instance);
         Host.Frames(5);
@@ -111,6 +113,7 @@ public class ItemsTests
         Host.Frames(400);
 
         Assert.Contains("Battery", Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name));
+        Assert.Equal(new Vector3(4, 0, 4), Player.Instance.transform.position);
     }
 
     private static T Child<T>(Component parent, string name) where T : Component

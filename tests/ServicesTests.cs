@@ -220,9 +220,11 @@ public class ServicesTests
         Singleton<ApplicationManager>.Instance.CreateGameSave();
         CloudSaveLoadWindow loading = Open(CloudButton(false));
         loading.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Debug.Logged.Clear();
         Answer(loading, "loadBivariantWindow");
         Host.Frames(300);
         Assert.Equal(money, Player.Instance.Money);
+        Assert.Empty(Debug.Logged.Where(x => !x.StartsWith("Log: ")));
 
         CloudSaveLoadWindow deleting = Open(CloudButton(false));
         deleting.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[1].onClick.Invoke();
@@ -419,11 +421,15 @@ public class ServicesTests
     [Fact]
     public void WithNobodySignedInTheCloudListsNothing()
     {
-        Fresh();
+        InGame();
 
-        CloudSaveLoadWindow window = Open(CloudButton(false));
+        CloudSaveLoadWindow window = Open(CloudButton(true));
+        World.Get<InputField>(window, "saveNameInputField").text = "camp_1";
+        World.Get<Button>(window, "createSaveButton").onClick.Invoke();
+        Host.Frames(30);
 
         Assert.Empty(Listed(window));
+        Assert.Equal(0f, World.Get<CanvasGroup>(window, "progressWindowCanvasGroup").alpha);
         Assert.Contains("Error: Error fetching games! The user is not signed in", Debug.Logged);
     }
 
