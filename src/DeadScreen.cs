@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Singleton-style access to the death screen window; its show and hide behaviour comes from
-/// BaseUIWindow.
+/// Singleton-style access to the death screen window; it shows when the player dies and hides when
+/// the level reload ends.
 /// </summary>
 public class DeadScreen : BaseUIWindow
 {
@@ -26,5 +26,27 @@ public class DeadScreen : BaseUIWindow
     public override void SetActive(bool enable)
     {
         base.SetActive(enable);
+    }
+
+    void OnEnable()
+    {
+        EventManager.Instance.OnPlayerDie += OnPlayerDie;
+        EventManager.Instance.OnLevelReloadEnd += OnLevelReloadEnd;
+    }
+
+    void OnDisable()
+    {
+        EventManager.Instance.OnPlayerDie -= OnPlayerDie;
+        EventManager.Instance.OnLevelReloadEnd -= OnLevelReloadEnd;
+    }
+
+    void OnPlayerDie(Player player)
+    {
+        SetActive(true);
+    }
+
+    void OnLevelReloadEnd()
+    {
+        SetActive(false);
     }
 }

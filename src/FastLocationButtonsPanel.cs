@@ -25,10 +25,17 @@ public class FastLocationButtonsPanel : MonoBehaviour
 
     private void OnEnable()
     {
-        GlobalMapEntryPoint.OnRebuildOpenLocationsList.AddListener(() =>
-            {
-                UpdateLocationsList(FindObjectsOfType<GlobalMapEntryPoint>());
-            });
+        GlobalMapEntryPoint.OnRebuildOpenLocationsList.AddListener(RebuildLocationsList);
+    }
+
+    private void OnDisable()
+    {
+        GlobalMapEntryPoint.OnRebuildOpenLocationsList.RemoveListener(RebuildLocationsList);
+    }
+
+    private void RebuildLocationsList()
+    {
+        UpdateLocationsList(FindObjectsOfType<GlobalMapEntryPoint>());
     }
 
     private void OnSplashScreenStateChanged(bool state)

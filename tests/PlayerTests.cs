@@ -153,6 +153,9 @@ public class PlayerTests
         Player player = Rig();
         int deaths = 0;
         EventManager.Instance.OnPlayerDie += dead => deaths++;
+        DeadScreen deadScreen = World.Make<DeadScreen>("Dead screen");
+        deadScreen.gameObject.SetActive(true);
+        Assert.False(deadScreen.isActive);
 
         player.DamageHandler.Damage(new DamageInfo(150f, null, DamageInfo.DamageType.Bullet));
 
@@ -160,9 +163,11 @@ public class PlayerTests
         Assert.False(player.DamageHandler.IsAlive);
         Assert.False(player.GetComponent<FPInputMobile>().AllowGameplayInput);
         Assert.Equal(1, deaths);
+        Assert.True(deadScreen.isActive);
 
         EventManager.Instance.LevelReloadEnd();
 
+        Assert.False(deadScreen.isActive);
         Assert.False(player.FPPlayer.Dead.Active);
         Assert.Equal(100f, player.DamageHandler.CurrentHealth);
         Assert.True(player.GetComponent<FPInputMobile>().AllowGameplayInput);

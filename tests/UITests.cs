@@ -463,38 +463,45 @@ public class UITests
         World.Fresh();
         PlayerSaveManager.Reload();
         ItemDatabaseFile.Make(World.DataPath);
-        World.Make<ItemDatabase>().gameObject.SetActive(true);
-        var character = new GameObject("Map character");
-        character.SetActive(false);
-        character.AddComponent<UnityEngine.AI.NavMeshAgent>();
-        character.AddComponent<GlobalMapCharacter>();
-        character.SetActive(true);
+        GameObject character = null;
+        GlobalMapEntryPoint entry = null;
+        RectTransform content = null;
+        Host.RegisterScene("Global map", () =>
+        {
+            World.Make<ItemDatabase>().gameObject.SetActive(true);
+            character = new GameObject("Map character");
+            character.SetActive(false);
+            character.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            character.AddComponent<GlobalMapCharacter>();
+            character.SetActive(true);
 
-        var village = World.Make<Teleport>("Village gate");
-        Set(village, "transfer", new Transfer(new SceneReference("Assets/Scenes/Village.unity"), "gate"));
-        Set(village, "image", new Texture2D(2, 2));
-        var entry = village.gameObject.AddComponent<GlobalMapEntryPoint>();
-        Set(entry, "pointName", Text("Village"));
-        Transform destination = new GameObject("destination").transform;
-        destination.SetParent(village.transform, false);
-        destination.position = new Vector3(30, 0, 40);
-        Set(entry, "destianationPoint", destination);
-        village.gameObject.SetActive(true);
+            var village = World.Make<Teleport>("Village gate");
+            Set(village, "transfer", new Transfer(new SceneReference("Assets/Scenes/Village.unity"), "gate"));
+            Set(village, "image", new Texture2D(2, 2));
+            entry = village.gameObject.AddComponent<GlobalMapEntryPoint>();
+            Set(entry, "pointName", Text("Village"));
+            Transform destination = new GameObject("destination").transform;
+            destination.SetParent(village.transform, false);
+            destination.position = new Vector3(30, 0, 40);
+            Set(entry, "destianationPoint", destination);
+            village.gameObject.SetActive(true);
 
-        var assets = new GameObject("assets");
-        assets.SetActive(false);
-        var buttonPrefab = new GameObject("Location button").AddComponent<Button>();
-        buttonPrefab.transform.SetParent(assets.transform, false);
-        Set(buttonPrefab.gameObject.AddComponent<FastLocationButton>(), "image", Child<RawImage>(buttonPrefab, "image"));
-        Child<Text>(buttonPrefab, "label").gameObject.AddComponent<TextLocalizator>();
-        var panel = World.Make<FastLocationButtonsPanel>();
-        panel.gameObject.AddComponent<CanvasGroup>();
-        var content = Child<RectTransform>(panel, "content");
-        content.gameObject.AddComponent<VerticalLayoutGroup>();
-        Set(panel, "contentPanel", content);
-        Set(panel, "buttonPrefab", buttonPrefab.gameObject);
-        Set(panel, "buttonHeight", 80f);
-        panel.gameObject.SetActive(true);
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var buttonPrefab = new GameObject("Location button").AddComponent<Button>();
+            buttonPrefab.transform.SetParent(assets.transform, false);
+            Set(buttonPrefab.gameObject.AddComponent<FastLocationButton>(), "image", Child<RawImage>(buttonPrefab, "image"));
+            Child<Text>(buttonPrefab, "label").gameObject.AddComponent<TextLocalizator>();
+            var panel = World.Make<FastLocationButtonsPanel>();
+            panel.gameObject.AddComponent<CanvasGroup>();
+            content = Child<RectTransform>(panel, "content");
+            content.gameObject.AddComponent<VerticalLayoutGroup>();
+            Set(panel, "contentPanel", content);
+            Set(panel, "buttonPrefab", buttonPrefab.gameObject);
+            Set(panel, "buttonHeight", 80f);
+            panel.gameObject.SetActive(true);
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Global map");
         Host.Frames(3);
 
         entry.OpenLocation();
@@ -506,5 +513,13 @@ public class UITests
         Assert.Equal(80f, content.sizeDelta.y);
         listed[0].onClick.Invoke();
         Assert.Equal(new Vector3(30, 0, 40), character.GetComponent<UnityEngine.AI.NavMeshAgent>().destination);
+
+        // The map, on its next visit: the new panel alone lists the saved location.
+        EventManager.Instance.SaveGame();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Global map");
+        Host.Frames(3);
+
+        Assert.Single(content.GetComponentsInChildren<Button>());
+        Assert.DoesNotContain(Debug.Logged, x => x.Contains("UpdateLocationsList"));
     }
 }
