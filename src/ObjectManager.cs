@@ -1,11 +1,13 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Prefabs of items by the paths the item database names: IconPath ("Assets/Resources/Icons/X.prefab"),
 /// PickUpPath and ModelPath. A path is looked up in Resources from after "Resources/", without its
 /// extension. Missing art gives a blank placeholder: an empty object, or for an icon path an
-/// inventory icon (Image and IconItem) so items still show in the cells.
+/// inventory icon (Image, IconItem and its child count Text) so items still show in the cells.
 /// </summary>
 public class ObjectManager
 {
@@ -17,6 +19,8 @@ public class ObjectManager
     private const string iconsFolder = "Icons/";
 
     private readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+    private static readonly FieldInfo iconCount = typeof(IconItem).GetField("count", BindingFlags.Instance | BindingFlags.NonPublic);
 
     private static string GetResourcePath(string path)
     {
@@ -78,8 +82,10 @@ public class ObjectManager
         var placeholder = new GameObject(GetResourcePath(path));
         if (IsIconPath(path))
         {
-            // IconItem brings its Image and RectTransform.
-            placeholder.AddComponent<IconItem>();
+            // IconItem brings its Image and RectTransform; its count label is wired as an icon prefab wires it.
+            var count = new GameObject("Count").AddComponent<Text>();
+            count.transform.SetParent(placeholder.transform, false);
+            iconCount.SetValue(placeholder.AddComponent<IconItem>(), count);
         }
         return placeholder;
     }

@@ -223,6 +223,7 @@ public class ItemsTests
 
         Assert.Equal(4, inventory.GetIcons(false).Count);
         Assert.Equal(40, inventory.GetItem("Ammo9x19").Count);
+        Assert.Equal("40", inventory.GetIcons(false).Find(x => x.Item.PickUpPath == "Ammo9x19").Count);
         Assert.True(pickUp == null);
         Assert.Equal(inventory.Items.Sum(x => x.TotalWeight), inventory.Weight, 3);
 
