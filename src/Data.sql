@@ -26,8 +26,16 @@ INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'A
 INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
 INSERT INTO AmmoItem VALUES (3, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 8, 1, 0, 0);
 INSERT INTO AmmoItem VALUES (4, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 0, 6, 0, 0);
+INSERT INTO AmmoItem VALUES (5, 'Shells 12x70', 'Shotgun shells.', 0.05, 3, 1, 1, 'Assets/Resources/Icons/Shells12x70.prefab', 'Shells12x70', 0, 13, 0, 0);
+INSERT INTO AmmoItem VALUES (6, 'Rocket', 'A rocket for the RPG.', 2.5, 300, 3, 1, 'Assets/Resources/Icons/Rocket.prefab', 'Rocket', 1, 16, 0, 0);
+INSERT INTO AmmoItem VALUES (7, 'Ammo .44 Magnum', 'Revolver rounds.', 0.02, 3, 1, 1, 'Assets/Resources/Icons/Ammo44.prefab', 'Ammo44', 0, 21, 0, 0);
+INSERT INTO AmmoItem VALUES (8, 'Arrows', 'Arrows for the bow.', 0.05, 5, 2, 1, 'Assets/Resources/Icons/Arrows.prefab', 'Arrows', 1, 18, 0, 0);
 INSERT INTO WeaponItem VALUES (1, 'Pistol', 'A worn service pistol.', 0.9, 150, 2, 1, 'Assets/Resources/Icons/Pistol.prefab', 'Pistol', 'Weapons/Pistol', 1, 1, 8, 70, 80, 25, 5, 16, 0, 3, -1);
 INSERT INTO WeaponItem VALUES (2, 'Rifle', 'An old assault rifle.--preview--[page]Field-stripped[end][page]Assembled[end]', 3.6, 900, 4, 2, 'Assets/Resources/Icons/Rifle.prefab', 'Rifle', 'Weapons/Rifle', 1, 6, 30, 80, 60, 40, 10, 24, 0, 4, -1);
+INSERT INTO WeaponItem VALUES (3, 'Shotgun', 'A pump-action shotgun.', 3.4, 700, 4, 1, 'Assets/Resources/Icons/Shotgun.prefab', 'Shotgun', 'Weapons/Shotgun', 1, 13, 6, 50, 60, 60, 3, 24, 0, 5, -1);
+INSERT INTO WeaponItem VALUES (4, 'RPG', 'A rocket launcher.', 6.3, 2000, 4, 1, 'Assets/Resources/Icons/RPG.prefab', 'RPG', 'Weapons/RPG', 1, 16, 1, 60, 30, 150, 0, 24, 0, 6, -1);
+INSERT INTO WeaponItem VALUES (5, 'Revolver', 'A six-shot revolver.', 1.2, 400, 2, 1, 'Assets/Resources/Icons/Revolver.prefab', 'Revolver', 'Weapons/Revolver', 1, 21, 6, 75, 70, 35, 3, 16, 0, 7, -1);
+INSERT INTO WeaponItem VALUES (6, 'Bow', 'A hunting bow.', 1, 250, 1, 3, 'Assets/Resources/Icons/Bow.prefab', 'Bow', 'Weapons/Bow', 1, 18, 1, 65, 70, 80, 0, 24, 0, 8, -1);
 INSERT INTO AntiradinItem VALUES (1, 'Antirad', 'Removes radiation.', 0.1, 80, 1, 1, 'Assets/Resources/Icons/Antirad.prefab', 'Antirad', 2, 40, 64, 0, -1);
 INSERT INTO AquaItem VALUES (1, 'Water', 'A bottle of water.', 0.5, 10, 1, 2, 'Assets/Resources/Icons/Water.prefab', 'Water', 2, 'include: Water', 300, 64, 0, -1);
 INSERT INTO ArmorItem VALUES (1, 'Helmet', 'A steel helmet.', 1.5, 200, 2, 2, 'Assets/Resources/Icons/Helmet.prefab', 'Helmet', 1, 10, '[{"Type":0,"Power":5}]', 2, 0);

@@ -372,6 +372,16 @@ public class WeaponTests
         return icon == null ? 0 : icon.Item.Count;
     }
 
+    /// <summary>
+    /// A copy of the item database's weapon (with its magazine as shipped), put in the inventory.
+    /// </summary>
+    private static WeaponItem ShippedWeapon(string name)
+    {
+        WeaponItem item = (WeaponItem)Inventory.AllItems.Find(x => x.Name == name).Copy();
+        Inventory.Instance.CreateIcon(item);
+        return item;
+    }
+
     [Fact]
     public void ThePlayersPistolHitsWhatItAimsAt()
     {
@@ -529,9 +539,7 @@ public class WeaponTests
     {
         Player player = MakeGame();
         MakeRPGPrefab();
-        AmmoItem rockets = new AmmoItem("AmmoItem", 90, "Rocket", "", 2, 100, ItemSize.Zero, "", "Rocket", 1, CALIBER.None, WearTypes.None, WearState.None);
-        WeaponItem item = new WeaponItem("WeaponItem", 90, "RPG", "", 6, 2000, ItemSize.Zero, "Assets/Resources/Icons/RPG.prefab", "RPG", "Weapons/RPG", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, rockets);
-        Inventory.Instance.CreateIcon(item);
+        WeaponItem item = ShippedWeapon("RPG");
         EquipWeapon("RPG");
         Weapon rpg = player.UsedWeapon;
         Assert.Same(item, rpg.WeaponItem);
@@ -543,7 +551,7 @@ public class WeaponTests
         player.FPPlayer.Attack.TryStart();
         Animator animator = rpg.GetComponent<Animator>();
         ScriptableObject.CreateInstance<FireStateHandler>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-        Assert.Equal(0, rockets.Count);
+        Assert.Equal(0, item.Ammo.Count);
         RPGRocket flying = System.Array.Find(Object.FindObjectsOfType<RPGRocket>(), x => x.transform.parent == null);
 
         // It flies to the ground by the enemy and hits it.
@@ -582,19 +590,13 @@ public class WeaponTests
         Resources.Register("Weapons/Bow", prefab);
     }
 
-    private static AmmoItem Arrows(int count)
-    {
-        return new AmmoItem("AmmoItem", 91, "Arrows", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Arrows.prefab", "Arrows", count, CALIBER.None, WearTypes.None, WearState.Inventory);
-    }
-
     [Fact]
     public void TheBowsArrowHurtsWhatItHitsAndTheNextComesFromTheInventory()
     {
         Player player = MakeGame();
         MakeBowPrefab();
-        Inventory.Instance.CreateIcon(Arrows(5));
-        WeaponItem item = new WeaponItem("WeaponItem", 92, "Bow", "", 1, 300, ItemSize.Zero, "Assets/Resources/Icons/Bow.prefab", "Bow", "Weapons/Bow", CALIBER.None, 1, 100, 50, 0, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, Arrows(1));
-        Inventory.Instance.CreateIcon(item);
+        WeaponItem item = ShippedWeapon("Bow");
+        Inventory.Instance.CreateIcon(item.Ammo.Copy(5));
         EquipWeapon("Bow");
         Weapon bow = player.UsedWeapon;
         Assert.Same(item, bow.WeaponItem);
@@ -629,19 +631,16 @@ public class WeaponTests
     {
         Player player = MakeGame();
         MakeWeaponPrefab<Shotgun>("Weapons/Shotgun", new ShotgunAudio());
-        AmmoItem shells = new AmmoItem("AmmoItem", 93, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 10, CALIBER.None, WearTypes.None, WearState.Inventory);
-        Inventory.Instance.CreateIcon(shells);
-        AmmoItem loaded = new AmmoItem("AmmoItem", 94, "Shells", "", 0.05f, 5, ItemSize.Zero, "Assets/Resources/Icons/Shells.prefab", "Shells", 3, CALIBER.None, WearTypes.None, WearState.Inventory);
-        WeaponItem item = new WeaponItem("WeaponItem", 95, "Shotgun", "", 3, 700, ItemSize.Zero, "Assets/Resources/Icons/Shotgun.prefab", "Shotgun", "Weapons/Shotgun", CALIBER.None, 5, 100, 50, 60, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded);
-        Inventory.Instance.CreateIcon(item);
+        WeaponItem item = ShippedWeapon("Shotgun");
+        Inventory.Instance.CreateIcon(item.Ammo.Copy(10));
         EquipWeapon("Shotgun");
         Weapon shotgun = player.UsedWeapon;
         Animator animator = shotgun.GetComponent<Animator>();
 
-        // The reload asks for as many shells as fit; each pass of the reload state loads one.
+        // The reload asks for as many shells as fit (six, it ships empty); each pass of the reload state loads one.
         Assert.True(player.FPPlayer.Reload.TryStart());
         ReloadBullets pass = ScriptableObject.CreateInstance<ReloadBullets>();
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 6; i++)
         {
             animator.Play("Reload", 0, 0f);
             pass.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
@@ -649,8 +648,8 @@ public class WeaponTests
         }
         ScriptableObject.CreateInstance<ReloadStateHandler>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
 
-        Assert.Equal(5, item.Ammo.Count);
-        Assert.Equal(8, InventoryRounds("Shells"));
+        Assert.Equal(6, item.Ammo.Count);
+        Assert.Equal(4, InventoryRounds("Shells 12x70"));
         Assert.False(animator.GetBool("Reload"));
         Assert.Empty(Debug.Logged);
     }
@@ -749,24 +748,22 @@ public class WeaponTests
     {
         Player player = MakeGame();
         MakeWeaponPrefab<Revolver>("Weapons/Revolver", new Modules.General.WeaponRecoil.RifleAudio());
-        Inventory.Instance.CreateIcon(new AmmoItem("AmmoItem", 96, "Magnum", "", 0.01f, 1, ItemSize.Zero, "Assets/Resources/Icons/Magnum.prefab", "Magnum", 10, CALIBER.None, WearTypes.None, WearState.Inventory));
-        AmmoItem loaded = new AmmoItem("AmmoItem", 96, "Magnum", "", 0.01f, 1, ItemSize.Zero, "Assets/Resources/Icons/Magnum.prefab", "Magnum", 3, CALIBER.None, WearTypes.None, WearState.Inventory);
-        WeaponItem item = new WeaponItem("WeaponItem", 97, "Revolver", "", 1, 500, ItemSize.Zero, "Assets/Resources/Icons/Revolver.prefab", "Revolver", "Weapons/Revolver", CALIBER.None, 6, 100, 50, 30, 0, WearTypes.RightHand | WearTypes.LeftHand, WearState.Inventory, loaded);
-        Inventory.Instance.CreateIcon(item);
+        WeaponItem item = ShippedWeapon("Revolver");
+        Inventory.Instance.CreateIcon(item.Ammo.Copy(10));
         EquipWeapon("Revolver");
         Animator animator = player.UsedWeapon.GetComponent<Animator>();
 
-        // The reload tells the animator to load three rounds; its reload state loops that often.
+        // The reload tells the animator to load six rounds (it ships empty); its reload state loops that often.
         Assert.True(player.FPPlayer.Reload.TryStart());
         ReloadStateHandler state = ScriptableObject.CreateInstance<ReloadStateHandler>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 6; i++)
         {
             state.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
             state.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
         }
 
         Assert.Equal(6, item.Ammo.Count);
-        Assert.Equal(7, InventoryRounds("Magnum"));
+        Assert.Equal(4, InventoryRounds("Ammo .44 Magnum"));
         Assert.False(player.FPPlayer.Reload.Active);
         Assert.Empty(Debug.Logged);
     }
