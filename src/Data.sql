@@ -40,7 +40,7 @@ INSERT INTO FoodItem VALUES (1, 'Bread', 'A loaf of bread.', 0.4, 12, 2, 1, 'Ass
 INSERT INTO FoodItem VALUES (2, 'Canned meat', 'Tinned meat.', 0.5, 30, 1, 1, 'Assets/Resources/Icons/CannedMeat.prefab', 'CannedMeat', 1, 'include: CannedMeat', 400, 64, 0, -1);
 INSERT INTO GarbageItem VALUES (1, 'Scrap', 'Worth a little to a trader.', 1, 5, 1, 1, 'Assets/Resources/Icons/Scrap.prefab', 'Scrap', 1, 0, 0);
 INSERT INTO GarbageItem VALUES (2, 'Rusty key', 'Opens the storehouse.', 0.05, 0, 1, 1, 'Assets/Resources/Icons/RustyKey.prefab', 'RustyKey', 1, 0, 0);
-INSERT INTO SpecialItem VALUES (1, 'Detector', 'Finds anomalies.', 0.8, 300, 1, 2, 'Assets/Resources/Icons/Detector.prefab', 'Detector', 1, 'Items/Detector', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"detect","featureValue":20}]}', 8, 0);
+INSERT INTO SpecialItem VALUES (1, 'Detector', 'Finds anomalies.', 0.8, 300, 1, 2, 'Assets/Resources/Icons/Detector.prefab', 'Detector', 1, 'Items/Detector', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"detect","featureValue":20}]}', 1024, 0);
 INSERT INTO SpecialItem VALUES (2, 'Scope', 'A rifle scope.', 0.4, 250, 2, 1, 'Assets/Resources/Icons/Scope.prefab', 'Scope', 1, 'Items/Scope', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"accuracy","featureValue":1.5}]}', 0, 0);
 INSERT INTO SpecialItem VALUES (3, 'Grenade', 'A hand grenade: the longer the throw button is held, the farther it flies.', 0.4, 120, 1, 1, 'Assets/Resources/Icons/Grenade.prefab', 'Grenade', 3, 'Items/Grenade', '{"features":[{"isPositive":true,"useColoring":false,"featureName":"stackable","featureValue":0}]}', 512, 0);
 

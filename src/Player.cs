@@ -154,6 +154,11 @@ public class Player : Singleton<Player>, IInputLocker
     List<BaseItem> equipment = new List<BaseItem>();
 
     /// <summary>
+    /// The models of the worn special items, made on the player.
+    /// </summary>
+    Dictionary<BaseItem, GameObject> specialItems = new Dictionary<BaseItem, GameObject>();
+
+    /// <summary>
     /// Логика экипировки.
     /// </summary>
     public List<BaseItem> Equipment
@@ -866,9 +871,40 @@ public class Player : Singleton<Player>, IInputLocker
         }
     }
 
+    /// <summary>
+    /// A special item worn in a technical slot gets its model on the player; the model's features
+    /// and the handlers waiting for it (the HUD's detector text) are handed the item and the model.
+    /// </summary>
+    void CreateSpecialItem(IconItem icon)
+    {
+        SpecialItem item = icon.Item as SpecialItem;
+        if (item == null || (item.WearType & (WearTypes.TechnicalSlotA | WearTypes.TechnicalSlotB)) == 0)
+        {
+            return;
+        }
+
+        GameObject model = ObjectManager.Instance.GetObject(item.ModelPath);
+        model.transform.SetParent(transform, false);
+        specialItems[item] = model;
+
+        SpecialItemHolder holder = new SpecialItemHolder(icon, model);
+        foreach (IInitializableSpecialItem feature in model.GetComponentsInChildren<IInitializableSpecialItem>())
+        {
+            feature.Init(holder);
+        }
+        foreach (MonoBehaviour behaviour in FindObjectsOfType<MonoBehaviour>())
+        {
+            if (behaviour is IOnSpecialItemCreateHandler)
+            {
+                ((IOnSpecialItemCreateHandler)behaviour).OnItemCreated(holder);
+            }
+        }
+    }
+
     void Equpment_OnCreateItem(IconItem icon)
     {
         HandThrowable(icon);
+        CreateSpecialItem(icon);
 
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
@@ -906,6 +942,7 @@ public class Player : Singleton<Player>, IInputLocker
     void Equpment_OnWearItem(IconItem icon, bool playSound)
     {
         HandThrowable(icon);
+        CreateSpecialItem(icon);
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
 
@@ -942,6 +979,13 @@ public class Player : Singleton<Player>, IInputLocker
         if ((icon.Item.WearType & WearTypes.FastWeapon) != 0)
         {
             thrower.ObjectToThrow = null;
+        }
+        // A special item's model goes with the item, and its features with the model.
+        GameObject model;
+        if (specialItems.TryGetValue(icon.Item, out model))
+        {
+            specialItems.Remove(icon.Item);
+            Destroy(model);
         }
         ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(icon.Item.PickUpPath)
             .GetComponent<ItemSoundProvider>();
@@ -1070,9 +1114,10 @@ public class Player : Singleton<Player>, IInputLocker
             FPPlayer.Zoom.Stop();
             weaponHolder.DropWeapon(icon);
         }
-        else if (icon.Item is ArmorItem)
+        else if (icon.Item is ArmorItem || icon.Item is SpecialItem)
         {
-            // Armor is taken off with sound before it is dropped, so armor values update.
+            // Armor and special items are taken off with sound before they are dropped, so armor
+            // values update and a special item's model goes.
             Equpment_OnRemoveItem(icon, true);
         }
 

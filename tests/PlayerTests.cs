@@ -101,6 +101,21 @@ public class PlayerTests
         return icon;
     }
 
+    /// <summary>
+    /// The special item worn in a slot of its wear type, its model's prefab registered at its ModelPath.
+    /// </summary>
+    static IconItem Wear(SpecialItem item, GameObject model)
+    {
+        Resources.Register(item.ModelPath, model);
+        EqupmentFrame slot = Child<Image>(World.Get<RectTransform>(Equpment.Instance, "bodyHolder").gameObject, "Slot").gameObject.AddComponent<EqupmentFrame>();
+        World.Set(slot, "wearType", item.WearType);
+        World.Get<List<EqupmentFrame>>(Equpment.Instance, "bodyFrame").Add(slot);
+        IconItem icon = Icon(item);
+        Equpment.Instance.AddItem(icon);
+        Host.Frame();
+        return icon;
+    }
+
     static DrugItem Medkit()
     {
         return new DrugItem("DrugItem", 2, "Medkit", "Heals wounds.", 0.3f, 60, new ItemSize(1, 1), "", "Medkit", 1, "include: Medkit", WearTypes.QuickSelect, WearState.Inventory);
@@ -416,13 +431,12 @@ public class PlayerTests
         flashLight.BatteryCharge = 0f;
         SpecialItem item = new SpecialItem("SpecialItem", 3, "Artifact", "", 1f, 500, new ItemSize(1, 1), "", "Artifact", "Items/Artifact",
             "{\"features\":[{\"featureName\":\"heal\",\"featureValue\":1},{\"featureName\":\"radiation\",\"featureValue\":2},{\"featureName\":\"battery\",\"featureValue\":3}]}",
-            WearTypes.TechnicalSlotA, WearState.Player, 1);
-        GameObject worn = new GameObject("Artifact");
-        SpecialItemHolder holder = new SpecialItemHolder(Icon(item), worn);
-        foreach (IInitializableSpecialItem feature in new IInitializableSpecialItem[] { worn.AddComponent<HealPlayerFeature>(), worn.AddComponent<IrradiatePlayerFeature>(), worn.AddComponent<ChargeBattery>() })
-        {
-            feature.Init(holder);
-        }
+            WearTypes.TechnicalSlotA, WearState.Inventory, 1);
+        GameObject model = Host.MakePrefab(new GameObject("Artifact"));
+        model.AddComponent<HealPlayerFeature>();
+        model.AddComponent<IrradiatePlayerFeature>();
+        model.AddComponent<ChargeBattery>();
+        Wear(item, model);
 
         Seconds(2f);
 
@@ -441,8 +455,7 @@ public class PlayerTests
         zone.transform.position = new Vector3(0f, 0f, 5f);
         zone.AddComponent<BoxCollider>().isTrigger = true;
         zone.AddComponent<DamageZone>();
-        GameObject detectorGo = new GameObject("Detector");
-        detectorGo.SetActive(false);
+        GameObject detectorGo = Host.MakePrefab(new GameObject("Detector"));
         DetectorController controller = detectorGo.AddComponent<DetectorController>();
         MeshRenderer markerRenderer = Child<MeshRenderer>(detectorGo, "Marker");
         markerRenderer.sharedMaterial = new Material((Shader)null);
@@ -453,17 +466,16 @@ public class PlayerTests
         World.Set(controller, "pitchOverDistance", AnimationCurve.Linear(0f, 2f, 20f, 1f));
         World.Set(controller, "source", detectorGo.AddComponent<AudioSource>());
         Child<ZoneDetector>(detectorGo, "Radiation");
-        detectorGo.SetActive(true);
         Text display = World.Make<DetectorText>("Display").gameObject.AddComponent<Text>();
         display.gameObject.SetActive(true);
-        display.GetComponent<DetectorText>().OnItemCreated(new SpecialItemHolder(null, detectorGo));
+        Wear((SpecialItem)SQLite.GetAllItems().Find(x => x.Name == "Detector"), detectorGo);
 
         Seconds(2f);
 
-        ZoneDetector radiation = detectorGo.GetComponentInChildren<ZoneDetector>();
+        ZoneDetector radiation = player.GetComponentInChildren<ZoneDetector>();
         Assert.Equal(0.775f, radiation.Level, 3);
         Assert.Equal(radiation.Level, World.Get<float>(display.GetComponent<DetectorText>(), "currentValue"));
-        Assert.Equal(4.5f, marker.transform.position.z, 3);
+        Assert.Equal(4.5f, World.Get<GameObject>(player.GetComponentInChildren<DetectorController>(), "marker").transform.position.z, 3);
         Assert.True(player.RadiationHandler.IsSafeDose);
     }
 
@@ -516,13 +528,14 @@ public class PlayerTests
     {
         World.Fresh();
         Player player = Rig();
-        ChangeArmorFeature vest = new GameObject("Vest").AddComponent<ChangeArmorFeature>();
-        World.Set(vest, "amount", 50f);
-        vest.Init(new SpecialItemHolder(Icon(Medkit()), vest.gameObject));
+        GameObject model = Host.MakePrefab(new GameObject("Plate"));
+        model.AddComponent<ChangeArmorFeature>();
+        IconItem plate = Wear(new SpecialItem("SpecialItem", 4, "Plate", "", 1f, 500, new ItemSize(1, 1), "", "Plate", "Items/Plate",
+            "{\"features\":[{\"featureName\":\"armor\",\"featureValue\":50}]}", WearTypes.TechnicalSlotB, WearState.Inventory, 1), model);
 
         player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Bullet));
         player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Hungry));
-        Object.Destroy(vest.gameObject);
+        Equpment.Instance.RemoveItem(plate);
         Host.Frame();
         player.DamageHandler.Damage(new DamageInfo(20f, null, DamageInfo.DamageType.Bullet));
 
