@@ -20,7 +20,7 @@ CREATE TABLE PickUpData (Id INTEGER PRIMARY KEY, PositionX REAL, PositionY REAL,
 -- Contents of item holders (boxes, the player's inventory) by holder id: a JSON list of SQLite.Item.
 CREATE TABLE SceneData (Id INTEGER PRIMARY KEY, BoxId INTEGER, Item TEXT);
 
--- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64, FastWeapon 512. WearState: None 0.
+-- WearTypes: Head 2, Body 4, LeftHand 8, RightHand 16, Legs 32, QuickSelect 64, FastWeapon 512, TechnicalSlotA 1024. WearState: None 0.
 -- A drug's or food's HealPower names its item script (src/Resources/Item scripts) as "include: Name".
 INSERT INTO AmmoItem VALUES (1, 'Ammo 9x19', 'Pistol rounds.', 0.01, 2, 1, 1, 'Assets/Resources/Icons/Ammo9x19.prefab', 'Ammo9x19', 30, 1, 0, 0);
 INSERT INTO AmmoItem VALUES (2, 'Ammo 5.45x39', 'Rifle rounds.', 0.02, 4, 2, 1, 'Assets/Resources/Icons/Ammo545.prefab', 'Ammo545', 60, 6, 0, 0);
