@@ -119,6 +119,7 @@ public class DialogueTests
         var texts = blueprint.VariablesGroup.CreateSubObject<DialogueStatementsGroup>();
         ActionNode greeting = Node(layer), trade = Node(layer);
         farewell = Node(layer);
+        World.Set(((MultiActionsNodeBehaviour)greeting.ActionsBehaviour).CreateAction<ShowStatement>(), "statement", Say(texts, "What do you need?"));
         Answer(greeting, Say(texts, "Show me your goods"), trade);
         Answer(greeting, Say(texts, "Goodbye"), farewell);
         return blueprint;
@@ -179,13 +180,15 @@ public class DialogueTests
     }
 
     [Fact]
-    public void ForcedStartOpensTheTradersTalkTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
+    public void ForcedStartOpensTheTradersTalkWithItsLineTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
     {
         Market(out MainDialogueWindow window, out Player player, out NPC trader, out ActionNode farewell, () => new GameObject("UI").AddComponent<UIManager>());
 
         Assert.True(window.IsVisible);
         Assert.True(World.Get<GameObject>(window, "bottomButtons").activeSelf);
         Assert.Equal(1, player.GetComponent<DialogueInfoHolder>().Info.GetDialoguesCount("trader", trader.Dialogue.DialogueID));
+        Assert.Equal("Trader", World.Get<Text>(window, "authorText").text);
+        Assert.Equal("What do you need?", World.Get<Text>(window, "statementText").text);
         Button[] offered = Offered(window);
         Assert.Equal(new[] { "Show me your goods", "Goodbye" }, System.Array.ConvertAll(offered, x => x.GetComponentInChildren<Text>().text));
         offered[1].onClick.Invoke();
