@@ -48,6 +48,6 @@ INSERT INTO SpecialItem VALUES (3, 'Grenade', 'A hand grenade: the longer the th
 INSERT INTO SceneData VALUES (1, 1, '[{"Id":1,"Table":"WeaponItem","Data":null},{"Id":1,"Table":"AmmoItem","Data":null},{"Id":1,"Table":"FoodItem","Data":null},{"Id":1,"Table":"DrugItem","Data":null}]');
 INSERT INTO SceneData VALUES (2, 100, '[{"Id":2,"Table":"WeaponItem","Data":null},{"Id":2,"Table":"AmmoItem","Data":null},{"Id":1,"Table":"ArmorItem","Data":null},{"Id":1,"Table":"AquaItem","Data":null}]');
 
-INSERT INTO PickUpData VALUES (1, 2, 0, 5, 0, 0, 0, 1, '{"Id":2,"Table":"FoodItem","Data":null}', 'Village');
-INSERT INTO PickUpData VALUES (2, -3, 0, 4, 0, 0.7071068, 0, 0.7071068, '{"Id":1,"Table":"BatteryItem","Data":null}', 'Village');
-INSERT INTO PickUpData VALUES (3, 0, 1, 8, 0, 0, 0, 1, '{"Id":2,"Table":"GarbageItem","Data":null}', 'Village');
+INSERT INTO PickUpData VALUES (1, 2, 0, 5, 0, 0, 0, 1, '{"Id":2,"Table":"FoodItem","Data":null}', 'TestLevel1');
+INSERT INTO PickUpData VALUES (2, -3, 0, 4, 0, 0.7071068, 0, 0.7071068, '{"Id":1,"Table":"BatteryItem","Data":null}', 'TestLevel1');
+INSERT INTO PickUpData VALUES (3, 0, 1, 8, 0, 0, 0, 1, '{"Id":2,"Table":"GarbageItem","Data":null}', 'TestLevel1');

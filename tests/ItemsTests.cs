@@ -30,50 +30,41 @@ public class ItemsTests
     }
 
 
-    /// <summary>The objects that live across scenes (ApplicationManager and the persistent ones), the
-    /// game's scenes (the global map, Village with the player's start point and the preview camera,
-    /// each with its ItemDatabase) and the main menu.</summary>
+    /// <summary>The start booted (fresh: in new folders, otherwise a new session on the same ones) and
+    /// its main menu opened by the start screen's New game (fresh) or Resume game button.</summary>
     internal static MainMenuController StartGame(bool fresh)
     {
-        string persistent = World.PersistentDataPath, data = World.DataPath;
         if (fresh)
-            World.Fresh();
+            World.Boot();
         else
-            Host.Reset(persistent, data);
-        PlayerSaveManager.Reload();
-        ItemDatabaseFile.Make(World.DataPath);
-        Host.RegisterScene("Map", () => new GameObject("Item database").AddComponent<ItemDatabase>());
-        Host.RegisterScene("Village", () =>
         {
-            new GameObject("Item database").AddComponent<ItemDatabase>();
-            new GameObject("Start point").AddComponent<PlayerStartPoint>().transform.position = new Vector3(10, 0, 3);
-            new GameObject("Screenshot camera").AddComponent<Camera>().gameObject.AddComponent<ScreenshotCamera>().gameObject.SetActive(false);
-        });
-        Object.DontDestroyOnLoad(new GameObject("Application", typeof(ApplicationManager)));
-        Persistent();
-        MainMenuController menu = World.Make<MainMenuController>("Main menu");
-        menu.gameObject.AddComponent<Canvas>();
-        World.Set(menu, "levelName", "Map");
-        World.Set(menu, "newGameLevelName", "Village");
-        World.Set(menu, "loadingScreen", new GameObject("Loading screen"));
-        World.Set(menu, "onStartLoading", new UnityEngine.Events.UnityEvent());
-        World.Set(menu, "onLoading", new FloatEvent());
-        menu.gameObject.SetActive(true);
+            Program.Boot(World.PersistentDataPath, World.DataPath);
+            Host.Frame();
+        }
+        PlayerSaveManager.Reload();
+        while (!ItemDatabase.Instance.Ready)
+            Host.Frame();
+        StartScreen screen = Object.FindObjectOfType<StartScreen>();
+        World.Get<UnityEngine.UI.Button>(screen, fresh ? "newGame" : "resumeGame").onClick.Invoke();
         Host.Frames(3);
-        return menu;
+        return Object.FindObjectOfType<MainMenuController>();
     }
 
+    /// <summary>From the start: its start screen's New game, then the main menu's New game button;
+    /// then a new session's Continue button.</summary>
     [Fact]
     public void ANewGameIsSavedIntoTheAutosaveSlotAndResumedInANewSession()
     {
-        MainMenuController menu = StartGame(true);
-        menu.OnNewGameClick();
+        StartGame(true).transform.Find("New game").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Host.Frames(100);
 
-        Assert.Equal("Village", SceneManager.GetActiveScene().name);
+        Assert.Equal(Program.FirstLevelScene, SceneManager.GetActiveScene().name);
+        Assert.Equal(Object.FindObjectOfType<PlayerStartPoint>().transform.position, Player.Instance.transform.position);
+        Assert.Equal(new[] { "Battery", "Canned meat", "Rusty key" }, Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name).OrderBy(x => x));
         Assert.True(PlayerSaveManager.HasSave(SaveInfo.DefaultName));
         Assert.True(File.Exists(ItemDatabase.GetDatabasePath(0)));
         Assert.True((System.DateTime.Now - PlayerSaveManager.GetSaveDateTime(SaveInfo.DefaultName)).TotalMinutes < 1);
+        Assert.DoesNotContain(Debug.Logged, x => x.StartsWith("Error") || x.StartsWith("Exception"));
         Object.Destroy(Object.FindObjectsOfType<PickUpItem>().First(x => x.Item.Name == "Battery").gameObject);
         Player.Instance.transform.position = new Vector3(4, 0, 4);
         Host.Frame();
@@ -81,14 +72,14 @@ public class ItemsTests
         saveButton.OnUse(Player.Instance);
         Host.Frames(5);
 
-        menu = StartGame(false);
-        menu.OnResumeGameClick(0);
+        World.Get<UnityEngine.UI.Button>(StartGame(false), "continueButton").onClick.Invoke();
         Host.Frames(400);
 
-        Assert.Equal("Village", SceneManager.GetActiveScene().name);
+        Assert.Equal(Program.FirstLevelScene, SceneManager.GetActiveScene().name);
+        Assert.Equal(new Vector3(4, 0, 4), Player.Instance.transform.position);
         Assert.Equal(new[] { "Canned meat", "Rusty key" }, Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name).OrderBy(x => x));
         Transfer point = PlayerSaveManager.LoadSave<Transfer>("playerLocation");
-        Assert.Equal("Village", point.Scene.SceneName);
+        Assert.Equal(Program.FirstLevelScene, point.Scene.SceneName);
         Assert.NotNull(PlayerSaveManager.GetSpriteForSave(0));
     }
 
@@ -113,99 +104,19 @@ public class ItemsTests
         Assert.Contains("Battery", Object.FindObjectsOfType<PickUpItem>().Select(x => x.Item.Name));
     }
 
-    private static T Child<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    private static CellHolder Cells(Component parent, WearState wear)
-    {
-        CellHolder cells = Child<RectTransform>(parent, "Cells").gameObject.AddComponent<CellHolder>();
-        ((RectTransform)cells.transform).sizeDelta = new Vector2(400, 300);
-        cells.holderWear = wear;
-        return cells;
-    }
-
     private static Localization.LocalizedStringBundle Text(string format)
     {
         return new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString(format, SystemLanguage.English) });
-    }
-
-    /// <summary>What the game keeps across scenes: the sounds, the UI, the time, the item scripts,
-    /// the loot bag, the equipment with a head slot and a quick slot, the inventory (holder 1) and the
-    /// player with its first-person parts.</summary>
-    private static Inventory Persistent()
-    {
-        Program.RegisterResources();
-        var roots = new List<GameObject>
-        {
-            new GameObject("Audio", typeof(AudioManager)), new GameObject("UI", typeof(UIManager)),
-            new GameObject("Time", typeof(TimeCounter)), new GameObject("Scripts", typeof(ScriptExecutor))
-        };
-        DropBag bag = World.Make<DropBag>("Drop bag");
-        bag.gameObject.AddComponent<CanvasGroup>();
-        World.Set(bag, "weight", Child<UnityEngine.UI.Text>(bag, "Weight"));
-        World.Set(bag, "takeAll", Child<UnityEngine.UI.Button>(bag, "Take all"));
-        World.Set(bag, "m_scrollRect", Child<UnityEngine.UI.ScrollRect>(bag, "Scroll"));
-        World.Set(bag, "cellHolder", Cells(bag, WearState.Bag));
-        World.Set(bag, "weightString", Text("{0:f1}"));
-        bag.gameObject.SetActive(true);
-        Equpment equpment = World.Make<Equpment>("Equipment");
-        equpment.gameObject.AddComponent<CanvasGroup>();
-        World.Set(equpment, "holderWear", WearState.Player);
-        World.Set(equpment, "exitButton", Child<UnityEngine.UI.Button>(equpment, "Exit"));
-        World.Set(equpment, "armorText", Child<UnityEngine.UI.Text>(equpment, "Armor"));
-        foreach (string holder in new[] { "bodyHolder", "armorItemsHolder", "quickSelectHolder" })
-            World.Set(equpment, holder, Child<RectTransform>(equpment, holder));
-        EqupmentFrame head = Child<RectTransform>(World.Get<RectTransform>(equpment, "bodyHolder"), "Head").gameObject.AddComponent<EqupmentFrame>();
-        World.Set(head, "wearType", WearTypes.Head);
-        EqupmentFrameQuickSelect quick = Child<RectTransform>(World.Get<RectTransform>(equpment, "quickSelectHolder"), "Slot 1").gameObject.AddComponent<EqupmentFrameQuickSelect>();
-        World.Set(quick, "wearType", WearTypes.QuickSelect);
-        World.Set(quick, "m_index", 0);
-        World.Set(quick, "useTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Use"));
-        World.Set(quick, "showActionsTrigger", Child<UnityEngine.EventSystems.EventTrigger>(quick, "Actions"));
-        equpment.gameObject.SetActive(true);
-
-        Inventory inventory = World.Make<Inventory>("Inventory");
-        World.Set(inventory, "id", Key(1, "player"));
-        World.Set(inventory, "money", Child<UnityEngine.UI.Text>(inventory, "Money"));
-        World.Set(inventory, "weight", Child<UnityEngine.UI.Text>(inventory, "Weight"));
-        World.Set(inventory, "m_ScrollRect", Child<UnityEngine.UI.ScrollRect>(inventory, "Scroll"));
-        World.Set(inventory, "cellHolder", Cells(inventory, WearState.Inventory));
-        World.Set(inventory, "bottomString", Text("{0:f1}/{1}"));
-        World.Set(inventory, "moneyString", Text("{0}"));
-        inventory.gameObject.SetActive(true);
-
-        Player player = World.Make<Player>("Player");
-        GameObject go = player.gameObject;
-        foreach (System.Type part in new[] { typeof(AudioSource), typeof(FPPlayerEventHandler), typeof(FPPlayerDamageHandler), typeof(FPController), typeof(FPInputMobile) })
-            go.AddComponent(part);
-        Child<FPCamera>(player, "Camera").gameObject.AddComponent<Camera>();
-        GameObject handlers = Child<RadiationHandler>(player, "Handlers").gameObject;
-        handlers.AddComponent<ToxicityHandler>();
-        handlers.AddComponent<BleedingHandler>();
-        Child<Thrower>(player, "Thrower").gameObject.AddComponent<Animator>();
-        World.Set(player, "weaponHolder", Child<PlayerWeapon>(player, "Weapons"));
-        World.Set(player, "energyHandler", new EnergyHandler());
-        World.Set(player, "weightHandler", new WeightHandler());
-        World.Set(player, "flashLight", Child<Light>(player, "Flashlight").gameObject.AddComponent<FlashLight>());
-        go.SetActive(true);
-
-        roots.AddRange(new[] { bag.gameObject, equpment.gameObject, inventory.gameObject });
-        foreach (GameObject root in roots)
-            Object.DontDestroyOnLoad(root);
-        return inventory;
     }
 
     /// <summary>The backpack over a started item database, its items loaded.</summary>
     private static Inventory Backpack()
     {
         StartDatabase();
-        Inventory inventory = Persistent();
+        Program.RegisterResources();
+        Program.Persistent();
         Host.Frames(5);
-        return inventory;
+        return Inventory.Instance;
     }
 
     [Fact]
@@ -394,11 +305,11 @@ public class ItemsTests
     public void ASceneChangeBringsTheShippedStatsToTheSavedPickupsOfTheScene()
     {
         StartDatabase();
-        SceneManager.LoadScene("Village");
+        SceneManager.LoadScene(Program.FirstLevelScene);
         Host.Frame();
-        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        PickUpManager.Instance.CreatePickUpItems(Program.FirstLevelScene, false);
         Host.Frame();
-        PickUpManager.Instance.SavePickUpItems("Village");
+        PickUpManager.Instance.SavePickUpItems(Program.FirstLevelScene);
         using (var connection = new Mono.Data.Sqlite.SqliteConnection(ItemDatabase.DefaultConnectionString))
         {
             connection.Open();
@@ -409,10 +320,10 @@ public class ItemsTests
             }
         }
 
-        SQLite.Instance.UpdateSaveData("Village");
+        SQLite.Instance.UpdateSaveData(Program.FirstLevelScene);
 
-        Assert.Equal(45, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Canned meat").Item.Price);
-        Assert.Equal(0, SQLite.Instance.GetPickUp("Village").Find(x => x.Item.Name == "Rusty key").Item.Price);
+        Assert.Equal(45, SQLite.Instance.GetPickUp(Program.FirstLevelScene).Find(x => x.Item.Name == "Canned meat").Item.Price);
+        Assert.Equal(0, SQLite.Instance.GetPickUp(Program.FirstLevelScene).Find(x => x.Item.Name == "Rusty key").Item.Price);
     }
 
 
@@ -482,9 +393,9 @@ public class ItemsTests
     public void ASceneSavesItsPickupsAndPlacesThemAgainOnLoad()
     {
         StartDatabase();
-        SceneManager.LoadScene("Village");
+        SceneManager.LoadScene(Program.FirstLevelScene);
         Host.Frame();
-        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        PickUpManager.Instance.CreatePickUpItems(Program.FirstLevelScene, false);
         Host.Frame();
         PickUpItem[] placed = Object.FindObjectsOfType<PickUpItem>();
         Assert.Equal(new[] { "Battery", "Canned meat", "Rusty key" }, placed.Select(x => x.Item.Name).OrderBy(x => x));
@@ -494,11 +405,11 @@ public class ItemsTests
         bread.transform.position = new Vector3(7, 1, 7);
         Host.Frame();
 
-        PickUpManager.Instance.SavePickUpItems("Village");
+        PickUpManager.Instance.SavePickUpItems(Program.FirstLevelScene);
         foreach (PickUpItem pickUp in Object.FindObjectsOfType<PickUpItem>())
             Object.Destroy(pickUp.gameObject);
         Host.Frame();
-        PickUpManager.Instance.CreatePickUpItems("Village", false);
+        PickUpManager.Instance.CreatePickUpItems(Program.FirstLevelScene, false);
         Host.Frame();
 
         placed = Object.FindObjectsOfType<PickUpItem>();
