@@ -571,13 +571,13 @@ public class AITests
 
     /// <summary>
     /// The player as the game scene holds it (PlayerTests' rig), the application manager, and the
-    /// empty scene that every travel passes through.
+    /// start's scenes with the empty one that every travel passes through.
     /// </summary>
     private static Player TravellingPlayer()
     {
         Player player = PlayerTests.Rig();
         new GameObject("Application").AddComponent<ApplicationManager>();
-        Host.RegisterScene("Empty", () => { });
+        Program.RegisterScenes();
         return player;
     }
 

@@ -15,74 +15,20 @@ public class PlayerTests
         return child.AddComponent<T>();
     }
 
-    /// <summary>The equipment and drop bag screens that the player subscribes to.</summary>
-    internal static void Screens()
-    {
-        GameObject equipmentGo = new GameObject("Equipment");
-        equipmentGo.SetActive(false);
-        equipmentGo.AddComponent<CanvasGroup>();
-        Equpment equipment = equipmentGo.AddComponent<Equpment>();
-        World.Set(equipment, "exitButton", Child<Button>(equipmentGo, "Exit"));
-        World.Set(equipment, "armorText", Child<Text>(equipmentGo, "Armor"));
-        World.Set(equipment, "bodyHolder", Child<RectTransform>(equipmentGo, "Body"));
-        World.Set(equipment, "armorItemsHolder", Child<RectTransform>(equipmentGo, "Armor items"));
-        World.Set(equipment, "quickSelectHolder", Child<RectTransform>(equipmentGo, "Quick select"));
-        equipmentGo.SetActive(true);
+    /// <summary>The equipment, drop bag and inventory screens that the player subscribes to, as the
+    /// start's first level makes them.</summary>
+    internal static void Screens() => Program.Screens();
 
-        GameObject bagGo = new GameObject("Drop bag");
-        bagGo.SetActive(false);
-        bagGo.AddComponent<CanvasGroup>();
-        DropBag bag = bagGo.AddComponent<DropBag>();
-        World.Set(bag, "takeAll", Child<Button>(bagGo, "Take all"));
-        World.Set(bag, "cellHolder", Child<CellHolder>(bagGo, "Cells"));
-        bagGo.SetActive(true);
-
-        GameObject inventoryGo = new GameObject("Inventory");
-        inventoryGo.SetActive(false);
-        inventoryGo.AddComponent<CanvasGroup>();
-        Inventory inventory = inventoryGo.AddComponent<Inventory>();
-        World.Set(inventory, "cellHolder", Child<CellHolder>(inventoryGo, "Cells"));
-        World.Set(inventory, "weight", Child<Text>(inventoryGo, "Weight"));
-        World.Set(inventory, "bottomString", new Localization.LocalizedStringBundle(new[] { new Localization.LocalizedString("{0}/{1}", SystemLanguage.English) }));
-        inventoryGo.SetActive(true);
-    }
-
-    /// <summary>The player with its first-person parts, handlers, weapon holder and flashlight.</summary>
+    /// <summary>The player with its first-person parts, handlers, weapon holder and flashlight, and the
+    /// other objects that the start's first level keeps across scenes, over a started item database.</summary>
     internal static Player Rig()
     {
         PlayerSaveManager.Reload();
         Program.RegisterResources();
         ItemDatabaseFile.Make(World.DataPath);
         new GameObject("Items").AddComponent<ItemDatabase>();
-        Screens();
-        new GameObject("UI").AddComponent<UIManager>();
-        new GameObject("Audio").AddComponent<AudioManager>();
-        new GameObject("Time").AddComponent<TimeCounter>();
-        new GameObject("Scripts").AddComponent<ScriptExecutor>();
-        GameObject go = new GameObject("Player");
-        go.SetActive(false);
-        go.AddComponent<AudioSource>();
-        go.AddComponent<FPPlayerEventHandler>();
-        go.AddComponent<FPPlayerDamageHandler>();
-        go.AddComponent<FPController>();
-        go.AddComponent<FPInputMobile>();
-        Child<FPCamera>(go, "Camera").gameObject.AddComponent<Camera>();
-        GameObject handlers = new GameObject("Handlers");
-        handlers.transform.SetParent(go.transform, false);
-        handlers.AddComponent<RadiationHandler>();
-        handlers.AddComponent<ToxicityHandler>();
-        handlers.AddComponent<BleedingHandler>();
-        Child<Thrower>(go, "Thrower").gameObject.AddComponent<Animator>();
-        Light light = Child<Light>(go, "Flashlight");
-        FlashLight flashLight = light.gameObject.AddComponent<FlashLight>();
-        Player player = go.AddComponent<Player>();
-        World.Set(player, "weaponHolder", Child<PlayerWeapon>(go, "Weapons"));
-        World.Set(player, "energyHandler", new EnergyHandler());
-        World.Set(player, "weightHandler", new WeightHandler());
-        World.Set(player, "flashLight", flashLight);
-        World.Set(player, "money", (EncryptedInteger)100);
-        go.SetActive(true);
-        Host.Frame();
+        Player player = Program.Persistent();
+        Host.Frames(5);
         return player;
     }
 
