@@ -476,6 +476,7 @@ public class UITests
             character = new GameObject("Map character");
             character.SetActive(false);
             character.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            character.AddComponent<Animator>();
             character.AddComponent<GlobalMapCharacter>();
             character.SetActive(true);
 
@@ -505,6 +506,7 @@ public class UITests
             Set(panel, "buttonHeight", 80f);
             panel.gameObject.SetActive(true);
         });
+        Program.Persistent();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Global map");
         Host.Frames(3);
 
@@ -524,6 +526,6 @@ public class UITests
         Host.Frames(3);
 
         Assert.Single(content.GetComponentsInChildren<Button>());
-        Assert.DoesNotContain(Debug.Logged, x => x.Contains("UpdateLocationsList"));
+        Assert.DoesNotContain(Debug.Logged, x => x.StartsWith("Error") || x.StartsWith("Exception"));
     }
 }
