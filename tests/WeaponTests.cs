@@ -211,17 +211,17 @@ public class WeaponTests
     }
 
     /// <summary>
-    /// The game scene as the player meets it: the item database, the HUD, the equipment with its
-    /// hand slots, the bag, the inventory (loaded from the database: a pistol, 30 rounds for it...),
-    /// the weapon list with its hide button, and the player with camera, weapon holder and thrower.
-    /// The pistol's prefab is registered where the item names its model.
+    /// The game scene as the player meets it: the start's persistent objects, and what the level
+    /// adds for weapons: the item database (the inventory loads a pistol, 30 rounds for it... from
+    /// it), the hand slots of the equipment, the weapon list with its hide button, the HUD's weapon
+    /// fields, the throw button, and the player's hit maker and target, its weapons and thrower at
+    /// the eye-height camera. The pistol's prefab is registered where the item names its model.
     /// </summary>
     private static Player MakeGame()
     {
         NewWorld();
         ItemDatabaseFile.Make(World.DataPath);
         new GameObject("Item database").AddComponent<ItemDatabase>();
-        new GameObject("Audio").AddComponent<AudioManager>();
         MakeSkills();
         MakeWeaponPrefab<Pistol>("Weapons/Pistol", new Modules.General.WeaponRecoil.RifleAudio());
         MakeWeaponPrefab<AssaultRifle>("Weapons/Rifle", new Modules.General.WeaponRecoil.RifleAudio());
@@ -232,84 +232,35 @@ public class WeaponTests
         selector.gameObject.AddComponent<CanvasGroup>();
         World.Set(selector, "hideTextComponent", new GameObject("Hide text").AddComponent<Text>());
         new GameObject("Hide").AddComponent<WeaponHideButton>().transform.SetParent(selector.transform, false);
-
-        UIManager ui = World.Make<UIManager>("UI");
-        World.Set(ui, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
-        World.Set(ui, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
-        World.Set(ui, "message", new GameObject("Message").AddComponent<Text>());
-        ui.gameObject.SetActive(true);
-
-        Equpment equpment = World.Make<Equpment>("Equpment");
-        equpment.gameObject.AddComponent<CanvasGroup>();
-        RectTransform body = new GameObject("Body").AddComponent<RectTransform>();
-        body.gameObject.AddComponent<Image>();
-        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand, WearTypes.FastWeapon })
-        {
-            EqupmentFrame frame = World.Make<EqupmentFrame>(hand.ToString());
-            frame.gameObject.AddComponent<RectTransform>();
-            World.Set(frame, "wearType", hand);
-            frame.transform.SetParent(body, false);
-            frame.gameObject.SetActive(true);
-        }
-        World.Set(equpment, "bodyHolder", body);
-        World.Set(equpment, "armorItemsHolder", new GameObject("Armor").AddComponent<RectTransform>());
-        World.Set(equpment, "quickSelectHolder", new GameObject("Quick").AddComponent<RectTransform>());
-        World.Set(equpment, "exitButton", new GameObject("Exit").AddComponent<Button>());
-        World.Set(equpment, "holderWear", WearState.Player);
-        World.Set(equpment, "armorText", new GameObject("Armor value").AddComponent<Text>());
-        World.Set(equpment, "armorFeatureView", System.Array.CreateInstance(typeof(Equpment).GetNestedType("ArmorFeatureView", System.Reflection.BindingFlags.NonPublic), 0));
-        equpment.gameObject.SetActive(true);
-
-        DropBag bag = World.Make<DropBag>("Bag");
-        bag.gameObject.AddComponent<CanvasGroup>();
-        World.Set(bag, "takeAll", new GameObject("Take all").AddComponent<Button>());
-        World.Set(bag, "cellHolder", new GameObject("Bag cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
-        bag.gameObject.SetActive(true);
-
-        Inventory inventory = World.Make<Inventory>("Inventory");
-        inventory.gameObject.AddComponent<CanvasGroup>();
-        World.Set(inventory, "cellHolder", new GameObject("Inventory cells").AddComponent<RectTransform>().gameObject.AddComponent<CellHolder>());
-        World.Set(inventory, "weight", new GameObject("Weight").AddComponent<Text>());
-        World.Set(inventory, "money", new GameObject("Money").AddComponent<Text>());
-        IDKeyPair key = ScriptableObject.CreateInstance<IDKeyPair>();
-        World.Set(key, "id", 1);
-        World.Set(key, "key", "Player inventory");
-        World.Set(inventory, "id", key);
-        inventory.gameObject.SetActive(true);
-
+        Player player = Program.Persistent();
         selector.gameObject.SetActive(true);
 
-        GameObject go = new GameObject("Player");
-        go.SetActive(false);
-        go.AddComponent<AudioSource>();
-        World.Set(go.AddComponent<HitMaker>(), "hitLayers", (LayerMask)(~0));
-        go.AddComponent<TargetScript>().myTeamID = 1;
-        go.AddComponent<Sensors.DamageSensorDataProvider>();
-        go.AddComponent<FPPlayerEventHandler>();
-        go.AddComponent<FPController>();
-        go.AddComponent<FPInputMobile>();
-        go.AddComponent<FPPlayerDamageHandler>();
-        GameObject camera = new GameObject("Camera");
-        camera.transform.SetParent(go.transform, false);
-        camera.transform.localPosition = new Vector3(0, 1.6f, 0);
-        camera.AddComponent<Camera>();
-        camera.AddComponent<FPCamera>();
-        GameObject weapons = new GameObject("Weapons");
-        weapons.transform.SetParent(camera.transform, false);
-        GameObject thrower = new GameObject("Thrower");
-        thrower.transform.SetParent(camera.transform, false);
+        // The equipment gathered its slots on waking; the level's hand slots join them.
+        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand, WearTypes.FastWeapon })
+        {
+            EqupmentFrame frame = new GameObject(hand.ToString()).AddComponent<Image>().gameObject.AddComponent<EqupmentFrame>();
+            World.Set(frame, "wearType", hand);
+            frame.transform.SetParent(World.Get<RectTransform>(Equpment.Instance, "bodyHolder"), false);
+            World.Get<List<EqupmentFrame>>(Equpment.Instance, "bodyFrame").Add(frame);
+        }
+        World.Set(UIManager.Instance, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
+        World.Set(UIManager.Instance, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
+        World.Set(UIManager.Instance, "message", new GameObject("Message").AddComponent<Text>());
+
+        World.Set(player.gameObject.AddComponent<HitMaker>(), "hitLayers", (LayerMask)(~0));
+        player.gameObject.AddComponent<TargetScript>().myTeamID = 1;
+        player.gameObject.AddComponent<Sensors.DamageSensorDataProvider>();
+        Transform camera = Object.FindObjectOfType<FPCamera>().transform;
+        camera.localPosition = new Vector3(0, 1.6f, 0);
+        World.Get<PlayerWeapon>(player, "weaponHolder").transform.SetParent(camera, false);
+        Thrower thrower = Object.FindObjectOfType<Thrower>();
+        thrower.transform.SetParent(camera, false);
         // The thrower's hands rest in their Idle state.
-        thrower.AddComponent<Animator>().Play("Idle", 0, 5f);
-        thrower.AddComponent<Thrower>();
+        thrower.GetComponent<Animator>().Play("Idle", 0, 5f);
         GameObject throwButton = new GameObject("Throw button");
         throwButton.AddComponent<CanvasGroup>();
         throwButton.AddComponent<EventTrigger>();
         throwButton.AddComponent<ThrowButton>();
-        Player player = go.AddComponent<Player>();
-        World.Set(player, "weaponHolder", weapons.AddComponent<PlayerWeapon>());
-        World.Set(player, "weightHandler", new WeightHandler());
-        World.Set(player, "energyHandler", new EnergyHandler());
-        go.SetActive(true);
         Host.Frames(5);
         return player;
     }
