@@ -48,14 +48,11 @@ public class PlayerTests
     }
 
     /// <summary>
-    /// The special item worn in a slot of its wear type, its model's prefab registered at its ModelPath.
+    /// The special item worn in the slot of its wear type, its model's prefab registered at its ModelPath.
     /// </summary>
     static IconItem Wear(SpecialItem item, GameObject model)
     {
         Resources.Register(item.ModelPath, model);
-        EqupmentFrame slot = Child<Image>(World.Get<RectTransform>(Equpment.Instance, "bodyHolder").gameObject, "Slot").gameObject.AddComponent<EqupmentFrame>();
-        World.Set(slot, "wearType", item.WearType);
-        World.Get<List<EqupmentFrame>>(Equpment.Instance, "bodyFrame").Add(slot);
         IconItem icon = Icon(item);
         Equpment.Instance.AddItem(icon);
         Host.Frame();
@@ -404,7 +401,9 @@ public class PlayerTests
         Player player = Rig();
         GameObject zone = new GameObject("Hot spot");
         zone.transform.position = new Vector3(0f, 0f, 5f);
-        zone.AddComponent<BoxCollider>().isTrigger = true;
+        BoxCollider area = zone.AddComponent<BoxCollider>();
+        area.isTrigger = true;
+        area.size = new Vector3(1f, 4f, 1f);
         zone.AddComponent<DamageZone>();
         GameObject detectorGo = Host.MakePrefab(new GameObject("Detector"));
         DetectorController controller = detectorGo.AddComponent<DetectorController>();

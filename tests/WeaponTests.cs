@@ -213,9 +213,8 @@ public class WeaponTests
     /// <summary>
     /// The game scene as the player meets it: the start's persistent objects, and what the level
     /// adds for weapons: the item database (the inventory loads a pistol, 30 rounds for it... from
-    /// it), the hand slots of the equipment, the weapon list with its hide button, the HUD's weapon
-    /// fields, the throw button, and the player's hit maker and target, its weapons and thrower at
-    /// the eye-height camera. The pistol's prefab is registered where the item names its model.
+    /// it), the weapon list with its hide button, the HUD's weapon fields, the throw button, and the
+    /// player's hit maker and target. The pistol's prefab is registered where the item names its model.
     /// </summary>
     private static Player MakeGame()
     {
@@ -235,14 +234,6 @@ public class WeaponTests
         Player player = Program.Persistent();
         selector.gameObject.SetActive(true);
 
-        // The equipment gathered its slots on waking; the level's hand slots join them.
-        foreach (WearTypes hand in new[] { WearTypes.RightHand, WearTypes.LeftHand, WearTypes.FastWeapon })
-        {
-            EqupmentFrame frame = new GameObject(hand.ToString()).AddComponent<Image>().gameObject.AddComponent<EqupmentFrame>();
-            World.Set(frame, "wearType", hand);
-            frame.transform.SetParent(World.Get<RectTransform>(Equpment.Instance, "bodyHolder"), false);
-            World.Get<List<EqupmentFrame>>(Equpment.Instance, "bodyFrame").Add(frame);
-        }
         World.Set(UIManager.Instance, "weaponSkin", new GameObject("Weapon skin").AddComponent<Image>());
         World.Set(UIManager.Instance, "ammoCount", new GameObject("Ammo count").AddComponent<Text>());
         World.Set(UIManager.Instance, "message", new GameObject("Message").AddComponent<Text>());
@@ -250,13 +241,8 @@ public class WeaponTests
         World.Set(player.gameObject.AddComponent<HitMaker>(), "hitLayers", (LayerMask)(~0));
         player.gameObject.AddComponent<TargetScript>().myTeamID = 1;
         player.gameObject.AddComponent<Sensors.DamageSensorDataProvider>();
-        Transform camera = Object.FindObjectOfType<FPCamera>().transform;
-        camera.localPosition = new Vector3(0, 1.6f, 0);
-        World.Get<PlayerWeapon>(player, "weaponHolder").transform.SetParent(camera, false);
-        Thrower thrower = Object.FindObjectOfType<Thrower>();
-        thrower.transform.SetParent(camera, false);
         // The thrower's hands rest in their Idle state.
-        thrower.GetComponent<Animator>().Play("Idle", 0, 5f);
+        Object.FindObjectOfType<Thrower>().GetComponent<Animator>().Play("Idle", 0, 5f);
         GameObject throwButton = new GameObject("Throw button");
         throwButton.AddComponent<CanvasGroup>();
         throwButton.AddComponent<EventTrigger>();
