@@ -220,7 +220,6 @@ public class ServicesTests
         Singleton<ApplicationManager>.Instance.CreateGameSave();
         CloudSaveLoadWindow loading = Open(CloudButton(false));
         loading.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
-        Debug.Logged.Clear();
         Answer(loading, "loadBivariantWindow");
         Host.Frames(300);
         Assert.Equal(money, Player.Instance.Money);
