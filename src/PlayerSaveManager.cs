@@ -187,7 +187,7 @@ public static class PlayerSaveManager
     /// Any file at all in the save folder counts, including the temp save and screenshots. A missing
     /// folder (the start screen's New game deletes it) holds none.
     /// </summary>
-    public static bool HasAnySave() => Directory.Exists(Application.persistentDataPath + Path.AltDirectorySeparatorChar + SaveInfo.Folder) && Directory.GetFiles(Application.persistentDataPath + Path.AltDirectorySeparatorChar + SaveInfo.Folder + Path.AltDirectorySeparatorChar).Length != 0;
+    public static bool HasAnySave() => Directory.Exists(GetSaveFolder()) && Directory.GetFiles(GetSaveFolder()).Length != 0;
 
     public static string SavePath => GetSavePath(-1);
 
