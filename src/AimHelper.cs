@@ -203,9 +203,9 @@ public class AimHelper : MonoBehaviour
         }
 
         var dataProvider = currentTarget.GetComponent<AutoAimDataProvider>();
-        // Aims at the provider's point when one exists, otherwise at targetObjectTransform. That
-        // field is not null-checked here, unlike in AimFactor.
-        var pos = (dataProvider ? dataProvider.AimPosition : currentTarget.targetObjectTransform.position) - fpCamera.transform.position;
+        // Aims at the provider's point when one exists, otherwise at targetObjectTransform. When
+        // that field is unset it falls back to the target's own transform, as in AimFactor.
+        var pos = (dataProvider ? dataProvider.AimPosition : (currentTarget.targetObjectTransform ? currentTarget.targetObjectTransform : currentTarget.transform).position) - fpCamera.transform.position;
         var ratio = pos.magnitude / aimDistance;
         var speed = speedOverDistance.Evaluate(ratio) * aimPower * scaler;
         if (dataProvider)
