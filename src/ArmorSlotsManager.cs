@@ -91,7 +91,7 @@ public class ArmorSlotsManager : MonoBehaviour
             return;
         }
 
-        var armorFeature = armor.Features.Find(x => x.Type == ArmorFeature.TYPE.SlotsCount);
+        var armorFeature = armor.Features?.Find(x => x.Type == ArmorFeature.TYPE.SlotsCount);
 
         if (armorFeature == null)
         {
