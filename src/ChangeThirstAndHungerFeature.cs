@@ -27,8 +27,7 @@ public class ChangeThirstAndHungerFeature : MonoBehaviour, IInitializableSpecial
 
     private void Update()
     {
-        // This time-scaled value is computed, but Burn and Eat below receive the unscaled
-        // per-second amount.
+        // This time-scaled value is what Burn and Eat below receive.
         float value = amountPerSecond * TimeCounter.Instance.DeltaTime;
 
         HungryHandler.Hungry level = null;
@@ -51,10 +50,10 @@ public class ChangeThirstAndHungerFeature : MonoBehaviour, IInitializableSpecial
         switch (effectType)
         {
             case Effect.Add:
-                level.Burn(amountPerSecond);
+                level.Burn(value);
                 break;
             case Effect.Remove:
-                level.Eat(amountPerSecond);
+                level.Eat(value);
                 break;
         }
     }
