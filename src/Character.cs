@@ -51,7 +51,7 @@ public class Character : MonoBehaviour
         viewAngle.x += mouseX * sensitivity;
         viewAngle.y -= mouseY * sensitivity;
         // This allows to set the vertical clamping
-        viewAngle.y = Mathf.Clamp(viewAngle.y, -120, 120);
+        viewAngle.y = Mathf.Clamp(viewAngle.y, -90, 90);
 
         transform.rotation = Quaternion.AngleAxis(viewAngle.x, Vector3.up);
         viewCamera.transform.localRotation = Quaternion.identity;
