@@ -183,9 +183,10 @@ public class Crosshair : MonoBehaviour
 
     private void LateUpdate()
     {
-        // Visibility is re-applied every frame, so it overrides the enabled flag set by
-        // UpdateView, SetSprite and SetImageEnabled while zoom or binoculars are active.
-        m_image.enabled = ShouldBeVisible;
+        // Visibility is re-applied every frame through the renderer alpha, so it hides the image
+        // while zoom or binoculars are active and leaves the enabled flag set by UpdateView,
+        // SetSprite and SetImageEnabled untouched.
+        m_image.canvasRenderer.SetAlpha(ShouldBeVisible ? 1f : 0f);
 
         if(EventManager.Instance.IsInputFreezed)
         {

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField]
@@ -35,6 +35,8 @@ namespace UnityEngine.UI
         }
 
         public RectTransform rectTransform => transform as RectTransform;
+
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
 
         // No renderer fades here: the alpha is reached at once.
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
