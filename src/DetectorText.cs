@@ -84,23 +84,23 @@ public class DetectorText : MonoBehaviour, IOnSpecialItemCreateHandler
             displayValue = Mathf.Lerp(displayValue, currentValue, valueChangeSpeed * Time.deltaTime);
 
             // With randomnessChance at 0.8, a new offset is picked in about 20% of frames;
-            // otherwise the old offset is added again.
+            // otherwise the old offset is kept.
             if (UnityEngine.Random.Range(0f, 1f) > randomnessChance)
             {
                 currentRandom = UnityEngine.Random.Range(-fluctuation * 0.5f, fluctuation * 0.5f);
             }
 
-            // The offset is added every frame on top of the lerped value, so the display keeps
+            // The offset is added on top of the lerped value only for display, so the display keeps
             // wandering around the target.
-            displayValue += currentRandom;
+            float shownValue = displayValue + currentRandom;
 
             // The shown value never goes below zero.
-            if (displayValue < 0f)
+            if (shownValue < 0f)
             {
-                displayValue = 0f;
+                shownValue = 0f;
             }
 
-            Text.text = displayValue.ToString("0.0");
+            Text.text = shownValue.ToString("0.0");
 
             yield return null;
         }
