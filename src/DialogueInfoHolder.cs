@@ -107,9 +107,9 @@ public class DialogueInfoHolder : MonoBehaviour
                 // total times they were played.
                 return data.DialoguesTags.Count;
             }
-            // Passing true here adds a zero-count entry as a side effect, so the null check after
-            // it never returns.
-            DialogueData.DialogueInfo dialogueInfo = data.GetInfo(dialogue, true);
+            // Passing false here keeps a lookup from adding a zero-count entry, so an unknown
+            // dialogue returns 0.
+            DialogueData.DialogueInfo dialogueInfo = data.GetInfo(dialogue, false);
             if(dialogueInfo == null)
             {
                 return 0;
