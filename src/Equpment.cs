@@ -280,9 +280,11 @@ public class Equpment : Singleton<Equpment>
 
             EqupmentFrame frame = null;
             frame = unweared != WearTypes.None ? this.GetFrame(unweared) : this.GetFreeFrame(icon.Item.WearType, WearTypes.None);
+            if (frame == null)
+                return;
             icon.Item.wearState = this.holderWear;
-            // No null check here, unlike the weapon branch, so an armour item with no matching
-            // free frame throws.
+            // As in the weapon branch, an armour item with no matching free frame is not
+            // restored.
             this.SetItemImage(icon, frame);
             frame.SetIcon(icon);
             this.SendCreateItem(icon);
