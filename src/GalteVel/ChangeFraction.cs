@@ -30,6 +30,11 @@ namespace GalteVel
                     target = npcController.Target;
                 }
             }
+            if (target == null)
+            {
+                Debug.LogError("ChangeFraction: no NPC character with a target was found on the referenced object.");
+                return;
+            }
             target.myTeamID = fractionToBeSet.Reference;
             // Forces team info to recompute after the team id changes.
             TeamsInfo.Info.ForceUpdate();
