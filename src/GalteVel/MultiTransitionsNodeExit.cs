@@ -101,7 +101,7 @@ namespace GalteVel
                 var conditionalTransition = transition as IConditionalTransition;
                 // A transition that is not an IConditionalTransition is taken unconditionally. The
                 // first match in list order wins.
-                if (conditionalTransition == null && transition != null || conditionalTransition.IsSatisfied)
+                if (conditionalTransition == null && transition != null || conditionalTransition != null && conditionalTransition.IsSatisfied)
                 {
                     return transition;
                 }
