@@ -108,9 +108,10 @@ namespace GalteVel
                     }
                     else 
                     {
-                        // Only the FieldInfo is kept; obj is not advanced, so a later name token
-                        // is still looked up on the same object's type.
+                        // The FieldInfo is kept and obj is advanced to the field's value, so a later
+                        // token is looked up on that value.
                         field = GetFieldInfoFullHierarchy(token.TokenString, type);
+                        obj = field?.GetValue(obj);
                     }
                 }
             }
@@ -137,9 +138,11 @@ namespace GalteVel
         /// </summary>
         public static void SetValueByPath(object obj, object value, ValuePath path)
         {
+            var parents = new List<object>();
             for (int i = 0; i < path.Count - 1; i++)
             {  
                 System.Type type = obj?.GetType();
+                parents.Add(obj);
                 Token token = path[i];
                 if (token.IsIndex)
                 {
@@ -168,9 +171,30 @@ namespace GalteVel
             }
             else 
             {
-                // Uses the runtime type of the container reached by the walk. For a value-type
-                // container the write lands on a boxed copy and does not reach the owner.
+                // Uses the runtime type of the container reached by the walk. A value-type
+                // container is a boxed copy, so it is written back up the path below.
                 GetFieldInfoFullHierarchy(last_token.TokenString, obj.GetType()).SetValue(obj, value);
+            }
+            for (int i = path.Count - 2; i >= 0; i--)
+            {
+                if (obj == null || !obj.GetType().IsValueType)
+                {
+                    break;
+                }
+                var parent = parents[i];
+                if (path[i].IsIndex)
+                {
+                    (parent as System.Collections.IList)[path[i].Index] = obj;
+                }
+                else if (parent is System.Collections.IList)
+                {
+                    break;
+                }
+                else
+                {
+                    GetFieldInfoFullHierarchy(path[i].TokenString, parent.GetType()).SetValue(parent, obj);
+                }
+                obj = parent;
             }
         }
 
