@@ -66,7 +66,7 @@ namespace GalteVel
 					// An object is saved only if the state machine allows it and its class carries
 					// SerializableStateMachineObjectAttribute.
 					if(ReflectionUtility.GetDescriptor(obj.GetType()).AttributesInfoHolder.HasAttribute< SerializableStateMachineObjectAttribute>(false))
-						savedElements.Add(new SerializedStatemachineElement() { Id = i, SerializedData = JsonUtility.ToJson(obj) });
+						savedElements.Add(new SerializedStatemachineElement() { Id = obj.ID, SerializedData = JsonUtility.ToJson(obj) });
 				}
 			}
 			
