@@ -196,10 +196,10 @@ namespace GalteVel
                     else
                     {
                         newObject = Instantiate(originalObject);
+                        // Each copy records its index in the original list as its original ID, so
+                        // GetObjectByOriginalID can map back after indices shift.
+                        originalIDFieldDescriptor.Info.SetValue(newObject, i);
                     }
-                    // Each copy records its index in the original list as its original ID, so
-                    // GetObjectByOriginalID can map back after indices shift.
-                    originalIDFieldDescriptor.Info.SetValue(newObject, i);
                 }
                 else
                 {
@@ -216,8 +216,10 @@ namespace GalteVel
             }
 
             // The owner is written through the field by reflection for every part, shared ones
-            // included, before any part restores its own references.
+            // included, before any part restores its own references. Shared parts keep their own
+            // links and get their real owner back at the end.
             var fieldDescriptor = ReflectionUtility.GetDescriptor<StateMachineObject>().FieldsInfo.GetFieldDescriptor("owner");
+            var owners = original.objects.ConvertAll(x => x ? x.Owner : null);
             for (int i = 0; i < objects.Count; i++)
             {
                 if (objects[i])
@@ -244,7 +246,17 @@ namespace GalteVel
                     Debug.LogWarning("Null object in the state machine");
                     continue;
                 }
-                obj.RestoreReferences();
+                if (obj != original.objects[i])
+                {
+                    obj.RestoreReferences();
+                }
+            }
+            for (int i = 0; i < objects.Count; i++)
+            {
+                if (objects[i] && objects[i] == original.objects[i])
+                {
+                    fieldDescriptor.Info.SetValue(objects[i], owners[i]);
+                }
             }
         }
 
