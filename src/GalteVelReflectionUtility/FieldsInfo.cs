@@ -110,8 +110,8 @@ namespace GalteVelReflectionUtility
         public FieldsInfo(TypeDescriptor inDescriptor)
         {
             typeDescriptor = inDescriptor;
-            // Instance and static, public and non-public fields declared or visible on this type.
-            infos = typeDescriptor.Type.GetFields(flags);
+            // Instance and static, public and non-public fields declared on this type.
+            infos = typeDescriptor.Type.GetFields(flags | System.Reflection.BindingFlags.DeclaredOnly);
             for (int i = 0; i < infos.Length; ++i)
             {
                 System.Reflection.FieldInfo info = infos[i];
@@ -126,8 +126,8 @@ namespace GalteVelReflectionUtility
                 {
                     FieldDescriptor fieldDescriptor = baseDescriptor.FieldsInfo.GetFieldDescriptor(j);
                     // FieldDescriptor does not override Equals, so this check compares references
-                    // only; a base field already reflected here as a separate FieldDescriptor is
-                    // still added again.
+                    // only; own fields are reflected with DeclaredOnly, so no base field is
+                    // already present as a separate FieldDescriptor.
                     if (!this.fieldInfos.Contains(fieldDescriptor))
                     {
                         this.fieldInfos.Add(fieldDescriptor);
