@@ -31,7 +31,7 @@ namespace GalteVelReflectionUtility
             return this.descriptors[inIndex];
         }
 
-        private static BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        private static BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
         private List<MethodDescriptor> descriptors = new List<MethodDescriptor>();
         internal MethodsInfo(TypeDescriptor inDescriptor)
         {
