@@ -54,6 +54,7 @@ public class GlobalMapController : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
+        onExitWasSent = false;
         EventManager.Instance.SendEnterToGlobalMap();
         EventManager.Instance.OnExitFromGlobalMap += OnExit;
     }
