@@ -15,9 +15,25 @@ public class GlobalMapLocation : MonoBehaviour
     [SerializeField]
     private bool isOpenByDefault;
 
+    private StateHost stateHost;
+
     private void Start()
     {
-        TaskExtention.StartTask(this, UpdateLocationState());
+        stateHost = new GameObject(name + " state").AddComponent<StateHost>();
+        stateHost.transform.SetParent(transform.parent, false);
+        stateHost.StartCoroutine(UpdateLocationState());
+    }
+
+    private void OnDestroy()
+    {
+        if (stateHost != null)
+        {
+            Destroy(stateHost.gameObject);
+        }
+    }
+
+    private class StateHost : MonoBehaviour
+    {
     }
 
     private IEnumerator UpdateLocationState()
@@ -32,17 +48,16 @@ public class GlobalMapLocation : MonoBehaviour
 
         // Polls every half second so saved changes show up without a reload; a saved value
         // overrides isOpenByDefault.
+        bool? shown = null;
         while (true)
         {
-            if (PlayerSaveManager.HasKey(Key + id))
+            bool state = PlayerSaveManager.HasKey(Key + id) ? PlayerSaveManager.LoadSave<bool>(Key + id) : isOpenByDefault;
+            // This loop runs on a separate host object, so hiding this object does not stop the
+            // polling; a state is set only when it changes, so a location the cheat opened stays open.
+            if (state != shown)
             {
-                // Hiding this object also stops its coroutines, so once deactivated it is not
-                // polled again by this loop.
-                gameObject.SetActive(PlayerSaveManager.LoadSave<bool>(Key + id));
-            }
-            else
-            {
-                gameObject.SetActive(isOpenByDefault);
+                shown = state;
+                gameObject.SetActive(state);
             }
 
             yield return new WaitForSeconds(0.5f);
