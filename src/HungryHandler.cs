@@ -22,8 +22,8 @@ public class HungryHandler : MonoBehaviour
         internal Image skin = null;
         internal Image hightlight = null;
         /// <summary>
-        /// Remembers the level at save time so that Reset can restore it. Until the first save the
-        /// remembered level is 0.
+        /// Remembers the level at save time so that Reset can restore it. Until the first save or
+        /// load the remembered level is 0.
         /// </summary>
         public void OnSave()
         {
@@ -408,7 +408,9 @@ public class HungryHandler : MonoBehaviour
         if (save != null)
         {
             hungryLevel.hungry = save.HungryLevel;
+            hungryLevel.OnSave();
             thirstyLevel.hungry = save.ThirstyLevel;
+            thirstyLevel.OnSave();
         }
     }
 
@@ -435,11 +437,13 @@ public class HungryHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Reloads the saved levels directly and does not call Hungry.Reset.
+    /// Reloads the saved levels and calls Hungry.Reset so the icons and damage follow them.
     /// </summary>
     void Reset()
     {
         Load();
+        hungryLevel.Reset();
+        thirstyLevel.Reset();
     }
 
     /// <summary>
