@@ -260,7 +260,7 @@ public class IconItem : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
 
     public void EndDrag(PointerEventData eventData)
     {
-        if (moved)
+        if (!moved)
         {
             IEndDragHandler endDragHandler = transform.parent.GetComponentInParent<IEndDragHandler>();
             if (endDragHandler != null)
