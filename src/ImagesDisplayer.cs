@@ -133,6 +133,11 @@ public class ImagesDisplayer : MonoBehaviour
             yield return null;
         }
 
+        if (!nofified)
+        {
+            oncrossingCenter();
+        }
+
         // Ensures the final colour even when the last frame overshoots transitionTime.
         fader.color = transitionColor.Evaluate(1);
     }
@@ -160,6 +165,11 @@ public class ImagesDisplayer : MonoBehaviour
             text.color = color;
 
             yield return null;
+        }
+
+        if (!nofified)
+        {
+            oncrossingCenter();
         }
 
         var endloop = text.color;
