@@ -227,7 +227,6 @@ public class Inventory : ItemHolder
         view = GetComponent<CanvasGroup>();
         // Weight label refreshes whenever the cell holder's total changes.
         cellHolder.OnUpdateWeight = UpdateWeight;
-        Equpment.Instance.OnDropItem += OnEqupment_DropItem;
     }
 
     /// <summary>
@@ -304,6 +303,7 @@ public class Inventory : ItemHolder
         EventManager.Instance.OnLevelReloadEnd += MakeRestart;
         EventManager.Instance.OnAmmoChanged += OnAmmoAmountChanged;
         EventManager.Instance.OnInventoryAccessStateChanged += OnInventoryAccessStateChanged;
+        Equpment.Instance.OnDropItem += OnEqupment_DropItem;
         Equpment.Instance.OnWearItem += RemoveIcon;
         EventManager.Instance.OnPreviewStateChanged += OnPreviewStateChanged;
         EventManager.Instance.OnLoadFinalStage += OnReloadEnd;
@@ -320,7 +320,7 @@ public class Inventory : ItemHolder
         EventManager.Instance.OnLevelReloadEnd -= MakeRestart;
         EventManager.Instance.OnAmmoChanged -= OnAmmoAmountChanged;
         EventManager.Instance.OnInventoryAccessStateChanged -= OnInventoryAccessStateChanged;
-        // Subscribed in Awake, not OnEnable, so re-enabling does not restore this handler.
+        // Subscribed in OnEnable, so re-enabling restores this handler.
         Equpment.Instance.OnDropItem -= OnEqupment_DropItem;
         Equpment.Instance.OnWearItem-= RemoveIcon;
         EventManager.Instance.OnPreviewStateChanged -= OnPreviewStateChanged;
@@ -456,10 +456,10 @@ public class Inventory : ItemHolder
             Debug.LogError("Can't find icon for item");
             return;
         }
-        // Taken off first so equipment no longer holds the icon when it is destroyed; count 0
-        // removes the whole stack.
+        // Taken off first so equipment no longer holds the icon when it is destroyed; the full
+        // count removes the whole stack.
         Equpment.Instance.TakeOffItem(iconToDestroy, true);
-        DropItem(iconToDestroy, 0, true);
+        DropItem(iconToDestroy, iconToDestroy.Item.Count, true);
     }
 
     void RemoveIcon(IconItem icon, bool playSound)
