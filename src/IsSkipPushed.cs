@@ -13,6 +13,7 @@ public class IsSkipPushed : Condition, IOnEnterHandler, IOnExitHandler
     /// </summary>
     void IOnEnterHandler.OnEnter(Transition transition)
     {
+        pushed = false;
         ImagesDisplayer.Displayer.OnSkipPushed += OnPushed;
     }
 
