@@ -57,7 +57,7 @@ public static class ItemActions {
 		switch (icon.Item.wearState)
 		{
 		case WearState.ItemsForSale:
-			RemoveFromSale(icon);
+			RemoveFromSale(icon, true);
 			break;
 		case WearState.Bag:
 			BagTake(icon, true);
@@ -82,7 +82,7 @@ public static class ItemActions {
 		WeaponItem weaponItem = icon.Item as WeaponItem;
 		// With a target stack, unloading only merges into ammo of the same prefab; a mismatch
 		// leaves the weapon loaded and returns false.
-		if (target != null && weaponItem.Ammo.PrefabName != target.PrefabName)
+		if (target != null && (weaponItem.Ammo == null || weaponItem.Ammo.PrefabName != target.PrefabName))
 		{
 			return false;
 		}
@@ -121,6 +121,10 @@ public static class ItemActions {
 	private static void UnloadSellWeapon(IconItem curIcon)
 	{
 		WeaponItem weaponItem = curIcon.Item as WeaponItem;
+		if (weaponItem.Ammo == null || weaponItem.Ammo.Count == 0)
+		{
+			return;
+		}
 		AmmoItem ammoItem = weaponItem.Unload();
 		UIManager.Instance.CreateSellIcon(ammoItem);
 		PlayUnloadSound(curIcon);
@@ -508,6 +512,10 @@ public static class ItemActions {
 	{
 		DisableBacklight(curIcon);
 		WeaponItem weaponItem = curIcon.Item as WeaponItem;
+		if (weaponItem.Ammo == null || weaponItem.Ammo.Count == 0)
+		{
+			return;
+		}
 		ItemSoundProvider component = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
 		// The sound choice is read before Unload, and the clip plays after the new ammo icon
 		// exists.
