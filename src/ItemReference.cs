@@ -36,7 +36,7 @@ public class ItemReference
     {
         get
         {
-            if (item != null) return item;
+            if (item != null) return item.Copy();
             // The cheap hash test runs before the full path comparison.
             int hash = prefabName.GetHashCode();
             item = Inventory.AllItems.Find(x =>
