@@ -75,6 +75,8 @@ public class Lock : BaseLock
             if (icon == null)
             {
                 var item = Inventory.AllItems.Find(x => x.PickUpPath == key.PrefabName);
+                if (item == null)
+                    return null;
                 Sprite holder = null;
 
                 if (!spriteByPrefabPath.TryGetValue(item.PickUpPath, out holder))
