@@ -602,11 +602,14 @@ public class NPC : ItemHolder, InteractionObject, IStateMachineOwner, IAdditiona
 
     private void UpdateItems()
     {
-        // First open without a pending refresh loads the default stock id, not the one chosen in
-        // Load.
+        // First open without a pending refresh loads the stock id chosen in Load, unless the save
+        // already holds the stock, which is kept under the default id.
         if (!isLoaded && !shouldUpdateItems)
         {
-            LoadItemsImmediately(false, id);
+            bool stockSaved = id != null && PlayerSaveManager.HasKey(ItemSaveInfo.SavePath)
+                && PlayerSaveManager.LoadSave<ItemSaveInfo>(ItemSaveInfo.SavePath).HasHolder(id.Id);
+            IDKeyPair restoredId = stockSaved ? null : alternatives.Find(x => x != null && x.Id == currentID);
+            LoadItemsImmediately(false, restoredId != null ? restoredId : id);
         }
 
         if (!shouldUpdateItems)
@@ -619,6 +622,7 @@ public class NPC : ItemHolder, InteractionObject, IStateMachineOwner, IAdditiona
         List<IDKeyPair> avaliableAlternatives = alternatives.FindAll(x => x != null);
 
         IDKeyPair chosenId = avaliableAlternatives.Count > 0 ? avaliableAlternatives[UnityEngine.Random.Range(0, avaliableAlternatives.Count)] : id;
+        currentID = chosenId != null ? chosenId.Id : -1;
 
         // Money is replaced, not added to, with a whole amount in [minMoney, maxMoney), e.g. 3000
         // to 7999 by default.
@@ -672,9 +676,13 @@ public class NPC : ItemHolder, InteractionObject, IStateMachineOwner, IAdditiona
             {
                 StartDialogue(player);
             }
-            else
+            else if (canTrade)
             {
                 StartTrading();
+            }
+            else
+            {
+                EventManager.Instance.UnlockInput(this);
             }
         }
     }
