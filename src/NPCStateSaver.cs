@@ -118,15 +118,15 @@ public class NPCStateSaver : MonoBehaviour, IEnableHandler
 
         public bool TryRestoreTo(GameObject obj, Transform root)
         {
-            // Looks on the object itself first, then under root. If root is null and the object
-            // lacks the component, this throws.
+            // Looks on the object itself first, then under root. If root is null, the object's
+            // own children are searched instead.
             MonoBehaviour comp = obj.GetComponent(componentName) as MonoBehaviour;
             var interfaceRef = comp as INPCStateProvider;
             if (interfaceRef == null)
             {
                 // Type.GetType with a bare full name only resolves types from the executing
                 // assembly or mscorlib.
-                comp = root.GetComponentInChildren(Type.GetType(componentName)) as MonoBehaviour;
+                comp = (root != null ? root : obj.transform).GetComponentInChildren(Type.GetType(componentName)) as MonoBehaviour;
                 interfaceRef = comp as INPCStateProvider;
             }
             if (interfaceRef == null)
