@@ -52,7 +52,8 @@ public class PathDrawer : MonoBehaviour {
             lineRenderer.SetPosition(i, points[i]);
         lineRenderer.material.mainTextureScale = new Vector2(distance * tilingScale, 1);
         lineRenderer.material.mainTextureOffset = new Vector2(-distance * tilingScale, 0);
-        cross.transform.position = corners[cornersCount - 1] + Vector3.up * upShift;
+        if (cornersCount > 0)
+            cross.transform.position = corners[cornersCount - 1] + Vector3.up * upShift;
         cross.transform.rotation = Quaternion.identity;
     }
 
