@@ -9,7 +9,7 @@ namespace Performance
         private float checkRate = 2f;
         [SerializeField]
         private AnimationCurve behaviourRatingOverDistance = AnimationCurve.Linear(0, 0, 100, 5);
-        private static readonly List<IBehaviourLevelChangeListener> listeners = new List<IBehaviourLevelChangeListener>();
+        private readonly List<IBehaviourLevelChangeListener> listeners = new List<IBehaviourLevelChangeListener>();
 
         /// <summary>
         /// Listeners are collected again on every pass, so components added later are picked up.
