@@ -400,8 +400,7 @@ public class Player : Singleton<Player>, IInputLocker
 
         base.Awake();
 
-        // The Thrower is looked up once. CanReload dereferences it without a null check, so a
-        // scene without a Thrower fails there.
+        // The Thrower is looked up once. It may be null in a scene without a Thrower.
         thrower = FindObjectOfType<Thrower>();
 
         // Make this object as not destroyable
@@ -996,7 +995,7 @@ public class Player : Singleton<Player>, IInputLocker
         {
             weaponHolder.RemoveWeapon(icon, playSound);
         }
-        else if ((icon.Item.WearType & (WearTypes.Head | WearTypes.Body | WearTypes.Legs | WearTypes.ArmorSlot | WearTypes.TechnicalSlotA | WearTypes.TechnicalSlotB)) != 0)
+        else if ((icon.Item.WearType & (WearTypes.Head | WearTypes.Body | WearTypes.Legs | WearTypes.ArmorSlot | WearTypes.FastWeapon | WearTypes.TechnicalSlotA | WearTypes.TechnicalSlotB)) != 0)
         {
             equipment.Remove(icon.Item);
             UpdateEqupmentArmor();
@@ -1658,7 +1657,7 @@ public class Player : Singleton<Player>, IInputLocker
         }
 
 		// Блокируем перезарядку при метании гранат
-        if (thrower.IsBlockingShoots)
+        if (thrower != null && thrower.IsBlockingShoots)
         {
             return false;
         }
