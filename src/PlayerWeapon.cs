@@ -278,6 +278,7 @@ public class PlayerWeapon : MonoBehaviour
             // to 2. Steps larger than 1 don't wrap modulo.
             newIndex = newIndex > playerWeapon.Length - 1 ? 0 : newIndex < 0 ? playerWeapon.Length - 1 : newIndex;
             selectedWeapon = newIndex;
+            SelectedWeaponChanged?.Invoke();
         }
 
         public void Clear()
