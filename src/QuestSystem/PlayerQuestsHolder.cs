@@ -150,9 +150,9 @@ namespace QuestSystem
                         }
                         QuestStateMachine stateMachineClone = (stateMachine.Clone(gameObject) as QuestStateMachine);
 
-                        // Layers are taken from the clone, not from the filtered originals, so a
-                        // disabled layer returns here until RemoveLockedTickLayers runs.
-                        tickLayers.AddRange(stateMachineClone.FindAll<TickLayer>());
+                        // Layers are taken from the clone and filtered against the deactivated
+                        // list, so a disabled layer is not added again.
+                        tickLayers.AddRange(new List<TickLayer>(stateMachineClone.FindAll<TickLayer>()).FindAll(x => !IsLayerLocked(x)));
                         tickStateMachinesClones.Add(stateMachineClone);
                     }
                     tickStateMachines = tickStateMachinesClones;
