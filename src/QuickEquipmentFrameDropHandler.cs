@@ -61,7 +61,8 @@ public class QuickEquipmentFrameDropHandler : MonoBehaviour, IDropHandler, IDrag
         }
 
         // The pointer may be over nothing, leaving the raycast gameObject null.
-        IDropHandler handler = eventData.pointerCurrentRaycast.gameObject.GetComponent<IDropHandler>();
+        GameObject target = eventData.pointerCurrentRaycast.gameObject;
+        IDropHandler handler = target != null ? target.GetComponent<IDropHandler>() : null;
         if (handler != null)
         {
             handler.OnItemDrop(frame.IconItem, true);
