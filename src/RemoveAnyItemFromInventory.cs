@@ -39,7 +39,7 @@ public class RemoveAnyItemFromInventory : GalteVel.Action, IOnEnterHandler
             if (itemsCountToRemove <= 0) break;
             removeCount += RemoveItem(item);
 
-            itemsCountToRemove = targetCount - removeCount;
+            itemsCountToRemove = targetCount - (variableToAdd.Variable as IntegerDatabaseVariable).Value - removeCount;
         }
 
         (variableToAdd.Variable as IntegerDatabaseVariable).Value += removeCount;
@@ -59,9 +59,10 @@ public class RemoveAnyItemFromInventory : GalteVel.Action, IOnEnterHandler
             int delta_count = foundItem.Count;
             foundItem.Count = Mathf.Max(0, foundItem.Count - itemsCountToRemove);
 
-            Inventory.Instance.RemoveItemFromInventory(foundItem);
+            if (foundItem.Count == 0) Inventory.Instance.RemoveItemFromInventory(foundItem);
             return delta_count - foundItem.Count;
         }
+        Inventory.Instance.RemoveItemFromInventory(foundItem);
         return 1;
     }
 }
