@@ -63,7 +63,7 @@ public class RotationController : MonoBehaviour
                 fingerID = touch.fingerId;
                 break;
             }
-            else if (fingerID == touch.fingerId && touch.phase == TouchPhase.Ended)
+            else if (fingerID == touch.fingerId && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
             {
                 fingerID = -1;
                 lastDelta = Vector2.zero;
