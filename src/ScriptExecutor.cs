@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -238,7 +239,7 @@ public class ScriptExecutor : MonoBehaviour
 		public void Reset()
 		{
 			// An empty time means the command finishes after one run.
-			timeToFinish = string.IsNullOrEmpty(time) ? 0 : float.Parse(time);
+			timeToFinish = string.IsNullOrEmpty(time) ? 0 : float.Parse(time, CultureInfo.InvariantCulture);
 		}
 
 		public bool IsFinished { get { return timeToFinish <= 0; } }
@@ -330,10 +331,8 @@ public class ScriptExecutor : MonoBehaviour
 				{
 					builder.Append(c);
 
-					// The time is only captured when the line's last character is part of it;
-					// trailing whitespace leaves it null.
-					if (i == line.Length - 1)
-						time = builder.ToString();
+					// The time is updated with every character read after the colon.
+					time = builder.ToString();
 
 					continue;
 				}
@@ -563,43 +562,43 @@ public class ScriptExecutor : MonoBehaviour
 	/// </summary>
 	public void AddCalories(string value, string updateTime)
 	{
-		var f = float.Parse(value) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(value, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.HungryHandler.HungryLevel.Eat(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void ConsumeCalories(string value, string updateTime)
 	{
-		var f = float.Parse(value) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(value, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.HungryHandler.HungryLevel.Burn(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Gidrate(string value, string updateTime)
 	{
-		var f = float.Parse(value) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(value, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.HungryHandler.ThirstyLevel.Eat(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Degidrate(string value, string updateTime)
 	{
-		var f = float.Parse(value) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(value, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.HungryHandler.ThirstyLevel.Burn(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Heal(string amount, string updateTime)
 	{
-		var heal = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var heal = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.DamageHandler.Heal(heal / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void ApplyDamage(string amount, string damageType, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 
 		var type = (DamageInfo.DamageType) Enum.Parse(typeof(DamageInfo.DamageType), damageType);
 
@@ -611,57 +610,57 @@ public class ScriptExecutor : MonoBehaviour
 
 	public void Irradiate(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.RadiationHandler.Irradiate(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Deradiate(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.RadiationHandler.Deradiate(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Detoxicate(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.ToxicityHandler.Detoxicate(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void Toxicate(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.ToxicityHandler.AddToxicity(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void AddBleeding(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.BleedingHandler.AddBleeding(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void RemoveBleeding(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.BleedingHandler.RemoveBleeding(f / t * TimeCounter.Instance.RealTimeDeltaTime);
 	}
 
 	public void AddEnergy(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.EnergyHandler.Energy += f / t * TimeCounter.Instance.RealTimeDeltaTime;
 	}
 
 	public void ReduceEnergy(string amount, string updateTime)
 	{
-		var f = float.Parse(amount) / scripts.Count;
-		var t = float.Parse(updateTime);
+		var f = float.Parse(amount, CultureInfo.InvariantCulture) / scripts.Count;
+		var t = float.Parse(updateTime, CultureInfo.InvariantCulture);
 		Player.Instance.EnergyHandler.Energy -= f / t * TimeCounter.Instance.RealTimeDeltaTime;
 	}
 
@@ -670,7 +669,7 @@ public class ScriptExecutor : MonoBehaviour
 	/// </summary>
 	public void SetEnergyComsumingScaler(string ratio, string updateTime)
 	{
-		var r = float.Parse(ratio);
+		var r = float.Parse(ratio, CultureInfo.InvariantCulture);
 		Player.Instance.EnergyHandler.ConsumingRatio = r;
 	}
 	#endregion
