@@ -37,9 +37,9 @@ public class SpawnPointData : ScriptableObject
 
             SpawnPointBranch s = obj as SpawnPointBranch;
 
-            // Here from and to are compared with the branch itself, and SpawnPoint.Equals returns
-            // false for any object that is not a SpawnPoint.
-            return s != null && (from.Equals(s) && to.Equals(s) && (from.playerPosition.Equals(to.playerPosition) && (from.playerRotation.Equals(to.playerRotation))));
+            // Here from and to are compared with the other branch's ends; SpawnPoint.Equals also
+            // compares their positions and rotations.
+            return s != null && from.Equals(s.from) && to.Equals(s.to);
         }
 
         public override int GetHashCode() => ((unchecked(23 * 7) + SpawnPointBranch.LyHash(from.GetHashCode().ToString())) * 7 + SpawnPointBranch.LyHash(to.GetHashCode().ToString()));
