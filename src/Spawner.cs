@@ -76,8 +76,8 @@ public class Spawner : MonoBehaviour
         }
 
         yield return null;
-        // From here on the old instances are forgotten even if the chance roll below fails.
-        instances.Clear();
+        // Live instances stay tracked so Clear can still destroy them and the count keeps growing.
+        instances.RemoveAll(x => x == null);
 
         // A spawnChance of 1 always passes, because Random.Range with floats never returns more
         // than 1; a spawnChance of 0 only passes when the roll is exactly 0.
