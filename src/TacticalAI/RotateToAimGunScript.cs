@@ -53,7 +53,7 @@ namespace TacticalAI
             bool canRotate = isDefensive && isEnabled && targetTransform;
             // Aiming stops while staggered; with no BaseScript the aimer always stays enabled.
             aimer.enabled = baseScript == null || !baseScript.IsStaggered;
-            aimer.Target = targetTransform;
+            aimer.Target = canRotate && isWeaponReady ? targetTransform : null;
             // Outside battle a stored look target takes the head. Otherwise the head follows the
             // weapon target, which may be null.
             aimer.HeadTarget = isLookTargetStored && !isDefensive
