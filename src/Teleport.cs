@@ -110,10 +110,12 @@ public class Transfer
     {
         get
         {
-            // Unlike Position, there is no fallback here: a missing entry point throws.
+            // As with Position, a missing entry point falls back to the world map controller.
             if (!rotationIsCatched && UseTag)
             {
-                rotation = EntryPoint.transform.rotation;
+                rotation = EntryPoint != null
+                    ? EntryPoint.transform.rotation
+                    : UnityEngine.Object.FindObjectOfType<GlobalMapController>().transform.rotation;
                 rotationIsCatched = true;
             }
 
