@@ -20,7 +20,7 @@ namespace TheSunGalteVel
             // own game object.
             var variable = (charactedId != null) ? charactedId.Value : null;
             NPC npc;
-            if(variable == null)
+            if(string.IsNullOrEmpty(variable))
             {
                 var owner = Owner.StateMachineOwner.GameObject.GetComponent<NPC>();
                 if (owner == null)
