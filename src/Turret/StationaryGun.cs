@@ -119,6 +119,11 @@ namespace Turret
                 // at the firing rate.
                 if(TargetProvider != null && target == null)
                 {
+                    if(shootingPreviousTime)
+                    {
+                        shootingPreviousTime = false;
+                        onStopShooting.Invoke();
+                    }
                     yield return reloadWait;
                     continue;
                 }
@@ -128,7 +133,6 @@ namespace Turret
                 if(direction.sqrMagnitude > bulletInfo.fireRange * bulletInfo.fireRange || Vector3.Angle(direction, shootingPosition.forward) > startShootingAngle)
                 {
                     isShooting = false;
-                    shootingPreviousTime = false;
                 }
                 else
                 {
