@@ -97,6 +97,7 @@ namespace Turret
             allTargets.Clear();
             allTargets.AddRange(targets);
             allTargets.AddRange(additionalTargets);
+            allTargets.RemoveAll(x => x == null);
             // Sorted by distance so the first visible valid target is the nearest; the loop breaks
             // on it.
             allTargets.Sort((x, y) => { return (x.transform.position - transform.position).sqrMagnitude > (y.transform.position - transform.position).sqrMagnitude ? 1 : -1; });
