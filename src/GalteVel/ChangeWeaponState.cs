@@ -29,7 +29,13 @@ namespace GalteVel
 
             // This chain assumes a BaseScript, an NPC, a target, an AI base script and a gun
             // script are all present.
-            npcGO.GetComponent<BaseScript>().NPC.Target.myAIBaseScript.gunScript.IsIdle = idle;
+            NPC component = npcGO.GetComponent<BaseScript>().NPC;
+            if (component == null)
+            {
+                Debug.LogError("There are no NPC");
+                return;
+            }
+            component.Target.myAIBaseScript.gunScript.IsIdle = idle;
         }
     }
 }
