@@ -21,7 +21,7 @@ public class SetMarkup : GalteVel.Action, IOnEnterHandler
 
         // With no id variable, the NPC component on the state machine's owner supplies the id.
         var id = charactedId != null ? charactedId.Value : null;
-        if(id == null)
+        if(string.IsNullOrEmpty(id))
         {
             var ownerNpc = Owner.StateMachineOwner.GameObject.GetComponent<NPC>();
             if (ownerNpc == null)
@@ -40,7 +40,7 @@ public class SetMarkup : GalteVel.Action, IOnEnterHandler
             // When the NPC isn't loaded, the markup is saved under "<id> markup" at the next save.
             var changer = new MarkupChanger();
             changer.markup = markup.FloatValue;
-            changer.charactedId = charactedId.Value;
+            changer.charactedId = id;
             EventManager.Instance.OnSaveGame += changer.Save;
             // Dropped on level reload so that a pending change is not saved afterwards.
             EventManager.Instance.OnLevelReloadStart += changer.Unsubscribe;
