@@ -445,7 +445,7 @@ public class IconItem : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
     /// </summary>
     private static bool CanUnload(BaseItem item, BaseItem other)
     {
-        return item is WeaponItem && (item as WeaponItem).Caliber != CALIBER.Arrows && other is AmmoItem && other.wearState != WearState.ItemsForSale && other.PickupPathHash == (item as WeaponItem).Ammo.PickupPathHash && (item as WeaponItem).Ammo.Count != 0;
+        return item is WeaponItem && (item as WeaponItem).Caliber != CALIBER.Arrows && other is AmmoItem && other.wearState != WearState.ItemsForSale && (item as WeaponItem).Ammo != null && other.PickupPathHash == (item as WeaponItem).Ammo.PickupPathHash && (item as WeaponItem).Ammo.Count != 0;
     }
 
     bool IDropHandler.IsAllowed(IconItem item, bool fromFastSlot)
