@@ -458,10 +458,26 @@ public class AITests
         Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<BaseScript>(), x => x.name == "Bandit(Clone)"));
     }
 
+    [Fact]
+    public void SpawnerClearRemovesEveryGroupItMade()
+    {
+        NewWorld();
+        Spawner spawner = MakeSpawner(5);
+        spawner.Use(false);
+        Host.Frames(3);
+        spawner.Use(false);
+        Host.Frames(3);
+
+        spawner.Clear();
+        Host.Frame();
+
+        Assert.Empty(System.Array.FindAll(Object.FindObjectsOfType<BaseScript>(), x => x.name == "Bandit(Clone)"));
+    }
+
     /// <summary>
     /// A guard placed in the level, saved under its key: its body's bones carry hit boxes.
     /// </summary>
-    private static NPCStateSaver MakePlacedGuard()
+    private static NPCStateSaver MakePlacedGuard(bool providerOnBody = false)
     {
         GameObject guard = new GameObject("Guard");
         guard.SetActive(false);
@@ -474,7 +490,7 @@ public class AITests
         head.SetParent(spine);
         head.localPosition = new Vector3(0, 0.5f, 0);
         head.gameObject.AddComponent<HitBox>();
-        World.Set(guard.AddComponent<NPCPositionSaver>(), "root", body);
+        World.Set((providerOnBody ? body.gameObject : guard).AddComponent<NPCPositionSaver>(), "root", body);
         NPCStateSaver saver = guard.AddComponent<NPCStateSaver>();
         World.Set(saver, "key", "guard 1");
         guard.SetActive(true);
@@ -501,6 +517,23 @@ public class AITests
         Assert.Equal(new Vector3(5, 0, 5), again.transform.position);
         Assert.InRange(Quaternion.Angle(Quaternion.Euler(0, 90, 0), again.transform.rotation), 0, 0.1f);
         Assert.InRange(Quaternion.Angle(Quaternion.Euler(30, 0, 0), again.transform.Find("Body/Spine/Head").rotation), 0, 0.1f);
+    }
+
+    [Fact]
+    public void NPCStateSaverWithoutARootRestoresAProviderOnAChild()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        Transform body = MakePlacedGuard(true).transform.Find("Body");
+        body.position = new Vector3(5, 0, 5);
+        EventManager.Instance.SaveGame();
+
+        Object.Destroy(body.parent.gameObject);
+        Host.Frame();
+        Transform again = MakePlacedGuard(true).transform.Find("Body");
+        Host.Frame();
+
+        Assert.Equal(new Vector3(5, 0, 5), again.position);
     }
 
     /// <summary>
@@ -609,6 +642,18 @@ public class AITests
     }
 
     [Fact]
+    public void ATransferToAMissingEntryPointOnTheMapTurnsAsTheMap()
+    {
+        NewWorld();
+        GlobalMapController map = new GameObject("Map").AddComponent<GlobalMapController>();
+        map.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Transfer transfer = new Transfer(new SceneReference("Assets/Scenes/Global map.unity"), "nowhere");
+
+        Assert.Equal(map.transform.position, transfer.Position);
+        Assert.Equal(map.transform.rotation, transfer.Rotation);
+    }
+
+    [Fact]
     public void EncounterPutsThePlayerAtAStartPositionWithNewNPCsAndLeavingReturnsToTheMap()
     {
         NewWorld(1, 2);
@@ -684,6 +729,25 @@ public class AITests
         Assert.True(farm.gameObject.activeSelf);
         Assert.True(gate.IsVisible);
         Assert.True(gate.IsOpen);
+    }
+
+    [Fact]
+    public void AClosedLocationOnTheMapOpensWhenItsSavedStateOpens()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        ItemDatabaseFile.Make(World.DataPath);
+        new GameObject("Items").AddComponent<ItemDatabase>();
+        GlobalMapLocation farm = World.Make<GlobalMapLocation>("Farm");
+        World.Set(farm, "id", "farm");
+        farm.gameObject.SetActive(true);
+        Host.Frames(30);
+        Assert.False(farm.gameObject.activeSelf);
+
+        PlayerSaveManager.AddSave(GlobalMapLocation.Key + "farm", true);
+        Host.Frames(60);
+
+        Assert.True(farm.gameObject.activeSelf);
     }
 
     [Fact]
@@ -880,6 +944,26 @@ public class AITests
         Assert.Equal(2, guard.TargetScript.myTeamID);
         Assert.True(guard.IsInBattle);
         Assert.Equal("Villager", guard.targetTransform.name);
+    }
+
+    [Fact]
+    public void ChangeFractionOnACharacterWithoutAnNPCLeavesItsTeam()
+    {
+        NewWorld(1, 2);
+        Host.RunInitializeOnLoadMethods(typeof(SceneObject).Assembly);
+        BaseScript wolf = null;
+        Host.RegisterScene("Den", () => World.Set((wolf = MakeNPC("Wolf", 1, Vector3.zero)).gameObject.AddComponent<SceneObject>(), "id", "wolf"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Den");
+        Host.Frame();
+        var reference = new SceneObjectReference();
+        World.Set(reference, "id", "wolf");
+        RunAction<ChangeFraction>(new GameObject("Quest holder"), action =>
+        {
+            World.Set(action, "npc", reference);
+            World.Set(action, "fractionToBeSet", new FractionReference(2));
+        });
+
+        Assert.Equal(1, wolf.TargetScript.myTeamID);
     }
 
     [Fact]

@@ -180,6 +180,16 @@ public class DialogueTests
     }
 
     [Fact]
+    public void CountingADialogueNeverPlayedAddsNoEntry()
+    {
+        Market(out MainDialogueWindow window, out Player player, out NPC trader, out ActionNode farewell, () => new GameObject("UI").AddComponent<UIManager>());
+        DialogueInfoHolder.DialogueInfo info = player.GetComponent<DialogueInfoHolder>().Info;
+
+        Assert.Equal(0, info.GetDialoguesCount("trader", "never played"));
+        Assert.Equal(1, info.GetDialoguesCount("trader", null));
+    }
+
+    [Fact]
     public void ForcedStartOpensTheTradersTalkWithItsLineTheAnswerLeadsOnAndTheLeaveButtonEndsIt()
     {
         Market(out MainDialogueWindow window, out Player player, out NPC trader, out ActionNode farewell, () => new GameObject("UI").AddComponent<UIManager>());
@@ -259,6 +269,23 @@ public class DialogueTests
 
         Assert.Same(harvestTalk, comes.Dialogue);
         Assert.Equal(1.5f, comes.Markup);
+    }
+
+    [Fact]
+    public void DialogueChangeWithAnEmptyCharacterIdGoesToTheOwnerNPC()
+    {
+        World.Fresh();
+        DialogueStateMachine harvestTalk = Greeting(out _);
+        NPC farmer = Trader(Greeting(out _), "farmer");
+        StateMachine quest = StateMachine.CreateStateMachine<StateMachine>();
+        StringVariable noId = quest.VariablesGroup.CreateSubObject<StringVariable>();
+        World.Set(noId, "value", "");
+        var change = ((MultiActionsNodeBehaviour)Node(quest.GetStateMachineObject<ActionsLayer>()).ActionsBehaviour).CreateAction<TheSunGalteVel.ChangeDialogue>();
+        World.Set(change, "charactedId", noId);
+        World.Set(change, "dialogue", harvestTalk);
+        quest.Clone(farmer.gameObject).Update();
+
+        Assert.Same(harvestTalk, farmer.Dialogue);
     }
 
     // ---- rules ----

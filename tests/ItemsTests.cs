@@ -242,6 +242,27 @@ public class ItemsTests
     }
 
     [Fact]
+    public void ALockWithNoPrimaryKeyShowsNoKeyIcon()
+    {
+        Backpack();
+        Lock boxLock = StorehouseBox(true).gameObject.AddComponent<Lock>();
+        World.Set(boxLock, "key", new ItemReference());
+
+        Assert.Null(boxLock.Image);
+    }
+
+    [Fact]
+    public void AnItemReferenceHandsOutAFreshCopyOnEveryRead()
+    {
+        Backpack();
+        var key = new ItemReference { PrefabName = "RustyKey" };
+        key.Item.Count = 2;
+        key.Item.Count = 5;
+
+        Assert.Equal(1, key.Item.Count);
+    }
+
+    [Fact]
     public void ArmourIsWornInItsSlotAndTakenOffBackIntoTheBackpack()
     {
         Inventory inventory = Backpack();

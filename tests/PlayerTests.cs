@@ -370,6 +370,57 @@ public class PlayerTests
     }
 
     [Fact]
+    public void AReloadToAFullSavedMeterShowsItRed()
+    {
+        World.Fresh();
+        Player player = Rig();
+        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
+        World.Set(hunger, "hungryLevel", Meter("hunger", 1000f));
+        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        Seconds(1.2f);
+        EventManager.Instance.SaveGame();
+        ItemActions.UseItem(Icon(new FoodItem("FoodItem", 2, "Canned meat", "", 0.5f, 30, new ItemSize(1, 1), "", "CannedMeat", 1, "include: CannedMeat", 800f, WearTypes.QuickSelect, WearState.Inventory)));
+        Assert.Equal(ColorTransition.State.None, hunger.HungryLevel.State);
+
+        EventManager.Instance.LevelReloadEnd();
+        Host.Frame();
+
+        Assert.Equal(1000f, hunger.HungryLevel.hungry);
+        Assert.Equal(ColorTransition.State.Red, hunger.HungryLevel.State);
+    }
+
+    [Fact]
+    public void AThirstFeatureAddsItsAmountPerGameSecond()
+    {
+        World.Fresh();
+        Player player = Rig();
+        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
+        World.Set(hunger, "hungryLevel", Meter("hunger", 0f));
+        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        World.Set(player, "<HungryHandler>k__BackingField", hunger);
+        Host.Frame();
+        new GameObject("Salt").AddComponent<ChangeThirstAndHungerFeature>();
+
+        Seconds(1f);
+
+        Assert.InRange(hunger.ThirstyLevel.hungry, 0.9f * TimeCounter.Instance.TimeScale, 1.1f * TimeCounter.Instance.TimeScale);
+    }
+
+    [Fact]
+    public void ArmorWithoutFeaturesIsWornWithArmorSlots()
+    {
+        World.Fresh();
+        Player player = Rig();
+        new GameObject("Armor slots").AddComponent<ArmorSlotsManager>();
+        ArmorItem cap = new ArmorItem("ArmorItem", 9, "Cap", "", 0.2f, 10, new ItemSize(1, 1), "", "Cap", 1, WearTypes.Head, WearState.Inventory);
+
+        Equpment.Instance.AddItem(Icon(cap));
+        Host.Frame();
+
+        Assert.Equal(WearState.Player, cap.wearState);
+    }
+
+    [Fact]
     public void SpecialItemFeaturesHealIrradiateAndChargeWhileTheItemIsOn()
     {
         World.Fresh();
@@ -392,6 +443,21 @@ public class PlayerTests
         Assert.InRange(player.DamageHandler.CurrentHealth, 50f + 1.8f * scale, 50f + 2.2f * scale);
         Assert.InRange(player.RadiationHandler.Level, 3.6f * scale, 4.4f * scale);
         Assert.InRange(flashLight.BatteryCharge, 5.4f * scale, 6.6f * scale);
+    }
+
+    [Fact]
+    public void DetectorTextShowsItsOffsetOnceNotSummed()
+    {
+        World.Fresh();
+        DetectorText detector = World.Make<DetectorText>("Display");
+        Text display = detector.gameObject.AddComponent<Text>();
+        World.Set(detector, "randomnessChance", 1f);
+        World.Set(detector, "currentRandom", 2f);
+        detector.gameObject.SetActive(true);
+
+        Seconds(2f);
+
+        Assert.Equal("2.0", display.text);
     }
 
     [Fact]
@@ -521,6 +587,22 @@ public class PlayerTests
         Object.FindObjectOfType<ScriptExecutor>().ExecuteScript("Delayed");
         Seconds(1.5f);
         Assert.Equal(50f, player.DamageHandler.CurrentHealth);
+        Seconds(2f);
+
+        Assert.InRange(player.DamageHandler.CurrentHealth, 69f, 71f);
+    }
+
+    [Fact]
+    public void ScriptCommandWithASpaceBeforeItsSemicolonKeepsItsTime()
+    {
+        World.Fresh();
+        TextAsset script = new TextAsset("{ }\nHeal(20) : 1 ;");
+        script.name = "Spaced";
+        Resources.Register("Item scripts/Spaced", script);
+        Player player = Rig();
+        player.DamageHandler.Damage(new DamageInfo(50f, null, DamageInfo.DamageType.Physical));
+
+        Object.FindObjectOfType<ScriptExecutor>().ExecuteScript("Spaced");
         Seconds(2f);
 
         Assert.InRange(player.DamageHandler.CurrentHealth, 69f, 71f);

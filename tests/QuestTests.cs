@@ -132,6 +132,28 @@ public class QuestTests
     }
 
     [Fact]
+    public void HandingInAnyItemsTakesOnlyWhatTheCountStillNeeds()
+    {
+        World.Fresh();
+        GalteVelDatabase village = Village();
+        Holder();
+        Program.RegisterResources();
+        Program.Persistent();
+        Host.Frames(5);
+        KillRats(1);
+        var handIn = ScriptableObject.CreateInstance<RemoveAnyItemFromInventory>();
+        World.Set(handIn, "itemsToRemove", new List<ItemReference> { new ItemReference { PrefabName = "Bandage" }, new ItemReference { PrefabName = "Bread" } });
+        World.Set(handIn, "targetCount", 3);
+        World.Set(handIn, "variableToAdd", Ref(village, "rats killed"));
+
+        handIn.OnEnter(null);
+
+        Assert.Equal(1, Inventory.Instance.GetItem("Bandage").Count);
+        Assert.Equal(2, Inventory.Instance.GetItem("Bread").Count);
+        Assert.Equal(3, ((IntegerDatabaseVariable)PlayerQuestsHolder.Instance.GetDatabase("Village")["rats killed"]).Value);
+    }
+
+    [Fact]
     public void QuestLogListsTheActiveQuestAndItsDescriptionColoursThePartByItsState()
     {
         World.Fresh();
@@ -231,6 +253,36 @@ public class QuestTests
         PlayerQuestsHolder holder = Holder();
         Host.Frames(30);
         Assert.Equal(QuestPartState.NotComplete, Rats());
+        ((QuestPartStateVariable)holder.GetDatabase("Village")["rats"]).State = QuestPartState.Hidden;
+
+        EventManager.Instance.SaveGame();
+        Object.Destroy(holder.gameObject);
+        Host.Frame();
+        new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
+        Host.Frames(60);
+
+        Assert.Equal(QuestPartState.Hidden, Rats());
+    }
+
+    [Fact]
+    public void DisabledTickLayerStaysOffAfterLoadingBesideAnotherTickLayerOfItsQuest()
+    {
+        World.Fresh();
+        GalteVelDatabase village = Village();
+        var watch = StateMachine.CreateStateMachine<QuestStateMachine>();
+        Resources.Register("Quests/Watch", watch);
+        TickLayer tick = watch.LayersGroup.CreateSubObject<TickLayer>();
+        tick.LayerName = "Rat watch";
+        tick.DefaultNode = Node(tick);
+        var spotted = Act<SetQuestPartStateDatabaseVariable>(tick.DefaultNode);
+        World.Set(spotted, "variable", Ref(village, "rats"));
+        World.Set(spotted, "newState", QuestPartState.NotComplete);
+        Act<DisableTickLayer>(tick.DefaultNode);
+        TickLayer idle = watch.LayersGroup.CreateSubObject<TickLayer>();
+        idle.LayerName = "Idle";
+        idle.DefaultNode = Node(idle);
+        PlayerQuestsHolder holder = Holder();
+        Host.Frames(30);
         ((QuestPartStateVariable)holder.GetDatabase("Village")["rats"]).State = QuestPartState.Hidden;
 
         EventManager.Instance.SaveGame();

@@ -93,4 +93,16 @@ public class SlideTests
         Assert.Equal(next.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
         Assert.Same(second, World.Get<Image>(displayer, "image").sprite);
     }
+
+    [Fact]
+    public void ACaptionIsStillSetWhenOneSlowFrameOvershootsTheFade()
+    {
+        World.Fresh();
+        ImagesDisplayer displayer = Displayer(out _);
+        displayer.SetText("The town burned");
+        Host.Frame(1f);
+        Host.Frame();
+
+        Assert.Equal("The town burned", World.Get<Text>(displayer, "text").text);
+    }
 }

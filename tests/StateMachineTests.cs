@@ -341,4 +341,23 @@ public class StateMachineTests
 
         Assert.Equal(leaving.ID, runtimeLayer.CurrentNode.OriginalID);
     }
+
+    [Fact]
+    public void ACloneKeepsAPartSharedFromAnotherMachineWithItsOwner()
+    {
+        World.Fresh();
+        StateMachine other = Blueprint(out _);
+        Int(other, "a", 0);
+        Int(other, "b", 0);
+        IntegerVariable shared = Int(other, "shared", 7);
+        StateMachine blueprint = Blueprint(out _);
+        World.Get<List<StateMachineObject>>(blueprint, "objects").Add(shared);
+        World.Get<List<StateMachineObject>>(blueprint.VariablesGroup, "objects").Add(shared);
+
+        StateMachine runtime = blueprint.Clone(new GameObject("Owner"));
+
+        Assert.Contains(shared, World.Get<List<StateMachineObject>>(runtime.VariablesGroup, "objects"));
+        Assert.Same(other, shared.Owner);
+        Assert.Equal(-1, shared.OriginalID);
+    }
 }

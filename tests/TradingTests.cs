@@ -222,6 +222,16 @@ public class TradingTests
     }
 
     [Fact]
+    public void UsingATraderWhoDoesNotTradeLeavesTheInputFree()
+    {
+        Shop shop = Build(new List<BaseItem>(), npcMoney: 100, playerMoney: 50);
+        World.Set(shop.npc, "canTrade", false);
+
+        shop.npc.OnUse(shop.player, true);
+        Assert.False(EventManager.Instance.IsInputFreezed);
+    }
+
+    [Fact]
     public void BuyingFromATraderThroughTheActionPopUpAndTheDeal()
     {
         Shop shop = Build(new List<BaseItem> { Scrap(1, 10) }, npcMoney: 100, playerMoney: 50);
@@ -276,6 +286,22 @@ public class TradingTests
         Assert.Equal(85, shop.npc.Money);
         Assert.Empty(shop.forSale.icons);
         Assert.Equal(3, shop.allBuy.icons[0].Item.Count);
+    }
+
+    [Fact]
+    public void EquippingAStackListedForSaleTakesAllOfItOffTheList()
+    {
+        var batteries = new BatteryItem("BatteryItem", 1, "Battery", "", 0.1f, 15, new ItemSize(1, 1), "Assets/Resources/Icons/Battery.prefab", "Battery", 3, 100, WearTypes.QuickSelect, WearState.None);
+        Shop shop = Build(new List<BaseItem>(), npcMoney: 100, playerMoney: 0, batteries);
+        shop.npc.StartTrading();
+        Host.Frame();
+        shop.ui.MoveForSell(shop.allSale.icons[0], 3);
+
+        ItemActions.Equip(shop.forSale.icons[0]);
+        Host.Frames(5);
+
+        Assert.Empty(shop.forSale.icons);
+        Assert.False(shop.howMany.isActive);
     }
 
     [Fact]

@@ -416,6 +416,24 @@ public class UITests
     }
 
     [Fact]
+    public void TwoBehaviourLevelCheckersRateEachTheirOwnListeners()
+    {
+        World.Fresh();
+        PlayerSaveManager.Reload();
+        World.Make<Player>().gameObject.SetActive(true);
+        var near = new GameObject("near object").AddComponent<Listener>();
+        near.gameObject.AddComponent<BehaviourLevelChecker>();
+        var far = new GameObject("far object").AddComponent<Listener>();
+        far.transform.position = new Vector3(0, 0, 50);
+        far.gameObject.AddComponent<BehaviourLevelChecker>();
+
+        Host.Frames(50, 0.05f);
+
+        Assert.Equal(0f, Assert.Single(near.ratings), 3);
+        Assert.Equal(2.5f, Assert.Single(far.ratings), 3);
+    }
+
+    [Fact]
     public void LookButtonPromptsForTheObjectThePlayerLooksAt()
     {
         World.Fresh();

@@ -142,6 +142,23 @@ public class WeaponTests
     }
 
     [Fact]
+    public void ATurretStopsShootingWhenTheEnemyLeavesItsRange()
+    {
+        NewWorld();
+        GameObject turret = MakeTurret(MakeBullet(1, 15, AnimationCurve.Linear(0, 1, 1, 1)));
+        int stops = 0;
+        World.Get<UnityEngine.Events.UnityEvent>(turret.GetComponent<Turret.StationaryGun>(), "onStopShooting").AddListener(() => stops++);
+        HealthScript enemy = MakeCharacter(2, new Vector3(0, 0, 10));
+        Host.Frames(100);
+        Assert.True(Taken(enemy) > 0);
+
+        enemy.transform.position = new Vector3(0, 0, 30);
+        Host.Frames(100);
+
+        Assert.Equal(1, stops);
+    }
+
+    [Fact]
     public void ShotDamageFallsOffWithDistance()
     {
         NewWorld();
@@ -675,6 +692,22 @@ public class WeaponTests
         Assert.Equal(0, Vector3.Angle(view.forward, Vector3.forward), 1);
 
         SettingsController.Instance.GetSetting("aim is turned on", false).Value = true;
+        Host.Frames(300);
+
+        Assert.True(Vector3.Angle(view.forward, toEnemy) < Vector3.Angle(Vector3.forward, toEnemy) / 2);
+        Assert.Empty(Debug.Logged);
+    }
+    [Fact]
+    public void AimAssistTurnsToAnEnemyWithoutAimData()
+    {
+        MakeGame();
+        PlayerSaveManager.Reload();
+        Transform view = Object.FindObjectOfType<FPCamera>().transform;
+        view.gameObject.AddComponent<AimHelper>();
+        HealthScript enemy = MakeCharacter(2, new Vector3(4, 0, 20));
+        Vector3 toEnemy = enemy.transform.position - view.position;
+        SettingsController.Instance.GetSetting("aim is turned on", false).Value = true;
+
         Host.Frames(300);
 
         Assert.True(Vector3.Angle(view.forward, toEnemy) < Vector3.Angle(Vector3.forward, toEnemy) / 2);
