@@ -162,14 +162,13 @@ public class ItemInspector : MonoBehaviour
 
         // Owned items outside the bag can always be read; otherwise a TextReadDisallower on the
         // prefab hides the text button.
-        bool textReadingDisallowed = true;
+        bool textReadingAllowed = true;
         if (!item.IsOwnedByPlayer || item.IsInTheBag)
         {
-            textReadingDisallowed = prefab.GetComponent<TextReadDisallower>() == null;
+            textReadingAllowed = prefab.GetComponent<TextReadDisallower>() == null;
         }
 
-        // The variable is true when reading is allowed, despite its name.
-        showTextButton.gameObject.SetActive(pages != null && textReadingDisallowed);
+        showTextButton.gameObject.SetActive(pages != null && textReadingAllowed);
         
         bool pagesButtonsShouldBeEnabled = pages != null && pages.Length > 1;
         nextButton.gameObject.SetActive(pagesButtonsShouldBeEnabled);
