@@ -191,7 +191,7 @@ public class Player : Singleton<Player>, IInputLocker
 
     bool unhideWeapon = false;
 
-    int showWeaponMask;
+    int weaponLayer;
 
     public float MouseLookSensivity
     {
@@ -413,7 +413,7 @@ public class Player : Singleton<Player>, IInputLocker
         weaponHolder.Init(this);
 
         // Weapon layer
-        showWeaponMask = LayerMask.NameToLayer("Weapon");
+        weaponLayer = LayerMask.NameToLayer("Weapon");
 
         // Input and controller settings
         m_input = GetComponent<FPInputMobile>();
