@@ -55,12 +55,12 @@ public class SpawnPointData : ScriptableObject
                 return 0;
             }
 
-            int num = 0;
+            int hash = 0;
             foreach (char c in s)
             {
-                num = num * 1664525 + (int)c + 1013904223;
+                hash = hash * 1664525 + (int)c + 1013904223;
             }
-            return num;
+            return hash;
         }
     }
 
