@@ -15,10 +15,10 @@ public class FootstepTextureProvider : MonoBehaviour
 		meshRenderer = GetComponent<MeshRenderer>();
 		sharedMaterial = meshRenderer.sharedMaterial;
 		controlTexture = sharedMaterial.GetTexture("_Control") as Texture2D;
-		string text = "_Splat";
+		string splatPrefix = "_Splat";
 		for (int i = 0; i < textures.Length; i++)
 		{
-			string property = text + i;
+			string property = splatPrefix + i;
 			textures[i] = sharedMaterial.GetTexture(property) as Texture2D;
 		}
 	}
@@ -29,18 +29,18 @@ public class FootstepTextureProvider : MonoBehaviour
 		// The hit UV is mapped to control-map pixels. The four channels give the weight of each
 		// splat layer at that point.
 		Color pixel = controlTexture.GetPixel((int)(textureCoord.x * (float)controlTexture.width), (int)(textureCoord.y * (float)controlTexture.height));
-		int num = 0;
-		float num2 = float.MinValue;
+		int strongestChannel = 0;
+		float strongestWeight = float.MinValue;
 		// Pick the channel (r, g, b, a) with the highest weight. On a tie, the lower index wins.
 		for (int i = 0; i < 4; i++)
 		{
-			float num3 = pixel[i];
-			if (num3 > num2)
+			float weight = pixel[i];
+			if (weight > strongestWeight)
 			{
-				num = i;
-				num2 = num3;
+				strongestChannel = i;
+				strongestWeight = weight;
 			}
 		}
-		return textures[num];
+		return textures[strongestChannel];
 	}
 }
