@@ -135,10 +135,10 @@ public static class ItemActions {
 		WeaponItem weaponItem = curIcon.Item as WeaponItem;
 		// Falls back to the generic "unloadWeapon" clip when the pickup prefab has no
 		// ItemSoundProvider or no clip set.
-		ItemSoundProvider component = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
-		if (component != null && component.UnloadSound != null)
+		ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
+		if (soundProvider != null && soundProvider.UnloadSound != null)
 		{
-			AudioManager.Instance.PlaySound(component.UnloadSound);
+			AudioManager.Instance.PlaySound(soundProvider.UnloadSound);
 		}
 		else
 		{
@@ -172,10 +172,10 @@ public static class ItemActions {
 			return false;
 		}
 		// Reloading plays the same unload clip as unloading, with the same fallback.
-		ItemSoundProvider component = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
-		if (component != null && component.UnloadSound != null)
+		ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
+		if (soundProvider != null && soundProvider.UnloadSound != null)
 		{
-			AudioManager.Instance.PlaySound(component.UnloadSound);
+			AudioManager.Instance.PlaySound(soundProvider.UnloadSound);
 		}
 		else
 		{
@@ -333,12 +333,11 @@ public static class ItemActions {
 		{
 			WeaponItem weaponItem = item.Item as WeaponItem;
 			EventManager.Instance.ItemBacklight(weaponItem.Ammo, false);
-			WeaponAttachment[] componentsInChildren = ObjectManager.Instance.GetPrefab(weaponItem.ModelPath).GetComponentsInChildren<WeaponAttachment>();
-			BaseItem[] array = new List<WeaponAttachment>(componentsInChildren).ConvertAll((WeaponAttachment x) => x.Item).ToArray();
-			BaseItem[] array2 = array;
-			foreach (BaseItem item2 in array2)
+			WeaponAttachment[] attachments = ObjectManager.Instance.GetPrefab(weaponItem.ModelPath).GetComponentsInChildren<WeaponAttachment>();
+			BaseItem[] attachmentItems = new List<WeaponAttachment>(attachments).ConvertAll((WeaponAttachment x) => x.Item).ToArray();
+			foreach (BaseItem attachmentItem in attachmentItems)
 			{
-				EventManager.Instance.ItemBacklight(item2, false);
+				EventManager.Instance.ItemBacklight(attachmentItem, false);
 			}
 		}
 		if (item.Item is AmmoItem)
@@ -516,10 +515,10 @@ public static class ItemActions {
 		{
 			return;
 		}
-		ItemSoundProvider component = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
+		ItemSoundProvider soundProvider = ObjectManager.Instance.GetPrefab(weaponItem.PickUpPath).GetComponent<ItemSoundProvider>();
 		// The sound choice is read before Unload, and the clip plays after the new ammo icon
 		// exists.
-		bool flag = component != null && component.UnloadSound != null;
+		bool hasUnloadSound = soundProvider != null && soundProvider.UnloadSound != null;
 		AmmoItem ammoItem = weaponItem.Unload();
 		// While a trader is open, unloaded ammo goes to the sale list instead of the inventory.
 		if (UIManager.Instance.ShopActive)
@@ -530,9 +529,9 @@ public static class ItemActions {
 		{
 			Inventory.Instance.CreateIcon(ammoItem, false);
 		}
-		if (flag)
+		if (hasUnloadSound)
 		{
-			AudioManager.Instance.PlaySound(component.UnloadSound);
+			AudioManager.Instance.PlaySound(soundProvider.UnloadSound);
 		}
 		else
 		{
@@ -540,10 +539,10 @@ public static class ItemActions {
 		}
 		// Notifies the weapon the player currently holds, which need not be the weapon just
 		// unloaded.
-		IUnloadHandler component2 = Player.Instance.UsedWeapon.GetComponent<IUnloadHandler>();
-		if (component2 != null)
+		IUnloadHandler unloadHandler = Player.Instance.UsedWeapon.GetComponent<IUnloadHandler>();
+		if (unloadHandler != null)
 		{
-			component2.OnUnload();
+			unloadHandler.OnUnload();
 		}
 	}
 }
