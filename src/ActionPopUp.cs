@@ -62,15 +62,15 @@ public class ActionPopUp : MonoBehaviour
 	{
 		// A nested Canvas and raycaster are toggled too, since the group alpha alone still lets
 		// them render and take clicks.
-		Canvas componentInChildren = GetComponentInChildren<Canvas>(true);
-		if ((bool)componentInChildren)
+		Canvas nestedCanvas = GetComponentInChildren<Canvas>(true);
+		if ((bool)nestedCanvas)
 		{
-			componentInChildren.enabled = enable;
+			nestedCanvas.enabled = enable;
 		}
-		GraphicRaycaster componentInChildren2 = GetComponentInChildren<GraphicRaycaster>(true);
-		if ((bool)componentInChildren2)
+		GraphicRaycaster nestedRaycaster = GetComponentInChildren<GraphicRaycaster>(true);
+		if ((bool)nestedRaycaster)
 		{
-			componentInChildren2.enabled = enable;
+			nestedRaycaster.enabled = enable;
 		}
 	}
 
