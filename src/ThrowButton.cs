@@ -52,15 +52,15 @@ public class ThrowButton : MonoBehaviour
 		Singleton<Player>.Instance.FPPlayer.Zoom.StopCallbacks += Enable;
 		group = GetComponent<CanvasGroup>();
 		thrower = UnityEngine.Object.FindObjectOfType<Thrower>();
-		EventTrigger component = GetComponent<EventTrigger>();
-		EventTrigger.Entry entry = new EventTrigger.Entry();
-		entry.eventID = EventTriggerType.PointerDown;
-		entry.callback.AddListener(OnPointerDown);
-		EventTrigger.Entry entry2 = new EventTrigger.Entry();
-		entry2.eventID = EventTriggerType.PointerUp;
-		entry2.callback.AddListener(OnPointerUp);
-		component.triggers.Add(entry);
-		component.triggers.Add(entry2);
+		EventTrigger trigger = GetComponent<EventTrigger>();
+		EventTrigger.Entry pointerDown = new EventTrigger.Entry();
+		pointerDown.eventID = EventTriggerType.PointerDown;
+		pointerDown.callback.AddListener(OnPointerDown);
+		EventTrigger.Entry pointerUp = new EventTrigger.Entry();
+		pointerUp.eventID = EventTriggerType.PointerUp;
+		pointerUp.callback.AddListener(OnPointerUp);
+		trigger.triggers.Add(pointerDown);
+		trigger.triggers.Add(pointerUp);
 	}
 
 	private void OnDestroy()
@@ -90,11 +90,11 @@ public class ThrowButton : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = thrower.Active && !GlobalMapController.IsGlobalMapLevel;
-		group.interactable = flag && !isInSafeZone;
+		bool canThrow = thrower.Active && !GlobalMapController.IsGlobalMapLevel;
+		group.interactable = canThrow && !isInSafeZone;
 		// In a safe zone the button stays visible at half alpha and still catches touches, but is
 		// not interactable.
-		group.blocksRaycasts = flag;
-		group.alpha = ((!flag) ? 0f : ((!isInSafeZone) ? 1f : 0.5f));
+		group.blocksRaycasts = canThrow;
+		group.alpha = ((!canThrow) ? 0f : ((!isInSafeZone) ? 1f : 0.5f));
 	}
 }
