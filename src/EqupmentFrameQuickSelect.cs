@@ -59,20 +59,20 @@ public class EqupmentFrameQuickSelect : EqupmentFrame
 
     private void Start()
     {
-        EventTrigger.TriggerEvent triggerEvent1 = new EventTrigger.TriggerEvent();
-        triggerEvent1.AddListener(this.UseItemByClick);
-        EventTrigger.Entry entry1 = new EventTrigger.Entry();
-        entry1.eventID = EventTriggerType.PointerClick;
-        entry1.callback = triggerEvent1;
+        EventTrigger.TriggerEvent useEvent = new EventTrigger.TriggerEvent();
+        useEvent.AddListener(this.UseItemByClick);
+        EventTrigger.Entry useEntry = new EventTrigger.Entry();
+        useEntry.eventID = EventTriggerType.PointerClick;
+        useEntry.callback = useEvent;
         // Clicking the use trigger uses the item and clicking the actions trigger opens its
         // actions; both are ignored while locked.
-        this.useTrigger.triggers.Add(entry1);
-        EventTrigger.TriggerEvent triggerEvent2 = new EventTrigger.TriggerEvent();
-        triggerEvent2.AddListener(this.ShowAction);
-        EventTrigger.Entry entry2 = new EventTrigger.Entry();
-        entry2.eventID = EventTriggerType.PointerClick;
-        entry2.callback = triggerEvent2;
-        this.showActionsTrigger.triggers.Add(entry2);
+        this.useTrigger.triggers.Add(useEntry);
+        EventTrigger.TriggerEvent actionsEvent = new EventTrigger.TriggerEvent();
+        actionsEvent.AddListener(this.ShowAction);
+        EventTrigger.Entry actionsEntry = new EventTrigger.Entry();
+        actionsEntry.eventID = EventTriggerType.PointerClick;
+        actionsEntry.callback = actionsEvent;
+        this.showActionsTrigger.triggers.Add(actionsEntry);
         // Each frame starts empty-looking until SetIcon fills it.
         this.SetActive(false);
         foreach (Counter counter in this.counter)
