@@ -174,10 +174,10 @@ public class Box : ItemHolder, InteractionObject, IInteractionStartInfoProvider,
 	{
 		if (SaveKey != null)
 		{
-			string text = lockState + SaveKey;
-			if (PlayerSaveManager.HasKey(text))
+			string lockSaveKey = lockState + SaveKey;
+			if (PlayerSaveManager.HasKey(lockSaveKey))
 			{
-				locked = PlayerSaveManager.LoadSave<bool>(text);
+				locked = PlayerSaveManager.LoadSave<bool>(lockSaveKey);
 			}
 		}
 	}
@@ -213,12 +213,12 @@ public class Box : ItemHolder, InteractionObject, IInteractionStartInfoProvider,
 			}
 			if (locked)
 			{
-				MiniGameController component = GetComponent<MiniGameController>();
-				if (component == null)
+				MiniGameController miniGame = GetComponent<MiniGameController>();
+				if (miniGame == null)
 				{
 					return;
 				}
-				component.StartGame();
+				miniGame.StartGame();
 			}
 		}
 		else
