@@ -172,141 +172,141 @@ public class LanguageHelper
 	{
 		// Languages with no case, including Unknown, fall back to English, so the two mappings do
 		// not round-trip for them.
-		string text = "EN";
+		string code = "EN";
 		switch (language)
 		{
 			case SystemLanguage.Afrikaans:
-				text = "AF";
+				code = "AF";
 				break;
 			case SystemLanguage.Arabic:
-				text = "AR";
+				code = "AR";
 				break;
 			case SystemLanguage.Basque:
-				text = "EU";
+				code = "EU";
 				break;
 			case SystemLanguage.Belarusian:
-				text = "BY";
+				code = "BY";
 				break;
 			case SystemLanguage.Bulgarian:
-				text = "BG";
+				code = "BG";
 				break;
 			case SystemLanguage.Catalan:
-				text = "CA";
+				code = "CA";
 				break;
 			case SystemLanguage.Chinese:
-				text = "ZH";
+				code = "ZH";
 				break;
 			case SystemLanguage.Czech:
-				text = "CS";
+				code = "CS";
 				break;
 			case SystemLanguage.Danish:
-				text = "DA";
+				code = "DA";
 				break;
 			case SystemLanguage.Dutch:
-				text = "NL";
+				code = "NL";
 				break;
 			case SystemLanguage.English:
-				text = "EN";
+				code = "EN";
 				break;
 			case SystemLanguage.Estonian:
-				text = "ET";
+				code = "ET";
 				break;
 			case SystemLanguage.Faroese:
-				text = "FO";
+				code = "FO";
 				break;
 			case SystemLanguage.Finnish:
-				text = "FI";
+				code = "FI";
 				break;
 			case SystemLanguage.French:
-				text = "FR";
+				code = "FR";
 				break;
 			case SystemLanguage.German:
-				text = "DE";
+				code = "DE";
 				break;
 			case SystemLanguage.Greek:
-				text = "EL";
+				code = "EL";
 				break;
 			case SystemLanguage.Hebrew:
-				text = "IW";
+				code = "IW";
 				break;
 			case SystemLanguage.Hungarian:
-				text = "HU";
+				code = "HU";
 				break;
 			case SystemLanguage.Icelandic:
-				text = "IS";
+				code = "IS";
 				break;
 			case SystemLanguage.Indonesian:
-				text = "IN";
+				code = "IN";
 				break;
 			case SystemLanguage.Italian:
-				text = "IT";
+				code = "IT";
 				break;
 			case SystemLanguage.Japanese:
-				text = "JA";
+				code = "JA";
 				break;
 			case SystemLanguage.Korean:
-				text = "KO";
+				code = "KO";
 				break;
 			case SystemLanguage.Latvian:
-				text = "LV";
+				code = "LV";
 				break;
 			case SystemLanguage.Lithuanian:
-				text = "LT";
+				code = "LT";
 				break;
 			case SystemLanguage.Norwegian:
-				text = "NO";
+				code = "NO";
 				break;
 			case SystemLanguage.Polish:
-				text = "PL";
+				code = "PL";
 				break;
 			case SystemLanguage.Portuguese:
 			{
 				if (variant == 0)
 				{
-					text = "PT";
+					code = "PT";
 				}
 				else
 				{
-					text = "PT-BR";
+					code = "PT-BR";
 				}
 				break;
 			}
 			case SystemLanguage.Romanian:
-				text = "RO";
+				code = "RO";
 				break;
 			case SystemLanguage.Russian:
-				text = "RU";
+				code = "RU";
 				break;
 			case SystemLanguage.SerboCroatian:
-				text = "SH";
+				code = "SH";
 				break;
 			case SystemLanguage.Slovak:
-				text = "SK";
+				code = "SK";
 				break;
 			case SystemLanguage.Slovenian:
-				text = "SL";
+				code = "SL";
 				break;
 			case SystemLanguage.Spanish:
-				text = "ES";
+				code = "ES";
 				break;
 			case SystemLanguage.Swedish:
-				text = "SV";
+				code = "SV";
 				break;
 			case SystemLanguage.Thai:
-				text = "TH";
+				code = "TH";
 				break;
 			case SystemLanguage.Turkish:
-				text = "TR";
+				code = "TR";
 				break;
 			case SystemLanguage.Ukrainian:
-				text = "UK";
+				code = "UK";
 				break;
 			case SystemLanguage.Vietnamese:
-				text = "VI";
+				code = "VI";
 				break;
 		}
 		// Lowercased while GetSystemLanguageFromCode uppercases its input, so passing the result
 		// back still works.
-		return text.ToLower();
+		return code.ToLower();
 	}
 }
