@@ -141,22 +141,22 @@ namespace GalteVelReflectionUtility
             for (int i = 0; i < this.fieldInfos.Count; ++i)
             {
                 FieldDescriptor fieldDescriptor = this.fieldInfos[i];
-                List<FieldDescriptor> list = null;
-                if (!descriptors.TryGetValue(fieldDescriptor.Info.Name, out list))
+                List<FieldDescriptor> byName = null;
+                if (!descriptors.TryGetValue(fieldDescriptor.Info.Name, out byName))
                 {
-                    list = new List<FieldDescriptor>();
-                    descriptors.Add(fieldDescriptor.Info.Name, list);
+                    byName = new List<FieldDescriptor>();
+                    descriptors.Add(fieldDescriptor.Info.Name, byName);
                 }
 
                 Type type = fieldDescriptor.Info.FieldType;
-                List<FieldDescriptor> list2 = null;
-                if (!descriptors.TryGetValue(type, out list2))
+                List<FieldDescriptor> byType = null;
+                if (!descriptors.TryGetValue(type, out byType))
                 {
-                    list2 = new List<FieldDescriptor>();
-                    descriptors.Add(type, list2);
+                    byType = new List<FieldDescriptor>();
+                    descriptors.Add(type, byType);
                 }
-                list2.Add(fieldDescriptor);
-                list.Add(fieldDescriptor);
+                byType.Add(fieldDescriptor);
+                byName.Add(fieldDescriptor);
             }
         }
     }
