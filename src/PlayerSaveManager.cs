@@ -379,21 +379,21 @@ public static class PlayerSaveManager
     {
         if ((data != null))
         {
-            object objClass = null;
-            if (data.TryGetValue(name, out objClass))
+            object stored = null;
+            if (data.TryGetValue(name, out stored))
             {
 
                 // Stored primitives may come back as a different numeric type, e.g. long for an
                 // int, so IConvertible values are converted to T rather than cast.
-                if (objClass is IConvertible)
+                if (stored is IConvertible)
                 {
-                    var objClass2 = objClass as IConvertible;
-                    var loaded = (T)objClass2.ToType(typeof(T), null);
+                    var convertible = stored as IConvertible;
+                    var loaded = (T)convertible.ToType(typeof(T), null);
                     return loaded;
                 }
                 else
                 {
-                    var loaded = (T)objClass;
+                    var loaded = (T)stored;
                     return loaded;
                 }
 
