@@ -745,19 +745,19 @@ public class Player : Singleton<Player>, IInputLocker
 
     void OnStartRun()
     {
-        Weapon u = weaponHolder.UsedWeapon;
-        if (u != null && u.gameObject.activeSelf)
+        Weapon usedWeapon = weaponHolder.UsedWeapon;
+        if (usedWeapon != null && usedWeapon.gameObject.activeSelf)
         {
-            u.Run(true);
+            usedWeapon.Run(true);
         }
     }
 
     void OnStopRun()
     {
-        Weapon u = weaponHolder.UsedWeapon;
-        if (u != null && u.gameObject.activeSelf)
+        Weapon usedWeapon = weaponHolder.UsedWeapon;
+        if (usedWeapon != null && usedWeapon.gameObject.activeSelf)
         {
-            u.Run(false);
+            usedWeapon.Run(false);
         }
     }
 
