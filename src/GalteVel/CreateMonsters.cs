@@ -55,15 +55,15 @@ namespace GalteVel
                     Debug.LogError("Unable to sample position to create monster");
                     continue;
                 }
-                GameObject s = Object.Instantiate(monster, hit.position, positionObject.transform.rotation);
+                GameObject spawned = Object.Instantiate(monster, hit.position, positionObject.transform.rotation);
 
-                var navMesh = s.GetComponent<NavMeshAgent>();
+                var navMesh = spawned.GetComponent<NavMeshAgent>();
                 // Warps to the sampled point and uses that point as the destination, so the agent
                 // starts in place and does not walk off.
                 navMesh.Warp(hit.position);
                 navMesh.destination = hit.position;
                
-                var healthController = s.GetComponent<AnimalHealth>();
+                var healthController = spawned.GetComponent<AnimalHealth>();
 
                 if(variableToSetToHealth.IsSet)
                 {
@@ -75,14 +75,14 @@ namespace GalteVel
                 {
                     healthController.SetDependentQuestID(dependentQuest);
                 }
-                var box = s.GetComponentInChildren<Box>(true);
+                var box = spawned.GetComponentInChildren<Box>(true);
                 if (box != null)
                 {
                     box.SetID(key.Pair);
                 }
                 
                 // The AI starts only after the health, quest and box setup is done.
-                s.GetComponent<NPCSaver>().StartAI();
+                spawned.GetComponent<NPCSaver>().StartAI();
             }
         }
     }
