@@ -23,13 +23,13 @@ namespace GalteVel
                 // A missing NPC returns silently, without logging.
                 return;
             }
-            NPC component = npcGo.GetComponent<BaseScript>().NPC;
-            if (component == null)
+            NPC targetNpc = npcGo.GetComponent<BaseScript>().NPC;
+            if (targetNpc == null)
             {
                 Debug.LogError("There are no NPC");
                 return;
             }
-            var behaviour = component.Target.GetComponent<PeacefulBehaviour>();
+            var behaviour = targetNpc.Target.GetComponent<PeacefulBehaviour>();
             if (!behaviour)
             {
                 Debug.LogError("There are no behaviour");

@@ -29,13 +29,13 @@ namespace GalteVel
 
             // This chain assumes a BaseScript, an NPC, a target, an AI base script and a gun
             // script are all present.
-            NPC component = npcGO.GetComponent<BaseScript>().NPC;
-            if (component == null)
+            NPC targetNpc = npcGO.GetComponent<BaseScript>().NPC;
+            if (targetNpc == null)
             {
                 Debug.LogError("There are no NPC");
                 return;
             }
-            component.Target.myAIBaseScript.gunScript.IsIdle = idle;
+            targetNpc.Target.myAIBaseScript.gunScript.IsIdle = idle;
         }
     }
 }

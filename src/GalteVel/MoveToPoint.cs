@@ -30,8 +30,8 @@ namespace GalteVel
                 return;
             }
 
-            NPC component = npcGo.GetComponent<BaseScript>().NPC;
-            if (component == null)
+            NPC targetNpc = npcGo.GetComponent<BaseScript>().NPC;
+            if (targetNpc == null)
             {
                 Debug.LogError("There are no NPC");
                 return;
@@ -41,12 +41,12 @@ namespace GalteVel
                 Debug.LogError("There are no target");
                 return;
             }
-            if (component.Target == null)
+            if (targetNpc.Target == null)
             {
-                Debug.LogError("NPC doesn't have a target", component.Target);
+                Debug.LogError("NPC doesn't have a target", targetNpc.Target);
                 return;
             }
-            var behaviour = component.Target.GetComponent<PeacefulBehaviour>();
+            var behaviour = targetNpc.Target.GetComponent<PeacefulBehaviour>();
             if (!behaviour)
             {
                 Debug.LogError("There are no behaviour");

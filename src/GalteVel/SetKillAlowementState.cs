@@ -24,13 +24,13 @@ namespace GalteVel
             }
 
             // The chosen object must have a BaseScript.
-            NPC component = npcGo.GetComponent<BaseScript>().NPC;
-            if(component == null)
+            NPC targetNpc = npcGo.GetComponent<BaseScript>().NPC;
+            if(targetNpc == null)
             {
                 Debug.LogError("There are no NPC");
                 return;
             }
-            var behaviour = component.Target.GetComponent<HealthScript>();
+            var behaviour = targetNpc.Target.GetComponent<HealthScript>();
             if (!behaviour)
             {
                 Debug.LogError("There are no behaviour");
