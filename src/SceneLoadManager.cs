@@ -221,11 +221,11 @@ public class SceneLoadManager
 
         Action beforeSave = () =>
         {
-            var enpoints = GameObject.FindObjectsOfType<EncounterStartPosition>();
-            var enp = enpoints[UnityEngine.Random.Range(0, enpoints.Length)];
+            var startPositions = GameObject.FindObjectsOfType<EncounterStartPosition>();
+            var startPosition = startPositions[UnityEngine.Random.Range(0, startPositions.Length)];
 
-            Player.Instance.FPController.SetPosition(enp.transform.position);
-            Player.Instance.FPCamera.SetRotation(enp.transform.rotation.eulerAngles);
+            Player.Instance.FPController.SetPosition(startPosition.transform.position);
+            Player.Instance.FPCamera.SetRotation(startPosition.transform.rotation.eulerAngles);
 
             var boxes = Resources.FindObjectsOfTypeAll<Box>();
 
