@@ -99,10 +99,10 @@ public class DamageIndicationZone : MonoBehaviour
 			{
 				continue;
 			}
-			var evh = player.FPPlayer;
-			if (evh)
+			var eventHandler = player.FPPlayer;
+			if (eventHandler)
 			{
-				evh.Dead.StartCallbacks -= OnPlayerDied;
+				eventHandler.Dead.StartCallbacks -= OnPlayerDied;
 			}
 		}
 		EventManager.Instance.OnLevelReloadEnd -= OnReload;
