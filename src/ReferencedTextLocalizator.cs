@@ -30,10 +30,10 @@ public class ReferencedTextLocalizator : MonoBehaviour
     /// </summary>
     private void OnTextLocalizatorChanged(Localization.TextLocalizator inLocalizator)
     {
-        Text component = GetComponent<Text>();
-        if (component)
+        Text label = GetComponent<Text>();
+        if (label)
         {
-            component.text = inLocalizator.LocalizedString;
+            label.text = inLocalizator.LocalizedString;
         }
     }
 }
