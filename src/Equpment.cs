@@ -387,10 +387,10 @@ public class Equpment : Singleton<Equpment>
         RectTransform transform = icon.transform as RectTransform;
         transform.anchorMax = transform.anchorMin = new Vector2(0.5f, 0.5f);
         transform.offsetMin = transform.offsetMax = Vector2.zero;
-        RectTransform component = frame.transform as RectTransform;
+        RectTransform frameRect = frame.transform as RectTransform;
         // Width and height are swapped from the frame's size so that an icon turned by 90 degrees
         // still fills the frame.
-        transform.sizeDelta = new Vector2(Mathf.Abs(component.sizeDelta.y), Mathf.Abs(component.sizeDelta.x));
+        transform.sizeDelta = new Vector2(Mathf.Abs(frameRect.sizeDelta.y), Mathf.Abs(frameRect.sizeDelta.x));
         transform.localEulerAngles = new Vector3(0.0f, 0.0f, rotation);
     }
 
