@@ -63,7 +63,7 @@ public class SleepPanel : MonoBehaviour
     {
         // Slider value is in hours; converted to game seconds, e.g. 6 hours is a quarter of
         // SecondsInDay.
-        timeToSleep = (float)(time / 24.0f * TimeCounter.SecondsInDay);
+        timeToSleep = time / 24.0f * TimeCounter.SecondsInDay;
         if (timeText)
         {
             timeText.text = string.Format(hourText, ((int)time).ToString());
