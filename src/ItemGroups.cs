@@ -56,7 +56,7 @@ public class ItemsGroup
                     var pickableItem = allItems[j];
                     if (pickableItem.Id == item.Id && pickableItem.Table == item.Table)
                     {
-                        ret.Add((BaseItem)pickableItem.Copy());
+                        ret.Add(pickableItem.Copy());
                     }
                 }
             }
