@@ -99,7 +99,7 @@ public class PickUpItem : MonoBehaviour, InteractionObject, IAdditionalTextProvi
     private void OnDisable()
     {
         // Also fires on Destroy, so listeners are told about both pickup and plain disabling.
-        EventManager.Instance.OnDestroyPickUpItem?.Invoke(this as InteractionObject);
+        EventManager.Instance.OnDestroyPickUpItem?.Invoke(this);
     }
 
     public void Initialize(int id, BaseItem item)
