@@ -361,7 +361,7 @@ public static class PlayerSaveManager
         }
         if (!File.Exists(savePath))
         {
-            Debug.LogError((object)("No save on path " + savePath));
+            Debug.LogError("No save on path " + savePath);
             return DateTime.Now;
         }
         return File.GetLastWriteTime(savePath);
