@@ -141,7 +141,7 @@ namespace UnityEngine
                 {
                     contract.DefaultCreatorNonPublic = false;
                     contract.DefaultCreator = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                        ? (Func<object>)(() => Activator.CreateInstance(objectType, true))
+                        ? () => Activator.CreateInstance(objectType, true)
                         : () => FormatterServices.GetUninitializedObject(objectType);
                 }
                 contract.OnSerializingCallbacks.Clear();
