@@ -106,9 +106,7 @@ namespace GalteVel
         /// </summary>
         void RestoreListItem(IList list, int index, StateMachineObject currentValue)
         {
-            StateMachineObject existingObject = (StateMachineObject)currentValue;
-
-            list[index] = Owner.GetObjectByID(existingObject.ID);
+            list[index] = Owner.GetObjectByID(currentValue.ID);
         }
 
         /// <summary>
