@@ -388,13 +388,11 @@ public static class PlayerSaveManager
                 if (stored is IConvertible)
                 {
                     var convertible = stored as IConvertible;
-                    var loaded = (T)convertible.ToType(typeof(T), null);
-                    return loaded;
+                    return (T)convertible.ToType(typeof(T), null);
                 }
                 else
                 {
-                    var loaded = (T)stored;
-                    return loaded;
+                    return (T)stored;
                 }
 
             }
