@@ -261,7 +261,7 @@ public class PlayerTests
     public void SleepPanelSpeedsTheClockToTheChosenHourAndTheWatchShowsIt()
     {
         World.Fresh();
-        Player player = Rig();
+        Rig();
         GameObject panelGo = new GameObject("Sleep");
         panelGo.SetActive(false);
         SleepPanel panel = panelGo.AddComponent<SleepPanel>();
@@ -410,7 +410,7 @@ public class PlayerTests
     public void ArmorWithoutFeaturesIsWornWithArmorSlots()
     {
         World.Fresh();
-        Player player = Rig();
+        Rig();
         new GameObject("Armor slots").AddComponent<ArmorSlotsManager>();
         ArmorItem cap = new ArmorItem("ArmorItem", 9, "Cap", "", 0.2f, 10, new ItemSize(1, 1), "", "Cap", 1, WearTypes.Head, WearState.Inventory);
 
@@ -499,7 +499,7 @@ public class PlayerTests
     public void DaytimeConditionLetsTheMachineOnAtNineAndTheMoonFollowsTheMonth()
     {
         World.Fresh();
-        Player player = Rig();
+        Rig();
         Object.Destroy(TimeCounter.Instance.gameObject);
         GameObject clock = new GameObject("Sky");
         clock.SetActive(false);

@@ -611,7 +611,7 @@ public class WeaponTests
     [Fact]
     public void TheCrosshairTellsWhenAnEnemyWithinReachIsAimedAt()
     {
-        Player player = MakeGame();
+        MakeGame();
         EquipWeapon();
         // The HUD's crosshair: characters on the Default layer are enemies, shown red.
         Crosshair crosshair = World.Make<Crosshair>("Crosshair");
