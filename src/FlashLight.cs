@@ -62,7 +62,7 @@ public class FlashLight : MonoBehaviour
         {
             // One unit of charge drains per second, so 300 means five minutes of full light. For
             // example, 150 gives 0.5.
-            return Mathf.Clamp01(this.BatteryCharge / 300f);
+            return Mathf.Clamp01(this.BatteryCharge / Config.flashlightTime);
         }
     }
 
@@ -80,7 +80,7 @@ public class FlashLight : MonoBehaviour
     {
         // With no save, the light starts with a full 300 battery and 30 blinks, switched off.
         if(! Load())
-            Init(300f, 30, STATE.Off);
+            Init(Config.flashlightTime, Config.flashlightBlinkCount, STATE.Off);
     }
 
     private void DoLoad()
@@ -134,8 +134,8 @@ public class FlashLight : MonoBehaviour
     public void Recharge(float charge)
     {
         BatteryCharge += charge;
-        BatteryCharge = Mathf.Clamp(BatteryCharge, 0f, 300f);
-        BinkCount = 30;
+        BatteryCharge = Mathf.Clamp(BatteryCharge, 0f, Config.flashlightTime);
+        BinkCount = Config.flashlightBlinkCount;
         m_light.intensity = LightIntensity;
         // While blinking, the state change makes the blink loop exit. The coroutine then sees
         // charge above 0 and goes back to draining.
