@@ -203,7 +203,7 @@ public class Crosshair : MonoBehaviour
 
         // Sphere of radius 0.2 along the camera forward, up to 200 units, so near misses still
         // count as aimed.
-        if (Physics.SphereCast(cam.transform.position, 0.2f, cam.transform.TransformDirection(Vector3.forward), out var hit, 200, mask))
+        if (Physics.SphereCast(cam.transform.position, 0.2f, cam.transform.TransformDirection(Vector3.forward), out var hit, Config.crosshairViewDistance, mask))
         {
             var layer = hit.collider.gameObject.layer;
 
