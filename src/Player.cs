@@ -1243,7 +1243,7 @@ public class Player : Singleton<Player>, IInputLocker
         }
         // Sprint needs at least 20 energy and some movement (speed 0.2 or more) so it cannot start
         // from standstill.
-        if (energyHandler.Energy < 20f)
+        if (energyHandler.Energy < Config.minRunEnergy)
         {
             return false;
         }
