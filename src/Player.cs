@@ -1180,7 +1180,7 @@ public class Player : Singleton<Player>, IInputLocker
             else if (icon.Item is BatteryItem)
             {
                 // A battery always adds a fixed recharge of 300 to the flashlight.
-                flashLight.Recharge(300f);
+                flashLight.Recharge(Config.flashlightTime);
             }
         } 
 
