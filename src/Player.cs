@@ -1171,7 +1171,7 @@ public class Player : Singleton<Player>, IInputLocker
                 // but the item is still consumed and its sound still plays.
                 if (energyHandler.Energy < 100f)
                 {
-                    energyHandler.GrowthSpeed += 4f;
+                    energyHandler.GrowthSpeed += Config.energyKit;
                     // Overlapping kits each schedule their own -4, so the boosts stack and undo
                     // independently.
                     Invoke("DisableEnergyKit", energyKit.Energy);
@@ -1205,7 +1205,7 @@ public class Player : Singleton<Player>, IInputLocker
 
     void DisableEnergyKit()
     {
-        energyHandler.GrowthSpeed -= 4f;
+        energyHandler.GrowthSpeed -= Config.energyKit;
     }
 
     void UpdateAmmoCount(AmmoItem ammo)
