@@ -63,12 +63,12 @@ public class ActionPopUp : MonoBehaviour
 		// A nested Canvas and raycaster are toggled too, since the group alpha alone still lets
 		// them render and take clicks.
 		Canvas nestedCanvas = GetComponentInChildren<Canvas>(true);
-		if ((bool)nestedCanvas)
+		if (nestedCanvas)
 		{
 			nestedCanvas.enabled = enable;
 		}
 		GraphicRaycaster nestedRaycaster = GetComponentInChildren<GraphicRaycaster>(true);
-		if ((bool)nestedRaycaster)
+		if (nestedRaycaster)
 		{
 			nestedRaycaster.enabled = enable;
 		}

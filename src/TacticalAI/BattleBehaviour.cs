@@ -61,7 +61,7 @@ namespace TacticalAI
 
         public override void EachFrame()
         {
-            bool enemyVisible = (bool)baseScript.targetTransform;
+            bool enemyVisible = baseScript.targetTransform;
             if (enemyVisible) 
 			{
 				Vector3 myPos = transform.position;
@@ -207,7 +207,7 @@ namespace TacticalAI
 		{
 			// Ticks once per second. Time drops by 1 in cover but by 0.25 while not yet in it, so
 			// a value of 8 lasts 8 s in cover or 32 s en route.
-			while (timeToLeave > 0 && ((bool)baseScript.currentCoverNodeScript || foundDynamicCover))
+			while (timeToLeave > 0 && (baseScript.currentCoverNodeScript || foundDynamicCover))
 			{
                 if (baseScript.inCover)
                 {
@@ -217,7 +217,7 @@ namespace TacticalAI
                 {
                     timeToLeave -= 0.25f;
                 }
-                if ((bool)baseScript.targetTransform) 
+                if (baseScript.targetTransform) 
 				{
 					// Node cover is dropped when the node no longer reports safety from the
 					// target. Dynamic cover is dropped when the line from the cover to the target

@@ -16,11 +16,11 @@ namespace TacticalAI
         {
             // Chases the target only when the remaining path is shorter than
             // radiusToCallOffSearch; otherwise the previous destination stays.
-            if ((bool) baseScript.targetTransform && baseScript.navmeshInterfaceClass.GetRemainingDistance () < radiusToCallOffSearch) {
+            if (baseScript.targetTransform && baseScript.navmeshInterfaceClass.GetRemainingDistance () < radiusToCallOffSearch) {
 				TargetVector = baseScript.targetTransform.position;
 				return;
             }
-            if (!(bool)baseScript.targetTransform) {
+            if (!baseScript.targetTransform) {
                 TargetVector = myTransform.position;// stop moving
             }
 		}

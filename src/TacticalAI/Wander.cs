@@ -10,7 +10,7 @@ namespace TacticalAI
         {
             // A point is picked once and kept until the path is computed and close enough to it.
             if (!haveCurrentWanderPoint) {
-				if (!(bool)baseScript.keyTransform) {
+				if (!baseScript.keyTransform) {
 					TargetVector = FindDestinationWithinRadius (myTransform.position);
 				}
                 else 
