@@ -191,7 +191,7 @@ public class Player : Singleton<Player>, IInputLocker
 
     bool unhideWeapon = false;
 
-    int showWeaponMask;
+    int weaponLayer;
 
     public float MouseLookSensivity
     {
@@ -413,7 +413,7 @@ public class Player : Singleton<Player>, IInputLocker
         weaponHolder.Init(this);
 
         // Weapon layer
-        showWeaponMask = LayerMask.NameToLayer("Weapon");
+        weaponLayer = LayerMask.NameToLayer("Weapon");
 
         // Input and controller settings
         m_input = GetComponent<FPInputMobile>();
@@ -745,19 +745,19 @@ public class Player : Singleton<Player>, IInputLocker
 
     void OnStartRun()
     {
-        Weapon u = weaponHolder.UsedWeapon;
-        if (u != null && u.gameObject.activeSelf)
+        Weapon usedWeapon = weaponHolder.UsedWeapon;
+        if (usedWeapon != null && usedWeapon.gameObject.activeSelf)
         {
-            u.Run(true);
+            usedWeapon.Run(true);
         }
     }
 
     void OnStopRun()
     {
-        Weapon u = weaponHolder.UsedWeapon;
-        if (u != null && u.gameObject.activeSelf)
+        Weapon usedWeapon = weaponHolder.UsedWeapon;
+        if (usedWeapon != null && usedWeapon.gameObject.activeSelf)
         {
-            u.Run(false);
+            usedWeapon.Run(false);
         }
     }
 
@@ -1171,7 +1171,7 @@ public class Player : Singleton<Player>, IInputLocker
                 // but the item is still consumed and its sound still plays.
                 if (energyHandler.Energy < 100f)
                 {
-                    energyHandler.GrowthSpeed += 4f;
+                    energyHandler.GrowthSpeed += Config.energyKit;
                     // Overlapping kits each schedule their own -4, so the boosts stack and undo
                     // independently.
                     Invoke("DisableEnergyKit", energyKit.Energy);
@@ -1180,7 +1180,7 @@ public class Player : Singleton<Player>, IInputLocker
             else if (icon.Item is BatteryItem)
             {
                 // A battery always adds a fixed recharge of 300 to the flashlight.
-                flashLight.Recharge(300f);
+                flashLight.Recharge(Config.flashlightTime);
             }
         } 
 
@@ -1205,7 +1205,7 @@ public class Player : Singleton<Player>, IInputLocker
 
     void DisableEnergyKit()
     {
-        energyHandler.GrowthSpeed -= 4f;
+        energyHandler.GrowthSpeed -= Config.energyKit;
     }
 
     void UpdateAmmoCount(AmmoItem ammo)
@@ -1243,7 +1243,7 @@ public class Player : Singleton<Player>, IInputLocker
         }
         // Sprint needs at least 20 energy and some movement (speed 0.2 or more) so it cannot start
         // from standstill.
-        if (energyHandler.Energy < 20f)
+        if (energyHandler.Energy < Config.minRunEnergy)
         {
             return false;
         }

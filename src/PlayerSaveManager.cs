@@ -361,7 +361,7 @@ public static class PlayerSaveManager
         }
         if (!File.Exists(savePath))
         {
-            Debug.LogError((object)("No save on path " + savePath));
+            Debug.LogError("No save on path " + savePath);
             return DateTime.Now;
         }
         return File.GetLastWriteTime(savePath);
@@ -379,22 +379,20 @@ public static class PlayerSaveManager
     {
         if ((data != null))
         {
-            object objClass = null;
-            if (data.TryGetValue(name, out objClass))
+            object stored = null;
+            if (data.TryGetValue(name, out stored))
             {
 
                 // Stored primitives may come back as a different numeric type, e.g. long for an
                 // int, so IConvertible values are converted to T rather than cast.
-                if (objClass is IConvertible)
+                if (stored is IConvertible)
                 {
-                    var objClass2 = objClass as IConvertible;
-                    var loaded = (T)objClass2.ToType(typeof(T), null);
-                    return loaded;
+                    var convertible = stored as IConvertible;
+                    return (T)convertible.ToType(typeof(T), null);
                 }
                 else
                 {
-                    var loaded = (T)objClass;
-                    return loaded;
+                    return (T)stored;
                 }
 
             }
