@@ -236,8 +236,10 @@ public class QuestTests
         Assert.Same(rats[0], runtime.Find<GameObjectVariable>(x => x.OriginalID == first.ID).GameObject);
     }
 
-    [Fact]
-    public void TickLayerThatDisablesItselfStaysOffAfterLoading()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TickLayerThatDisablesItselfStaysOffAfterLoading(bool besideAnotherTickLayer)
     {
         World.Fresh();
         GalteVelDatabase village = Village();
@@ -250,39 +252,15 @@ public class QuestTests
         World.Set(spotted, "variable", Ref(village, "rats"));
         World.Set(spotted, "newState", QuestPartState.NotComplete);
         Act<DisableTickLayer>(tick.DefaultNode);
+        if (besideAnotherTickLayer)
+        {
+            TickLayer idle = watch.LayersGroup.CreateSubObject<TickLayer>();
+            idle.LayerName = "Idle";
+            idle.DefaultNode = Node(idle);
+        }
         PlayerQuestsHolder holder = Holder();
         Host.Frames(30);
         Assert.Equal(QuestPartState.NotComplete, Rats());
-        ((QuestPartStateVariable)holder.GetDatabase("Village")["rats"]).State = QuestPartState.Hidden;
-
-        EventManager.Instance.SaveGame();
-        Object.Destroy(holder.gameObject);
-        Host.Frame();
-        new GameObject("Quests").AddComponent<PlayerQuestsHolder>();
-        Host.Frames(60);
-
-        Assert.Equal(QuestPartState.Hidden, Rats());
-    }
-
-    [Fact]
-    public void DisabledTickLayerStaysOffAfterLoadingBesideAnotherTickLayerOfItsQuest()
-    {
-        World.Fresh();
-        GalteVelDatabase village = Village();
-        var watch = StateMachine.CreateStateMachine<QuestStateMachine>();
-        Resources.Register("Quests/Watch", watch);
-        TickLayer tick = watch.LayersGroup.CreateSubObject<TickLayer>();
-        tick.LayerName = "Rat watch";
-        tick.DefaultNode = Node(tick);
-        var spotted = Act<SetQuestPartStateDatabaseVariable>(tick.DefaultNode);
-        World.Set(spotted, "variable", Ref(village, "rats"));
-        World.Set(spotted, "newState", QuestPartState.NotComplete);
-        Act<DisableTickLayer>(tick.DefaultNode);
-        TickLayer idle = watch.LayersGroup.CreateSubObject<TickLayer>();
-        idle.LayerName = "Idle";
-        idle.DefaultNode = Node(idle);
-        PlayerQuestsHolder holder = Holder();
-        Host.Frames(30);
         ((QuestPartStateVariable)holder.GetDatabase("Village")["rats"]).State = QuestPartState.Hidden;
 
         EventManager.Instance.SaveGame();
