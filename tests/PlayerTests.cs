@@ -337,14 +337,20 @@ public class PlayerTests
         return meter;
     }
 
+    static HungryHandler Hunger(Player player, float hungerSpeed, float thirstSpeed)
+    {
+        HungryHandler handler = player.gameObject.AddComponent<HungryHandler>();
+        World.Set(handler, "hungryLevel", Meter("hunger", hungerSpeed));
+        World.Set(handler, "thirstyLevel", Meter("thirst", thirstSpeed));
+        return handler;
+    }
+
     [Fact]
     public void HungerRisesHurtsWhenHighFallsWithFoodAndIsSaved()
     {
         World.Fresh();
         Player player = Rig();
-        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
-        World.Set(hunger, "hungryLevel", Meter("hunger", 100f));
-        World.Set(hunger, "thirstyLevel", Meter("thirst", 10f));
+        HungryHandler hunger = Hunger(player, 100f, 10f);
 
         Seconds(9f);
         Assert.Equal(ColorTransition.State.Red, hunger.HungryLevel.State);
@@ -361,9 +367,7 @@ public class PlayerTests
         EventManager.Instance.SaveGame();
         Restart();
         player = Rig();
-        hunger = player.gameObject.AddComponent<HungryHandler>();
-        World.Set(hunger, "hungryLevel", Meter("hunger", 0f));
-        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        hunger = Hunger(player, 0f, 0f);
         Host.Frame();
 
         Assert.Equal(level, hunger.HungryLevel.hungry);
@@ -374,9 +378,7 @@ public class PlayerTests
     {
         World.Fresh();
         Player player = Rig();
-        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
-        World.Set(hunger, "hungryLevel", Meter("hunger", 1000f));
-        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        HungryHandler hunger = Hunger(player, 1000f, 0f);
         Seconds(1.2f);
         EventManager.Instance.SaveGame();
         ItemActions.UseItem(Icon(new FoodItem("FoodItem", 2, "Canned meat", "", 0.5f, 30, new ItemSize(1, 1), "", "CannedMeat", 1, "include: CannedMeat", 800f, WearTypes.QuickSelect, WearState.Inventory)));
@@ -394,9 +396,7 @@ public class PlayerTests
     {
         World.Fresh();
         Player player = Rig();
-        HungryHandler hunger = player.gameObject.AddComponent<HungryHandler>();
-        World.Set(hunger, "hungryLevel", Meter("hunger", 0f));
-        World.Set(hunger, "thirstyLevel", Meter("thirst", 0f));
+        HungryHandler hunger = Hunger(player, 0f, 0f);
         World.Set(player, "<HungryHandler>k__BackingField", hunger);
         Host.Frame();
         new GameObject("Salt").AddComponent<ChangeThirstAndHungerFeature>();
