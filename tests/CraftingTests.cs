@@ -27,14 +27,6 @@ public class CraftingTests
         return recipe;
     }
 
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.AddComponent<RectTransform>();
-        child.transform.SetParent(parent.transform, false);
-        return child.GetComponent<T>() ?? child.AddComponent<T>();
-    }
-
     [Fact]
     public void RecipesPanelListsEveryRecipeWithItsIngredientsAndChances()
     {
@@ -48,14 +40,14 @@ public class CraftingTests
         holder.gameObject.SetActive(true);
 
         RecipeItemIcon icon = World.Make<RecipeItemIcon>("Icon prefab");
-        World.Set(icon, "image", Child<Image>(icon.gameObject, "Image"));
-        World.Set(icon, "probabilityPanel", Child<Image>(icon.gameObject, "Probability").rectTransform);
-        World.Set(icon, "probabilityText", Child<Text>(icon.gameObject, "Percent"));
-        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
+        World.Set(icon, "image", World.Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "probabilityPanel", World.Child<Image>(icon.gameObject, "Probability").rectTransform);
+        World.Set(icon, "probabilityText", World.Child<Text>(icon.gameObject, "Percent"));
+        World.Set(icon, "countText", World.Child<Text>(icon.gameObject, "Count"));
         RecipeItem item = World.Make<RecipeItem>("Recipe prefab");
-        World.Set(item, "recipeItemText", Child<Text>(item.gameObject, "Name"));
-        World.Set(item, "recipeIngredientsPanel", Child<VerticalLayoutGroup>(item.gameObject, "Ingredients").transform);
-        World.Set(item, "recipeResultsPanel", Child<VerticalLayoutGroup>(item.gameObject, "Results").transform);
+        World.Set(item, "recipeItemText", World.Child<Text>(item.gameObject, "Name"));
+        World.Set(item, "recipeIngredientsPanel", World.Child<VerticalLayoutGroup>(item.gameObject, "Ingredients").transform);
+        World.Set(item, "recipeResultsPanel", World.Child<VerticalLayoutGroup>(item.gameObject, "Results").transform);
         World.Set(item, "iconPrefab", icon.gameObject);
         RecipesPanel panel = World.Make<RecipesPanel>();
         panel.gameObject.AddComponent<RectTransform>();
@@ -103,26 +95,26 @@ public class CraftingTests
         ((RectTransform)cells.transform).sizeDelta = new Vector2(400f, 400f);
         cells.gameObject.SetActive(true);
         DropBag bag = World.Make<DropBag>();
-        World.Set(bag, "takeAll", Child<Button>(bag.gameObject, "Take all"));
-        assemble = Child<Button>(bag.gameObject, "Assemble");
+        World.Set(bag, "takeAll", World.Child<Button>(bag.gameObject, "Take all"));
+        assemble = World.Child<Button>(bag.gameObject, "Assemble");
         assemble.gameObject.AddComponent<CanvasGroup>();
         World.Set(bag, "craftButton", assemble);
-        disassemble = Child<Button>(bag.gameObject, "Disassemble");
+        disassemble = World.Child<Button>(bag.gameObject, "Disassemble");
         disassemble.gameObject.AddComponent<CanvasGroup>();
         World.Set(bag, "disasembleButton", disassemble);
         World.Set(bag, "cellHolder", cells);
-        World.Set(bag, "weight", Child<Text>(bag.gameObject, "Weight"));
+        World.Set(bag, "weight", World.Child<Text>(bag.gameObject, "Weight"));
         World.Set(bag, "m_Box", workbench);
         bag.gameObject.SetActive(true);
         CraftPanel panel = World.Make<CraftPanel>();
-        GameObject view = Child<RectTransform>(panel.gameObject, "View").gameObject;
+        GameObject view = World.Child<RectTransform>(panel.gameObject, "View").gameObject;
         World.Set(panel, "view", view);
-        World.Set(panel, "titleText", Child<Text>(view, "Title"));
-        World.Set(panel, "resultsPanel", Child<RectTransform>(view, "Results"));
+        World.Set(panel, "titleText", World.Child<Text>(view, "Title"));
+        World.Set(panel, "resultsPanel", World.Child<RectTransform>(view, "Results"));
         CraftItemIcon icon = new GameObject("Result icon prefab").AddComponent<CraftItemIcon>();
-        World.Set(icon, "icon", Child<Image>(icon.gameObject, "Image"));
-        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
-        World.Set(icon, "probabilityText", Child<Text>(icon.gameObject, "Chance"));
+        World.Set(icon, "icon", World.Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "countText", World.Child<Text>(icon.gameObject, "Count"));
+        World.Set(icon, "probabilityText", World.Child<Text>(icon.gameObject, "Chance"));
         World.Set(panel, "iconPrefab", icon);
         panel.gameObject.SetActive(true);
         Host.Frame();

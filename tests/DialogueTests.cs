@@ -9,29 +9,21 @@ public class DialogueTests
 {
     // ---- the scene's dialogue window and a dialogue as the editor leaves it ----
 
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.AddComponent<RectTransform>();
-        child.transform.SetParent(parent.transform, false);
-        return child.GetComponent<T>() ?? child.AddComponent<T>();
-    }
-
     internal static MainDialogueWindow Window()
     {
         new GameObject("Dialogue windows").AddComponent<DialogueWindowsManager>();
         MainDialogueWindow window = World.Make<MainDialogueWindow>("Main dialogue");
         window.GetComponent<CanvasGroup>().alpha = 0f;
-        World.Set(window, "authorText", Child<Text>(window.gameObject, "Author"));
-        World.Set(window, "statementText", Child<Text>(window.gameObject, "Statement"));
-        World.Set(window, "variantsPanel", Child<RectTransform>(window.gameObject, "Variants"));
+        World.Set(window, "authorText", World.Child<Text>(window.gameObject, "Author"));
+        World.Set(window, "statementText", World.Child<Text>(window.gameObject, "Statement"));
+        World.Set(window, "variantsPanel", World.Child<RectTransform>(window.gameObject, "Variants"));
         Button variant = new GameObject("Variant prefab").AddComponent<Button>();
-        Child<Text>(variant.gameObject, "Label");
+        World.Child<Text>(variant.gameObject, "Label");
         World.Set(window, "variantPrefab", variant);
-        GameObject bottom = Child<RectTransform>(window.gameObject, "Bottom buttons").gameObject;
-        Child<Button>(bottom, "Trade").gameObject.AddComponent<StartTradingButton>();
+        GameObject bottom = World.Child<RectTransform>(window.gameObject, "Bottom buttons").gameObject;
+        World.Child<Button>(bottom, "Trade").gameObject.AddComponent<StartTradingButton>();
         World.Set(window, "bottomButtons", bottom);
-        World.Set(window, "finishButton", Child<Button>(bottom, "Leave"));
+        World.Set(window, "finishButton", World.Child<Button>(bottom, "Leave"));
         window.gameObject.SetActive(true);
         return window;
     }
@@ -169,13 +161,13 @@ public class DialogueTests
         Window shop = World.Make<Window>("Shop");
         shop.gameObject.AddComponent<CanvasGroup>();
         foreach (string field in new[] { "dealButton", "closeButton" })
-            World.Set(shop, field, Child<Button>(shop.gameObject, field));
+            World.Set(shop, field, World.Child<Button>(shop.gameObject, field));
         foreach (string field in new[] { "buyPrice", "sellPrice" })
-            World.Set(shop, field, Child<Text>(shop.gameObject, field));
+            World.Set(shop, field, World.Child<Text>(shop.gameObject, field));
         shop.gameObject.SetActive(true);
         World.Set(ui, "shopWindow", shop);
         foreach (string field in new[] { "allBuyItems", "itemsForBuy", "allSaleItems", "itemsForSale" })
-            World.Set(ui, field, Child<CellHolder>(ui.gameObject, field));
+            World.Set(ui, field, World.Child<CellHolder>(ui.gameObject, field));
         ui.gameObject.SetActive(true);
     }
 

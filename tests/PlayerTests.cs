@@ -8,13 +8,6 @@ public class PlayerTests
 {
     // ---- the player as the game scene holds it ----
 
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child.AddComponent<T>();
-    }
-
     /// <summary>The equipment, drop bag and inventory screens that the player subscribes to, as the
     /// start's first level makes them.</summary>
     internal static void Screens() => Program.Screens();
@@ -265,8 +258,8 @@ public class PlayerTests
         GameObject panelGo = new GameObject("Sleep");
         panelGo.SetActive(false);
         SleepPanel panel = panelGo.AddComponent<SleepPanel>();
-        Button sleep = Child<Button>(panelGo, "Sleep");
-        Slider hours = Child<Slider>(panelGo, "Hours");
+        Button sleep = World.Child<Button>(panelGo, "Sleep");
+        Slider hours = World.Child<Slider>(panelGo, "Hours");
         hours.maxValue = 12f;
         World.Set(panel, "sleepButton", sleep);
         World.Set(panel, "timeSlider", hours);
@@ -300,7 +293,7 @@ public class PlayerTests
         line.SetActive(false);
         InputField field = line.AddComponent<InputField>();
         CheatManager cheats = line.AddComponent<CheatManager>();
-        World.Set(cheats, "resultFields", new List<Text> { Child<Text>(line, "Result") });
+        World.Set(cheats, "resultFields", new List<Text> { World.Child<Text>(line, "Result") });
         World.Set(cheats, "onCheatEntered", new CheatEvent());
         line.SetActive(true);
         Player player = Rig();
@@ -332,8 +325,8 @@ public class PlayerTests
         GameObject icon = new GameObject(image);
         StatusImage status = icon.AddComponent<StatusImage>();
         World.Set(status, "imageName", image);
-        World.Set(status, "back", Child<Image>(icon, "Back"));
-        World.Set(status, "highlight", Child<Image>(icon, "Highlight"));
+        World.Set(status, "back", World.Child<Image>(icon, "Back"));
+        World.Set(status, "highlight", World.Child<Image>(icon, "Highlight"));
         return meter;
     }
 
@@ -473,7 +466,7 @@ public class PlayerTests
         zone.AddComponent<DamageZone>();
         GameObject detectorGo = Host.MakePrefab(new GameObject("Detector"));
         DetectorController controller = detectorGo.AddComponent<DetectorController>();
-        MeshRenderer markerRenderer = Child<MeshRenderer>(detectorGo, "Marker");
+        MeshRenderer markerRenderer = World.Child<MeshRenderer>(detectorGo, "Marker");
         markerRenderer.sharedMaterial = new Material((Shader)null);
         GameObject marker = markerRenderer.gameObject;
         World.Set(controller, "marker", marker);
@@ -481,7 +474,7 @@ public class PlayerTests
         World.Set(controller, "alphaOverDistance", AnimationCurve.Linear(0f, 1f, 20f, 0f));
         World.Set(controller, "pitchOverDistance", AnimationCurve.Linear(0f, 2f, 20f, 1f));
         World.Set(controller, "source", detectorGo.AddComponent<AudioSource>());
-        Child<ZoneDetector>(detectorGo, "Radiation");
+        World.Child<ZoneDetector>(detectorGo, "Radiation");
         Text display = World.Make<DetectorText>("Display").gameObject.AddComponent<Text>();
         display.gameObject.SetActive(true);
         Wear((SpecialItem)SQLite.GetAllItems().Find(x => x.Name == "Detector"), detectorGo);

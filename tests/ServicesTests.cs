@@ -44,13 +44,6 @@ public class ServicesTests
         GameServicesAccount.SignOut();
     }
 
-    private static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child.AddComponent<T>();
-    }
-
     /// <summary>A game started from the main menu, in its first level, with the store's catalog.</summary>
     private static void InGame()
     {
@@ -65,30 +58,30 @@ public class ServicesTests
     {
         GameObject shop = new GameObject("Shop");
         shop.SetActive(false);
-        IAPBoughtWindow bought = Child<IAPBoughtWindow>(shop, "Bought");
+        IAPBoughtWindow bought = World.Child<IAPBoughtWindow>(shop, "Bought");
         bought.gameObject.SetActive(false);
         bought.gameObject.AddComponent<PlayableDirector>();
         foreach (string name in new[] { "Template", "Rolling" })
         {
-            IAPSItemPanel panel = Child<IAPSItemPanel>(bought.gameObject, name);
+            IAPSItemPanel panel = World.Child<IAPSItemPanel>(bought.gameObject, name);
             panel.gameObject.AddComponent<PlayableDirector>();
-            World.Set(panel, "countText", Child<Text>(panel.gameObject, "Count"));
-            World.Set(panel, "image", Child<Image>(panel.gameObject, "Icon"));
+            World.Set(panel, "countText", World.Child<Text>(panel.gameObject, "Count"));
+            World.Set(panel, "image", World.Child<Image>(panel.gameObject, "Icon"));
             World.Set(bought, "panel", panel);
         }
-        World.Set(bought, "panelBackground", Child<RectTransform>(bought.gameObject, "Background"));
+        World.Set(bought, "panelBackground", World.Child<RectTransform>(bought.gameObject, "Background"));
         bought.gameObject.SetActive(true);
         IAPSWindow window = shop.AddComponent<IAPSWindow>();
         World.Set(window, "boughtPanel", bought);
         foreach (string id in productIds)
         {
-            Button button = Child<Button>(shop, id);
+            Button button = World.Child<Button>(shop, id);
             button.gameObject.SetActive(false);
             IAPButton iap = button.gameObject.AddComponent<IAPButton>();
             iap.productId = id;
-            iap.priceText = Child<Text>(button.gameObject, "Price");
-            iap.titleText = Child<Text>(button.gameObject, "Title");
-            iap.descriptionText = Child<Text>(button.gameObject, "Description");
+            iap.priceText = World.Child<Text>(button.gameObject, "Price");
+            iap.titleText = World.Child<Text>(button.gameObject, "Title");
+            iap.descriptionText = World.Child<Text>(button.gameObject, "Description");
             IAPHandler handler = button.gameObject.AddComponent<IAPHandler>();
             handler.Iaps.Add(new IAPHandler.IAPInfo { type = IAPHandler.IAPInfo.Type.Money, count = 500 });
             button.gameObject.SetActive(true);
@@ -111,22 +104,22 @@ public class ServicesTests
     {
         GameObject prefab = Host.MakePrefab(new GameObject("Cloud saves"));
         CloudSaveLoadWindow window = prefab.AddComponent<CloudSaveLoadWindow>();
-        CloudSaveLoadItem item = Child<CloudSaveLoadItem>(prefab, "Saved game");
-        World.Set(item, "nameText", Child<Text>(item.gameObject, "Name"));
-        World.Set(item, "timeText", Child<Text>(item.gameObject, "Time"));
-        World.Set(item, "actionButton", Child<Button>(item.gameObject, "Action"));
-        World.Set(item, "deleteButton", Child<Button>(item.gameObject, "Delete"));
+        CloudSaveLoadItem item = World.Child<CloudSaveLoadItem>(prefab, "Saved game");
+        World.Set(item, "nameText", World.Child<Text>(item.gameObject, "Name"));
+        World.Set(item, "timeText", World.Child<Text>(item.gameObject, "Time"));
+        World.Set(item, "actionButton", World.Child<Button>(item.gameObject, "Action"));
+        World.Set(item, "deleteButton", World.Child<Button>(item.gameObject, "Delete"));
         World.Set(window, "cloudSaveLoadItem", item);
-        World.Set(window, "saveNameInputField", Child<InputField>(prefab, "New name"));
+        World.Set(window, "saveNameInputField", World.Child<InputField>(prefab, "New name"));
         foreach (string field in new[] { "createSaveButton", "closeCreateSaveButton", "openCreateSavePanelButton", "closeButton" })
-            World.Set(window, field, Child<Button>(prefab, field));
+            World.Set(window, field, World.Child<Button>(prefab, field));
         foreach (string field in new[] { "createSaveCanvasGroup", "progressWindowCanvasGroup" })
-            World.Set(window, field, Child<CanvasGroup>(prefab, field));
+            World.Set(window, field, World.Child<CanvasGroup>(prefab, field));
         foreach (string field in new[] { "saveBivariantWindow", "deleteSaveBivariantWindow", "loadBivariantWindow" })
         {
-            BivariantWindow question = Child<BivariantWindow>(prefab, field);
-            World.Set(question, "yesButton", Child<Button>(question.gameObject, "Yes"));
-            World.Set(question, "noButton", Child<Button>(question.gameObject, "No"));
+            BivariantWindow question = World.Child<BivariantWindow>(prefab, field);
+            World.Set(question, "yesButton", World.Child<Button>(question.gameObject, "Yes"));
+            World.Set(question, "noButton", World.Child<Button>(question.gameObject, "No"));
             World.Set(window, field, question);
         }
         CloudSaveButton button = World.Make<CloudSaveButton>(save ? "Cloud save" : "Cloud load");
@@ -239,7 +232,7 @@ public class ServicesTests
         PlayerPrefs.SetString(IAPMenuListener.Key, "[\"coins_small\"]");
         IAPSWindow shop = Shop("coins_small");
         int money = Player.Instance.Money;
-        Button promo = Child<Button>(shop.gameObject, "Promo");
+        Button promo = World.Child<Button>(shop.gameObject, "Promo");
         promo.gameObject.AddComponent<ActivatePromoItemsButton>();
         Host.Frame();
 
@@ -259,7 +252,7 @@ public class ServicesTests
         StoreAccount.Pay("survivor_kit");
         IAPSWindow shop = Shop("survivor_kit", "coins_small");
         int money = Player.Instance.Money;
-        Button restore = Child<Button>(shop.gameObject, "Restore");
+        Button restore = World.Child<Button>(shop.gameObject, "Restore");
         restore.gameObject.AddComponent<RestorePurchasedButton>();
         Host.Frame();
 
@@ -276,19 +269,19 @@ public class ServicesTests
         InGame();
         IAPSWindow shop = Shop("coins_small");
         Transform package = shop.transform.Find("coins_small");
-        Button info = Child<Button>(package.gameObject, "Info");
+        Button info = World.Child<Button>(package.gameObject, "Info");
         info.gameObject.AddComponent<IAPInfoButton>();
         PackageInfoPanel panel = World.Make<PackageInfoPanel>("Package info");
         panel.gameObject.AddComponent<CanvasGroup>();
         foreach (string field in new[] { "title", "text", "priceText" })
-            World.Set(panel, field, Child<Text>(panel.gameObject, field));
+            World.Set(panel, field, World.Child<Text>(panel.gameObject, field));
         GameObject icons = new GameObject("Icons");
         icons.transform.SetParent(panel.transform, false);
-        PackageInfoItemIcon icon = Child<PackageInfoItemIcon>(icons, "Icon");
-        World.Set(icon, "image", Child<Image>(icon.gameObject, "Image"));
-        World.Set(icon, "countText", Child<Text>(icon.gameObject, "Count"));
+        PackageInfoItemIcon icon = World.Child<PackageInfoItemIcon>(icons, "Icon");
+        World.Set(icon, "image", World.Child<Image>(icon.gameObject, "Image"));
+        World.Set(icon, "countText", World.Child<Text>(icon.gameObject, "Count"));
         icon.gameObject.AddComponent<Button>();
-        Button buy = Child<Button>(panel.gameObject, "Buy");
+        Button buy = World.Child<Button>(panel.gameObject, "Buy");
         buy.onClick.AddListener(panel.Buy);
         panel.gameObject.SetActive(true);
         Host.Frame();
@@ -311,8 +304,8 @@ public class ServicesTests
     {
         Fresh();
         GameObject shop = new GameObject("Shop");
-        ScrollRect scroll = Child<ScrollRect>(shop, "Packages");
-        scroll.content = Child<RectTransform>(scroll.gameObject, "Content");
+        ScrollRect scroll = World.Child<ScrollRect>(shop, "Packages");
+        scroll.content = World.Child<RectTransform>(scroll.gameObject, "Content");
         scroll.gameObject.AddComponent<IAPScrollView>();
         var packages = new List<GameObject>();
         foreach (string category in new[] { "Item", "Money", "Money" })
@@ -323,7 +316,7 @@ public class ServicesTests
             package.gameObject.SetActive(true);
             packages.Add(package.gameObject);
         }
-        Button money = Child<Button>(shop, "Money");
+        Button money = World.Child<Button>(shop, "Money");
         World.Set(money.gameObject.AddComponent<IAPCategoryButton>(), "categoryName", "Money");
         Host.Frames(3);
 

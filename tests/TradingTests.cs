@@ -25,21 +25,9 @@ public class TradingTests
         public ActionButton[] buttons;
     }
 
-    private static T Child<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    private static LocalizedStringBundle Text(string english)
-    {
-        return new LocalizedStringBundle(new[] { new LocalizedString(english, SystemLanguage.English) });
-    }
-
     private static CellHolder Holder(Component parent, WearState state)
     {
-        var holder = Child<CellHolder>(parent, state.ToString());
+        var holder = World.Child<CellHolder>(parent, state.ToString());
         holder.holderWear = state;
         return holder;
     }
@@ -49,7 +37,7 @@ public class TradingTests
         T window = World.Make<T>();
         foreach (string button in buttons)
         {
-            World.Set(window, button, Child<Button>(window, button));
+            World.Set(window, button, World.Child<Button>(window, button));
         }
         return window;
     }
@@ -80,9 +68,9 @@ public class TradingTests
         var equipment = Window<Equpment>("exitButton");
         foreach (string holder in new[] { "bodyHolder", "armorItemsHolder", "quickSelectHolder" })
         {
-            World.Set(equipment, holder, Child<RectTransform>(equipment, holder));
+            World.Set(equipment, holder, World.Child<RectTransform>(equipment, holder));
         }
-        World.Set(equipment, "armorText", Child<Text>(equipment, "armor"));
+        World.Set(equipment, "armorText", World.Child<Text>(equipment, "armor"));
         World.Set(equipment, "armorFeatureView", System.Array.CreateInstance(typeof(Equpment).GetNestedType("ArmorFeatureView", System.Reflection.BindingFlags.NonPublic), 0));
         equipment.gameObject.SetActive(true);
 
@@ -93,15 +81,15 @@ public class TradingTests
         bagView.interactable = false;
         bagView.blocksRaycasts = false;
         World.Set(bag, "cellHolder", Holder(bag, WearState.Bag));
-        World.Set(bag, "weight", Child<Text>(bag, "weight"));
+        World.Set(bag, "weight", World.Child<Text>(bag, "weight"));
         bag.gameObject.SetActive(true);
 
         var inventory = World.Make<Inventory>();
         var inventoryCells = Holder(inventory, WearState.Inventory);
         World.Set(inventory, "cellHolder", inventoryCells);
-        World.Set(inventory, "money", Child<Text>(inventory, "money"));
-        World.Set(inventory, "weight", Child<Text>(inventory, "weight"));
-        World.Set(inventory, "moneyString", Text("{0}"));
+        World.Set(inventory, "money", World.Child<Text>(inventory, "money"));
+        World.Set(inventory, "weight", World.Child<Text>(inventory, "weight"));
+        World.Set(inventory, "moneyString", Program.Text("{0}"));
         World.Set(inventory, "m_holder", new List<BaseItem>());
         inventory.gameObject.SetActive(true);
 
@@ -111,10 +99,10 @@ public class TradingTests
         {
             shop.player.gameObject.AddComponent(part);
         }
-        Child<FPCamera>(shop.player, "camera");
+        World.Child<FPCamera>(shop.player, "camera");
         World.Set(shop.player, "energyHandler", new EnergyHandler());
         World.Set(shop.player, "weightHandler", new WeightHandler());
-        World.Set(shop.player, "weaponHolder", Child<PlayerWeapon>(shop.player, "weapons"));
+        World.Set(shop.player, "weaponHolder", World.Child<PlayerWeapon>(shop.player, "weapons"));
         shop.player.gameObject.SetActive(true);
 
         shop.npc = World.Make<NPC>();
@@ -129,36 +117,36 @@ public class TradingTests
         string[] names = { "backpackButton", "reload", "shareButton", "throwButton" };
         for (int i = 0; i < names.Length; i++)
         {
-            shop.buttons[i] = Child<Button>(shop.popup, names[i]).gameObject.AddComponent<ActionButton>();
-            World.Set(shop.buttons[i], "label", Child<Text>(shop.buttons[i], "label"));
+            shop.buttons[i] = World.Child<Button>(shop.popup, names[i]).gameObject.AddComponent<ActionButton>();
+            World.Set(shop.buttons[i], "label", World.Child<Text>(shop.buttons[i], "label"));
             World.Set(shop.popup, names[i], shop.buttons[i]);
         }
         var descriptions = new ActionPopUp.ButtonDescription[10];
         string[] labels = { "Equip", "Unload", "Drop", "", "Use", "", "Use", "Take", "Buy/Sell", "To the bag" };
         for (int i = 0; i < descriptions.Length; i++)
         {
-            descriptions[i] = new ActionPopUp.ButtonDescription { name = Text(labels[i]) };
+            descriptions[i] = new ActionPopUp.ButtonDescription { name = Program.Text(labels[i]) };
         }
         World.Set(shop.popup, "buttonDescription", descriptions);
 
         shop.properties = Window<ItemProperties>("inspect", "close");
         foreach (string text in new[] { "itemName", "description", "weight", "price" })
         {
-            World.Set(shop.properties, text, Child<Text>(shop.properties, text));
+            World.Set(shop.properties, text, World.Child<Text>(shop.properties, text));
         }
-        var line = Child<ItemPropertiesLine>(shop.properties, "line");
+        var line = World.Child<ItemPropertiesLine>(shop.properties, "line");
         foreach (string text in new[] { "text", "count" })
         {
-            World.Set(line, text, Child<Text>(line, text));
+            World.Set(line, text, World.Child<Text>(line, text));
         }
-        World.Set(line, "skin", Child<Image>(line, "skin"));
+        World.Set(line, "skin", World.Child<Image>(line, "skin"));
         World.Set(shop.properties, "line", line);
-        World.Set(shop.properties, "moneyString", Text("Price: {0}"));
-        World.Set(shop.properties, "weightString", Text("Weight: {0}"));
+        World.Set(shop.properties, "moneyString", Program.Text("Price: {0}"));
+        World.Set(shop.properties, "weightString", Program.Text("Weight: {0}"));
         var rows = new ItemProperties.LineDescription[ItemProperties.Description.Id.Names.Length];
         for (int i = 0; i < rows.Length; i++)
         {
-            rows[i] = new ItemProperties.LineDescription { text = Text(ItemProperties.Description.Id.Names[i]) };
+            rows[i] = new ItemProperties.LineDescription { text = Program.Text(ItemProperties.Description.Id.Names[i]) };
         }
         var lineDescription = new ItemProperties.Description();
         World.Set(lineDescription, "description", rows);
@@ -166,17 +154,17 @@ public class TradingTests
         World.Set(shop.properties, "customDescriptions", new List<ItemProperties.CustomLineDescription>());
 
         shop.howMany = Window<PopUpHowMany>("confirmButton", "selectAllButton", "closeButton");
-        World.Set(shop.howMany, "m_slider", Child<Slider>(shop.howMany, "slider"));
-        World.Set(shop.howMany, "countLabel", Child<Text>(shop.howMany, "count"));
-        World.Set(shop.howMany, "background", Child<RectTransform>(shop.howMany, "background"));
+        World.Set(shop.howMany, "m_slider", World.Child<Slider>(shop.howMany, "slider"));
+        World.Set(shop.howMany, "countLabel", World.Child<Text>(shop.howMany, "count"));
+        World.Set(shop.howMany, "background", World.Child<RectTransform>(shop.howMany, "background"));
 
         shop.notification = Window<PopUpNotification>("confirm", "close");
-        World.Set(shop.notification, "body", Child<Text>(shop.notification, "body"));
-        World.Set(shop.notification, "notEnoughMoneyString", Text("Not enough money"));
+        World.Set(shop.notification, "body", World.Child<Text>(shop.notification, "body"));
+        World.Set(shop.notification, "notEnoughMoneyString", Program.Text("Not enough money"));
 
         shop.window = Window<Window>("dealButton", "closeButton");
-        World.Set(shop.window, "buyPrice", Child<Text>(shop.window, "buy"));
-        World.Set(shop.window, "sellPrice", Child<Text>(shop.window, "sell"));
+        World.Set(shop.window, "buyPrice", World.Child<Text>(shop.window, "buy"));
+        World.Set(shop.window, "sellPrice", World.Child<Text>(shop.window, "sell"));
 
         shop.ui = World.Make<UIManager>();
         shop.allBuy = Holder(shop.ui, WearState.AllBuyItems);
@@ -191,7 +179,7 @@ public class TradingTests
         World.Set(shop.ui, "itemProperties", shop.properties);
         World.Set(shop.ui, "popUpHowMany", shop.howMany);
         World.Set(shop.ui, "shopWindow", shop.window);
-        World.Set(shop.ui, "message", Child<Text>(shop.ui, "message"));
+        World.Set(shop.ui, "message", World.Child<Text>(shop.ui, "message"));
 
         foreach (Component window in new Component[] { shop.popup, shop.properties, shop.howMany, shop.notification, shop.window, shop.ui })
         {
@@ -346,9 +334,9 @@ public class TradingTests
     {
         Shop shop = Build(new List<BaseItem>(), npcMoney: 3, playerMoney: 0, Scrap(1));
         var sell = Window<PopUpSell>("confirm", "discard", "close");
-        World.Set(sell, "body", Child<Text>(sell, "body"));
-        World.Set(sell, "background", Child<RectTransform>(sell, "background"));
-        World.Set(sell, "sellText", Text("The trader has only {0}. Sell for it?"));
+        World.Set(sell, "body", World.Child<Text>(sell, "body"));
+        World.Set(sell, "background", World.Child<RectTransform>(sell, "background"));
+        World.Set(sell, "sellText", Program.Text("The trader has only {0}. Sell for it?"));
         sell.gameObject.SetActive(true);
         shop.npc.StartTrading();
         Host.Frame();

@@ -15,18 +15,6 @@ public class UITests
 {
     private static void Set(object target, string field, object value) => World.Set(target, field, value);
 
-    private static T Child<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    private static LocalizedStringBundle Text(string english)
-    {
-        return new LocalizedStringBundle(new[] { new LocalizedString(english, SystemLanguage.English) });
-    }
-
     private static LocalizedStringBundle Bundle(string key)
     {
         return new LocalizedStringBundle(new[]
@@ -172,31 +160,31 @@ public class UITests
         assets.SetActive(false);
         var palmtop = new GameObject("Palmtop").AddComponent<Palmtop>();
         palmtop.transform.SetParent(assets.transform, false);
-        Set(palmtop, "closeButton", Child<Button>(palmtop, "close"));
+        Set(palmtop, "closeButton", World.Child<Button>(palmtop, "close"));
 
-        var page = Child<PalmtopPage>(palmtop, "Skills");
-        var template = Child<StatButton>(page, "Stat");
+        var page = World.Child<PalmtopPage>(palmtop, "Skills");
+        var template = World.Child<StatButton>(page, "Stat");
         template.gameObject.AddComponent<Button>();
-        Set(template, "text", Child<Text>(template, "text"));
-        Set(template, "image", Child<Image>(template, "image"));
+        Set(template, "text", World.Child<Text>(template, "text"));
+        Set(template, "image", World.Child<Image>(template, "image"));
         Set(page.gameObject.AddComponent<StatsPage>(), "template", template.gameObject);
-        Set(Child<OpenPageButton>(palmtop, "Skills tab"), "page", page);
-        Child<PalmtopPage>(palmtop, "Quests");
+        Set(World.Child<OpenPageButton>(palmtop, "Skills tab"), "page", page);
+        World.Child<PalmtopPage>(palmtop, "Quests");
 
-        var panel = Child<StatDescriptionPanel>(palmtop, "Skill panel");
+        var panel = World.Child<StatDescriptionPanel>(palmtop, "Skill panel");
         panel.gameObject.AddComponent<CanvasGroup>();
         Set(panel, "source", panel.gameObject.AddComponent<AudioSource>());
         foreach (string text in new[] { "nameText", "description", "applyButtonText" })
         {
-            Set(panel, text, Child<Text>(panel, text));
+            Set(panel, text, World.Child<Text>(panel, text));
         }
-        Set(panel, "image", Child<Image>(panel, "image"));
-        Set(panel, "learnButton", Child<Button>(panel, "learn"));
-        Set(panel, "closeButton", Child<Button>(panel, "close"));
-        Set(panel, "learnText", Text("Learn for {0}"));
-        Set(panel, "notEnoughText", Text("Not enough points"));
-        Set(panel, "maxedOutText", Text("Maximum level"));
-        Child<Text>(palmtop, "Free points").gameObject.AddComponent<FreeSkillPointsText>();
+        Set(panel, "image", World.Child<Image>(panel, "image"));
+        Set(panel, "learnButton", World.Child<Button>(panel, "learn"));
+        Set(panel, "closeButton", World.Child<Button>(panel, "close"));
+        Set(panel, "learnText", Program.Text("Learn for {0}"));
+        Set(panel, "notEnoughText", Program.Text("Not enough points"));
+        Set(panel, "maxedOutText", Program.Text("Maximum level"));
+        World.Child<Text>(palmtop, "Free points").gameObject.AddComponent<FreeSkillPointsText>();
         return palmtop.gameObject;
     }
 
@@ -275,8 +263,8 @@ public class UITests
         World.Fresh();
         DialogueTests.Window();
         QuestStateMachine hunt = QuestTests.RatHunt(QuestTests.Village(), out _);
-        Set(hunt, "questName", Text("Rat hunt"));
-        Set(hunt, "questDescription", Text("Clear the cellar"));
+        Set(hunt, "questName", Program.Text("Rat hunt"));
+        Set(hunt, "questDescription", Program.Text("Clear the cellar"));
         QuestTests.Holder();
         var story = GalteVel.StateMachine.CreateStateMachine<GalteVel.StateMachine>();
         Set(StateMachineTests.Act<StartQuest>(StateMachineTests.Node(story.GetStateMachineObject<GalteVel.ActionsLayer>())), "quest", hunt);
@@ -286,20 +274,20 @@ public class UITests
         Palmtop prefab = PalmtopPrefab().GetComponent<Palmtop>();
         PalmtopPage page = prefab.GetComponentsInChildren<PalmtopPage>(true)[1];
         page.gameObject.AddComponent<QuestsPage>();
-        Set(Child<OpenPageButton>(prefab, "Quests tab"), "page", page);
-        var item = Child<QuestPalmtopItem>(prefab.transform.parent, "Quest item");
+        Set(World.Child<OpenPageButton>(prefab, "Quests tab"), "page", page);
+        var item = World.Child<QuestPalmtopItem>(prefab.transform.parent, "Quest item");
         item.gameObject.AddComponent<Button>();
         item.gameObject.AddComponent<LayoutElement>().preferredHeight = 40f;
-        Set(item, "questName", Child<Text>(item, "name"));
-        var log = Child<QuestLogPanel>(page, "Active quests");
+        Set(item, "questName", World.Child<Text>(item, "name"));
+        var log = World.Child<QuestLogPanel>(page, "Active quests");
         log.gameObject.AddComponent<RectTransform>();
         log.gameObject.AddComponent<VerticalLayoutGroup>();
         Set(log, "questItemPrefab", item.gameObject);
         Set(log, "rectToSetSize", log.transform);
-        var description = Child<QuestDescriptionPanel>(prefab, "Quest description");
+        var description = World.Child<QuestDescriptionPanel>(prefab, "Quest description");
         description.gameObject.AddComponent<CanvasGroup>();
-        Set(description, "questName", Child<Text>(description, "name"));
-        Set(description, "questDescription", Child<Text>(description, "description"));
+        Set(description, "questName", World.Child<Text>(description, "name"));
+        Set(description, "questDescription", World.Child<Text>(description, "description"));
         var button = World.Make<Button>("Palmtop button");
         Set(button.gameObject.AddComponent<PaltopButton>(), "palmtopPrefab", prefab.gameObject);
         button.gameObject.SetActive(true);
@@ -329,23 +317,23 @@ public class UITests
         hud.gameObject.AddComponent<RectTransform>();
         foreach (string button in new[] { "openOptions", "closeOptions", "totalSettings", "buttonsSettings", "exitGame", "saveButtons" })
         {
-            Set(hud, button, Child<Button>(hud, button));
+            Set(hud, button, World.Child<Button>(hud, button));
         }
-        buttons = new[] { Child<Image>(hud, "Fire").rectTransform, Child<Image>(hud, "Jump").rectTransform };
+        buttons = new[] { World.Child<Image>(hud, "Fire").rectTransform, World.Child<Image>(hud, "Jump").rectTransform };
         buttons[0].gameObject.AddComponent<Button>();
         Set(hud, "gameButton", buttons);
         Set(hud, "optionsUIItems", new RectTransform[0]);
         Set(hud, "defaultUIItems", new RectTransform[0]);
-        Set(hud, "editModeDescription", Child<Text>(hud, "description"));
-        Set(hud, "optionsBacklight", Child<Image>(hud, "options backlight"));
-        Set(hud, "settingsBacklight", Child<Image>(hud, "settings backlight"));
-        Set(hud, "topBar", Child<RectTransform>(hud, "top"));
-        Set(hud, "bottomBar", Child<RectTransform>(hud, "bottom"));
+        Set(hud, "editModeDescription", World.Child<Text>(hud, "description"));
+        Set(hud, "optionsBacklight", World.Child<Image>(hud, "options backlight"));
+        Set(hud, "settingsBacklight", World.Child<Image>(hud, "settings backlight"));
+        Set(hud, "topBar", World.Child<RectTransform>(hud, "top"));
+        Set(hud, "bottomBar", World.Child<RectTransform>(hud, "bottom"));
 
         var binoculars = World.Make<Binoculars>();
-        Set(binoculars, "mask", Child<RectTransform>(binoculars, "mask"));
-        Set(binoculars, "zoomIn", Child<Button>(binoculars, "in"));
-        Set(binoculars, "zoomOut", Child<Button>(binoculars, "out"));
+        Set(binoculars, "mask", World.Child<RectTransform>(binoculars, "mask"));
+        Set(binoculars, "zoomIn", World.Child<Button>(binoculars, "in"));
+        Set(binoculars, "zoomOut", World.Child<Button>(binoculars, "out"));
         var ui = World.Make<UIManager>();
         Set(ui, "gameUI", hud);
         Set(ui, "binoculars", binoculars);
@@ -444,22 +432,22 @@ public class UITests
         {
             player.gameObject.AddComponent(part);
         }
-        Child<FPCamera>(player, "camera");
+        World.Child<FPCamera>(player, "camera");
         Set(player, "energyHandler", new EnergyHandler());
         Set(player, "weightHandler", new WeightHandler());
-        Set(player, "weaponHolder", Child<PlayerWeapon>(player, "weapons"));
+        Set(player, "weaponHolder", World.Child<PlayerWeapon>(player, "weapons"));
         Set(player, "itemMask", (LayerMask)~0);
         player.gameObject.SetActive(true);
 
         var save = World.Make<SaveButton>("Save point");
         save.transform.position = new Vector3(0, 0, 1.5f);
         var body = save.gameObject.AddComponent<BoxCollider>();
-        Set(save, "m_name", Text("Save the game"));
+        Set(save, "m_name", Program.Text("Save the game"));
         save.gameObject.SetActive(true);
 
         var look = World.Make<Button>("Look button");
-        Child<Text>(look, "text");
-        var additional = Child<Text>(look, "additional");
+        World.Child<Text>(look, "text");
+        var additional = World.Child<Text>(look, "additional");
         Set(look.gameObject.AddComponent<LookButton>(), "additionalText", additional);
         look.gameObject.SetActive(true);
         Host.Frame();
@@ -502,7 +490,7 @@ public class UITests
             Set(village, "transfer", new Transfer(new SceneReference("Assets/Scenes/Village.unity"), "gate"));
             Set(village, "image", new Texture2D(2, 2));
             entry = village.gameObject.AddComponent<GlobalMapEntryPoint>();
-            Set(entry, "pointName", Text("Village"));
+            Set(entry, "pointName", Program.Text("Village"));
             Transform destination = new GameObject("destination").transform;
             destination.SetParent(village.transform, false);
             destination.position = new Vector3(30, 0, 40);
@@ -513,11 +501,11 @@ public class UITests
             assets.SetActive(false);
             var buttonPrefab = new GameObject("Location button").AddComponent<Button>();
             buttonPrefab.transform.SetParent(assets.transform, false);
-            Set(buttonPrefab.gameObject.AddComponent<FastLocationButton>(), "image", Child<RawImage>(buttonPrefab, "image"));
-            Child<Text>(buttonPrefab, "label").gameObject.AddComponent<TextLocalizator>();
+            Set(buttonPrefab.gameObject.AddComponent<FastLocationButton>(), "image", World.Child<RawImage>(buttonPrefab, "image"));
+            World.Child<Text>(buttonPrefab, "label").gameObject.AddComponent<TextLocalizator>();
             var panel = World.Make<FastLocationButtonsPanel>();
             panel.gameObject.AddComponent<CanvasGroup>();
-            content = Child<RectTransform>(panel, "content");
+            content = World.Child<RectTransform>(panel, "content");
             content.gameObject.AddComponent<VerticalLayoutGroup>();
             Set(panel, "contentPanel", content);
             Set(panel, "buttonPrefab", buttonPrefab.gameObject);

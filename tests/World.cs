@@ -46,6 +46,17 @@ public static class World
         throw new MissingFieldException(target.GetType().Name, field);
     }
 
+    /// <summary>A UI child object under the parent holding the component, as a scene's hierarchy would.</summary>
+    public static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.AddComponent<RectTransform>();
+        child.transform.SetParent(parent.transform, false);
+        return child.GetComponent<T>() ?? child.AddComponent<T>();
+    }
+
+    public static T Child<T>(Component parent, string name) where T : Component => Child<T>(parent.gameObject, name);
+
     /// <summary>A new object with the component, inactive until the fields are set, as a scene would load it.</summary>
     public static T Make<T>(string name = null) where T : Component
     {
