@@ -85,10 +85,17 @@ public class EMSaveDataHandler : SaveDataHandler
 
 	private void DeleteGame(string game, Action onComplete)
 	{
-		// The open error is not checked here before deletion.
 		EasyMobile.GameServices.SavedGames.OpenWithAutomaticConflictResolution(game, (openedGame, error) =>
 		{
-			EasyMobile.GameServices.SavedGames.DeleteSavedGame(openedGame);
+			// On open failure nothing is deleted, and completion still runs.
+			if (!string.IsNullOrEmpty(error))
+			{
+				UnityEngine.Debug.LogError("Error opening saved game " + error);
+			}
+			else
+			{
+				EasyMobile.GameServices.SavedGames.DeleteSavedGame(openedGame);
+			}
 			if (onComplete != null)
 			{
 				MainThreadExecutor.ExecuteOnMainThread(onComplete);
@@ -158,6 +165,11 @@ public class EMSaveDataHandler : SaveDataHandler
 			if (!string.IsNullOrEmpty(loadError))
 			{
 				UnityEngine.Debug.LogError("Error opening saved game " + loadError);
+				// Completion runs on open failure too, so a caller's progress window hides.
+				if (onComplete != null)
+				{
+					MainThreadExecutor.ExecuteOnMainThread(onComplete);
+				}
 				return;
 			}
 			EasyMobile.GameServices.SavedGames.ReadSavedGameData(gameToLoad, (savedGame, data, readError) =>
@@ -165,6 +177,10 @@ public class EMSaveDataHandler : SaveDataHandler
 				if (!string.IsNullOrEmpty(readError))
 				{
 					UnityEngine.Debug.LogError("Error during reading the game " + readError);
+					if (onComplete != null)
+					{
+						MainThreadExecutor.ExecuteOnMainThread(onComplete);
+					}
 					return;
 				}
 				LoadData(data, onComplete);

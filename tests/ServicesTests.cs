@@ -226,6 +226,32 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ACloudSaveThatCannotBeOpenedIsNeitherDeletedNorLoadedAndTheProgressHides()
+    {
+        InGame();
+        GameServicesAccount.SignIn("Ranger");
+        CloudSaveLoadWindow saving = Open(CloudButton(true));
+        World.Get<InputField>(saving, "saveNameInputField").text = "camp_1";
+        World.Get<Button>(saving, "createSaveButton").onClick.Invoke();
+        Host.Frames(30);
+        World.Get<Button>(saving, "closeButton").onClick.Invoke();
+
+        foreach (int button in new[] { 1, 0 })
+        {
+            GameServicesAccount.SignIn("Ranger");
+            CloudSaveLoadWindow window = Open(CloudButton(false));
+            GameServicesAccount.SignOut();
+            window.GetComponentInChildren<CloudSaveLoadItem>().GetComponentsInChildren<Button>()[button].onClick.Invoke();
+            Answer(window, button == 1 ? "deleteSaveBivariantWindow" : "loadBivariantWindow");
+
+            Assert.Equal(0f, World.Get<CanvasGroup>(window, "progressWindowCanvasGroup").alpha);
+            World.Get<Button>(window, "closeButton").onClick.Invoke();
+        }
+        Assert.Equal(2, Debug.Logged.Count(x => x.StartsWith("Error: Error opening saved game ")));
+        Assert.True(File.Exists(Path.Combine(World.PersistentDataPath, "Cloud saves", "Ranger", "camp_1.sav")));
+    }
+
+    [Fact]
     public void PromoButtonGivesTheRedeemedPackageOnceAndSaves()
     {
         InGame();
