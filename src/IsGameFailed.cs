@@ -12,14 +12,14 @@ public class IsGameFailed : Condition
         get
         {
             var isGameFailed = Player.Instance.IsGameFailed;
-            // With invert false, this is true while the game has not failed.
+            // With invert false, this is true once the game has failed.
             if(!invert)
             {
-                return !isGameFailed;
+                return isGameFailed;
             }
             else
             {
-                return isGameFailed;
+                return !isGameFailed;
             }
         }
     }
