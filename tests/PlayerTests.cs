@@ -136,15 +136,36 @@ public class PlayerTests
         ActionsLayer layer = machine.GetStateMachineObject<ActionsLayer>();
         ActionNode node = Node(layer);
         ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<FailGame>();
+        ActionNode failed = Node(layer);
+        NodeExit exit = ((SingleNodeExitBehaviour)node.NodeExitBehaviour).NodeExit;
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)failed.NodeEnterBehaviour).NodeEnter);
+        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(machine.CreateStateMachineObject<IsGameFailed>());
         Host.Frame();
         Assert.Equal(0f, screen.alpha);
 
         StateMachine runtime = machine.Clone(new GameObject("Owner"));
         runtime.Update();
         Host.Frame();
+        runtime.Update();
 
         Assert.True(player.IsGameFailed);
         Assert.Equal(1f, screen.alpha);
+        Assert.Equal(failed.ID, runtime.GetStateMachineObject<ActionsLayer>().CurrentNode.OriginalID);
+    }
+
+    [Fact]
+    public void SetInputStateNodeEnablesTheInputItIsSetToEnable()
+    {
+        World.Fresh();
+        Player player = Rig();
+        EventManager.Instance.LockInput(player);
+        StateMachine machine = StateMachine.CreateStateMachine<StateMachine>();
+        var action = ((MultiActionsNodeBehaviour)Node(machine.GetStateMachineObject<ActionsLayer>()).ActionsBehaviour).CreateAction<SetInputState>();
+        World.Set(action, "stateToBeSet", SetInputState.State.Enabled);
+
+        machine.Clone(new GameObject("Owner")).Update();
+
+        Assert.False(EventManager.Instance.IsInputFreezed);
     }
 
     [Fact]

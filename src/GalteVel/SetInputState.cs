@@ -25,10 +25,10 @@ namespace GalteVel
             switch (stateToBeSet)
             {
                 case State.Disabled:
-                    setState = false;
+                    setState = true;
                     break;
                 case State.Enabled:
-                setState = true;
+                setState = false;
                     break;
                 case State.Toggle:
                     // Toggle reads the current IsInputFreezed value and uses its negation.
