@@ -111,7 +111,7 @@ public class Lock : BaseLock
             return true;
         }
 
-        // Primary key is tried first; an additional key that works returns true without invoking
+        // Primary key is tried first, then the additional keys; any key that works invokes
         // onSuccess.
         if (!TryUnlock(key))
         {
@@ -119,6 +119,7 @@ public class Lock : BaseLock
             {
                 if(TryUnlock(addidionalKey))
                 {
+                    onSuccess.Invoke();
                     return true;
                 }
             }

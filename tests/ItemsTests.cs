@@ -209,8 +209,10 @@ public class ItemsTests
         return box;
     }
 
-    [Fact]
-    public void ALockedBoxOpensWithItsKeyWhichIsUsedUp()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ALockedBoxOpensWithItsKeyWhichIsUsedUp(bool additionalKey)
     {
         Inventory inventory = Backpack();
         Box box = StorehouseBox(true);
@@ -218,7 +220,9 @@ public class ItemsTests
         World.Set(door, "locked", true);
         Lock boxLock = box.gameObject.AddComponent<Lock>();
         var key = new ItemReference { PrefabName = "RustyKey" };
-        World.Set(boxLock, "key", key);
+        World.Set(boxLock, "key", additionalKey ? new ItemReference() : key);
+        if (additionalKey)
+            World.Set(boxLock, "additionalKeys", new List<ItemReference> { key });
         World.Set(boxLock, "connectedDoor", door);
         World.Set(boxLock, "onSuccessMessage", Text("Opened"));
         foreach (string unityEvent in new[] { "onSuccess", "onFailure", "onAlreadyOpen" })
