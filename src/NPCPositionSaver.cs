@@ -56,15 +56,14 @@ public class NPCPositionSaver : MonoBehaviour, INPCStateProvider, INPCStateSaver
         public PositionState() { }
 
         /// <summary>
-        /// With no root nothing is recorded, yet Restore still applies the default position and
-        /// rotation.
+        /// With no root only the object's own position and rotation are recorded.
         /// </summary>
         public PositionState(GameObject obj, Transform root)
         {
-            if (root == null)
-                return;
             position = obj.transform.position;
             rotation = obj.transform.rotation;
+            if (root == null)
+                return;
             SaveTransform(root);            
         }
 

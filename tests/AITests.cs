@@ -477,7 +477,7 @@ public class AITests
     /// <summary>
     /// A guard placed in the level, saved under its key: its body's bones carry hit boxes.
     /// </summary>
-    private static NPCStateSaver MakePlacedGuard(bool providerOnBody = false)
+    private static NPCStateSaver MakePlacedGuard(bool providerOnBody = false, bool withRoot = true)
     {
         GameObject guard = new GameObject("Guard");
         guard.SetActive(false);
@@ -490,7 +490,7 @@ public class AITests
         head.SetParent(spine);
         head.localPosition = new Vector3(0, 0.5f, 0);
         head.gameObject.AddComponent<HitBox>();
-        World.Set((providerOnBody ? body.gameObject : guard).AddComponent<NPCPositionSaver>(), "root", body);
+        World.Set((providerOnBody ? body.gameObject : guard).AddComponent<NPCPositionSaver>(), "root", withRoot ? body : null);
         NPCStateSaver saver = guard.AddComponent<NPCStateSaver>();
         World.Set(saver, "key", "guard 1");
         guard.SetActive(true);
@@ -517,6 +517,23 @@ public class AITests
         Assert.Equal(new Vector3(5, 0, 5), again.transform.position);
         Assert.InRange(Quaternion.Angle(Quaternion.Euler(0, 90, 0), again.transform.rotation), 0, 0.1f);
         Assert.InRange(Quaternion.Angle(Quaternion.Euler(30, 0, 0), again.transform.Find("Body/Spine/Head").rotation), 0, 0.1f);
+    }
+
+    [Fact]
+    public void APositionSaverWithoutARootStillRestoresThePlaceOfItsNPC()
+    {
+        NewWorld();
+        PlayerSaveManager.ClearData();
+        NPCStateSaver guard = MakePlacedGuard(withRoot: false);
+        guard.transform.position = new Vector3(5, 0, 5);
+        EventManager.Instance.SaveGame();
+
+        Object.Destroy(guard.gameObject);
+        Host.Frame();
+        NPCStateSaver again = MakePlacedGuard(withRoot: false);
+        Host.Frame();
+
+        Assert.Equal(new Vector3(5, 0, 5), again.transform.position);
     }
 
     [Fact]
