@@ -242,6 +242,26 @@ public class StateMachineTests
 
     // ---- rules ----
 
+    /// <summary>An enter that takes no transition, as a node may refuse some.</summary>
+    class ClosedEnter : NodeEnter
+    {
+        public override bool CanBeConnected(NodeExit obj, System.Type transitionType) => false;
+    }
+
+    [Fact]
+    public void AnExitIsNotConnectedToAnEnterThatRefusesIt()
+    {
+        World.Fresh();
+        StateMachine blueprint = Blueprint(out ActionsLayer layer);
+        ActionNode closed = Node(layer);
+        ((SingleNodeEnterBehaviour)closed.NodeEnterBehaviour).SetNodeEnter<ClosedEnter>();
+        NodeExit exit = ((SingleNodeExitBehaviour)Node(layer).NodeExitBehaviour).NodeExit;
+
+        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)closed.NodeEnterBehaviour).NodeEnter);
+
+        Assert.Equal(0, exit.TransitionsCount);
+    }
+
     [Fact]
     public void FalseConditionKeepsTheNodeAndItsActionsDoNotRunAgain()
     {

@@ -25,9 +25,9 @@ namespace GalteVel
         
         public virtual bool CanBeConnected(NodeEnter enter, Type transitionType)
         {
-            // The base class ignores enter and checks only that the type is Transition or derives
-            // from it.
-            return IsTransitionTypeAllowed(transitionType);
+            // The base class checks that the type is Transition or derives from it, and that the
+            // enter accepts this exit and type.
+            return IsTransitionTypeAllowed(transitionType) && enter.CanBeConnected(this, transitionType);
         }
 
         public bool CanBeConnected<T>(NodeEnter enter) where T: Transition, new()
