@@ -697,10 +697,11 @@ public class SQLite
                     }
                     catch (SqliteException e)
                     {
-                        // A failure at any box stops the loop here, but the transaction is still
-                        // committed below. Changes made for earlier boxes persist, and so does a
-                        // partial delete/insert for the failing box.
+                        // A failure at any box stops the loop here and rolls the whole transaction
+                        // back, so every box keeps its old stored contents.
                         Debug.LogError(e);
+                        transaction.Rollback();
+                        return;
                     }
                     finally
                     {

@@ -419,6 +419,29 @@ public class ItemsTests
     }
 
     [Fact]
+    public void ABoxWhoseRewriteFailsKeepsItsSavedItems()
+    {
+        StartDatabase();
+        List<BaseItem> box = SQLite.Instance.GetItems(100);
+        var contents = new List<KeyValuePair<int, List<BaseItem>>> { new KeyValuePair<int, List<BaseItem>>(100, box) };
+        SQLite.Instance.UpdateBoxItems(contents);
+        using (var connection = new Mono.Data.Sqlite.SqliteConnection(ItemDatabase.ConnectionString))
+        {
+            connection.Open();
+            using (var command = connection.CreateCommand())
+            {
+                // The disk refuses the helmet's row, after the box's old rows are deleted.
+                command.CommandText = "CREATE TRIGGER DiskFull BEFORE INSERT ON ArmorItem BEGIN SELECT RAISE(ABORT, 'disk full'); END";
+                command.ExecuteNonQuery();
+            }
+        }
+
+        SQLite.Instance.UpdateBoxItems(contents);
+
+        Assert.Equal(new[] { "Rifle", "Ammo 5.45x39", "Helmet", "Water" }, SQLite.Instance.GetItems(100).Select(x => x.Name));
+    }
+
+    [Fact]
     public void ASceneSavesItsPickupsAndPlacesThemAgainOnLoad()
     {
         StartDatabase();
