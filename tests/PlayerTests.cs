@@ -137,9 +137,8 @@ public class PlayerTests
         ActionNode node = Node(layer);
         ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<FailGame>();
         ActionNode failed = Node(layer);
-        NodeExit exit = ((SingleNodeExitBehaviour)node.NodeExitBehaviour).NodeExit;
-        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)failed.NodeEnterBehaviour).NodeEnter);
-        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(machine.CreateStateMachineObject<IsGameFailed>());
+        ConditionalTransition toFailed = StateMachineTests.Link<ConditionalTransition>(node, failed);
+        World.Get<List<Condition>>(toFailed, "conditions").Add(machine.CreateStateMachineObject<IsGameFailed>());
         Host.Frame();
         Assert.Equal(0f, screen.alpha);
 
@@ -532,9 +531,8 @@ public class PlayerTests
         ActionsLayer layer = machine.GetStateMachineObject<ActionsLayer>();
         ActionNode night = Node(layer);
         ActionNode day = Node(layer);
-        NodeExit exit = ((SingleNodeExitBehaviour)night.NodeExitBehaviour).NodeExit;
-        exit.Connect<ConditionalTransition>(((SingleNodeEnterBehaviour)day.NodeEnterBehaviour).NodeEnter);
-        World.Get<List<Condition>>(exit.GetTransition(0), "conditions").Add(machine.CreateStateMachineObject<IsTimeOfDayCondition>());
+        ConditionalTransition toDay = StateMachineTests.Link<ConditionalTransition>(night, day);
+        World.Get<List<Condition>>(toDay, "conditions").Add(machine.CreateStateMachineObject<IsTimeOfDayCondition>());
         Host.Frame();
         StateMachine runtime = machine.Clone(new GameObject("Owner"));
         runtime.Update();

@@ -141,6 +141,14 @@ public class ServicesTests
         return window.GetComponentsInChildren<CloudSaveLoadItem>().Select(x => World.Get<Text>(x, "nameText").text).ToArray();
     }
 
+    /// <summary>Types the new save's name into the window and presses its create button.</summary>
+    private static void CreateSave(CloudSaveLoadWindow window, string name)
+    {
+        World.Get<InputField>(window, "saveNameInputField").text = name;
+        World.Get<Button>(window, "createSaveButton").onClick.Invoke();
+        Host.Frames(30);
+    }
+
     private static void Answer(CloudSaveLoadWindow window, string question)
     {
         World.Get<Button>(World.Get<BivariantWindow>(window, question), "yesButton").onClick.Invoke();
@@ -200,9 +208,7 @@ public class ServicesTests
         GameServicesAccount.SignIn("Ranger");
         int money = Player.Instance.Money;
         CloudSaveLoadWindow saving = Open(CloudButton(true));
-        World.Get<InputField>(saving, "saveNameInputField").text = "camp_1";
-        World.Get<Button>(saving, "createSaveButton").onClick.Invoke();
-        Host.Frames(30);
+        CreateSave(saving, "camp_1");
         Assert.Equal(new[] { "camp_1" }, Listed(saving));
         Assert.Equal(0f, World.Get<CanvasGroup>(saving, "progressWindowCanvasGroup").alpha);
         Assert.Equal(PlayerSaveManager.ReadFromTempJson(), CloudSaveHelper.DecompressFiles(
@@ -231,9 +237,7 @@ public class ServicesTests
         InGame();
         GameServicesAccount.SignIn("Ranger");
         CloudSaveLoadWindow saving = Open(CloudButton(true));
-        World.Get<InputField>(saving, "saveNameInputField").text = "camp_1";
-        World.Get<Button>(saving, "createSaveButton").onClick.Invoke();
-        Host.Frames(30);
+        CreateSave(saving, "camp_1");
         World.Get<Button>(saving, "closeButton").onClick.Invoke();
 
         foreach (int button in new[] { 1, 0 })
@@ -442,9 +446,7 @@ public class ServicesTests
         InGame();
 
         CloudSaveLoadWindow window = Open(CloudButton(true));
-        World.Get<InputField>(window, "saveNameInputField").text = "camp_1";
-        World.Get<Button>(window, "createSaveButton").onClick.Invoke();
-        Host.Frames(30);
+        CreateSave(window, "camp_1");
 
         Assert.Empty(Listed(window));
         Assert.Equal(0f, World.Get<CanvasGroup>(window, "progressWindowCanvasGroup").alpha);

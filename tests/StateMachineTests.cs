@@ -31,7 +31,7 @@ public class StateMachineTests
         return ((MultiActionsNodeBehaviour)node.ActionsBehaviour).CreateAction<T>();
     }
 
-    static T Link<T>(ActionNode from, ActionNode to) where T : Transition, new()
+    internal static T Link<T>(ActionNode from, ActionNode to) where T : Transition, new()
     {
         NodeExit exit = ((SingleNodeExitBehaviour)from.NodeExitBehaviour).NodeExit;
         exit.Connect<T>(((SingleNodeEnterBehaviour)to.NodeEnterBehaviour).NodeEnter);
